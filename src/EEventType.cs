@@ -1,0 +1,9 @@
+public enum EEventType
+{
+    /// <summary>
+    /// Values are explicit, 0 to 2.
+    /// </summary>
+    ET_SKILL = 0,
+    ET_DEATH = 1,
+    ET_PK = 2,
+}

@@ -1,0 +1,64 @@
+using UnityEngine;
+using System.Text;
+
+/// <summary>
+/// The manager of Android SDK function, will deal with sdk login, pay, logout
+/// </summary>
+public class SdkInterface : AndroidSdkInterfaceBase<SdkInterface>
+{
+	
+	public SdkInterface ()
+	{
+
+		Data = new SoltanexClashSdkData (SdkSource.VALSANEX_GooglePlay, SdkSource.VALSANEX_GooglePlay);
+	}
+
+	public override bool HasObb ()
+	{
+		return false;
+	}
+
+	public override bool HasDoSomething5 ()
+	{
+		return true;
+	}
+
+	/// <summary>
+	/// Only opens an external page through Application.OpenURL.
+	/// </summary>
+	public override void DoSomething5 ()
+	{
+		Application.OpenURL ("https://www.facebook.com/exampleGamePage");
+	}
+
+	public override void CallSdkMethodLogout ()
+	{
+		Logout ();
+	}
+
+	public override void CallSdkMethodFacebookGameInvite()
+	{
+		Debug.Log ("********facebook friend Invite api***");
+		
+		_CallSdkApi ("SdkFacebookGameInviteFriends");		
+	}
+
+	public override int  CallSdkMethodReturnFacebookIdInt()
+	{
+		Debug.Log ("********facebook friend Id return int api***");
+		
+		return _CallSdkApiReturnInt ("SdkGetFacebookIdLength");		
+	}
+
+	/// <summary>
+	/// The builder is passed to the native API inside an object array, and this method reads
+	/// nothing back from it.
+	/// </summary>
+	public override void CallSdkMethodFacebookGameInviteResult(StringBuilder outHello)
+	{
+		Debug.Log ("******facebook Game Invite Result api***");
+		
+		_CallSdkApi ("SdkFacebookGameInviteResult", new object[]{ outHello });
+	}
+
+}

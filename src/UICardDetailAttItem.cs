@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UICardDetailAttItem : MonoBehaviour {
+	public void SetCardDetail() {
+
+	}
+}
