@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.maple.clash;
 
 /// <summary>
 /// Caches AssetResource entries by path. The Load methods return null unless the entry has finished

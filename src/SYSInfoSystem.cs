@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using sdk;
 
 /// <summary>
 /// Lazily created singleton that ties the player's rank, cached balances, notice queues and client

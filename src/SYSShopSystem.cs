@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using ProtoBuf;
 using sanguoprotocol;
-using sanguoSerializer;
 /// <summary>
 /// Shop front end: opens the store screen, sends purchase requests, hands server-issued orders to
 /// the payment kit and shows purchase, redeem and lottery results.

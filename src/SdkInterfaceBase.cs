@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using sanguo.Serializer;
 
 /// <summary>
 /// Default behaviour for every channel SDK: each Has* query answers false unless overridden, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguo.Serializer;
 
 /// <summary>
 /// The Thai channel and SDK source pass null as the third base argument and supply their own server

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ProtoBuf;
-using sg;
 
 /// <summary>
 /// Shop list entry for one draw type: picks per-language digit positions, computes price and

@@ -1,7 +1,4 @@
 using UnityEngine;
-using sanguoCSV;
-using sanguoSerializer;
-using SBK;
 
 /// <summary>
 /// One battle record summary in a flipbook: attacker in slot 0, defender in slot 1, with the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguoCSV;
 
 public class UIRemotePlayerBaseItem : MonoBehaviour {
     public UILabel  m_kLabPlayerName;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguoCSV;
 
 public class UIResIcon : MonoBehaviour {
 	public UITexture m_kResBorder; 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguoCSV;
 
 public class UIResPlunderTargetItem : MonoBehaviour {
     public UILabel      m_kLabLevel;

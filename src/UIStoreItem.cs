@@ -1,7 +1,6 @@
 using UnityEngine;
 using sanguoprotocol;
 using System.Collections.Generic;
-using lorbevel_aoi;
 
 /// <summary>
 /// One store entry: either in-game goods (m_bGameGoods true) or a premium-currency pack, chosen by

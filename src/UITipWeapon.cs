@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.MagicWeapon;
-using Games.HeroCard;
-using Games.Item;
 
 /// <summary>
 /// Weapon tip showing the icon, star rating, three base attributes with enhancement bonus, up to

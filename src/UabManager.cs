@@ -1,6 +1,4 @@
 using ProtoBuf;
-using Sanguo.Core.LowlevelIO;
-using Sanguo.Serialize;
 using SyncOperation = Sanguo.Core.AsyncOperation.SyncOperation;
 using System;
 using System.IO;

@@ -1,0 +1,144 @@
+// Stand-in for Unity's player: makes the first scene (GameCreate, or a named start component), runs the frame loop and takes typed lines.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public class Player
+{
+    public const float ms_fFrameTime = 1.0f / 30.0f;
+
+    public GameObject m_kFirst;
+
+    public static Type FindType(string strName)
+    {
+        foreach (var kAssembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            Type kType = kAssembly.GetType(strName);
+            if (kType != null)
+            {
+                return kType;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Makes the first scene: a start component's prefab under Resources/ if there is one, else an object holding that component.</summary>
+    public void Start(string strComponent)
+    {
+        EngineHost.Reset();
+        GameObject kPrefab = Resources.Load(strComponent, typeof(GameObject)) as GameObject;
+        if (kPrefab != null)
+        {
+            m_kFirst = (GameObject)UnityEngine.Object.Instantiate(kPrefab);
+            m_kFirst.name = strComponent;
+            return;
+        }
+        Type kType = FindType(strComponent) ?? typeof(GameCreate);
+        m_kFirst = new GameObject(kType.Name);
+        m_kFirst.AddComponent(kType);
+    }
+
+    public void RunFrames(int nFrames)
+    {
+        for (int i = 0; i < nFrames; ++i)
+        {
+            EngineHost.RunFrame(ms_fFrameTime);
+        }
+    }
+
+    /// <summary>One typed line; false for quit.</summary>
+    public bool Execute(string strLine, TextWriter kOut)
+    {
+        string[] kParts = strLine.Trim().Split(new[] { ' ' }, 3);
+        switch (kParts[0])
+        {
+            case "quit":
+                return false;
+            case "click":
+                GameObject kTarget = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                if (kTarget == null)
+                {
+                    kOut.WriteLine("no object " + (kParts.Length > 1 ? kParts[1] : ""));
+                    break;
+                }
+                kTarget.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                break;
+            case "type":
+                GameObject kInputObj = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                UIInput kInput = kInputObj != null ? kInputObj.GetComponent<UIInput>() : null;
+                if (kInput == null)
+                {
+                    kOut.WriteLine("no input " + (kParts.Length > 1 ? kParts[1] : ""));
+                    break;
+                }
+                kInput.value = kParts.Length > 2 ? kParts[2] : string.Empty;
+                break;
+            case "show":
+                Show(kOut);
+                break;
+            case "":
+                break;
+            default:
+                kOut.WriteLine("commands: click PATH, type PATH TEXT, show, quit");
+                break;
+        }
+        return true;
+    }
+
+    public void Show(TextWriter kOut)
+    {
+        foreach (GameObject kObj in EngineHost.AllObjects())
+        {
+            if (!kObj.activeInHierarchy)
+            {
+                continue;
+            }
+            string strLine = PathOf(kObj.transform);
+            UILabel kLabel = kObj.GetComponent<UILabel>();
+            if (kLabel != null)
+            {
+                strLine += " \"" + kLabel.text + "\"";
+            }
+            kOut.WriteLine(strLine);
+        }
+    }
+
+    static string PathOf(Transform kTrans)
+    {
+        return kTrans.parent == null ? kTrans.name : PathOf(kTrans.parent) + "/" + kTrans.name;
+    }
+
+    public static int Main(string[] args)
+    {
+        Player kPlayer = new Player();
+        kPlayer.Start(args.Length > 0 ? args[0] : "GameCreate");
+
+        var kLines = new ConcurrentQueue<string>();
+        var kReader = new Thread(() =>
+        {
+            string strLine;
+            while ((strLine = Console.In.ReadLine()) != null)
+            {
+                kLines.Enqueue(strLine);
+            }
+        });
+        kReader.IsBackground = true;
+        kReader.Start();
+
+        while (true)
+        {
+            kPlayer.RunFrames(1);
+            string strCmd;
+            while (kLines.TryDequeue(out strCmd))
+            {
+                if (!kPlayer.Execute(strCmd, Console.Out))
+                {
+                    return 0;
+                }
+            }
+            Thread.Sleep((int)(ms_fFrameTime * 1000));
+        }
+    }
+}

@@ -1,0 +1,263 @@
+// Stand-in for Unity's Resources and TextAsset, with the plain-text prefab format of the design.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_kBytes;
+
+        internal TextAsset(string strName, byte[] kBytes)
+        {
+            m_strName = strName;
+            m_kBytes = kBytes;
+        }
+
+        public byte[] bytes
+        {
+            get { return m_kBytes; }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(m_kBytes).TrimStart('\uFEFF'); }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+
+    public static class Resources
+    {
+        static readonly string[] s_kTextExts = { ".txt", ".bytes", ".csv", ".lua", ".xml", ".json" };
+        static readonly Dictionary<string, Object> s_kCache = new Dictionary<string, Object>();
+
+        static string Folder
+        {
+            get
+            {
+                string s = Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR");
+                return string.IsNullOrEmpty(s) ? Path.Combine(AppContext.BaseDirectory, "Resources") : s;
+            }
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object o = LoadFile(path);
+            if (o is GameObject && typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                return ((GameObject)o).GetComponent(systemTypeInstance);
+            }
+            if (o != null)
+            {
+                return systemTypeInstance.IsInstanceOfType(o) ? o : null;
+            }
+            return Placeholder(systemTypeInstance, Path.GetFileName(path));
+        }
+
+        static Object LoadFile(string path)
+        {
+            string strBase = Path.Combine(Folder, path);
+            foreach (string e in s_kTextExts.Concat(new[] { ".prefab" }))
+            {
+                string f = Path.GetFullPath(strBase + e);
+                if (!File.Exists(f))
+                {
+                    continue;
+                }
+                Object o;
+                if (!s_kCache.TryGetValue(f, out o) || !Object.Alive(o))
+                {
+                    byte[] kBytes = File.ReadAllBytes(f);
+                    o = e == ".prefab" ? BuildPrefab(Path.GetFileName(path), Encoding.UTF8.GetString(kBytes))
+                        : new TextAsset(Path.GetFileName(path), kBytes);
+                    s_kCache[f] = o;
+                }
+                return o;
+            }
+            return null;
+        }
+
+        // A blank asset of an art type that has no file here; null for any other type.
+        internal static Object Placeholder(Type t, string strName)
+        {
+            Object o;
+            if (t == typeof(Texture) || t == typeof(Texture2D))
+            {
+                o = new Texture2D(1, 1);
+            }
+            else if (t == typeof(Material))
+            {
+                o = new Material((Shader)null);
+            }
+            else if (t == typeof(AudioClip) || t == typeof(AnimationClip) || t == typeof(Shader) || t == typeof(Mesh))
+            {
+                o = (Object)Activator.CreateInstance(t, true);
+            }
+            else
+            {
+                return null;
+            }
+            o.m_strName = strName;
+            return o;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string k in s_kCache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToList())
+            {
+                s_kCache.Remove(k);
+            }
+        }
+
+        public static void UnloadUnusedAssets()
+        {
+        }
+
+        // Builds a prefab template (not in the scene): "Type, Type" for the root, "child/path: Type" for
+        // children, "m_kField: N" for array sizes, "field = resource/path" for assets.
+        internal static GameObject BuildPrefab(string strName, string strText)
+        {
+            GameObject kRoot = new GameObject(strName, false);
+            Dictionary<string, int> kCounts = new Dictionary<string, int>();
+            Dictionary<string, string> kAssets = new Dictionary<string, string>();
+            foreach (string strRaw in strText.Split('\n'))
+            {
+                string l = strRaw.Trim();
+                if (l.Length == 0 || l.StartsWith("#"))
+                {
+                    continue;
+                }
+                int nEq = l.IndexOf('=');
+                int nColon = l.IndexOf(':');
+                if (nEq > 0 && (nColon < 0 || nEq < nColon))
+                {
+                    kAssets[l.Substring(0, nEq).Trim()] = l.Substring(nEq + 1).Trim();
+                    continue;
+                }
+                GameObject kGo = kRoot;
+                string strTypes = l;
+                if (nColon >= 0)
+                {
+                    string strKey = l.Substring(0, nColon).Trim();
+                    strTypes = l.Substring(nColon + 1).Trim();
+                    int n;
+                    if (int.TryParse(strTypes, out n))
+                    {
+                        kCounts[strKey] = n;
+                        continue;
+                    }
+                    foreach (string s in strKey.Split('/'))
+                    {
+                        Transform t = kGo.transform.Find(s);
+                        kGo = t != null ? t.gameObject : Child(kGo, s);
+                    }
+                }
+                foreach (string s in strTypes.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0))
+                {
+                    Type t = EngineHost.FindType(s);
+                    if (t == null)
+                    {
+                        Debug.LogError("Prefab " + strName + ": no component type " + s);
+                    }
+                    else if (t != typeof(Transform))
+                    {
+                        kGo.AddBare(t);
+                    }
+                }
+            }
+            foreach (GameObject g in EngineHost.Subtree(kRoot))
+            {
+                foreach (Component c in g.m_kComponents.ToArray())
+                {
+                    Fill(kRoot, c, kCounts, kAssets);
+                }
+            }
+            return kRoot;
+        }
+
+        static GameObject Child(GameObject kParent, string strName)
+        {
+            GameObject g = new GameObject(strName, false);
+            g.transform.m_kParent = kParent.transform;
+            kParent.transform.m_kChildren.Add(g.transform);
+            return g;
+        }
+
+        // Gives null serialized GameObject/component/array fields a blank child object (or the named one).
+        static void Fill(GameObject kRoot, Component c, Dictionary<string, int> kCounts, Dictionary<string, string> kAssets)
+        {
+            if (c is Transform)
+            {
+                return;
+            }
+            foreach (FieldInfo f in Cloner.Fields(c.GetType()))
+            {
+                string strAsm = f.DeclaringType.Assembly.GetName().Name;
+                if (strAsm == "UnityEngine" || strAsm == "NGUI" || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)
+                    || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                {
+                    continue;
+                }
+                string strAsset;
+                if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(c, Load(strAsset, f.FieldType));
+                    continue;
+                }
+                if (f.GetValue(c) != null)
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                if (t.IsArray && Blankable(t.GetElementType()))
+                {
+                    int n;
+                    kCounts.TryGetValue(f.Name, out n);
+                    Array a = Array.CreateInstance(t.GetElementType(), n);
+                    for (int i = 0; i < n; i++)
+                    {
+                        a.SetValue(Blank(kRoot, c.gameObject, f.Name + i, t.GetElementType()), i);
+                    }
+                    f.SetValue(c, a);
+                }
+                else if (Blankable(t))
+                {
+                    f.SetValue(c, Blank(kRoot, c.gameObject, f.Name, t));
+                }
+            }
+        }
+
+        static bool Blankable(Type t)
+        {
+            return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+        }
+
+        static object Blank(GameObject kRoot, GameObject kOwner, string strName, Type t)
+        {
+            GameObject g = EngineHost.Subtree(kRoot).FirstOrDefault(x => x.m_strName == strName) ?? Child(kOwner, strName);
+            if (t == typeof(GameObject))
+            {
+                return g;
+            }
+            return g.GetComponent(t) ?? g.AddBare(t);
+        }
+    }
+}
