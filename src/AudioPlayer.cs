@@ -80,7 +80,7 @@ public class AudioPlayer
 		return ms_kAudioPlayer;
 	}
 
-	public void PlayExternal(AUDIO_TYPE eAudioType, string clipName, bool bLoop, float fVolume = 1f, string defaultAudio = null)
+	public void PlayExternal(AUDIO_TYPE eAudioType, string clipName, bool bLoop = false, float fVolume = 1f, string defaultAudio = null)
 	{
 		Play(eAudioType, clipName, bLoop, fVolume, defaultAudio);
 	}
@@ -161,7 +161,7 @@ public class AudioPlayer
 		return true;
 	}
 
-	public void Play(AUDIO_TYPE eAudioType, string clipName, bool bLoop, float fVolume = 1f, string defaultAudio = null)
+	public void Play(AUDIO_TYPE eAudioType, string clipName, bool bLoop = false, float fVolume = 1f, string defaultAudio = null)
 	{
 		// Built-in resources are tried first; only on failure is the bundle path taken.
 		if (!_playInternal(eAudioType, clipName, bLoop, fVolume))

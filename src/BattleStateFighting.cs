@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using sanguoprotocol;
 
 /// <summary>
 /// Battle state that replays server-resolved rounds: every 0.2 s of scaled time one frame of

@@ -301,6 +301,7 @@ public enum FULLSCREENUI
     UI_Count,
 
     UI_NONE,
+    No_UI = UI_NONE,
 };
 
 public enum GUIDE_TYPE
@@ -323,6 +324,24 @@ public enum GUIDE_TYPE
     /// </summary>
     Count = 13,
 };
+
+/// <summary> The guide types under the names the guide screens use. </summary>
+public enum GuideType
+{
+    GuideType_Story = GUIDE_TYPE.GT_STORY,
+    GuideType_Technology = GUIDE_TYPE.GT_TECH,
+    GuideType_BuZhen = GUIDE_TYPE.GT_BUZHEN,
+    GuideType_Restraint = GUIDE_TYPE.GT_RESTRAINT,
+    GuideType_Budui = GUIDE_TYPE.GT_BUDUI,
+    GuideType_ActiveSkill = GUIDE_TYPE.GT_SKILL,
+    GuideType_ResProd = GUIDE_TYPE.GT_RES_PROD,
+    GuideType_Plunder = GUIDE_TYPE.GT_PLUNDER,
+    GuideType_BuZhen2 = GUIDE_TYPE.GT_BUDUI2,
+    GuideType_Weapon = GUIDE_TYPE.GT_WEAPON,
+    GuideType_Advance = GUIDE_TYPE.GT_ADVANCE,
+    GuideType_SiShengShi = GUIDE_TYPE.GT_SiShengShi,
+    GuideType_Upgrade = GUIDE_TYPE.GT_UPGRADE,
+}
 
 /// <summary> 资源 </summary>
 public enum EResItemType
@@ -1166,3 +1185,24 @@ internal enum GuildNewsMsgType
     GUILD_NEWS_ENTRY_JUBAOPEN = 7,
     GUILD_NEWS_GUILD_WAR_ENTRY_RETURN = 8,
 };
+
+/// <summary> Title bar kinds (UITitle.SetTitleType): 0 card soul and diamond, 1 jade, 2 blood, 3 smriti reel. </summary>
+public enum TitleType
+{
+    SmritiCard = 3,
+}
+public enum ETitleType
+{
+    TT_Common_NormalCard = 0,
+    TT_Common_FuCard = 1,
+}
+public enum cs_confirm_window_type
+{
+    CONFIRM_WINDOW_CARD_BROWSE = 0,
+    CONFIRM_WINDOW_DECOMPOSE_CARD = 2,
+}
+public enum ETitleButtonType
+{
+    TBT_NORMAL,
+    TBT_RETURN,
+}

@@ -53,7 +53,7 @@ public class HttpDownloader : IDisposable
 		for (int i = 0; i < TRY_TIMES; i++) {
 			if(useTimestamp){
 				// 强制重新下载
-				url += _GetWwwDownloadTimestamp();
+				url = (i > 0 ? url.Remove(url.LastIndexOf("?V=")) : url) + _GetWwwDownloadTimestamp();
 			}
 			_www = new WWW (url);
 			yield return Game.Instance().StartCoroutine(_DoDownload());//开始下载

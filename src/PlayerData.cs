@@ -74,71 +74,71 @@ public class PlayerData
             m_kDataInfo[i] = new DataInfo();
         }
 
-        SetDataBaseInfo(DataTypeIndex.DTI_User, (int)ProtocolType.CS_GET_USER_BASIC_INFO, typeof(SCDataUser), OnUserDataUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_Card, (int)ProtocolType.CS_GET_CARDS, typeof(SCDataCards), OnCardDataUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_Task, (int)ProtocolType.CS_GET_MY_TASKS, typeof(SCDataMyTasks), Singleton<SYSTaskSystem>.Instance().OnTaskDataUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_Troops, (int)ProtocolType.CS_GET_TROOPS, typeof(SCDataTroops), OnSCTroops);
-        SetDataBaseInfo(DataTypeIndex.DTI_Tech, (int)ProtocolType.CS_GET_SOLDIERS_TECH, typeof(SCDataSoldiresTech), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Base_Assets, (int)ProtocolType.CS_GET_MY_ASSETS, typeof(SCDataMyAssets), SYSInfoSystem.Instance().OnMyAssetDataUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_Res, (int)ProtocolType.CS_GET_RESOURCE, typeof(SCResourceProduceAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_PVP, (int)ProtocolType.CS_GET_PVP_INFO, typeof(SCPvPInfo), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Limit, (int)ProtocolType.CS_GET_LIMIT, typeof(LimitAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Reserved, (int)ProtocolType.CS_GET_RESERVED_DATA, typeof(ReservedDataAsset), SYSInfoSystem.Instance().SetEvaluateFlag);
-        SetDataBaseInfo(DataTypeIndex.DTI_Challenge, (int)ProtocolType.CS_GET_CHALLENGE_DATA, typeof(ChallengeDataAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Guide, (int)ProtocolType.CS_GUIDE, typeof(SCDataGuide), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Level, (int)ProtocolType.CS_CHAPTER, typeof(SCDataLevels), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Adventure, (int)ProtocolType.CS_ADVENTURE_ARCHIVE, typeof(SCAdventureArchive), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Enemy, (int)ProtocolType.CS_GET_ENEMY_DATA, typeof(EnemyAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_Shop, (int)ProtocolType.CS_LOTTERY, typeof(SCRechargeReward), OnShopDataUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_ChatMsg, (int)ProtocolType.CS_GLOBAL_CHAT_MSG, typeof(ChatMsg), Singleton<SYSChat>.Instance().OnChatMsgUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_User, (int)ProtocolType.SC_USER, typeof(SCDataUser), OnUserDataUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_Card, (int)ProtocolType.SC_MYCARDS, typeof(SCDataCards), OnCardDataUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_Task, (int)ProtocolType.SC_DATA_MYTASKS, typeof(SCDataMyTasks), Singleton<SYSTaskSystem>.Instance().OnTaskDataUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_Troops, (int)ProtocolType.SC_TROOPS, typeof(SCDataTroops), OnSCTroops);
+        SetDataBaseInfo(DataTypeIndex.DTI_Tech, (int)ProtocolType.SC_SOLDIRES, typeof(SCDataSoldiresTech), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Base_Assets, (int)ProtocolType.SC_DATA_MYASSETS, typeof(SCDataMyAssets), SYSInfoSystem.Instance().OnMyAssetDataUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_Res, (int)ProtocolType.SC_RES_PRODUCE_SYNC_STAT, typeof(SCResourceProduceAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_PVP, (int)ProtocolType.SC_PVP_INFO, typeof(SCPvPInfo), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Limit, (int)ProtocolType.SC_LIMIT_ASSET, typeof(LimitAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Reserved, (int)ProtocolType.SC_RESERVED_ASSET, typeof(ReservedDataAsset), SYSInfoSystem.Instance().SetEvaluateFlag);
+        SetDataBaseInfo(DataTypeIndex.DTI_Challenge, (int)ProtocolType.SC_CHALLENGE_ASSET, typeof(ChallengeDataAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Guide, (int)ProtocolType.SC_DATA_GUIDE, typeof(SCDataGuide), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Level, (int)ProtocolType.SC_DATALEVELS, typeof(SCDataLevels), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Adventure, (int)ProtocolType.SC_ADVENTURE_ARCHIVE, typeof(SCAdventureArchive), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Enemy, (int)ProtocolType.SC_ENEMY_ASSET, typeof(EnemyAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_Shop, (int)ProtocolType.SC_RECHARGE_REWARD, typeof(SCRechargeReward), OnShopDataUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_ChatMsg, (int)ProtocolType.CHAT_MSG, typeof(ChatMsg), Singleton<SYSChat>.Instance().OnChatMsgUpdate);
         SetDataBaseInfo(DataTypeIndex.DTI_ShopGameGoods, (int)ProtocolType.GameEvent_BuyGameGoods, typeof(GameEvent), Singleton<SYSShopSystem>.Instance().OnBuyGameGoodsUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_TuituReward, (int)ProtocolType.CS_GET_TUITU_REWARD, typeof(SCTuituRewardAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_ActivityAsset, (int)ProtocolType.SC_GetActivityAssetInfo, typeof(ActivityAsset), Singleton<SYSActivitySystem>.Instance().OnActivityAessetUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_AccumulationActivityAsset, (int)ProtocolType.SC_GetAccumulationActivityAssetInfo, typeof(AccumulationActivityAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_ActivityInfoData, (int)ProtocolType.SC_GetActivityListInfo, typeof(ActivityInfo), Singleton<SYSActivitySystem>.Instance().OnActivityInfoUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_MailAsset, (int)ProtocolType.SC_MailInfo, typeof(MailBaseAesst), Singleton<SYSMailSystem>.Instance().OnMailAessetUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_MailDetailInfo, (int)ProtocolType.SC_OpenMailInfo, typeof(MailBaseData), Singleton<SYSMailSystem>.Instance().OnMailDetailInfoUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_FriendAsset, (int)ProtocolType.SC_FriendInfo, typeof(FriendAesst), Singleton<SYSFriendSystem>.Instance().OnFriendAessetUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_FriendReqList, (int)ProtocolType.SC_FriendReqList, typeof(FriendReqList), Singleton<SYSFriendSystem>.Instance().OnFriendReqListUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_StrangerSkill, (int)ProtocolType.SC_FriendStrangerSkillList, typeof(FriendReqList), Singleton<SYSFriendSystem>.Instance().OnStrangerSkillListUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_ArenaAesst, (int)ProtocolType.SC_GetArenaAsset, typeof(ArenaAesst), Singleton<SYSArenaSystem>.Instance().OnArenaAesstUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_ArenaBattleInfo, (int)ProtocolType.SC_BattleTargetType, typeof(ArenaBattleInfo), Singleton<SYSArenaSystem>.Instance().OnArenaBattleInfoUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_ArenaTotalRank, (int)ProtocolType.SC_ArenaTotalRank, typeof(ArenaTotalRank), Singleton<SYSArenaSystem>.Instance().OnArenaTotalRankUpdate);
-        SetDataBaseInfo(DataTypeIndex.DTI_ArenaLastTotalRank, (int)ProtocolType.SC_ArenaLastTotalRank, typeof(ArenaTotalRank), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_ArenaBattleRecord, (int)ProtocolType.SC_ArenaBattleRecord, typeof(ArenaBattleRecordInfo), Singleton<SYSArenaSystem>.Instance().OnArenaBattleRecord);
-        SetDataBaseInfo(DataTypeIndex.DTI_InviteInfo, (int)ProtocolType.SC_GetInviteAesst, typeof(InviteAesst), null);
-		SetDataBaseInfo (DataTypeIndex.DTI_PositionAsset, (int)ProtocolType.SC_PositionAssetList, typeof(SCPositionAsset),null);
-        SetDataBaseInfo (DataTypeIndex.DTI_RechargeBackAsset, (int)ProtocolType.SC_RechargeBackAssetInfo, typeof(SCRechargeBackAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_RemotePlayerDetailedInfo, (int)ProtocolType.In_SceneLookOtherPlayerNotify, typeof(SCRemotePlayerDetailedInfo), Singleton<SYSRemotePlayerSystem>.Instance().OnReceiveRemotePlayerDetailedInfo);
-        SetDataBaseInfo(DataTypeIndex.DTI_LunaCardAsset, (int)ProtocolType.SC_LunaCardAssetInfo, typeof(SCLunaCardAsset), null);
-        SetDataBaseInfo(DataTypeIndex.DTI_BattleResultAsset, (int)ProtocolType.SC_RepeatBattleResultList, typeof(RepeatBattleResultList), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_TuituReward, (int)ProtocolType.SC_TUITU_REWARD_ASSET, typeof(SCTuituRewardAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_ActivityAsset, (int)ProtocolType.SC_PLAYER_ACTIVITY_ASSET, typeof(ActivityAsset), Singleton<SYSActivitySystem>.Instance().OnActivityAessetUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_AccumulationActivityAsset, (int)ProtocolType.SC_PLAYER_ACCUMULATION_ACTIVITY_ASSET, typeof(AccumulationActivityAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_ActivityInfoData, (int)ProtocolType.SC_ACTIVITY_INFO, typeof(ActivityInfo), Singleton<SYSActivitySystem>.Instance().OnActivityInfoUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_MailAsset, (int)ProtocolType.SC_MAIL_BASE_INFO, typeof(MailBaseAesst), Singleton<SYSMailSystem>.Instance().OnMailAessetUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_MailDetailInfo, (int)ProtocolType.SC_MAIL_DETAIL_INFO, typeof(MailBaseData), Singleton<SYSMailSystem>.Instance().OnMailDetailInfoUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_FriendAsset, (int)ProtocolType.SC_FRIEND_ASSET, typeof(FriendAesst), Singleton<SYSFriendSystem>.Instance().OnFriendAessetUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_FriendReqList, (int)ProtocolType.SC_FRIEND_REQ_LIST, typeof(FriendReqList), Singleton<SYSFriendSystem>.Instance().OnFriendReqListUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_StrangerSkill, (int)ProtocolType.SC_STRANGER_SKILL, typeof(FriendReqList), Singleton<SYSFriendSystem>.Instance().OnStrangerSkillListUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_ArenaAesst, (int)ProtocolType.SC_ARENA_ASSET, typeof(ArenaAesst), Singleton<SYSArenaSystem>.Instance().OnArenaAesstUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_ArenaBattleInfo, (int)ProtocolType.SC_ARENA_BATTLE_INFO, typeof(ArenaBattleInfo), Singleton<SYSArenaSystem>.Instance().OnArenaBattleInfoUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_ArenaTotalRank, (int)ProtocolType.SC_ARENA_TOTAL_RANK, typeof(ArenaTotalRank), Singleton<SYSArenaSystem>.Instance().OnArenaTotalRankUpdate);
+        SetDataBaseInfo(DataTypeIndex.DTI_ArenaLastTotalRank, (int)ProtocolType.SC_ARENA_LAST_TOTAL_RANK, typeof(ArenaTotalRank), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_ArenaBattleRecord, (int)ProtocolType.SC_ARENA_BATTLE_RECORD, typeof(ArenaBattleRecordInfo), Singleton<SYSArenaSystem>.Instance().OnArenaBattleRecord);
+        SetDataBaseInfo(DataTypeIndex.DTI_InviteInfo, (int)ProtocolType.SC_INVITE_ASSET_INFO, typeof(InviteAesst), null);
+		SetDataBaseInfo (DataTypeIndex.DTI_PositionAsset, (int)ProtocolType.SC_POSITION_ASSET_INFO, typeof(SCPositionAsset),null);
+        SetDataBaseInfo (DataTypeIndex.DTI_RechargeBackAsset, (int)ProtocolType.SC_RECHARGE_BACK_ASSET, typeof(SCRechargeBackAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_RemotePlayerDetailedInfo, (int)ProtocolType.SC_REMOTEPLAYER_DETAILEDINFO, typeof(SCRemotePlayerDetailedInfo), Singleton<SYSRemotePlayerSystem>.Instance().OnReceiveRemotePlayerDetailedInfo);
+        SetDataBaseInfo(DataTypeIndex.DTI_LunaCardAsset, (int)ProtocolType.SC_LUNACARD_ASSET, typeof(SCLunaCardAsset), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_BattleResultAsset, (int)ProtocolType.SC_RLT_REPEAT_BATTLE, typeof(RepeatBattleResultList), null);
         // REPEAT_COUNT is a game event rather than a data message. It is handled through
         // ProcessEvent, which RecieveGameEvent calls after storing the event.
         MessageDispatcher.Instance().RegeditEventFunc((int)EventGame.REPEAT_COUNT, OnRepeatBattleCount);
-        SetDataBaseInfo(DataTypeIndex.DTI_CompetitorRankInfo, (int)ProtocolType.SC_GetDuelistInfo, typeof(ArenaTotalRank), Singleton<SYSCompetitor>.Instance().OnRankInfo);
-        SetDataBaseInfo(DataTypeIndex.DTI_CompetitorBattleInfo, (int)ProtocolType.SC_LookDuelistRet, typeof(CompetitorInfo), Singleton<SYSCompetitor>.Instance().OnBattleInfo);
+        SetDataBaseInfo(DataTypeIndex.DTI_CompetitorRankInfo, (int)ProtocolType.SC_COMPETITOR_TOTAL_RANK, typeof(ArenaTotalRank), Singleton<SYSCompetitor>.Instance().OnRankInfo);
+        SetDataBaseInfo(DataTypeIndex.DTI_CompetitorBattleInfo, (int)ProtocolType.SC_COMPETITOR_BATTLE_INFO, typeof(CompetitorInfo), Singleton<SYSCompetitor>.Instance().OnBattleInfo);
         SetDataBaseInfo(DataTypeIndex.DTI_CompetitorTarget, (int)ProtocolType.SC_GetFriendArenaTargets, typeof(ArenaBattleInfo), null);
         // DTI_PlanBudui reuses SCDataTroops. GetDataObject<SCDataTroops>() with no index therefore
         // finds DTI_Troops first, because that slot has the lower index.
-        SetDataBaseInfo(DataTypeIndex.DTI_PlanBudui, (int)ProtocolType.CS_SAVE_YBUDUI_TROOG, typeof(SCDataTroops), Singleton<SYSBuduiSystem>.Instance().OnSCPlanTroop);
+        SetDataBaseInfo(DataTypeIndex.DTI_PlanBudui, (int)ProtocolType.SC_PLAN_TROOPS, typeof(SCDataTroops), Singleton<SYSBuduiSystem>.Instance().OnSCPlanTroop);
         SetDataBaseInfo(DataTypeIndex.DTI_GuildWarInfo, (int)ProtocolType.SC_GUILD_WAR_INFO, typeof(SCGuildWarInfo), Singleton<SYSGuildBattleSystem>.Instance().OnGuildWarInfo);
         SetDataBaseInfo(DataTypeIndex.DTI_GuildWarBuildingView, (int)ProtocolType.SC_VIEW_BUILDING, typeof(SCViewBuilding), Singleton<SYSGuildBattleSystem>.Instance().OnViewBuildingInfo);
         SetDataBaseInfo(DataTypeIndex.DTI_GuildWarBuildingState, (int)ProtocolType.SC_NOTIFY_BUILDING_STATE, typeof(SCNotifyBuildingState), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyBuildingState);
-        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarPlayerState, (int)ProtocolType.SC_NOTIFY_PLAYER_STATE, typeof(SCNotifyGuildWarPlayerState), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyPlayerState);
-        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarStage, (int)ProtocolType.SC_NOTIFY_WAR_STAGE, typeof(SCNotifyGuildWarStage), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyWarStage);
-        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarCmd, (int)ProtocolType.SC_GUILD_MASTER_CMD, typeof(SCGuildWarMasterCmd), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyCmd);
-        SetDataBaseInfo(DataTypeIndex.DTI_GlobalPlayerInfo, (int)ProtocolType.CS_GET_GLOBAL_USER_BASIC_INFO, typeof(SCGetPlayerBasicInfo), Singleton<SysGlobalPlayerInfoSystem>.Instance().OnReceivedGlobalPlayerInfo);
+        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarPlayerState, (int)ProtocolType.SC_NOTIFY_GUILD_WAR_PLAYER_STATE, typeof(SCNotifyGuildWarPlayerState), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyPlayerState);
+        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarStage, (int)ProtocolType.SC_NOTIFY_GUILD_WAR_STAGE, typeof(SCNotifyGuildWarStage), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyWarStage);
+        SetDataBaseInfo(DataTypeIndex.DTI_GuildWarCmd, (int)ProtocolType.SC_GUILD_WAR_MASTER_CMD, typeof(SCGuildWarMasterCmd), Singleton<SYSGuildBattleSystem>.Instance().OnNotifyCmd);
+        SetDataBaseInfo(DataTypeIndex.DTI_GlobalPlayerInfo, (int)ProtocolType.CS_GET_PLAYER_BASIC_INFO, typeof(SCGetPlayerBasicInfo), Singleton<SysGlobalPlayerInfoSystem>.Instance().OnReceivedGlobalPlayerInfo);
         // OnSCTroops also writes into this slot. The settings can therefore come either from the
         // troop data or from this reply.
-        SetDataBaseInfo(DataTypeIndex.DTI_BattleSetting, (int)ProtocolType.SC_ReqBattleSetting, typeof(SCAckBattleSetting), OnSCBattleSetting);
+        SetDataBaseInfo(DataTypeIndex.DTI_BattleSetting, (int)ProtocolType.SC_ACKBATTLE_SETTING, typeof(SCAckBattleSetting), OnSCBattleSetting);
         
         // These two handlers bypass the generic slot store. The login reply and game events are
         // processed directly rather than being cached by type.
         MessageDispatcher.GameMsgFunc func1 = OnRecieve_NEW_SCLogin;
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.N_SC_LOGIN, func1);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.N_LC_RTL_LOGIN, func1);
 
         MessageDispatcher.GameMsgFunc func2 = OnRecieve_GameEvent;
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.GameEvent, func2);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GAME_EVENT, func2);
     }
 
     /// <summary>

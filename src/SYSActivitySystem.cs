@@ -538,7 +538,7 @@ public class SYSActivityYellowBattle : SYSAcivityBase
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_YELLOWBATTLE_NOTICE, pFunc);
 
         pFunc = new MessageDispatcher.GameMsgFunc(RecieveGuildInfo);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILDHUANGJIN_RANKER, pFunc);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_HUANGJIN_RANKING, pFunc);
 
         for (int i = 0; i< Special_Enemy_Count; i++)
         {

@@ -475,12 +475,12 @@ public class SYSGiftPackageSystem : Singleton<SYSGiftPackageSystem>
         }
 
         MessageDispatcher.Instance().RegeditMsgFunc(
-            (int)ProtocolType.SC_GIFT_PACKAGE_ASSETS,
+            (int)ProtocolType.SC_GIFT_PACKAGE,
             onAssets
         );
 
         MessageDispatcher.Instance().RegeditMsgFunc(
-            (int)ProtocolType.SC_GIFT_PACKAGE_SUCCESS,
+            (int)ProtocolType.CS_GIFT_PACKAGE_RSP,
             onBuySuccess
         );
     } //Init
@@ -492,12 +492,12 @@ public class SYSGiftPackageSystem : Singleton<SYSGiftPackageSystem>
     public void Exit()
     {
         MessageDispatcher.Instance().UnRegeditMsgFunc(
-            (int)ProtocolType.SC_GIFT_PACKAGE_ASSETS,
+            (int)ProtocolType.SC_GIFT_PACKAGE,
             onAssets
         );
 
         MessageDispatcher.Instance().UnRegeditMsgFunc(
-            (int)ProtocolType.SC_GIFT_PACKAGE_SUCCESS,
+            (int)ProtocolType.CS_GIFT_PACKAGE_RSP,
             onBuySuccess
         );
     } //Exit

@@ -113,7 +113,7 @@ public class SYSInfoSystem
 	SCDataSpecialLotterys m_kLotterys = null;
 
 	public static int ms_iEvaluate = 2;
-	private SYSInfoSystem()
+	public SYSInfoSystem()
 	{
 
 	}
@@ -122,7 +122,7 @@ public class SYSInfoSystem
 	{
 		if(ms_kInfoSystem == null)
 		{
-			ms_kInfoSystem = new SYSInfoSystem();
+			ms_kInfoSystem = Singleton<SYSInfoSystem>.Instance();
 		}
 		return ms_kInfoSystem;
 	}

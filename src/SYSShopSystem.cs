@@ -12,7 +12,7 @@ public class SYSShopSystem : Singleton<SYSShopSystem>
 {
 	public void Init()
 	{
-		MessageDispatcher.Instance().RegeditMsgFunc(ProtocolType.CS_IOS_BUYGOODS, OnRLTBuyMoney);
+		MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.MG_CG_RLT_BUY, OnRLTBuyMoney);
 		//购买游戏内物品返回消息
 		MessageDispatcher.Instance().RegeditEventFunc(GameEventType.BUY_ONE_GOOD, OnBuyOneGood);
 		//临时礼包兑换返回消息
@@ -20,18 +20,18 @@ public class SYSShopSystem : Singleton<SYSShopSystem>
 		//购买游戏内金钱返回
 		MessageDispatcher.Instance().RegeditEventFunc(GameEventType.BUY_GAMEMONEY, OnBuyGameMoney);
 		//武器抽奖随机武器序列
-		MessageDispatcher.Instance().RegeditMsgFunc(ProtocolType.MG_CG_WEAPONRANDSTORE, OnWeaponLottery);
+		MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.MG_CG_WEAPONRANDSTORE, OnWeaponLottery);
 		//规则要求统计支付信息
 		MessageDispatcher.Instance().RegeditEventFunc(GameEventType.FL_GAME_PAYSTATISTICS, OnPaySuccess);
 	}
 
 	public void Exit()
 	{
-		MessageDispatcher.Instance().UnRegeditMsgFunc(ProtocolType.CS_IOS_BUYGOODS, OnRLTBuyMoney);
+		MessageDispatcher.Instance().UnRegeditMsgFunc((int)ProtocolType.MG_CG_RLT_BUY, OnRLTBuyMoney);
 		MessageDispatcher.Instance().UnRegeditEventFunc(GameEventType.BUY_ONE_GOOD, OnBuyOneGood);
 		MessageDispatcher.Instance().UnRegeditEventFunc(GameEventType.REDEEM_GOODS, OnRedeemGoods);
 		MessageDispatcher.Instance().UnRegeditEventFunc(GameEventType.BUY_GAMEMONEY, OnBuyGameMoney);
-		MessageDispatcher.Instance().UnRegeditMsgFunc(ProtocolType.MG_CG_WEAPONRANDSTORE, OnWeaponLottery);
+		MessageDispatcher.Instance().UnRegeditMsgFunc((int)ProtocolType.MG_CG_WEAPONRANDSTORE, OnWeaponLottery);
 	}
 
 	public void ShowPayment()

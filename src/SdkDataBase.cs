@@ -172,6 +172,46 @@ public class SdkDataBase
         _OnResetUrlInfo();
     }
 
+    /// <summary>
+    /// The web host, from the setting GAME_HOST_URL (default the local game-server stand-in's).
+    /// </summary>
+    public static string HostUrl
+    {
+        get
+        {
+            string strHost = System.Environment.GetEnvironmentVariable("GAME_HOST_URL");
+            return string.IsNullOrEmpty(strHost) ? "http://127.0.0.1:7302/" : strHost;
+        }
+    }
+
+    /// <summary>
+    /// Moves the channel's addresses onto HostUrl, each keeping its path; "http://a.example/info.php"
+    /// becomes HostUrl + "info.php".
+    /// </summary>
+    public void UseHostSetting()
+    {
+        ServerListUrl = _OnHost(ServerListUrl);
+        CharInfo = _OnHost(CharInfo);
+        ClientLogUrl = _OnHost(ClientLogUrl);
+        CrashReportLogUrl = _OnHost(CrashReportLogUrl);
+        BattleRecordUrl = _OnHost(BattleRecordUrl);
+        CupTeamUrl = _OnHost(CupTeamUrl);
+        ChannelInfoUrl = _OnHost(ChannelInfoUrl);
+        ScoreWebUrl = _OnHost(ScoreWebUrl);
+        FriendUrl_KK = _OnHost(FriendUrl_KK);
+        InstallationDownloadUrl = _OnHost(InstallationDownloadUrl);
+    }
+
+    static string _OnHost(string strUrl)
+    {
+        if (string.IsNullOrEmpty(strUrl))
+        {
+            return strUrl;
+        }
+        int nPath = strUrl.IndexOf('/', strUrl.IndexOf("//") + 2);
+        return HostUrl + (nPath < 0 ? string.Empty : strUrl.Substring(nPath + 1));
+    }
+
     protected virtual void _OnResetUrlInfo()
     {
         if (Singleton<SdkInterface>.Instance().HasObb())

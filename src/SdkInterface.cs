@@ -11,6 +11,11 @@ public class SdkInterface : AndroidSdkInterfaceBase<SdkInterface>
 	{
 
 		Data = new SoltanexClashSdkData (SdkSource.VALSANEX_GooglePlay, SdkSource.VALSANEX_GooglePlay);
+		Data.UseHostSetting ();
+		// The native SDK answers as UnitySendMessage does, to this object by name (as PushInterface's).
+		GameObject objCallback = new GameObject ("SdkCallbackObject");
+		GameObject.DontDestroyOnLoad (objCallback);
+		objCallback.AddComponent<SdkCallback> ();
 	}
 
 	public override bool HasObb ()

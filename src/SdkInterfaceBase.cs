@@ -135,7 +135,7 @@ public class SdkInterfaceBase<T> : Singleton<T>
     {
         // Skipped while still in the init scene, because there is no connection or scene to tear
         // down yet.
-        if (Game.Instance().GetCurScene() != ELevel.LVL_Init)
+        if (Game.Instance().GetCurScene() != ELevel.LVL_Start)
         {
             AudioPlayer.Instance().Stop(AUDIO_TYPE.AT_SCENE_BGM);
             Game.Instance().Disconnect();

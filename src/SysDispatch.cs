@@ -71,13 +71,13 @@ public class SysDispatch : Singleton<SysDispatch>
 	public void Init()
 	{
         //网络消息
-        MessageDispatcher.Instance().RegeditMsgFunc((int)sanguoprotocol.ProtocolType.SC_ACCREDIT_CARDS_INFO, OnRecAccreditCard);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)sanguoprotocol.ProtocolType.SC_ACCREDIT_EVENT_LIST, OnRecDispatchEventRecord);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_ACCREDIT_CARDS_INFO, OnRecAccreditCard);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_ACCREDIT_EVENT_LIST, OnRecDispatchEventRecord);
 
         //消息处理器
-        MessageDispatcher.Instance().RegeditEventFunc((int)sanguoprotocol.GameEventType.GameEvent_AccrediteEvent, OnRecDispatchResult);
-        MessageDispatcher.Instance().RegeditEventFunc((int)sanguoprotocol.GameEventType.GameEvent_ActionPoint, OnRecDispatchActionPoint);
-        MessageDispatcher.Instance().RegeditEventFunc((int)sanguoprotocol.GameEventType.GameEvent_Renown, OnRecRenown);
+        MessageDispatcher.Instance().RegeditEventFunc((int)GameEventType.GameEvent_AccrediteEvent, OnRecDispatchResult);
+        MessageDispatcher.Instance().RegeditEventFunc((int)GameEventType.GameEvent_ActionPoint, OnRecDispatchActionPoint);
+        MessageDispatcher.Instance().RegeditEventFunc((int)GameEventType.GameEvent_Renown, OnRecRenown);
 
 
         foreach (KeyValuePair<int, CSVDispatchDialog.Item> kVD in CSVDispatchDialog.Instance().m_kItems)
@@ -215,7 +215,7 @@ public class SysDispatch : Singleton<SysDispatch>
     public void OnReqAccreditCard()
     {
         GameEvent kEvent = new GameEvent();
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_ACCREDIT_CARDS_INFO);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_ACCREDIT_CARDS_INFO);
         // Blocks input while waiting for the reply: 0.1 s before the wait screen shows, giving up
         // after 5 s.
         Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg(941, 0.1f, 5.0f);
@@ -319,7 +319,7 @@ public class SysDispatch : Singleton<SysDispatch>
             }
         }
 
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_ACCREDIT_CARD);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_ACCREDIT_CARD);
         Debug.LogWarning("kEvent.AccreditRequests.Count = " + kEvent.AccreditRequests.Count);
         Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg(941, 0.1f, 3.0f);
 
@@ -341,7 +341,7 @@ public class SysDispatch : Singleton<SysDispatch>
             kEvent.AccreditRequests.Add(kNode);
         }
         
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_ACCREDIT_CARD);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_ACCREDIT_CARD);
         Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg(941, 0.1f, 3.0f);
     }
    
@@ -540,7 +540,7 @@ public class SysDispatch : Singleton<SysDispatch>
     {
         CSReqGetCompleteEventRewards kEvent = new CSReqGetCompleteEventRewards();
         kEvent.event_count = (uint)nEventCount;
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_COMPLETE_EVENT_REWARD);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_COMPLETE_EVENT_REWARD);
         Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg(941, 0.1f, 5.0f);
     }
 
@@ -550,7 +550,7 @@ public class SysDispatch : Singleton<SysDispatch>
     public void OnReqDispatchEventRecord()
     {
         GameEvent kEvent = new GameEvent();   
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_ACCREDIT_EVENT_LIST);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_ACCREDIT_EVENT_LIST);
         Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg(948, 0.1f, 5.0f);
     }
     public void OnRecDispatchEventRecord(int iMsgType, MemoryStream kStream)
@@ -569,7 +569,7 @@ public class SysDispatch : Singleton<SysDispatch>
     public void OnReqDispatchActionPoint()
     {
         GameEvent kEvent = new GameEvent();
-        Game.Instance().GetNetMsgSender().Send(kEvent, (uint)ProtocolType.CS_REQ_ACTION_POINT);
+        Game.Instance().GetNetMsgSender().Send(kEvent, (int)ProtocolType.CS_REQ_ACTION_POINT);
     }
     /// <summary>
     /// 收到行动力

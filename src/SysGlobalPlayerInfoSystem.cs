@@ -33,7 +33,7 @@ public class SysGlobalPlayerInfoSystem : Singleton<SysGlobalPlayerInfoSystem> {
     public void ReqGetPlayerInfoByID(uint targetPlayerID) {
         CSGetPlayerBasicInfo kGameevent = new CSGetPlayerBasicInfo();
         kGameevent.plid = targetPlayerID;
-        Game.Instance().GetNetMsgSender().Send(kGameevent, (uint)ProtocolType.CS_GET_PLAYER_BASIC_INFO);
+        Game.Instance().GetNetMsgSender().Send(kGameevent, (int)ProtocolType.CS_GET_PLAYER_BASIC_INFO);
     }
 	
     //获取到某玩家的全局信息

@@ -40,7 +40,7 @@ public class UIAdventureBig : MonoBehaviour
     
     //***************对外接口***************
     //UIAdventure调这个
-    public void Run(SCAdventureResult kSCAdventureResult)
+    public void Run(sanguoprotocol.SCAdventureResult kSCAdventureResult)
     {
         //初始化
         m_kSCAdventureResult = kSCAdventureResult;
@@ -49,7 +49,7 @@ public class UIAdventureBig : MonoBehaviour
 
         //用战报中的AdventureID初始化UI
         CSVAdventure.Item kItem = CSVAdventure.Instance().GetItem(m_kSCAdventureResult.nAdventureID);
-        CSVAdventureBig.Item kBigItem = Singleton<CSVAdventureBig>.Instance().GetItem(kItem.nSizeID);
+        CSVAdventureBig.Item kBigItem = CSVAdventureBig.Instance().GetItem(kItem.nSizeID);
         m_kTopText.text = kItem.strTitle;
         m_kBottomText.text = kBigItem.strPrologue;
 
@@ -123,8 +123,8 @@ public class UIAdventureBig : MonoBehaviour
             bCanPreEvent = bFinalAlwaysTrue = false;
         }
         //-----------随机出灯笼条目-----------
-        Int32 iBeginID = Singleton<CSVAdventureBigConfig>.Instance().GetItem(0).nBeginID;
-        Int32 iEndID = Singleton<CSVAdventureBigConfig>.Instance().GetItem(0).nEndID;
+        Int32 iBeginID = CSVAdventureBigConfig.Instance().GetItem(0).nBeginID;
+        Int32 iEndID = CSVAdventureBigConfig.Instance().GetItem(0).nEndID;
         m_kLantern.SetActive(true);
         string WinName = SYSAdventureSystem.GetRewardName(m_kSCAdventureResult.nAdventureID, m_nCurIndex + 1);
         m_kLantern.Run(bCanPreEvent, bFinalAlwaysTrue, 5, iBeginID, iEndID, 0.1f, WinName);  //Run(bool bCanPreEventShow, bool bFinalAlwaysTrue, int iTimes, int iBeginID, int iEndID, float fInterval)
@@ -160,8 +160,8 @@ public class UIAdventureBig : MonoBehaviour
         {
             m_kLantern.SetActive(false);
 
-            CSVAdventure.Item kItem = Singleton<CSVAdventure>.Instance().GetItem(m_kSCAdventureResult.nAdventureID);
-            CSVAdventureBig.Item kBigItem = Singleton<CSVAdventureBig>.Instance().GetItem(kItem.nSizeID);
+            CSVAdventure.Item kItem = CSVAdventure.Instance().GetItem(m_kSCAdventureResult.nAdventureID);
+            CSVAdventureBig.Item kBigItem = CSVAdventureBig.Instance().GetItem(kItem.nSizeID);
             m_kBottomText.text = kBigItem.strEnd;
             m_eCurState = BigAdventureState.BAS_END;
         }

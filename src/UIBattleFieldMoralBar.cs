@@ -49,12 +49,12 @@ public class UIBattleFieldMoralBar : MonoBehaviour {
 		MessageHelper.AddListener(MessageName.MN_GuideSkillFinish, OnGuideSkillFinish);
 		// Records the lowest morale any own skill needs; the tutorial fires once morale reaches
 		// it.
-		List<WarriorDesc> myTroopInfo = Singleton<SYSBattleSystem>.Instance().GetBattleWarrior(ESide.SIDE_Red);
+		List<sanguoprotocol.WarriorDesc> myTroopInfo = Singleton<SYSBattleSystem>.Instance().GetBattleWarrior(ESide.SIDE_Red);
 		if(myTroopInfo == null)
 			return;
 		for (int i = 0; i < myTroopInfo.Count; i ++)
 		{
-			WarriorDesc desc = myTroopInfo[i];
+			sanguoprotocol.WarriorDesc desc = myTroopInfo[i];
 			CSVSkill.Item csv = CSVSkill.Instance().GetItem(desc.nSkillID);
 			if (csv == null) continue;
 			int fMoralNeeded = (int)csv.fNeedMoral;

@@ -60,6 +60,7 @@ public class UICharacterSelect : MonoBehaviour
 		UIEventListener.Get(this.m_kBtnNameInputOK).onClick += new UIEventListener.VoidDelegate(this.OnCreateCharOk);
 		UIEventListener.Get(this.m_kBtnReturn).onClick += new UIEventListener.VoidDelegate(this.OnBtnReturn);
 		UIEventListener.Get(this.m_kBtnRandomName).onClick += new UIEventListener.VoidDelegate(this.OnBtnRandomName);
+		MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_CREATE_CHAR_RESULT, this.OnRecCreateChar);
 		this.setAllCharActive(false);
 		this.setCharBtnActive(false);
 		base.StartCoroutine(this.BtnFlyIn());
@@ -338,6 +339,7 @@ public class UICharacterSelect : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		MessageDispatcher.Instance().UnRegeditMsgFunc((int)ProtocolType.SC_CREATE_CHAR_RESULT, this.OnRecCreateChar);
 		AudioPlayer.Instance().Release("cityBG/CreateChar");
 	}
 
@@ -463,6 +465,12 @@ public class UICharacterSelect : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	private void OnRecCreateChar(int iMsgType, System.IO.MemoryStream kStream)
+	{
+		sanguoprotocol.SCCreateCharResult kResult = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(sanguoprotocol.SCCreateCharResult)) as sanguoprotocol.SCCreateCharResult;
+		this.OnMSGCreateCharReturned(kResult.result);
 	}
 
 	private void OnMSGCreateCharReturned(int nResult)

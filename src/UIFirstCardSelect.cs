@@ -146,7 +146,7 @@ public class UIFirstCardSelect : MonoBehaviour
     void OnCharSelectOK(GameObject kGO)
     {
         sanguoprotocol.CSPickFirstCard kReq = new sanguoprotocol.CSPickFirstCard();
-        kReq.prototype = (int)ProtoIndex.CS_PICK_FIRSTCARD;
+        kReq.prototype = (int)ProtocolType.CS_PICK_FIRST_CARD;
         // The button index (0-4) is sent, not the card ID; the card ID is only used for the
         // preview.
         kReq.cardcsvid = (int)m_nCharSelected;

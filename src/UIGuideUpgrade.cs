@@ -102,7 +102,7 @@ public class UIGuideUpgrade : UIGuideBase
 
             case 4:
                 // 到达升级界面
-                m_kUICardUpgrade.GuideUIpgrade(m_nCurStep);
+                m_kUICardUpgrade.GuideUpgrade(m_nCurStep);
                 break;
         }
 

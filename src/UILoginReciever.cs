@@ -122,7 +122,7 @@ public class UILoginReciever : MonoBehaviour
         UIEventListener.Get(m_kBtnCommand).onClick += OnCommand;
 		
 		// Only this region resizes the background and loops the login music.
-		if(Singleton<SdkInterface>.Instance().Data.Language == RegionLanguage.ELDELIA_America)
+		if(Singleton<SdkInterface>.Instance().Data.Language == RegionLanguage.CAH_America)
 		{
 			_AdjustBackgroundImage(m_kTexBg);
 			AudioPlayer.Instance().Play(AUDIO_TYPE.AT_Login, "cityBG/CreateChar", true);
@@ -196,7 +196,7 @@ public class UILoginReciever : MonoBehaviour
                     m_bShowFxFlag = true;
                 }
                 break;
-            case RegionLanguage.ELDELIA_America:
+            case RegionLanguage.CAH_America:
                 {
                 }
                 break;
@@ -445,7 +445,7 @@ public class UILoginReciever : MonoBehaviour
             // Non-Kakao builds log in automatically once init is done and the SDK is logged in.
             if (Singleton<SdkInterface>.Instance().IsLogined() && Singleton<SYSLogin>.Instance().NeedToLogin)
             {
-                Singleton<SYSLogin>.Instance().Login(LoginType.LT_AccountEntry);
+                Singleton<SYSLogin>.Instance().Login((int)LoginType.ELT_Normal);
             }
         }
 
@@ -678,8 +678,8 @@ public class UILoginReciever : MonoBehaviour
 
     void setUIDFromDebugPabel()
     {
-        // A failed parse sets m_iUID to 0.
-        int.TryParse(m_kPanelDebug.transform.Find("input/inputValue").GetComponent<UILabel>().text, out Game.Instance().m_iUID);
+        // A failed parse sets m_iUID_DEBUG to 0.
+        int.TryParse(m_kPanelDebug.transform.Find("input/inputValue").GetComponent<UILabel>().text, out Game.Instance().m_iUID_DEBUG);
     }
 
     void OnCode(GameObject kgo)
@@ -772,7 +772,7 @@ public class UILoginReciever : MonoBehaviour
         // Saving the version here stops the Korean agreement from showing again for this version.
         Singleton<ConfigSystem>.Instance().SetString(ConfigSystem.ConfigType.Account_Version, str_version);
 
-        Singleton<SYSLogin>.Instance().Login(LoginType.LT_AccountEntry);
+        Singleton<SYSLogin>.Instance().Login((int)LoginType.ELT_Normal);
     }
 
     void OnSDKLogoutSuccess()

@@ -1895,7 +1895,7 @@ public class UIMain : MonoBehaviour
         tInfo.index = ELimitIndex.LI_Manor;
         tInfo.go = m_kBtnManor;
         tInfo.dir = NDirection.ND_Right;
-        // vec is reused from the previous entry here, so this button takes the Hero button's y.
+        vec = tInfo.go.transform.localPosition;
         vec.x = UsingStartBtnRightX;
         tInfo.go.transform.localPosition = vec;
         tInfo.pos = tDownIndex++;
@@ -2200,6 +2200,7 @@ public class UIMain : MonoBehaviour
         {
             return;
         }
+        ui.GetComponent<UIBudui>().Init(0);
     }
 
     /// <summary>
@@ -2217,6 +2218,7 @@ public class UIMain : MonoBehaviour
         {
             return;
         }
+        ui.GetComponent<UIBudui>().Init(0);
     }
 
     /// <summary>

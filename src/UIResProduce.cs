@@ -906,7 +906,7 @@ public class UIResProduce : MonoBehaviour
         Game.Instance().GetNetMsgSender().Send(wp, ProtocolType.CS_PVP_FIND_RES_TARGET);
 
         AudioPlayer.Instance().Play(AUDIO_TYPE.AT_UI_WIDGET, "Common/ceremony", false);
-        Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg((int)ProtocolType.SC_PVP_FIND_TARGET, 0.1f, 3.0f);
+        Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg((int)ProtocolType.SC_PVP_INFO, 0.1f, 3.0f);
     }
 
     void onDoPlunder(GameObject go)

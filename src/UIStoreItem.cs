@@ -272,7 +272,7 @@ public class UIStoreItem : MonoBehaviour {
         {// 购买钻石类型
 			// Wait is started before the request is sent so a quick reply cannot arrive before the
 			// wait is set up.
-			Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg((int)ProtocolType.SC_RESP_ANDROID_PAYMENT, 0.0f, 5.0f);
+			Singleton<SYSMsgWaitSystem>.Instance().DisableScreenWaitForMsg((int)ProtocolType.MG_CG_RLT_BUY, 0.0f, 5.0f);
 			Singleton<SYSShopSystem>.Instance().SendBuyMoneyReq(m_nIndex, 1, " ");
         }
 	}

@@ -1,4 +1,3 @@
-using Games.GlobeDefine;
 using UnityEngine;
 
 /// <summary>
@@ -54,6 +53,11 @@ public class UITip : MonoBehaviour
     /// When the skill panel is showing, destruction is deferred through Invoke with zero delay
     /// instead of happening inside the current click callback.
     /// </summary>
+    public void CloseTip()
+    {
+        CloseTip(null);
+    }
+
     public void CloseTip(GameObject kGo)
     {
         if (m_kPanelSkill.gameObject.activeSelf)

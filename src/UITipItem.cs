@@ -22,7 +22,7 @@ public class UITipItem : MonoBehaviour
         resIcon.transform.localPosition = new Vector3(-100, 40, -1);
         resIcon.gameObject.SetActive(true);
         resIcon.SetRes(iResClass, iResType);
-        m_kName.text = SYSInfoSystem.Instance().GetResourceName((Games.GlobeDefine.ERewardType)iResClass, iResType);
+        m_kName.text = SYSInfoSystem.Instance().GetResourceName((ERewardType)iResClass, iResType);
         // The description is looked up by resource class alone, while the name also uses the
         // subtype.
         m_kDetail.text = SYSInfoSystem.Instance().GetRresourceDesc(iResClass);

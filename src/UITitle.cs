@@ -73,6 +73,11 @@ public class UITitle : MonoBehaviour
         }
     }
 
+    public void SetTitleType(System.Enum eType)
+    {
+        SetTitleType(System.Convert.ToInt32(eType));
+    }
+
     void Awake()
     {
         m_kGetCardBtn.SetActive(SYSInfoSystem.Instance().IsOpened(8));

@@ -223,7 +223,7 @@ public class UabManager : Singleton<UabManager>
 			asyncOp.UpdatingDescription = ConstString.InitializationDescUpdatingUabList;
 		else
 		{
-			if(type != UabInfoListType.Uab){
+			if(type != UabInfoListType.Essential){
 				Debug.LogError(string.Format("ConstString must be initialized before using. Happen in DownloadUabsInList({0})", type));   
 			}
 		}
@@ -354,7 +354,7 @@ public class UabManager : Singleton<UabManager>
 				// The wait also holds while the current scene lies in [LOADING_DEFAULT,
 				// LOADING_FORMAL), so a finished download is not processed until that range is
 				// left.
-				while (newAb.IsLoading || Game.Instance().GetCurScene() >= GAME_SCENE.LOADING_DEFAULT && Game.Instance().GetCurScene() < GAME_SCENE.LOADING_FORMAL)
+				while (newAb.IsLoading || (int)Game.Instance().GetCurScene() >= GAME_SCENE.LOADING_DEFAULT && (int)Game.Instance().GetCurScene() < GAME_SCENE.LOADING_FORMAL)
 				{
 					if (newAb.hd != null)
 					{
@@ -365,7 +365,7 @@ public class UabManager : Singleton<UabManager>
 					}
 					yield return null;
 				}
-				if (newAb.IsLoaded || newAb.IsDownloadSuccess)
+				if ((newAb.IsLoaded || newAb.IsDownloadSuccess) && (newAb.hd == null || Md5Sum.Calc(new MemoryStream(newAb.hd._www.bytes)) == newUabInfo.MD5))
 				{
 					// Large bundles (over 100 KiB) get one more frame before their main asset is
 					// read.

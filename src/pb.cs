@@ -80,6 +80,7 @@ public enum MessageName
     MN_GetNewChatMsg = 91,
     MN_SDKLoginSuccess, //SDK登录成功
     MN_SDKLogoutSuccess,//登出成功
+    MN_UI_UPDATE_START,
 }
 /// <summary>
 /// These are message ids shared with the server, so a value must match on both ends. Inserting or
@@ -669,5 +670,8 @@ public enum ProtocolType
     CS_FACEBOOK_RECEIVE_REWARD,         // 领取facebook好友邀请奖励
     SC_FACEBOOK_RECEIVE_REWARD,         // 领取facebook好友邀请奖励返回结果
 
+    GameEvent_BuyGameGoods = 9104,      // bought game goods (GameEvent)
+    MG_CG_WEAPONRANDSTORE = 9105,       // weapon random store (GameEvent)
+    SC_GetFriendArenaTargets = 9106,    // competitor targets (ArenaBattleInfo)
 
 }

@@ -28,6 +28,7 @@ public class Player
     public void Start(string strComponent)
     {
         EngineHost.Reset();
+        PlatformSdk.Install();
         GameObject kPrefab = Resources.Load(strComponent, typeof(GameObject)) as GameObject;
         if (kPrefab != null)
         {
@@ -63,6 +64,8 @@ public class Player
                     kOut.WriteLine("no object " + (kParts.Length > 1 ? kParts[1] : ""));
                     break;
                 }
+                kTarget.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                kTarget.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
                 kTarget.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 break;
             case "type":
@@ -112,6 +115,7 @@ public class Player
 
     public static int Main(string[] args)
     {
+        GameServer.Start();
         Player kPlayer = new Player();
         kPlayer.Start(args.Length > 0 ? args[0] : "GameCreate");
 

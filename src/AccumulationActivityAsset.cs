@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+/// <summary>
+/// The player's progress in the accumulated-recharge activities (PlayerData's DTI_AccumulationActivityAsset).
+/// </summary>
+[ProtoContract]
+public class AccumulationActivityAsset
+{
+}

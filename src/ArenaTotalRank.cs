@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+/// <summary>
+/// A ranking list (PlayerData's DTI_ArenaTotalRank, DTI_ArenaLastTotalRank and DTI_CompetitorRankInfo).
+/// </summary>
+[ProtoContract]
+public class ArenaTotalRank
+{
+}

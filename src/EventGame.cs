@@ -1,0 +1,7 @@
+/// <summary>
+/// Game events that PlayerData handles itself.
+/// </summary>
+public enum EventGame
+{
+    REPEAT_COUNT,
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using sanguoprotocol;
+
+/// <summary>
+/// Keeps the troop plans that the server sends back, by plan index, with a change counter.
+/// </summary>
+public class SYSBuduiSystem : Singleton<SYSBuduiSystem>
+{
+    public static int m_nQueryPlan;
+    private Dictionary<int, SCDataTroops> m_kPlanTroops = new Dictionary<int, SCDataTroops>();
+    private int m_nDirty;
+
+    public void OnSCPlanTroop()
+    {
+        m_kPlanTroops[m_nQueryPlan] = PlayerData.Instance().GetDataObject<SCDataTroops>(DataTypeIndex.DTI_PlanBudui);
+        m_nDirty++;
+    }
+
+    public SCDataTroops GetTroopData(int nPlan)
+    {
+        SCDataTroops kTroops;
+        m_kPlanTroops.TryGetValue(nPlan, out kTroops);
+        return kTroops;
+    }
+
+    public int GetDirty()
+    {
+        return m_nDirty;
+    }
+}

@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace sanguoprotocol
+{
+    /// <summary>The player's positions.</summary>
+    [ProtoContract]
+    public class SCPositionAsset
+    {
+    }
+}
