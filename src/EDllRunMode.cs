@@ -29,4 +29,8 @@ public enum EDllRunMode
     /// 验证模式。
     /// </summary>
     RM_VERIFY = 0x0010,
+
+    RM_DETERMINISTIC = 0x0020,
+
+    RM_LIMIT_ROUND = 0x0040,
 };

@@ -153,6 +153,7 @@ public enum EGameEvent{
 	GE_Version_Info = 101 ,//获得远程包版本号
 	GE_Server_Time = 102,	//服务器时间
 	GE_FACEBOOK_INVITED_IDS = 103, //好友关系列表
+	EGE_InviteClickReward = 104,	// claim an invite reward
 };
 
 public enum EPVPType{
@@ -356,6 +357,7 @@ public enum EResItemType
     RIT_Mall = 7,
     RIT_Activity = 8,
     RIT_None = 9,
+    RIT_LadderTower = 10,
 };
 
 public enum EResPageType

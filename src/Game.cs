@@ -12,6 +12,11 @@ public class Game : MonoBehaviour
     public int m_iUID = 0;
     public int m_iUID_DEBUG = 0;
 
+    private NetConnector m_kConnector;
+    private NetReciever m_kReciever;
+    private NetSender m_kSender;
+    private UIGuideManager m_kGuide;
+
     public bool IsInitialized
     {
         get;
@@ -59,16 +64,60 @@ public class Game : MonoBehaviour
     {
         ms_kInstance = this;
         DontDestroyOnLoad(gameObject);
+        Singleton<SdkInterface>.Instance().Data.ResetUrlInfo(SdkDataBase.HostUrl);
+
+        m_kConnector = new NetConnector();
+        m_kReciever = new NetReciever();
+        m_kSender = new NetSender();
+        m_kConnector.SetReciever(m_kReciever);
+        m_kReciever.SetConnector(m_kConnector);
+        m_kSender.SetConnector(m_kConnector);
     }
 
     void Start()
     {
+        Singleton<SdkInterface>.Instance().InitSdk();
+        ActivateSceneInitObject();
         StartCoroutine(Initialise());
     }
 
     void Update()
     {
         downloadDeltaTime += Time.deltaTime;
+        m_kConnector.Update();
+        m_kReciever.Update();
+        m_kSender.Update();
+        Singleton<UIManager>.Instance().Update();
+    }
+
+    public NetConnector GetNetConnector()
+    {
+        return m_kConnector;
+    }
+
+    public NetSender GetNetMsgSender()
+    {
+        return m_kSender;
+    }
+
+    public void Disconnect()
+    {
+        m_kConnector.Disconnect();
+    }
+
+    public void OnConnectionLost()
+    {
+        Debug.LogWarning("Connection lost");
+    }
+
+    /// <summary>The guide runner, a component on the game's object (it uses Invoke).</summary>
+    public UIGuideManager GetGuide()
+    {
+        if (m_kGuide == null)
+        {
+            m_kGuide = gameObject.AddComponent<UIGuideManager>();
+        }
+        return m_kGuide;
     }
 
     public ELevel GetCurScene()
@@ -92,7 +141,6 @@ public class Game : MonoBehaviour
         IsInitialized = false;
         ConstString.InitialiseLocalText();
         InitializationDesc = ConstString.InitializationDescUpdatingUabList;
-        Singleton<SdkInterface>.Instance().Data.ResetUrlInfo(SdkDataBase.HostUrl);
         UabManager kUab = Singleton<UabManager>.Instance();
         yield return StartCoroutine(kUab.DownloadUabInfoLists(new UabInfoListType[] { UabInfoListType.Essential, UabInfoListType.Critical,
             UabInfoListType.Compress, UabInfoListType.Deferred, UabInfoListType.Dynamic }));
@@ -160,6 +208,96 @@ public class Game : MonoBehaviour
             {
                 InitializationDesc += " " + string.Format(ConstString.DownloadSpeed, (m_fDownloadSpeed / 1024f).ToString("0.0"));
             }
+        }
+    }
+
+    /// <summary>The share of the loading bar that switching the scene fills; the scene's set-up fills the rest.</summary>
+    public const float LOAD_SCENE_RATIO = 0.7f;
+
+    private GameObject m_kLoadingObject = null;
+    private bool m_bSceneInitActivated = false;
+
+    /// <summary>True from LoadScene until the loading screen is cleared.</summary>
+    public bool IsLoadingScene()
+    {
+        return m_kLoadingObject != null;
+    }
+
+    /// <summary>
+    /// Shows the loading screen (UILoading of type nLoadingType) and switches to eLevel's scene; the screen
+    /// activates the scene's view (ActivateSceneInitObject) and is cleared when the scene is up.
+    /// bReleaseRes drops the unused assets, bClearUI closes the open screens.
+    /// </summary>
+    public void LoadScene(ELevel eLevel, bool bReleaseRes, bool bClearUI, int nLoadingType = 0)
+    {
+        if (bClearUI)
+        {
+            Singleton<UIManager>.Instance().ClearUI();
+        }
+        if (m_kLoadingObject == null)
+        {
+            m_kLoadingObject = ResourceMgr.LoadUIResources("UI/UI_Loading_Prefab");
+            DontDestroyOnLoad(m_kLoadingObject);
+            m_kLoadingObject.GetComponent<UILoading>().SetType(nLoadingType);
+        }
+        m_eCurScene = eLevel;
+        m_bSceneInitActivated = false;
+        Application.LoadLevel(eLevel.ToString());
+        if (bReleaseRes)
+        {
+            Resources.UnloadUnusedAssets();
+        }
+        MessageHelper.Broadcast(MessageName.MN_SceneChanged);
+        MessageHelper.Broadcast<float>(MessageName.MN_LevelLoadedPercent, LOAD_SCENE_RATIO);
+    }
+
+    /// <summary>
+    /// Once per scene: makes the scene's view (Resources/Scenes/<ELevel name>, if there is one). A battle
+    /// scene's Battlefield reports its own set-up; any other scene is then up.
+    /// </summary>
+    public void ActivateSceneInitObject()
+    {
+        if (m_bSceneInitActivated)
+        {
+            return;
+        }
+        m_bSceneInitActivated = true;
+        GameObject kView = ResourceMgr.SyncLoadResource("Scenes/" + m_eCurScene, true);
+        if (kView != null)
+        {
+            kView.name = m_eCurScene.ToString();
+        }
+        if (Singleton<SYSSceneHelp>.Instance().IsInCityScene((int)m_eCurScene))
+        {
+            Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_MAIN);
+        }
+        if (m_eCurScene < ELevel.LVL_BattleField_0 || m_eCurScene > ELevel.LVL_BattleField_3)
+        {
+            MessageHelper.Broadcast<float>(MessageName.MN_LevelLoadedPercent, 1f);
+        }
+    }
+
+    /// <summary>Ends the loading screen.</summary>
+    public void ClearLoadingObject()
+    {
+        if (m_kLoadingObject != null)
+        {
+            Destroy(m_kLoadingObject);
+            m_kLoadingObject = null;
+        }
+    }
+
+    /// <summary>
+    /// The player's data has arrived (each time it does): ends the login wait and, from the login or the
+    /// character-creation scene, goes to character creation while the player has no character, else to the city.
+    /// </summary>
+    public void OnLoginSuccessed()
+    {
+        MessageDispatcher.Instance().ProcessEvent((int)EEventType.ET_Login);
+        ELevel eNext = PlayerData.Instance().GetCharAvatarID() == SanguoDef.INVALID_CHARID ? ELevel.LVL_CharCreate : ELevel.LVL_Jinzhou;
+        if ((m_eCurScene == ELevel.LVL_Start || m_eCurScene == ELevel.LVL_CharCreate) && eNext != m_eCurScene)
+        {
+            LoadScene(eNext, true, true, 0);
         }
     }
 

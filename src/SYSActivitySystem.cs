@@ -239,15 +239,15 @@ public class SYSActivitySystem : Singleton<SYSActivitySystem>
     {
         switch ((EActivityType)AcivityType)
         {
-            case EActivityType.EAT_RichCardDraw:
+            case EActivityType.EAT_RichCard:
                 return new SYSAcivityRichCard();
-            case EActivityType.EAD_GoldCardDraw:
+            case EActivityType.EAT_GoldCard:
                 return new SYSActivityGoldCard();
-            case EActivityType.EAD_Counterattack:
+            case EActivityType.EAT_LotteryStone:
                 return new SYSActivityLotteryStone();
-            case EActivityType.EAD_YBattle:
+            case EActivityType.EAT_YellowBattle:
                 return new SYSActivityYellowBattle();
-            case EActivityType.EAT_Login:
+            case EActivityType.EAT_LoginReward:
                 return new SYSActivityLoginReward();
             case EActivityType.EAT_ExtraReward:
                 return new SYSActivityExtraReward();
@@ -255,15 +255,15 @@ public class SYSActivitySystem : Singleton<SYSActivitySystem>
                 return new SYSActivityAccumulation();
             case EActivityType.EAT_FriendInvite:
                 return new SYSAcivityBase();
-            case EActivityType.EAT_RechargeBack:
+            case EActivityType.EAT_NormalRechargeBack:
                 return new SYSActivityNormalRechargeBack();
             case EActivityType.EAT_FirstRecharge:
                 return new SYSAcivityFirstRecharge();
-            case EActivityType.EAT_Luna:
+            case EActivityType.EAT_LunaCard:
                 return new SYSActivityLunaCard();
-            case EActivityType.EAD_YBattle_Challenge:
+            case EActivityType.EAT_Challenge:
                 return new SYSActivityChallenge();
-            case EActivityType.EAD_LotterySpeical:
+            case EActivityType.EAT_SpecialLottery:
                 return new SYSActivitySpecialLottery();
             default:
                 return new SYSAcivityBase();
@@ -989,19 +989,18 @@ public class SYSActivityYellowBattle : SYSAcivityBase
 
     public bool IsNpcOpen(EActivityYellowBattleNPC eNPC)
     {
-        if (eNPC <= EActivityYellowBattleNPC.YBN_Invalid || eNPC > EActivityYellowBattleNPC.YBN_Max)
+        if (eNPC <= EActivityYellowBattleNPC.YBNPC_None || eNPC >= EActivityYellowBattleNPC.YBNPC_NormalStart)
         {
             return false;
         }
 
-        // The NPC enum starts at 1 after Invalid, so subtract 1 to get the array index. This check
-        // admits YBN_Max, unlike IsNpcPrompt.
+        // The NPC enum starts at 1 after None, so subtract 1 to get the array index.
         return m_bNpcOpen[(int)eNPC - 1];
     }
 
     public bool IsNpcPrompt(EActivityYellowBattleNPC eNPC)
     {
-        if (eNPC <= EActivityYellowBattleNPC.YBN_Invalid || eNPC >= EActivityYellowBattleNPC.YBN_Max)
+        if (eNPC <= EActivityYellowBattleNPC.YBNPC_None || eNPC >= EActivityYellowBattleNPC.YBNPC_NormalStart)
         {
             return false;
         }
@@ -1043,7 +1042,7 @@ public class SYSActivityYellowBattle : SYSAcivityBase
     }
     void InitLocalData(CSVActivity.Item item)
     {
-        if(item == null || item.nType != (int)EActivityType.EAD_YBattle)
+        if(item == null || item.nType != (int)EActivityType.EAT_YellowBattle)
         {
             Debug.LogError("wrong activity type!!!");
             return;

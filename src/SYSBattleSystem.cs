@@ -42,6 +42,7 @@ public class SYSBattleSystem : Singleton<SYSBattleSystem> {
 		BC_BATTLE_START_CONVERSATION,
 		BC_BATTLE_END_CONVERSATION,
 		BC_NONE,
+		BC_BATTLE_BEHAVOR_CONVERSATION = BC_BATTLE_START_CONVERSATION,
 	};
 	public struct BattleWeapon {
 		public bool bDecomposed;

@@ -23,6 +23,13 @@ public class SYSBuduiSystem : Singleton<SYSBuduiSystem>
         return kTroops;
     }
 
+    /// <summary>The move path of a tactic (CSVZhanfa.nPath), 0 when the tactic is unknown.</summary>
+    public static int GetPathID(int nMiliType, int nZhanfa)
+    {
+        CSVZhanfa.Item kItem = CSVZhanfa.Instance().GetItem(nZhanfa);
+        return kItem == null ? 0 : kItem.nPath;
+    }
+
     public int GetDirty()
     {
         return m_nDirty;

@@ -6,6 +6,7 @@ using sanguoprotocol;
 public class SYSGuildBattleSystem : Singleton<SYSGuildBattleSystem>
 {
     public int m_nBattleDirty;
+    public bool m_bFighting;
     public SCGuildWarInfo m_kWarInfo;
     public SCViewBuilding m_kViewBuilding;
     public SCNotifyBuildingState m_kBuildingState;

@@ -31,7 +31,7 @@ public class UIActivityInviteFriend : MonoBehaviour
     public void SetData(int iActivityID)
     {
         CSVActivity.Item kItem = CSVActivity.Instance().GetItem(iActivityID);
-        if (kItem.nType != (int)SYSActivity.ActivityType.InvitaFriend)
+        if (kItem.nType != (int)EActivityType.EAT_FriendInvite)
         {
             base.gameObject.SetActive(false);
             return;

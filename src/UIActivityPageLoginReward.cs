@@ -26,7 +26,7 @@ public class UIActivityPageLoginReward : MonoBehaviour {
         _hide();
         CSVActivity.Item kItem = CSVActivity.Instance().GetItem(iActivityID);
         // kItem is used without a null check, so the activity ID must exist in the table.
-        if (kItem.nType != (int)SYSActivity.ActivityType.LoginReward)
+        if (kItem.nType != (int)EActivityType.EAT_LoginReward)
         {
             this.gameObject.SetActive(false);
             return;

@@ -286,7 +286,7 @@ public class UIDantiao : MonoBehaviour
 		{
 			strResultTex = "UI/SkillText/ZhongChuang_Tex";
 		}
-		else if (eResult == PkResult.DEATH)
+		else if (eResult == PkResult.KILLED)
 		{
 			strResultTex = "UI/SkillText/ZhanSha_Tex";
 		}

@@ -29,7 +29,7 @@ public class UIDefeatGuideItem : MonoBehaviour
     /// </summary>
     void OnBtnClickByType(EBattleGuideType eGuideType, int nIndex)
     {
-        if (eGuideType == EBattleGuideType.BGT_CardSoulLevel)
+        if (eGuideType == EBattleGuideType.BGT_CardSoul)
         {
             var kGo = Singleton<UIManager>.Instance().ShowBuduiUI();
             var kUI = kGo.GetComponent<UIBudui>();
@@ -108,7 +108,7 @@ public class UIDefeatGuideItem : MonoBehaviour
         m_eGuideType = eGuideType;
 
         clearSprite();
-        if (eGuideType == EBattleGuideType.BGT_CardSoulLevel)
+        if (eGuideType == EBattleGuideType.BGT_CardSoul)
         {
             m_kSpriteCardSoul.SetActive(true);
         }

@@ -87,7 +87,7 @@ public class UIDefeatRes : MonoBehaviour
         {
             m_kResItem[0].SetType(EResItemType.RIT_LevelByCardSoul);
             m_kResItem[1].SetType(SYSInfoSystem.Instance().IsOpened(7) ? EResItemType.RIT_Lottery : EResItemType.RIT_None);
-            m_kResItem[2].SetType(SYSInfoSystem.Instance().IsOpened(3) ? EResItemType.RIT_Produce : EResItemType.RIT_None);
+            m_kResItem[2].SetType(SYSInfoSystem.Instance().IsOpened(3) ? EResItemType.RIT_ResProduce : EResItemType.RIT_None);
         }
         else if (m_ePageType == EResPageType.RPT_Tech)
         {

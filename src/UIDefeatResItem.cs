@@ -14,7 +14,7 @@ public class UIDefeatResItem : MonoBehaviour
     /// </summary>
     static string GetIconName(EResItemType eType)
     {
-        if (eType == EResItemType.RIT_Produce)
+        if (eType == EResItemType.RIT_ResProduce)
             return "FengDi";
         else if (eType == EResItemType.RIT_Decompose)
             return "FenJie";
@@ -39,7 +39,7 @@ public class UIDefeatResItem : MonoBehaviour
     /// </summary>
     static void ShowItemUI(EResItemType eType)
     {
-        if (eType == EResItemType.RIT_Produce)
+        if (eType == EResItemType.RIT_ResProduce)
         {
             Singleton<UIManager>.Instance().ShowResProduceUI();
         }

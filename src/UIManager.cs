@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Opens the screens from their prefabs (UI/&lt;FULLSCREENUI name&gt;_Prefab) onto a stack over the main
+/// Opens the screens from their prefabs (UI/ + the FULLSCREENUI name + _Prefab) onto a stack over the main
 /// screen: a screen hides the one below it unless asked to keep it shown, and closing it shows that one
 /// again. Pop-ups (dialogs, message boxes, help, tips) lie over everything and take the back key first.
 /// </summary>

@@ -32,8 +32,8 @@ public class UIServerList : MonoBehaviour
         List<ConnectInfo> kList = SYSServerSystem.Instance().GetNewConnectList();
         for (int i = 0; i < kList.Count; ++i)
         {
-            GameObject kRow = NGUITools.AddChild(m_kGrid.gameObject, null);
-            kRow.name = "server" + i;
+            GameObject kRow = new GameObject("server" + i);
+            kRow.transform.parent = m_kGrid.transform;
             kRow.AddComponent<BoxCollider>();
             string strChar;
             m_kCharInfo.TryGetValue(kList[i].m_iGameServerID.ToString(), out strChar);

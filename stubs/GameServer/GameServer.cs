@@ -8,7 +8,7 @@ using System.Threading;
 
 public partial class GameServer
 {
-    public delegate void Handler(Session kSession, int nUid, MemoryStream kBody);
+    public delegate void Handler(Session kSession, MemoryStream kBody);
 
     static GameServer ms_kInstance;
     static readonly object ms_kStartLock = new object();
@@ -131,7 +131,6 @@ public partial class GameServer
                 {
                     int nLength = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(kHead, 0));
                     int nType = IPAddress.NetworkToHostOrder(BitConverter.ToInt16(kHead, 4));
-                    int nUid = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(kHead, 6));
                     byte[] kBody = new byte[Math.Max(nLength - 10, 0)];
                     if (nLength < 10 || !ReadAll(kBody, kBody.Length))
                     {
@@ -142,7 +141,7 @@ public partial class GameServer
                     {
                         lock (m_kServer.m_kLock)
                         {
-                            kHandler(this, nUid, new MemoryStream(kBody));
+                            kHandler(this, new MemoryStream(kBody));
                         }
                     }
                     else

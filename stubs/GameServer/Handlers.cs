@@ -13,7 +13,7 @@ public partial class GameServer
 
     void RegisterHandlers()
     {
-        Register(ProtocolType.CS_HEART_BEAT, (s, u, b) => { });
+        Register(ProtocolType.CS_HEART_BEAT, (s, b) => { });
         Register(ProtocolType.N_CS_LOGIN, OnLogin);
         Register(ProtocolType.N_ENTER_GAME, OnEnterGame);
         Register(ProtocolType.CS_CLIENT_INFO, OnClientInfo);
@@ -22,7 +22,7 @@ public partial class GameServer
     }
 
     /// <summary>Finds the player by SDK account, else by the MAC string issued at an earlier login, else by uid; makes a new one.</summary>
-    void OnLogin(Session kSession, int nUid, MemoryStream kBody)
+    void OnLogin(Session kSession, MemoryStream kBody)
     {
         NCSLogin kReq = kSession.Read<NCSLogin>(kBody);
         PlayerState kPlayer = m_kPlayers.Values.FirstOrDefault(p => kReq.strAID != "" && p.m_strAccount == kReq.strAID)
@@ -46,7 +46,7 @@ public partial class GameServer
     }
 
     /// <summary>Sends the player data; the user data goes last, as the client takes it as the end of the login.</summary>
-    void OnEnterGame(Session kSession, int nUid, MemoryStream kBody)
+    void OnEnterGame(Session kSession, MemoryStream kBody)
     {
         NEnterGame kReq = kSession.Read<NEnterGame>(kBody);
         PlayerState p = kSession.m_kPlayer;
@@ -67,7 +67,7 @@ public partial class GameServer
         kSession.Send(ProtocolType.SC_USER, p.m_kUser);
     }
 
-    void OnClientInfo(Session kSession, int nUid, MemoryStream kBody)
+    void OnClientInfo(Session kSession, MemoryStream kBody)
     {
         if (kSession.m_kPlayer != null)
         {
@@ -76,7 +76,7 @@ public partial class GameServer
     }
 
     /// <summary>A name another player holds is refused (CCR_NameAlreadyExisted); else the name and avatar are set and the user data sent again.</summary>
-    void OnCreateChar(Session kSession, int nUid, MemoryStream kBody)
+    void OnCreateChar(Session kSession, MemoryStream kBody)
     {
         CSCreateChar kReq = kSession.Read<CSCreateChar>(kBody);
         PlayerState p = kSession.m_kPlayer;
@@ -97,7 +97,7 @@ public partial class GameServer
     }
 
     /// <summary>The index picked is a CSVFirstCard row; its card becomes the player's and leads the first troop if that is empty.</summary>
-    void OnPickFirstCard(Session kSession, int nUid, MemoryStream kBody)
+    void OnPickFirstCard(Session kSession, MemoryStream kBody)
     {
         CSPickFirstCard kReq = kSession.Read<CSPickFirstCard>(kBody);
         PlayerState p = kSession.m_kPlayer;

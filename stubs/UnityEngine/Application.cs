@@ -24,6 +24,11 @@ namespace UnityEngine
 
     public static class Application
     {
+        public static void LoadLevel(string name)
+        {
+            EngineHost.LoadLevel(name);
+        }
+
         // The one folder for the game's data: GAME_DATA_DIR, else PlayerData under the current directory.
         internal static string Root
         {

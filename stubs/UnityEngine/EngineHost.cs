@@ -112,6 +112,19 @@ namespace UnityEngine
             SceneName = "";
         }
 
+        // Loading a level: the scene's name changes and what is not DontDestroyOnLoad goes.
+        internal static void LoadLevel(string strName)
+        {
+            SceneName = strName;
+            foreach (GameObject kGo in s_kRoots.ToArray())
+            {
+                if (!s_kKeep.Contains(kGo))
+                {
+                    Object.Destroy(kGo);
+                }
+            }
+        }
+
         public static List<GameObject> AllObjects()
         {
             List<GameObject> kList = s_kRoots.Where(g => !g.m_bDestroyed).ToList();

@@ -222,23 +222,26 @@ namespace UnityEngine
                     f.SetValue(c, Load(strAsset, f.FieldType));
                     continue;
                 }
-                if (f.GetValue(c) != null)
-                {
-                    continue;
-                }
                 Type t = f.FieldType;
+                Array a = f.GetValue(c) as Array;
                 if (t.IsArray && Blankable(t.GetElementType()))
                 {
                     int n;
-                    kCounts.TryGetValue(f.Name, out n);
-                    Array a = Array.CreateInstance(t.GetElementType(), n);
-                    for (int i = 0; i < n; i++)
+                    if (a == null)
                     {
-                        a.SetValue(Blank(kRoot, c.gameObject, f.Name + i, t.GetElementType()), i);
+                        kCounts.TryGetValue(f.Name, out n);
+                        a = Array.CreateInstance(t.GetElementType(), n);
+                        f.SetValue(c, a);
                     }
-                    f.SetValue(c, a);
+                    for (int i = 0; a != null && i < a.Length; i++)
+                    {
+                        if (a.GetValue(i) == null)
+                        {
+                            a.SetValue(Blank(kRoot, c.gameObject, f.Name + i, t.GetElementType()), i);
+                        }
+                    }
                 }
-                else if (Blankable(t))
+                else if (f.GetValue(c) == null && Blankable(t))
                 {
                     f.SetValue(c, Blank(kRoot, c.gameObject, f.Name, t));
                 }

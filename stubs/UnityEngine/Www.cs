@@ -24,9 +24,14 @@ namespace UnityEngine
         {
         }
 
-        public WWW(string url, byte[] postData)
+        public WWW(string url, byte[] postData) : this(url, postData, null)
+        {
+        }
+
+        WWW(string url, byte[] postData, string strCacheFile)
         {
             this.url = url;
+            m_strCacheFile = strCacheFile;
             m_kTask = Task.Run(() => Fetch(postData));
             lock (s_kPending)
             {
@@ -34,10 +39,19 @@ namespace UnityEngine
             }
         }
 
+        // Kept per address (without its query) and version, as Unity's cache does.
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return new WWW(url);
+            string strKey = url.Split('?')[0];
+            string strFile = Path.Combine(Application.temporaryCachePath, "WWWCache", Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(strKey))) + "_" + version);
+            if (File.Exists(strFile))
+            {
+                return new WWW(new Uri(strFile).AbsoluteUri);
+            }
+            return new WWW(url, null, strFile);
         }
+
+        readonly string m_strCacheFile;
 
         public string url { get; private set; }
 
@@ -121,6 +135,11 @@ namespace UnityEngine
             catch (Exception e)
             {
                 m_strError = e.Message;
+            }
+            if (m_strError == null && m_strCacheFile != null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_strCacheFile));
+                File.WriteAllBytes(m_strCacheFile, m_kBytes);
             }
             m_bDone = true;
         }

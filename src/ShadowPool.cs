@@ -1,0 +1,11 @@
+/// <summary>The fake-shadow settings shared by the scene's units; Game holds the one instance.</summary>
+public class ShadowPool
+{
+    public enum ShadowMaterial
+    {
+        SM_ATLAS,
+        SM_TEXTURE,
+    }
+
+    public ShadowMaterial m_eMtlType = ShadowMaterial.SM_ATLAS;
+}

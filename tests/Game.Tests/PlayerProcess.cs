@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+
+/// <summary>The program started as a person starts it (stubs/Player, own process), against a game-server stand-in in the test's process.</summary>
+public sealed class PlayerProcess : IDisposable
+{
+    readonly Process m_kProc;
+    readonly List<string> m_kLines = new List<string>();
+    public readonly string m_strDataDir;
+
+    public PlayerProcess(GameServer kServer, string strDataDir = null, string strStart = null)
+    {
+        m_strDataDir = strDataDir ?? Directory.CreateTempSubdirectory("game").FullName;
+        ProcessStartInfo kInfo = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll") + (strStart != null ? " " + strStart : ""));
+        kInfo.RedirectStandardInput = true;
+        kInfo.RedirectStandardOutput = true;
+        kInfo.RedirectStandardError = true;
+        kInfo.WorkingDirectory = AppContext.BaseDirectory;
+        kInfo.Environment["GAME_DATA_DIR"] = m_strDataDir;
+        kInfo.Environment["GAME_SERVER_PORT"] = kServer.Port.ToString();
+        kInfo.Environment["GAME_HOST_URL"] = "http://127.0.0.1:" + kServer.HttpPort + "/";
+        m_kProc = Process.Start(kInfo);
+        m_kProc.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_kLines) m_kLines.Add(e.Data); };
+        m_kProc.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_kLines) m_kLines.Add(e.Data); };
+        m_kProc.BeginOutputReadLine();
+        m_kProc.BeginErrorReadLine();
+    }
+
+    public string[] Lines
+    {
+        get { lock (m_kLines) return m_kLines.ToArray(); }
+    }
+
+    /// <summary>Waits until a printed line contains the text; false after the time is up.</summary>
+    public bool WaitFor(string strText, int nSeconds = 60)
+    {
+        DateTime kEnd = DateTime.Now.AddSeconds(nSeconds);
+        while (DateTime.Now < kEnd && !m_kProc.HasExited)
+        {
+            if (Lines.Any(l => l.Contains(strText)))
+            {
+                return true;
+            }
+            Thread.Sleep(50);
+        }
+        return Lines.Any(l => l.Contains(strText));
+    }
+
+    public void Type(string strLine)
+    {
+        m_kProc.StandardInput.WriteLine(strLine);
+        m_kProc.StandardInput.Flush();
+    }
+
+    public void Dispose()
+    {
+        if (!m_kProc.HasExited)
+        {
+            Type("quit");
+            if (!m_kProc.WaitForExit(5000))
+            {
+                m_kProc.Kill(true);
+            }
+        }
+    }
+}
