@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 /// <summary>
@@ -6,4 +7,5 @@ using ProtoBuf;
 [ProtoContract]
 public class ArenaTotalRank
 {
+    [ProtoMember(1)] public List<ArenaTotalRankData> kTotalRank = new List<ArenaTotalRankData>();
 }

@@ -171,7 +171,7 @@ public class BS_DataBase : Singleton<BS_DataBase>
 	/// Statistics address used when the config has no Database TempURL entry; the report type is
 	/// appended to it.
 	/// </summary>
-	public string m_tempURL = "http://stats.example/statistics.php?stat_type=";
+	public string m_tempURL = SdkDataBase.HostUrl + "statistics.php?stat_type=";
 
 	public int m_urlReportCycle = 100;
 
@@ -185,7 +185,7 @@ public class BS_DataBase : Singleton<BS_DataBase>
 		m_btnEvents = new BtnEvent();
 		if (!Singleton<UT_IniConfigSystem>.Instance().Get("Database", "TempURL", out m_tempURL))
 		{
-			m_tempURL = "http://stats.example/statistics.php?stat_type=";
+			m_tempURL = SdkDataBase.HostUrl + "statistics.php?stat_type=";
 		}
 		string value = string.Empty;
 		if (Singleton<UT_IniConfigSystem>.Instance().Get("Database", "ReportCycle", out value))

@@ -7,7 +7,11 @@ public class BattleStateExit : FSMState
 
     public override void Enter()
     {
-        Singleton<SYSBattleSystem>.Instance().m_eCurBattleConversation = SYSBattleSystem.BATTLE_CONVERSATION.BC_NONE;
+        SYSBattleSystem kSys = Singleton<SYSBattleSystem>.Instance();
+        if (!kSys.GetModeRunning(EDllRunMode.RM_REPLAY))
+        {
+            Singleton<SYSDefeatGuideSystem>.Instance().OnBattleEnd(kSys.m_bWin, kSys.GetBattleType());
+        }
         Game.Instance().LoadScene(SYSInfoSystem.Instance().GetLastScene(), true, true, 0);
     }
 }

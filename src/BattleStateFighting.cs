@@ -70,6 +70,7 @@ public class BattleStateFighting : FSMState
 
 	public override void Exit()
 	{
+		this.OnDestroy();
 		Singleton<SYSBattleSystem>.Instance().SendRealBattleInfo();
 	}
 
@@ -464,9 +465,8 @@ public class BattleStateFighting : FSMState
 
             int nTargetGID = td.targetID;
             int nSide = (int)SanguoDef.GetSide(nTargetGID);
-            // Global IDs of 5 and above are mapped to a per-side index by subtracting 5, so ID 7
-            // becomes index 2 on its side.
-            int nTargetIndex = nTargetGID >= 5 ? nTargetGID - 5 : nTargetGID;
+            // A global ID is side * 5 + index, so ID 7 is blue index 2 and ID 12 neutral index 2.
+            int nTargetIndex = nTargetGID % 5;
             Warrior targWarrior = Game.Instance().GetBattlefield().GetWarriors().GetWarriorByGlobalID(nTargetGID);
             if (null == targWarrior)
                 continue;

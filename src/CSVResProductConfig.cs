@@ -19,6 +19,7 @@ public class CSVResProductConfig
         public int id;
         public float fPlunderParam1;
         public float fPlunderParam2;
+        public int nLevelRate;
     }
 
     public Dictionary<int, Item> m_kItems = new Dictionary<int, Item>();
@@ -129,6 +130,12 @@ public class CSVResProductConfig
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVResProductConfig", nLine));
                 }
                 itemInfo.fPlunderParam2 = float.Parse(vecColumn[2]);
+
+                if (3 >= vecColumn.Length)
+                {
+                    Debug.LogError(String.Format("Column is less than 4 in Line {0} CSVResProductConfig", nLine));
+                }
+                itemInfo.nLevelRate = Convert.ToInt32(vecColumn[3]);
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

@@ -7,7 +7,7 @@ public static class CSVTalkingData
     {
         public enum ElementType
         {
-            ChakanZudui = (int)ProtocolType.In_SceneLookOtherPlayerNotify,
+            ChakanZudui = (int)ProtocolType.SC_REMOTEPLAYER_DETAILEDINFO,
         }
     }
 }

@@ -24,6 +24,7 @@ public class CSVTechLevel
         public float fBingliBonus;
         public float fResBonus;
         public float fSpAtkBonus;
+        public int nCost;
     }
 
     public Dictionary<int, Item> m_kItems = new Dictionary<int, Item>();
@@ -164,6 +165,8 @@ public class CSVTechLevel
                     Debug.LogError(String.Format("Column is less than 8 in Line {0} CSVTechLevel", nLine));
                 }
                 itemInfo.fSpAtkBonus = float.Parse(vecColumn[7]);
+                // The tech power an upgrade to this row costs; no column means free.
+                itemInfo.nCost = 8 < vecColumn.Length ? Convert.ToInt32(vecColumn[8]) : 0;
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

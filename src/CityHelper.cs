@@ -135,6 +135,15 @@ public class CityHelper
     public static GameObject GetNpcGo(int id)
     {
         GameObject go = null;
+        // This returns null when no object with that name was cached.
+        m_kNpcGo.TryGetValue(GetNpcKey(id), out go);
+        return go;
+    }
+    /// <summary>
+    /// NPC对象名
+    /// </summary>
+    public static string GetNpcKey(int id)
+    {
         string key = string.Empty;
         // Only the id's last decimal digit picks the object, so ids that share it map to the same
         // NPC. Negative ids give a negative remainder. An unmatched digit logs an error.
@@ -165,9 +174,7 @@ public class CityHelper
                 Debug.LogError(string.Format("{0} absence", id));
                 break;
         }
-        // This returns null when no object with that name was cached.
-        m_kNpcGo.TryGetValue(key, out go);
-        return go;
+        return key;
     }
     /// <summary>
     /// 玩家朝向NPC

@@ -206,8 +206,7 @@ public class CommandHelper : MonoBehaviour
                 if (para.Length > cmdStrs.Length-1)
                     return;
 
-                // The array is sized by the number of typed words, not by the parameter count.
-                nArgs = new object[cmdStrs.Length-1];
+                nArgs = new object[para.Length];
                 for (int index = 0; index < para.Length; ++index)
                 {
                     string curInputStr = cmdStrs[index+1];

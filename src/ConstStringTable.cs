@@ -968,6 +968,14 @@ public static partial class ConstString
         }
     }
 
+    public static string TechPowerNotEnough
+    {
+        get
+        {
+            return Lan("TechPowerNotEnough");
+        }
+    }
+
     public static string TimeLeftDay
     {
         get

@@ -871,6 +871,7 @@ internal enum EMsgState
 public enum ESide
 {
     SIDE_Red = 0,
+    S_Red = SIDE_Red,
     SIDE_Blue = 1,
     SIDE_Neutral = 2,
     SIDE_Count = 3
@@ -1008,7 +1009,8 @@ internal enum EGuildChangeViceMasterTitleType
 {
     CHANGE_UP_TO_VICE_MASTER = 0,
     CHANGE_DOWN_FROM_VICE_MASTER = 1,
-    CHANGE_UP_FROM_VICE_MASTER = 2	
+    CHANGE_UP_FROM_VICE_MASTER = 2,	
+    MAX
 }
 
 /// <summary>

@@ -3,5 +3,5 @@
 /// </summary>
 public enum EventGame
 {
-    REPEAT_COUNT,
+    REPEAT_COUNT = 105,
 }

@@ -82,8 +82,6 @@ public class GTHttp : Singleton<GTHttp>
             return;
         }
 
-        // The slot is counted before dequeuing, even if both queues turn out to be empty.
-        GTHttp.iCurrHandle++;
         GTHttpData d = null;
         if (0 != GTHttp.urgencyQueue.Count)
         {
@@ -96,6 +94,7 @@ public class GTHttp : Singleton<GTHttp>
         
         if (null != d)
         {
+            GTHttp.iCurrHandle++;
             GTHttp.root.StartCoroutine(Visit(d));        
         }
     }
@@ -125,7 +124,7 @@ public class GTHttp : Singleton<GTHttp>
             //如果失败了，尝试重连
             d.retryCount++;
             // The failed request goes back on the normal queue, not the urgent one.
-            if (GTHttp.iRetryLimit <= d.retryCount)
+            if (d.retryCount < GTHttp.iRetryLimit)
             {
                 //重新加入队列
                 GTHttp.queue.Enqueue(d);
@@ -138,6 +137,10 @@ public class GTHttp : Singleton<GTHttp>
                     d.callback(d, www);
                 }
             }
+        }
+        if (GTHttp.iCurrHandle < GTHttp.iHandleLimit)
+        {
+            ExecuteNextTask();
         }
     }
 }

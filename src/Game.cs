@@ -77,6 +77,7 @@ public class Game : MonoBehaviour
     void Start()
     {
         Singleton<SdkInterface>.Instance().InitSdk();
+        GTHttp.Init(this);
         ActivateSceneInitObject();
         StartCoroutine(Initialise());
     }
@@ -88,6 +89,41 @@ public class Game : MonoBehaviour
         m_kReciever.Update();
         m_kSender.Update();
         Singleton<UIManager>.Instance().Update();
+        if (IsInitialized)
+        {
+            UpdateSystems();
+        }
+    }
+
+    // The game's systems, once the tables are loaded: each registers for its messages and events.
+    void InitSystems()
+    {
+        PlayerData.Instance().Init();
+        SYSInfoSystem.Instance().Init();
+        Singleton<SYSActivitySystem>.Instance().Init();
+        Singleton<SYSBattleSystem>.Instance().Init();
+        Singleton<SYSLevelSystem>.Instance().Init();
+        Singleton<SYSTaskSystem>.Instance().Init();
+        Singleton<SYSLotteryCard>.Instance().Init();
+        Singleton<SYSShopSystem>.Instance().Init();
+        Singleton<SYSGiftPackageSystem>.Instance().Init();
+        Singleton<SYSMagicWeapon>.Instance().Init();
+        Singleton<SYSGuild>.Instance().Init();
+        Singleton<SysDispatch>.Instance().Init();
+        Singleton<SysResProduce>.Instance();
+        SYSAdventureSystem.Init();
+    }
+
+    void UpdateSystems()
+    {
+        SYSInfoSystem.Instance().Update();
+        Singleton<SYSActivitySystem>.Instance().Update();
+        Singleton<SYSBattleSystem>.Instance().Update();
+        Singleton<SYSLevelSystem>.Instance().Update();
+        Singleton<SYSTaskSystem>.Instance().Update();
+        Singleton<SYSLotteryCard>.Instance().Update();
+        Singleton<SYSGiftPackageSystem>.Instance().Update();
+        Singleton<SYSDefeatGuideSystem>.Instance().Update();
     }
 
     public NetConnector GetNetConnector()
@@ -103,6 +139,15 @@ public class Game : MonoBehaviour
     public void Disconnect()
     {
         m_kConnector.Disconnect();
+    }
+
+    /// <summary>Opens the debug command panel unless it is open.</summary>
+    public void OpenHelperLog()
+    {
+        if (GameObject.Find("UI_CommandHelper_Prefab(Clone)") == null)
+        {
+            ResourceMgr.LoadUIResources("UI/UI_CommandHelper_Prefab");
+        }
     }
 
     public void OnConnectionLost()
@@ -193,6 +238,7 @@ public class Game : MonoBehaviour
             yield return null;
         }
         Singleton<BS_DataBase>.Instance().Init();
+        InitSystems();
         InitializationPercentage = 1f;
         IsInitialized = true;
     }
@@ -300,6 +346,59 @@ public class Game : MonoBehaviour
             LoadScene(eNext, true, true, 0);
         }
     }
+
+    private Battlefield m_kBattlefield = null;
+    private ShadowPool m_kShadowPool = new ShadowPool();
+
+    public Battlefield GetBattlefield()
+    {
+        return m_kBattlefield;
+    }
+
+    public void SetBattlefield(Battlefield kBattlefield)
+    {
+        m_kBattlefield = kBattlefield;
+    }
+
+    public ShadowPool GetShadowPool()
+    {
+        return m_kShadowPool;
+    }
+
+    /// <summary>Goes to the battle scene (the module has been fed by SYSBattleSystem.Fight); BattleStateExit returns to the scene left here.</summary>
+    public void LoadBattleScene()
+    {
+        if (m_eCurScene < ELevel.LVL_BattleField_0 || m_eCurScene > ELevel.LVL_BattleField_3)
+        {
+            SYSInfoSystem.Instance().SetLastScene(m_eCurScene);
+        }
+        LoadScene(ELevel.LVL_BattleField_0, true, true, 0);
+    }
+
+    /// <summary>Posts the client log of this type to the log host (nothing when the log is empty).</summary>
+    public void ReportLog(EClientLogType eType)
+    {
+        string strUrl = SYSInfoSystem.Instance().GetClientLogURL(eType);
+        if (!string.IsNullOrEmpty(strUrl))
+        {
+            StartCoroutine(PostLog(strUrl));
+        }
+    }
+
+    private IEnumerator PostLog(string strUrl)
+    {
+        yield return new WWW(strUrl);
+    }
+
+    // In Initialise, after the CSV tables have loaded (the battle module gets its tables once, and the level
+    // and battle events/messages are registered):
+    //     Singleton<SYSBattleSystem>.Instance().Init();
+    //     Singleton<SYSLevelSystem>.Instance().Init();
+    // In Game.Update (the restart prompt, the level reward list, the defeat guide once back in the city):
+    //     Singleton<SYSBattleSystem>.Instance().Update();
+    //     Singleton<SYSLevelSystem>.Instance().Update();
+    //     Singleton<SYSDefeatGuideSystem>.Instance().Update();
+    // stubs/GameServer: at the end of RegisterHandlers, RegisterBattleHandlers(); (stubs/GameServer/HandlersBattle.cs).
 
     void OnDestroy()
     {

@@ -22,17 +22,17 @@ abstract class BuyConditionBase
     {
         switch (rConditionItem.nType)
         {
-            case (int)EGiftPackageConditionType.WithoutAnyCondition:
+            case (int)EGPBuyCondition.GPBC_WITHOUT_ANY:
                 return new WithoutAnyCondition(rConditionItem);
-            case (int)EGiftPackageConditionType.Zhanli:
+            case (int)EGPBuyCondition.GPBC_ZHANLI:
                 return new ZhanliBuyCondition(rConditionItem);
-            case (int)EGiftPackageConditionType.Recharge:
+            case (int)EGPBuyCondition.GPBC_RECHARGE:
                 return new RechargeCondition(rConditionItem);
-            case (int)EGiftPackageConditionType.HasCard:
+            case (int)EGPBuyCondition.GPBC_CARD:
                 return new CardCondition(rConditionItem);
-            case (int)EGiftPackageConditionType.LoginRecord:
+            case (int)EGPBuyCondition.GPBC_LOGIN_RECORD:
                 return new LoginRecordCondition(rConditionItem);
-            case (int)EGiftPackageConditionType.TimeLimited:
+            case (int)EGPBuyCondition.GPBC_TIME:
                 return new TimeCondition(rConditionItem);
         }
 
@@ -123,6 +123,41 @@ class CardCondition : BuyConditionBase
         }
 
         return false;
+    }
+}
+/// <summary>
+/// 充值：nParam1 1 for a player who has recharged, 0 for one who has not
+/// </summary>
+class RechargeCondition : BuyConditionBase
+{
+    bool m_bRecharged;
+    public RechargeCondition(CSVGiftPackageCondition.Item rConditionItem) : base(rConditionItem.id)
+    {
+        m_bRecharged = rConditionItem.nParam1 != 0;
+    }
+
+    public override bool Satisfy()
+    {
+        return SYSInfoSystem.Instance().GetFirstRecharge() == m_bRecharged;
+    }
+}
+
+/// <summary>
+/// 登录：away at least nParam1 days between the last logout and this login
+/// </summary>
+class LoginRecordCondition : BuyConditionBase
+{
+    long m_nAwaySeconds;
+    public LoginRecordCondition(CSVGiftPackageCondition.Item rConditionItem) : base(rConditionItem.id)
+    {
+        m_nAwaySeconds = rConditionItem.nParam1 * 86400L;
+    }
+
+    public override bool Satisfy()
+    {
+        long nLogout = PlayerData.Instance().GetReservedInt64Value((int)EReservedData64Type.RDT64_Logout_Time);
+        long nEnter = PlayerData.Instance().GetReservedInt64Value((int)EReservedData64Type.RDT64_EnterGame_Time);
+        return nLogout > 0 && nEnter - nLogout >= m_nAwaySeconds;
     }
 }
 class TimeCondition : BuyConditionBase

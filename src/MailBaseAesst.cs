@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 /// <summary>
@@ -6,4 +7,6 @@ using ProtoBuf;
 [ProtoContract]
 public class MailBaseAesst
 {
+    [ProtoMember(1)]
+    public List<MailBaseData> kMailBaseAesst = new List<MailBaseData>();
 }

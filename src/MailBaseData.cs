@@ -1,9 +1,11 @@
 using ProtoBuf;
 
 /// <summary>
-/// One opened mail (PlayerData's DTI_MailDetailInfo).
+/// One mail (PlayerData's DTI_MailDetailInfo, and a row of the mail list).
 /// </summary>
 [ProtoContract]
 public class MailBaseData
 {
+    [ProtoMember(1)]
+    public int bRead;
 }

@@ -97,4 +97,13 @@ public static class MessageHelper
             kHandler(arg1, arg2);
         }
     }
+
+    public static void Broadcast<T1, T2, T3, T4>(MessageName eName, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
+    {
+        MessageHandler<T1, T2, T3, T4> kHandler = Get(eName) as MessageHandler<T1, T2, T3, T4>;
+        if (kHandler != null)
+        {
+            kHandler(arg1, arg2, arg3, arg4);
+        }
+    }
 }

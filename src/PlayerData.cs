@@ -10,6 +10,11 @@ using LitJson;
 
 public class PlayerData
 {
+	public enum EventType
+	{
+		ET_Evaluate = 30,
+	}
+
 	private const int nMaxShowCardNum = 5;
 
 	private static PlayerData ms_kInstance;
@@ -112,6 +117,7 @@ public class PlayerData
         SetDataBaseInfo(DataTypeIndex.DTI_RemotePlayerDetailedInfo, (int)ProtocolType.SC_REMOTEPLAYER_DETAILEDINFO, typeof(SCRemotePlayerDetailedInfo), Singleton<SYSRemotePlayerSystem>.Instance().OnReceiveRemotePlayerDetailedInfo);
         SetDataBaseInfo(DataTypeIndex.DTI_LunaCardAsset, (int)ProtocolType.SC_LUNACARD_ASSET, typeof(SCLunaCardAsset), null);
         SetDataBaseInfo(DataTypeIndex.DTI_BattleResultAsset, (int)ProtocolType.SC_RLT_REPEAT_BATTLE, typeof(RepeatBattleResultList), null);
+        SetDataBaseInfo(DataTypeIndex.DTI_DispatchCompleteEvent, (int)ProtocolType.SC_NOTIFY_EVENT_SHOW, typeof(SCNotifyEventShow), null);
         // REPEAT_COUNT is a game event rather than a data message. It is handled through
         // ProcessEvent, which RecieveGameEvent calls after storing the event.
         MessageDispatcher.Instance().RegeditEventFunc((int)EventGame.REPEAT_COUNT, OnRepeatBattleCount);

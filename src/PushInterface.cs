@@ -4,11 +4,12 @@ using UnityEngine;
 /// <summary>
 /// The manager of Android push function.
 /// </summary>
-public class PushInterface : PushInterfaceBase<PushInterface>
+public class PushInterface : AndroidPushInterface<PushInterface>
 {
 	public PushInterface ()
 	{
 		PushData = new PushDataBase ();
+		PushData.PostDataUrl = SdkDataBase.HostUrl + "push.php";
 		
 		_CreateCallbackObject ();
 	}

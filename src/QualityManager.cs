@@ -48,7 +48,7 @@ internal class QualityManager : Singleton<QualityManager>
         // enable or disable shader keywords to further scale quality
         SetQualityLevel(ql);
 
-        MessageHelper.AddListener<ELevel>(MessageName.MN_SceneChanged, OnSceneChange);
+        MessageHelper.AddListener(MessageName.MN_SceneChanged, () => OnSceneChange(Game.Instance().GetCurScene()));
     }
 
     public void Update()
@@ -177,15 +177,10 @@ internal class QualityManager : Singleton<QualityManager>
 
     private void OnSceneChange(ELevel eLevel)
     {
-        // Only the scene range from world field up to, not including, combat history is adjusted.
-        if (eLevel < ELevel.LVL_WorldField || eLevel >= ELevel.LVL_CombatHistory_Gvg)
+        // Only the game-world scenes, from the town up to, not including, the transition scene, are adjusted.
+        if (eLevel < ELevel.LVL_Town || eLevel >= ELevel.LVL_ScenesTransition)
             return;
         // enable / disable fog by level
-        if (eLevel >= ELevel.LVL_GemRank && eLevel <= ELevel.LVL_Arena)
-        {
-            RenderSettings.fog = false;
-        }
-        else
         {
             switch (CurrentQualityLevel)
             {

@@ -6,4 +6,5 @@ using ProtoBuf;
 [ProtoContract]
 public class RepeatBattleResultList
 {
+    [ProtoMember(1)] public System.Collections.Generic.List<RepeatBattleResult> kResult = new System.Collections.Generic.List<RepeatBattleResult>();
 }

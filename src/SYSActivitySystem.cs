@@ -14,6 +14,7 @@ public class SYSActivitySystem : Singleton<SYSActivitySystem>
     private int m_nZhanli = 0;
 
     private int m_nDirtyFlag = -1;
+    private HashSet<int> m_kPrompted = new HashSet<int>();
 
     public void Init()
     {
@@ -55,6 +56,7 @@ public class SYSActivitySystem : Singleton<SYSActivitySystem>
             m_nZhanli = maxzhanli;
             RefreshOrder();
         }
+        ShowActivityPrompt();
     }
 	     
     public void OnActivityAessetUpdate()
@@ -133,6 +135,31 @@ public class SYSActivitySystem : Singleton<SYSActivitySystem>
         // Order depends on open state, so it is recomputed only after all SetInfo calls have
         // finished.
         RefreshOrder();        
+    }
+
+    /// <summary>
+    /// In the city, shows the prompt of the first open activity with a CSVActivityPrompt row not yet
+    /// prompted; the next one follows once that prompt has closed.
+    /// </summary>
+    private void ShowActivityPrompt()
+    {
+        if (!Singleton<SYSSceneHelp>.Instance().IsInCityScene((int)Game.Instance().GetCurScene()) ||
+            Singleton<UIManager>.Instance().IsUIOpen(FULLSCREENUI.UI_ACTIVITY_PROMPT))
+        {
+            return;
+        }
+        foreach (int iID in m_iOpendActivity)
+        {
+            if (IsActivtiyOpen(iID) && CSVActivityPrompt.Instance().GetItem(iID) != null && m_kPrompted.Add(iID))
+            {
+                GameObject go = Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_ACTIVITY_PROMPT, true);
+                if (go != null)
+                {
+                    go.SendMessage("SetActivity", iID);
+                }
+                return;
+            }
+        }
     }
     private void RefreshOrder()
     {

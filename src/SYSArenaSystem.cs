@@ -1,5 +1,7 @@
+using sanguoprotocol;
+
 /// <summary>
-/// Keeps the player's arena state, the current opponent, the ranking and the battle records.
+/// Keeps the player's arena state, the current opponent, the ranking and the battle records, and sends the arena requests.
 /// </summary>
 public class SYSArenaSystem : Singleton<SYSArenaSystem>
 {
@@ -27,5 +29,14 @@ public class SYSArenaSystem : Singleton<SYSArenaSystem>
     public void OnArenaBattleRecord()
     {
         m_kBattleRecord = PlayerData.Instance().GetDataObject<ArenaBattleRecordInfo>(DataTypeIndex.DTI_ArenaBattleRecord);
+    }
+
+    /// <summary>Sends an arena request (550 to 561) as a game event with one parameter.</summary>
+    public void Send(ProtocolType eType, int nParam = 0)
+    {
+        GameEvent kEvent = new GameEvent();
+        kEvent.eventtype = (int)eType;
+        kEvent.intparam.Add(nParam);
+        Game.Instance().GetNetMsgSender().Send(kEvent, eType);
     }
 }

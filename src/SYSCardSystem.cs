@@ -219,7 +219,6 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
         SCDataTroops.OneTroop t = nGuid == INVALID_GUID ? null : SYSBuduiSystem.GetOneTroop(nGuid);
         if (t != null)
         {
-            int nRetinueGuid = e == ECardAbility.CA_Wuli ? t.xianfengcardguid : e == ECardAbility.CA_Zhili ? t.junshicardguid : t.fujiangcardguid;
             nRetinue = (int)SYSBuduiSystem.RetinueBonus(nGuid, e);
             foreach (int n in new int[] { t.xianfengcardguid, t.junshicardguid, t.fujiangcardguid, t.shinvcardguid })
             {
@@ -335,6 +334,14 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
         CSCardDecompose kReq = new CSCardDecompose();
         kReq.cardguid = new List<int>(kGuids);
         Game.Instance().GetNetMsgSender().Send(kReq, ProtocolType.CS_CARD_DECOMPOSE);
+    }
+
+    /// <summary>A card request (upgrade, advance, stone, star advance) as a game event: its guid, then the rest.</summary>
+    public void SendCardRequest(ProtocolType eType, params int[] kParams)
+    {
+        GameEvent kReq = new GameEvent();
+        kReq.intparam = new List<int>(kParams);
+        Game.Instance().GetNetMsgSender().Send(kReq, eType);
     }
 
     /// <summary>Card soul a decompose returns: the quality's fixed soul and the soul spent on levels.</summary>
@@ -478,9 +485,14 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
     }
 
     /// <summary>A card that someone else holds, from its message.</summary>
+    public static Card ParseOneCardFromProto(SingleCard kSingle)
+    {
+        return kSingle == null ? null : new Card(kSingle.cardID, kSingle.caredLevel, kSingle.cardAdvLevel);
+    }
+
     public Card SetFakeCard(SingleCard kSingle)
     {
-        m_kFakeCard = kSingle == null ? null : new Card(kSingle.cardID, kSingle.caredLevel, kSingle.cardAdvLevel);
+        m_kFakeCard = ParseOneCardFromProto(kSingle);
         return m_kFakeCard;
     }
 

@@ -32,6 +32,20 @@ public class SYSFriendSystemKK : Singleton<SYSFriendSystemKK>
         m_kUserInfo = kUserInfo;
     }
 
+    /// <summary>The app friend whose game player id is nPid, or null.</summary>
+    public Friend_KK GetFriendAccountByPid(int nPid)
+    {
+        for (int i = 0; m_kAppFriends != null && m_kAppFriends.IsArray && i < m_kAppFriends.Count; i++)
+        {
+            Friend_KK kFriend = JsonMapper.ToObject<Friend_KK>(m_kAppFriends[i].ToJson());
+            if (kFriend.player_id == nPid)
+            {
+                return kFriend;
+            }
+        }
+        return null;
+    }
+
     /// <summary>Logs what the SDK said when it did not answer success (0).</summary>
     public void DealErrorMsg(int nCode, string strMsg)
     {

@@ -653,24 +653,3 @@ public class SYSGiftPackageSystem : Singleton<SYSGiftPackageSystem>
     private List<CSVGiftPackageUIType.Item> m_kCsvGiftUITypeItem = new List<CSVGiftPackageUIType.Item>();
 } //SYSGiftPackgeSystem
 
-public class NoticeInfo
-{
-    public int m_iRewardType;
-    public int m_iRewardValue;
-    public int m_iRewardValue2;
-    public int m_iRewardSourceType;
-    public string m_strContent;
-}
-
-public class FacebookInviteInfo
-{
-    public List<string> m_strInviteId;
-    public List<int> m_iRewardId;
-
-    public FacebookInviteInfo()
-    {
-        m_strInviteId = new List<string>();
-        m_iRewardId = new List<int>();
-    }
-
-};

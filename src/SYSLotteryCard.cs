@@ -68,7 +68,7 @@ public class SYSLotteryCard : Singleton<SYSLotteryCard>
         
         for (int index = 0; index < m_ShowCards.Count; ++index)
         {
-            SYSInfoSystem.Instance().AddNotice((int)EBroadcastType.EB_Card, 1, 20, m_ShowCards[index].cardId);
+            SYSInfoSystem.Instance().AddNotice((int)ERewardType.RT_Card, 1, 20, m_ShowCards[index].cardId);
         }
 
         // Clears the queue and tells the server that showing the cards is finished.
@@ -290,7 +290,7 @@ public class SYSLotteryCard : Singleton<SYSLotteryCard>
 
         for (int index = 0; index < kEvent.intparam.Count; ++index)
         {
-            SYSInfoSystem.Instance().AddNotice((int)EBroadcastType.EB_Card, 1, 20, kEvent.intparam[index]);
+            SYSInfoSystem.Instance().AddNotice((int)ERewardType.RT_Card, 1, 20, kEvent.intparam[index]);
         }
     }
 

@@ -270,7 +270,7 @@ public class SYSTaskSystem : Singleton<SYSTaskSystem>
         else if (taskItem.nTrigerType == CityStoryTRIGERTYPE.CST_BATTLE_RESULT_WIN || taskItem.nTrigerType == CityStoryTRIGERTYPE.CST_BATTLE_RESULT_WIN2)
         {
             if (Singleton<SYSBattleSystem>.Instance().GetCurBattleDialogState() == SYSBattleSystem.BATTLE_CONVERSATION.BC_BATTLE_END_CONVERSATION
-                && Game.Instance().GetBattlefield().GetBattleResult() == BATTLERESULT.BR_WIN
+                && Game.Instance().GetBattlefield().GetBattleResult() == EBattleResult.BR_RedSideWin
                 && Singleton<GameGlobalData>.Instance().GetPlayerLocation().m_eType == ELocationType.LT_BattleScene
                 && Singleton<SYSBattleSystem>.Instance().GetCurLevelID() == taskItem.nLocation)
             {
@@ -281,7 +281,7 @@ public class SYSTaskSystem : Singleton<SYSTaskSystem>
         {
             // Any result other than a win, not just a loss, triggers the lose dialogue.
             if (Singleton<SYSBattleSystem>.Instance().GetCurBattleDialogState() == SYSBattleSystem.BATTLE_CONVERSATION.BC_BATTLE_END_CONVERSATION
-                && Game.Instance().GetBattlefield().GetBattleResult() != BATTLERESULT.BR_WIN
+                && Game.Instance().GetBattlefield().GetBattleResult() != EBattleResult.BR_RedSideWin
                 && Singleton<GameGlobalData>.Instance().GetPlayerLocation().m_eType == ELocationType.LT_BattleScene
                 && Singleton<SYSBattleSystem>.Instance().GetCurLevelID() == taskItem.nLocation)
             {
@@ -436,5 +436,5 @@ public class SYSTaskSystem : Singleton<SYSTaskSystem>
     int m_nLastSendTask = -1;
     float m_fSendInterval = 6.0f;
 
-    bool m_bShowFrontUI = false;
+    bool m_bShowFrontUI = true;
 }

@@ -66,4 +66,14 @@ public class SdkInterface : AndroidSdkInterfaceBase<SdkInterface>
 		_CallSdkApi ("SdkFacebookGameInviteResult", new object[]{ outHello });
 	}
 
+	/// <summary>
+	/// A paid order (the SDK's order result) goes to the game server, which credits its goods.
+	/// </summary>
+	public override void PostOrder (string orderNumber)
+	{
+		sanguoprotocol.GameEvent kEvent = new sanguoprotocol.GameEvent ();
+		kEvent.strparam.Add (orderNumber);
+		Game.Instance ().GetNetMsgSender ().Send (kEvent, ProtocolType.MG_PG_REQ_PAYORDER);
+	}
+
 }

@@ -24,11 +24,13 @@ public class UIBattleResult : MonoBehaviour
 
 	/// <summary>
 	/// Star row: on a win, slot 0 is on, troop score fills the right of slots 1–2 and military
-	/// score the left of slots 3–4; each slot shows a win or lose sprite. Scores above 2 make more
-	/// than five entries.
+	/// score the left of slots 3–4; each slot shows a win or lose sprite. Scores are clamped to 0–2,
+	/// so the row never passes five entries.
 	/// </summary>
 	public void ShowResult(bool bWin, int nStars, int nTroopScore, int nMiliScore)
 	{
+		nTroopScore = Mathf.Clamp(nTroopScore, 0, 2);
+		nMiliScore = Mathf.Clamp(nMiliScore, 0, 2);
 		for (int i = 0; i < 5; ++i)
 		{
 			m_kWinStars[i].gameObject.SetActive(false);

@@ -380,7 +380,7 @@ public class UIBuzhenMain : MonoBehaviour
         {
             int nActivityID = Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID();
             SYSAcivityBase pkAct = Singleton<SYSActivitySystem>.Instance().GetAcivity(nActivityID);
-            if (null != pkAct && pkAct.m_iAcivityType != (int)EActivityType.E_YELLOW_RECORD) //黄巾不能求技能
+            if (null != pkAct && pkAct.m_iAcivityType != (int)EActivityType.EAT_YellowBattle) //黄巾不能求技能
             {
                 bRet = true;
             }
@@ -525,17 +525,17 @@ public class UIBuzhenMain : MonoBehaviour
             {
                 return;
             }
-            if (kData.nType == (int)EActivityType.E_YELLOW)
+            if (kData.nType == (int)EActivityType.EAT_GoldCard)
             {
                 kEvent.intparam.Add(nActId);
                 kEvent.intparam.Add((int)EYellowType.YT_START);
             }
-            else if (kData.nType == (int)EActivityType.E_RED)
+            else if (kData.nType == (int)EActivityType.EAT_Challenge)
             {
                 kEvent.intparam.Add(nActId);
                 kEvent.intparam.Add((int)ERedType.RT_START);
             }
-            else if (kData.nType == (int)EActivityType.E_YELLOW_RECORD)
+            else if (kData.nType == (int)EActivityType.EAT_YellowBattle)
             {
                 SYSActivityYellowBattle activity = (SYSActivityYellowBattle)Singleton<SYSActivitySystem>.Instance().GetAcivity(nActId);
                 activity.SendFightReq();
@@ -1046,7 +1046,7 @@ public class UIBuzhenMain : MonoBehaviour
 				{
 					int nActivityID = Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID();
 					SYSAcivityBase pkAct = Singleton<SYSActivitySystem>.Instance().GetAcivity(nActivityID);
-					if(pkAct != null && pkAct.m_iAcivityType == (int)EActivityType.E_YELLOW_RECORD)
+					if(pkAct != null && pkAct.m_iAcivityType == (int)EActivityType.EAT_YellowBattle)
 					{
 						strContent = ConstString.FatigueDeductedAlready;
 					}
@@ -1123,7 +1123,7 @@ public class UIBuzhenMain : MonoBehaviour
             int nActivityID = Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID();
             SYSAcivityBase pkAct = Singleton<SYSActivitySystem>.Instance().GetAcivity(nActivityID);
 
-            if (pkAct != null && pkAct.m_iAcivityType == (int)EActivityType.E_YELLOW_RECORD)
+            if (pkAct != null && pkAct.m_iAcivityType == (int)EActivityType.EAT_YellowBattle)
             {
                 SYSActivityYellowBattle activity = (SYSActivityYellowBattle)pkAct;
                 activity.ClearBattleInfo();

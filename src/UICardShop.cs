@@ -56,7 +56,7 @@ public class UICardShop : MonoBehaviour
     /// Both flags are captured when the object is created, so the first Update refreshes only if
     /// data changed after that.
     /// </summary>
-    private int m_nRefreshFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_CardShopRefreshFlag);
+    private int m_nRefreshFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_Shop);
     private int m_nDirtyFlag = Singleton<SYSActivitySystem>.Instance().GetDirtyFlag();
     void Awake()
     {
@@ -395,7 +395,7 @@ public class UICardShop : MonoBehaviour
     }
     void Update()
     {
-        int nTmpDirttyFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_CardShopRefreshFlag);
+        int nTmpDirttyFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_Shop);
         int nCurDirtyFlag = Singleton<SYSActivitySystem>.Instance().GetDirtyFlag();
         // A refresh is triggered by either dirty flag changing. The activity flag is stored only
         // when auto-scroll starts, not here. So RefreshUI may run again each frame until that
@@ -463,7 +463,7 @@ public class UICardShop : MonoBehaviour
         // leaves the current display unchanged. A status of 4 passes the range check but is past
         // the end of the three-entry array.
         int nIndex = iStatus - 1;
-        if (nIndex < 0 || nIndex >= 4)
+        if (nIndex < 0 || nIndex >= m_kCardStatus.Length)
         {
             return;
         }

@@ -152,13 +152,13 @@ public class UICardShopListItem : MonoBehaviour {
         {
             switch (nLotType)
             {
-                case (int)ECardLotteryType.ECLT_FREE:       //免费牌局
+                case (int)ECardLotteryType.CLT_Normal:       //免费牌局
                     RenderUtility.LoadUITexture(m_kTexLotType, ("UI/CardShop/Free_Tex"));
                     m_kLotteryCount = SYSInfoSystem.Instance().GetFreeLotteryCount();
                     nResPrice = 0;
                     ShowFx(m_kLotteryCount > 0);
                     break;
-                case (int)ECardLotteryType.ECLT_WeaponLottery: //武将卡池
+                case (int)ECardLotteryType.CLT_Weapon: //武将卡池
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/WeaponBox_Tex");
                     // Not harmonized: affordable draws from money plus keys, price shown is the
                     // table cost. Harmonized: keys only, shown as a price of 1.
@@ -175,7 +175,7 @@ public class UICardShopListItem : MonoBehaviour {
                         nResPrice = 1;
                     }
                     break;
-                case (int)ECardLotteryType.ECLT_BLUE:       //蓝卡牌局
+                case (int)ECardLotteryType.CLT_RMB:       //蓝卡牌局
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/Diamond_Tex");
                     if (bHarmonized == false)
                     {
@@ -184,13 +184,13 @@ public class UICardShopListItem : MonoBehaviour {
                     }
                     else
                     {
-                        m_kLotteryCount = SYSInfoSystem.Instance().GetGoldCoin();
+                        m_kLotteryCount = SYSInfoSystem.Instance().GetSilverCoin();
                         nResPrice = 1;
                         m_kSilverCoin.gameObject.SetActive(true);
                     }
                     break;
 
-                case (int)ECardLotteryType.ECLT_GOD:        //上仙
+                case (int)ECardLotteryType.CLT_GOD:        //上仙
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/God_Tex");
                     // The god pool counts draws from its own accumulated value, not money, and
                     // always shows a price of 0.
@@ -198,7 +198,7 @@ public class UICardShopListItem : MonoBehaviour {
                     nResPrice = 0;
                     break;
 
-                case (int)ECardLotteryType.ECLT_WEI:        //魏系
+                case (int)ECardLotteryType.CLT_Wei:        //魏系
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/Wei_Tex");
                     if (bHarmonized == false)
                     {
@@ -213,7 +213,7 @@ public class UICardShopListItem : MonoBehaviour {
                     }
                     break;
 
-                case (int)ECardLotteryType.ECLT_SHU:        //蜀系
+                case (int)ECardLotteryType.CLT_Shu:        //蜀系
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/Shu_Tex");
                     if (bHarmonized == false)
                     {
@@ -228,7 +228,7 @@ public class UICardShopListItem : MonoBehaviour {
                     }
                     break;
 
-                case (int)ECardLotteryType.ECLT_WU:         //吴系
+                case (int)ECardLotteryType.CLT_Wu:         //吴系
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/Wu_Tex");
                     if (bHarmonized == false)
                     {
@@ -243,7 +243,7 @@ public class UICardShopListItem : MonoBehaviour {
                     }
                     break;
 
-                case (int)ECardLotteryType.ECLT_GROUP:      //群雄
+                case (int)ECardLotteryType.CLT_Qun:      //群雄
                     RenderUtility.LoadUITexture(m_kTexLotType, "UI/CardShop/Qun_Tex");
                     if (bHarmonized == false)
                     {

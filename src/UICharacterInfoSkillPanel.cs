@@ -33,6 +33,7 @@ public class UICharacterInfoSkillPanel : MonoBehaviour {
             UIEventListener.Get(m_kBtnWujiang[i]).onClick += OnClickSelect;
         }
         UIEventListener.Get(m_kBtnHelp).onClick += OnClickHelp;
+        UIEventListener.Get(m_kBtnAutoFight).onClick += OnDefaultFight;
 	}
 	
 	// Update is called once per frame

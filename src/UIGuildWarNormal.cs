@@ -942,7 +942,7 @@ public class UIGuildWarNormal : MonoBehaviour
 			return;
 		}
 
-        Singleton<SYSEventSystem>.Instance().SendGameEvent(EGameEvent.EGE_GUILD_WAR_ADD_BATTLECOUNT, 0);
+        Singleton<SYSEventSystem>.Instance().SendGameEvent((int)EGameEvent.GE_GUILD_WAR_BUY_BATTLE_COUNT, 0);
     }
 
     void OnBtnTired(GameObject go, bool press)

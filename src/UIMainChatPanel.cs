@@ -96,7 +96,7 @@ public class UIMainChatPanel : MonoBehaviour
 				m_kSprChange.color = new Color( 88 / 255.0f, 1.0f, 207 / 255.0f );
 			}
 			break;
-		case (int)EChatMsgType.CMT_Guild:
+		case (int)EChatMsgType.CMT_Group:
 			{
 				m_kLabCurChannelName.text = ConstString.UI_Chat_Guild;
 				m_kSprCurChannelBg.spriteName = "icon_btn_03_Tex";

@@ -189,9 +189,8 @@ public class UISkillConfig : MonoBehaviour
 
     void OnCardSelectUIOK(List<int> kList)
     {
-        // The guard returns only when the count is not 1 and a head was clicked, so an empty list
-        // with no head selected still reaches kList[0].
-        if (kList.Count != 1 && m_curClickHead != -1)
+        // Only one pick for a clicked head is taken.
+        if (kList.Count != 1 || m_curClickHead == -1)
         {
             return;
         }

@@ -105,19 +105,18 @@ public class UISmallCard : MonoBehaviour
     {
         switch (iQualityType)
         {
-            case (int)ECardQuality.ECQ_White:
+            case (int)ECardQuality.CQ_White:
                 return "white_cardoutline_s";
-            case (int)ECardQuality.ECQ_Green:
+            case (int)ECardQuality.CQ_Black:
                 // Green and higher quality share outlines: Green uses black, and Purple and Orange
                 // both use golden.
                 return "black_cardoutline_s";
-            case (int)ECardQuality.ECQ_Blue:
+            case (int)ECardQuality.CQ_Silver:
                 return "silvery_cardoutline_s";
-            case (int)ECardQuality.ECQ_Purple:
+            case (int)ECardQuality.CQ_Gold:
                 return "golden_cardoutline_s";
-            case (int)ECardQuality.ECQ_Orange:
+            case (int)ECardQuality.CQ_Diamond:
                 return "golden_cardoutline_s";
-            case (int)ECardQuality.ECQ_Count:
             default:
                 return String.Empty;
         }

@@ -685,7 +685,7 @@ public class UIYellowBattle : MonoBehaviour
     {
         // Enum values start at 1, so nIndex is 0-based into the NPC sprite and speech arrays. NPC
         // sprites are only ever turned on here; Start hides them.
-        for (EActivityYellowBattleNPC eNPC = EActivityYellowBattleNPC.YBNPC_Zhangmancheng; eNPC < EActivityYellowBattleNPC.YBNPC_MAX; ++eNPC)
+        for (EActivityYellowBattleNPC eNPC = EActivityYellowBattleNPC.YBNPC_Zhangmancheng; eNPC < EActivityYellowBattleNPC.YBNPC_NormalStart; ++eNPC)
         {
             int nIndex = (int)eNPC -1;
             if (true == m_kSYSActivityYellowBattle.IsNpcOpen(eNPC))

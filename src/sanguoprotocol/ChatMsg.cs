@@ -23,5 +23,6 @@ namespace sanguoprotocol
         [ProtoMember(7)] public int iHeadCardID;
         [ProtoMember(8)] public string strContent = "";
         [ProtoMember(9)] public List<Item> items = new List<Item>();
+        [ProtoMember(10)] public uint iDstID;
     }
 }

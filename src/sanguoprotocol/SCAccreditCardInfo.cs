@@ -9,5 +9,6 @@ namespace sanguoprotocol
     {
         [ProtoMember(1)] public List<AccreditCardNode> AccreditCards = new List<AccreditCardNode>();
         [ProtoMember(2)] public uint event_count;
+        [ProtoMember(3)] public List<uint> rewards = new List<uint>();
     }
 }

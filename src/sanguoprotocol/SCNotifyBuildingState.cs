@@ -6,5 +6,7 @@ namespace sanguoprotocol
     [ProtoContract]
     public class SCNotifyBuildingState
     {
+        [ProtoMember(1)] public uint building_id;
+        [ProtoMember(2)] public int owner_id;
     }
 }

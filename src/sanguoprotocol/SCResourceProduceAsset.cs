@@ -12,6 +12,7 @@ namespace sanguoprotocol
         {
             [ProtoMember(1)] public int bValid;
             [ProtoMember(2)] public int iLevel;
+            [ProtoMember(3)] public long lastgettime;
         }
 
         [ProtoMember(1)] public int giud1;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 namespace sanguoprotocol
@@ -6,5 +7,7 @@ namespace sanguoprotocol
     [ProtoContract]
     public class SCViewBuilding
     {
+        [ProtoMember(1)] public uint building_id;
+        [ProtoMember(2)] public List<SCNotifyGuildWarPlayerState> players = new List<SCNotifyGuildWarPlayerState>();
     }
 }

@@ -19,6 +19,16 @@ public partial class GameServer
         Register(ProtocolType.CS_CLIENT_INFO, OnClientInfo);
         Register(ProtocolType.CS_CREATE_CHAR, OnCreateChar);
         Register(ProtocolType.CS_PICK_FIRST_CARD, OnPickFirstCard);
+        RegisterActivityHandlers();
+        RegisterCardHandlers();
+        RegisterBattleHandlers();
+        RegisterGuildHandlers();
+        RegisterWeaponHandlers();
+        RegisterDispatchHandlers();
+        RegisterArenaHandlers();
+        RegisterShopHandlers();
+        RegisterBuduiHandlers();
+        RegisterTownHandlers();
     }
 
     /// <summary>Finds the player by SDK account, else by the MAC string issued at an earlier login, else by uid; makes a new one.</summary>

@@ -88,6 +88,10 @@ public partial class GameServer
             }
             kBytes = Encoding.UTF8.GetBytes("ok");
         }
+        else if (strPath == "cupteam.php")
+        {
+            kBytes = Encoding.UTF8.GetBytes(CupTeamJson());
+        }
         else if (strPath == ServerListPath)
         {
             kBytes = Encoding.UTF8.GetBytes(ServerList());

@@ -427,9 +427,18 @@ namespace UnityEngine
         }
     }
 
-    public class NavMeshAgent : Behaviour
+    // Walks straight to its destination at its speed: no mesh, every point is walkable.
+    public class NavMeshAgent : MonoBehaviour
     {
-        public Vector3 destination { get; set; }
+        Vector3 m_kDest;
+        bool m_bHasDest;
+        bool m_bStopped;
+
+        public Vector3 destination
+        {
+            get { return m_bHasDest ? m_kDest : transform.position; }
+            set { m_kDest = value; m_bHasDest = true; m_bStopped = false; }
+        }
         public float speed { get; set; } = 3.5f;
         public float acceleration { get; set; } = 8f;
         public float angularSpeed { get; set; } = 120f;
@@ -439,10 +448,23 @@ namespace UnityEngine
 
         public void Stop()
         {
+            m_bStopped = true;
         }
 
         public void Resume()
         {
+            m_bStopped = false;
+        }
+
+        void Update()
+        {
+            if (m_bStopped || !m_bHasDest)
+            {
+                return;
+            }
+            Vector3 d = m_kDest - transform.position;
+            float fStep = speed * Time.deltaTime;
+            transform.position = d.magnitude <= fStep ? m_kDest : transform.position + d.normalized * fStep;
         }
     }
 

@@ -183,11 +183,16 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (GameObject g in EngineHost.Subtree(kRoot))
+            // Blanks made for one component's fields get theirs filled too, a few levels deep.
+            HashSet<Component> kDone = new HashSet<Component>();
+            for (int nPass = 0; nPass < 4; nPass++)
             {
-                foreach (Component c in g.m_kComponents.ToArray())
+                foreach (Component c in EngineHost.Subtree(kRoot).SelectMany(g => g.m_kComponents).ToList())
                 {
-                    Fill(kRoot, c, kCounts, kAssets);
+                    if (kDone.Add(c))
+                    {
+                        Fill(kRoot, c, kCounts, kAssets);
+                    }
                 }
             }
             return kRoot;
@@ -223,29 +228,54 @@ namespace UnityEngine
                     continue;
                 }
                 Type t = f.FieldType;
-                Array a = f.GetValue(c) as Array;
+                object v = f.GetValue(c);
+                int n;
                 if (t.IsArray && Blankable(t.GetElementType()))
                 {
-                    int n;
+                    Array a = v as Array;
                     if (a == null)
                     {
                         kCounts.TryGetValue(f.Name, out n);
                         a = Array.CreateInstance(t.GetElementType(), n);
                         f.SetValue(c, a);
                     }
-                    for (int i = 0; a != null && i < a.Length; i++)
+                    for (int i = 0; i < a.Length; i++)
                     {
-                        if (a.GetValue(i) == null)
+                        if (Unset(a.GetValue(i)))
                         {
                             a.SetValue(Blank(kRoot, c.gameObject, f.Name + i, t.GetElementType()), i);
                         }
                     }
                 }
-                else if (f.GetValue(c) == null && Blankable(t))
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    // Serialized lists come as empty lists, or with N blank elements.
+                    System.Collections.IList kList = v as System.Collections.IList;
+                    if (kList == null)
+                    {
+                        kList = (System.Collections.IList)Activator.CreateInstance(t);
+                        f.SetValue(c, kList);
+                    }
+                    Type e = t.GetGenericArguments()[0];
+                    if (Blankable(e) && kList.Count == 0 && kCounts.TryGetValue(f.Name, out n))
+                    {
+                        for (int i = 0; i < n; i++)
+                        {
+                            kList.Add(Blank(kRoot, c.gameObject, f.Name + i, e));
+                        }
+                    }
+                }
+                else if (Unset(v) && Blankable(t))
                 {
                     f.SetValue(c, Blank(kRoot, c.gameObject, f.Name, t));
                 }
             }
+        }
+
+        // Null, or a component made with new that no object holds.
+        static bool Unset(object v)
+        {
+            return v == null || (v is Component && ((Component)v).gameObject == null);
         }
 
         static bool Blankable(Type t)
@@ -255,7 +285,13 @@ namespace UnityEngine
 
         static object Blank(GameObject kRoot, GameObject kOwner, string strName, Type t)
         {
-            GameObject g = EngineHost.Subtree(kRoot).FirstOrDefault(x => x.m_strName == strName) ?? Child(kOwner, strName);
+            GameObject g = EngineHost.Subtree(kOwner).FirstOrDefault(x => x.m_strName == strName)
+                ?? EngineHost.Subtree(kRoot).FirstOrDefault(x => x.m_strName == strName);
+            if (g == null && t != typeof(GameObject) && kOwner.GetComponent(t) != null)
+            {
+                return kOwner.GetComponent(t);
+            }
+            g = g ?? Child(kOwner, strName);
             if (t == typeof(GameObject))
             {
                 return g;

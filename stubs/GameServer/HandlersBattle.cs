@@ -1,0 +1,257 @@
+// Stands in for the game's server: battles (a level's BattleInfo, the client's report, stars and progress), repeat battles and the boss challenge.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using sanguoprotocol;
+
+public partial class GameServer
+{
+    /// <summary>One player's battle state: the battle handed out, repeat-battle counts and the boss challenge.</summary>
+    public class BattleState
+    {
+        public BattleInfo m_kLast;
+        public int m_nBattles;
+        public int m_nRepeatCount = 10;
+        public int m_nRepeatBuy;
+        public ChallengeDataAsset m_kChallenge = new ChallengeDataAsset();
+    }
+
+    const int EVT_REPEAT_BATTLE = 104, EVT_REPEAT_COUNT = 105, EVT_REPEAT_BUY = 106;
+    // Start columns (x, then y by slot) of each side, as SYSBattleSystem's local battle places them.
+    static readonly int[] ms_nPosX = { 56, 56, 56, 46, 46 }, ms_nPosY = { 0, -16, 16, -16, 16 };
+
+    public readonly Dictionary<int, BattleState> m_kBattleStates = new Dictionary<int, BattleState>();
+
+    /// <summary>Called at the end of RegisterHandlers; the enter-game and game-event handlers already there still run.</summary>
+    void RegisterBattleHandlers()
+    {
+        Handler kEnter;
+        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
+        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        {
+            kEnter?.Invoke(s, b);
+            if (s.m_kPlayer != null)
+            {
+                s.Send(ProtocolType.SC_CHALLENGE_ASSET, Battles(s.m_kPlayer).m_kChallenge);
+                SendRepeatCount(s);
+            }
+        });
+        Register(ProtocolType.CS_BATTLE, OnBattle);
+        Register(ProtocolType.CS_REAL_BATTLE_INFO, OnBattleReport);
+        Register(ProtocolType.CS_Challenge_Index, (s, b) => { });
+        Handler kGameEvent;
+        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
+        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
+        {
+            if (!OnRepeatEvent(s, s.Read<GameEvent>(b)) && kGameEvent != null)
+            {
+                b.Position = 0;
+                kGameEvent(s, b);
+            }
+        });
+    }
+
+    /// <summary>The player's battle state; the challenge starts at the first CSVChallenge row, level 1, 5 tries.</summary>
+    public BattleState Battles(PlayerState p)
+    {
+        BattleState k;
+        if (!m_kBattleStates.TryGetValue(p.m_nUid, out k))
+        {
+            k = m_kBattleStates[p.m_nUid] = new BattleState();
+            List<string[]> kRows = Table("CSVChallenge");
+            k.m_kChallenge.iCount = 5;
+            k.m_kChallenge.iChallengeID = kRows.Count > 0 ? N(kRows[0], 0) : 0;
+            k.m_kChallenge.iLevelIndex = 1;
+            k.m_kChallenge.iItems.AddRange(new int[kRows.Count == 0 ? 0 : kRows.Max(r => N(r, 0)) + 1]);
+        }
+        return k;
+    }
+
+    static string[] Row(string strTable, int nID)
+    {
+        return Table(strTable).FirstOrDefault(r => N(r, 0) == nID);
+    }
+
+    /// <summary>A level battle (types 2 and 7): the player's troops against the level's warriors, seeded per battle; refused (no reply) for an unknown level.</summary>
+    void OnBattle(Session kSession, MemoryStream kBody)
+    {
+        CSBattle kReq = kSession.Read<CSBattle>(kBody);
+        PlayerState p = kSession.m_kPlayer;
+        string[] kLevel = Row("CSVLevel", kReq.battleValue);
+        if (p == null || kLevel == null)
+        {
+            Console.WriteLine("GameServer: no level " + kReq.battleValue);
+            return;
+        }
+        BattleState k = Battles(p);
+        BattleData d = new BattleData();
+        d.type = kReq.battleType;
+        d.randnum = (p.m_nUid * 7919 + kReq.battleValue * 104729 + ++k.m_nBattles * 31) & 0x7fffffff;
+        d.runmode = (int)(EDllRunMode.RM_DETERMINISTIC | EDllRunMode.RM_MANUAL) | (p.m_kTroops.autoBattle ? (int)EDllRunMode.RM_AUTO : 0);
+        d.attack = Troop((uint)p.m_nUid);
+        d.defence = Troop(0);
+        foreach (SCDataTroops.OneTroop t in p.m_kTroops.troops)
+        {
+            SCDataCards.OneCard kCard = p.m_kCards.cards.FirstOrDefault(c => t.commandercardguid != 0 && c.guid == t.commandercardguid);
+            string[] r = kCard == null ? null : Row("CSVCard", kCard.cardID);
+            if (r == null)
+            {
+                continue;
+            }
+            int i = d.attack.warriors.Count;
+            d.attack.warriors.Add(Warrior(kCard.cardID, N(r, 9), N(r, 10), N(r, 11), N(r, 12), N(r, 5), N(r, 3), N(r, 4), kCard.cardLevel, t.zhanfa,
+                t.fx != 0 || t.fy != 0 ? (int)t.fx : -ms_nPosX[i], t.fx != 0 || t.fy != 0 ? (int)t.fy : -ms_nPosY[i], N(r, 13), N(r, 14), N(r, 15)));
+            d.attack.warriors[i].nSkillPriority = t.SkillPriority;
+        }
+        for (int i = 0; i < 5; ++i)
+        {
+            string[] r = Row("CSVLevelWarriors", N(kLevel, 7 + i));
+            if (r != null)
+            {
+                d.defence.warriors.Add(Warrior(N(r, 0), (int)F(r, 8), (int)F(r, 9), (int)F(r, 10), N(r, 12), N(r, 1), N(r, 4), N(r, 16), N(r, 7), 0,
+                    ms_nPosX[i] + 10 * (i / 3), ms_nPosY[i], N(r, 13), N(r, 14), N(r, 15)));
+                d.defence.warriors[d.defence.warriors.Count - 1].fMorale = F(r, 11);
+            }
+        }
+        d.attack.zhanli = d.attack.warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops));
+        d.defence.zhanli = d.defence.warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops));
+        BattleInfo kInfo = new BattleInfo();
+        kInfo.battledata = d;
+        kInfo.iparam.Add(kReq.battleValue);
+        k.m_kLast = kInfo;
+        kSession.Send(ProtocolType.SC_PRO_BATTLE_INFO, kInfo);
+    }
+
+    static BattleTroop Troop(uint nPid)
+    {
+        BattleTroop t = new BattleTroop();
+        t.pid = nPid;
+        t.tech = new TechRestraint { fQiangToQi = 1f, fQiToGong = 1f, fGongToQiang = 1f };
+        t.skillQueue = new SkillCastQueue();
+        return t;
+    }
+
+    static sanguoprotocol.WarriorDesc Warrior(int nCsvid, int nForce, int nIntel, int nTroops, int nSkill, int nMili, int nNation, int nGender, int nLevel, int nZhanfa, int nX, int nY, params int[] kPassives)
+    {
+        sanguoprotocol.WarriorDesc w = new sanguoprotocol.WarriorDesc { csvid = nCsvid, nForce = nForce, nIntelligence = nIntel, nTroops = nTroops, nSkillID = nSkill, nMiliType = nMili, nNation = nNation, gender = nGender, nLevel = nLevel, nZhanfa = nZhanfa, fStartPosX = nX, fStartPosY = nY };
+        w.passiveskills.AddRange(kPassives.Where(n => n > 0));
+        return w;
+    }
+
+    static float F(string[] r, int i)
+    {
+        float f;
+        return i < r.Length && float.TryParse(r[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : 0f;
+    }
+
+    /// <summary>
+    /// The client's report of the battle handed out (804): a won story level stores its stars (the best so far), opens the next
+    /// level (a normal one also its hero version) and costs its military orders; a won challenge moves to the boss's next level and uses a try.
+    /// </summary>
+    void OnBattleReport(Session kSession, MemoryStream kBody)
+    {
+        BattleInfo kReport = kSession.Read<BattleInfo>(kBody);
+        PlayerState p = kSession.m_kPlayer;
+        BattleState k = p == null ? null : Battles(p);
+        if (k == null || k.m_kLast == null || kReport.iparam.Count == 0 || kReport.iparam[0] != k.m_kLast.iparam[0])
+        {
+            return;
+        }
+        int nType = k.m_kLast.battledata.type;
+        k.m_kLast = null;
+        string[] kLevel = Row("CSVLevel", kReport.iparam[0]);
+        if (!kReport.bWin || kLevel == null)
+        {
+            return;
+        }
+        if (nType == (int)EBattleType.EBT_PVE)
+        {
+            int nSection = N(kLevel, 2), nGroup = N(kLevel, 5);
+            List<int> kStars = nGroup == 0 ? p.m_kLevels.normalstars : p.m_kLevels.hellstars;
+            if (nSection < kStars.Count)
+            {
+                kStars[nSection] = Math.Max(kStars[nSection], Math.Min(5, kReport.iGetStar));
+            }
+            if (nSection + 1 < p.m_kLevels.normalopen.Count)
+            {
+                p.m_kLevels.normalopen[nSection + 1] |= 1 << nGroup;
+                p.m_kLevels.normalopen[nSection] |= nGroup == 0 ? 2 : 0;
+            }
+            p.m_kAssets.nMilitaryOrder = Math.Max(0, p.m_kAssets.nMilitaryOrder - N(kLevel, 13));
+            kSession.Send(ProtocolType.SC_DATALEVELS, p.m_kLevels);
+            kSession.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        else if (nType == (int)EBattleType.EBT_Challenge)
+        {
+            ChallengeDataAsset c = k.m_kChallenge;
+            c.iCount = Math.Max(0, c.iCount - 1);
+            if (++c.iLevelIndex > 15)
+            {
+                string[] kNext = Table("CSVChallenge").FirstOrDefault(r => N(r, 0) > c.iChallengeID);
+                c.iChallengeID = kNext != null ? N(kNext, 0) : c.iChallengeID;
+                c.iLevelIndex = 1;
+            }
+            kSession.Send(ProtocolType.SC_CHALLENGE_ASSET, c);
+        }
+    }
+
+    void SendRepeatCount(Session kSession)
+    {
+        BattleState k = Battles(kSession.m_kPlayer);
+        GameEvent e = new GameEvent { eventtype = EVT_REPEAT_COUNT };
+        e.intparam.Add(k.m_nRepeatCount);
+        e.intparam.Add(k.m_nRepeatBuy);
+        kSession.Send(ProtocolType.SC_GAME_EVENT, e);
+    }
+
+    /// <summary>
+    /// Event 104 (a cleared level): five battles at once, each giving a card (the CSVCard rows in turn from the level), for
+    /// five counts and five times the orders; 106 buys counts at the CSVRepeatBattleBusiness price of this purchase. False for other events.
+    /// </summary>
+    bool OnRepeatEvent(Session kSession, GameEvent e)
+    {
+        PlayerState p = kSession.m_kPlayer;
+        if (p == null || (e.eventtype != EVT_REPEAT_BATTLE && e.eventtype != EVT_REPEAT_BUY))
+        {
+            return false;
+        }
+        BattleState k = Battles(p);
+        if (e.eventtype == EVT_REPEAT_BUY)
+        {
+            string[] r = Row("CSVRepeatBattleBusiness", k.m_nRepeatBuy) ?? Table("CSVRepeatBattleBusiness").OrderBy(x => N(x, 1)).LastOrDefault();
+            if (r == null || p.m_kAssets.money < N(r, 1))
+            {
+                return true;
+            }
+            p.m_kAssets.money -= N(r, 1);
+            k.m_nRepeatCount += N(r, 2);
+            k.m_nRepeatBuy++;
+            kSession.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+            SendRepeatCount(kSession);
+            return true;
+        }
+        int nLevel = e.intparam.Count > 0 ? e.intparam[0] : 0;
+        string[] kLevel = Row("CSVLevel", nLevel);
+        List<string[]> kCards = Table("CSVCard");
+        int nOrders = kLevel == null ? 0 : N(kLevel, 13) * 5;
+        if (kLevel == null || kCards.Count == 0 || k.m_nRepeatCount < 5 || p.m_kAssets.nMilitaryOrder < nOrders)
+        {
+            return true;
+        }
+        k.m_nRepeatCount -= 5;
+        p.m_kAssets.nMilitaryOrder -= nOrders;
+        RepeatBattleResultList kList = new RepeatBattleResultList();
+        for (int i = 0; i < 5; ++i)
+        {
+            int nCard = N(kCards[(nLevel + i) % kCards.Count], 0);
+            p.AddCard(nCard);
+            kList.kResult.Add(new RepeatBattleResult { index = i, iCardID = nCard });
+        }
+        kSession.Send(ProtocolType.SC_MYCARDS, p.m_kCards);
+        kSession.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        SendRepeatCount(kSession);
+        kSession.Send(ProtocolType.SC_RLT_REPEAT_BATTLE, kList);
+        return true;
+    }
+}
