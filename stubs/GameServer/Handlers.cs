@@ -29,6 +29,7 @@ public partial class GameServer
         RegisterShopHandlers();
         RegisterBuduiHandlers();
         RegisterTownHandlers();
+        RegisterPlatformHandlers();
     }
 
     /// <summary>Finds the player by SDK account, else by the MAC string issued at an earlier login, else by uid; makes a new one.</summary>

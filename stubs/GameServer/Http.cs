@@ -79,7 +79,7 @@ public partial class GameServer
         HttpListenerResponse kResponse = kContext.Response;
         string strPath = Uri.UnescapeDataString(kRequest.Url.AbsolutePath).Trim('/');
         byte[] kBytes = null;
-        if (kRequest.HttpMethod == "POST" || kRequest.Url.Query.Contains("stat_type="))
+        if (kRequest.HttpMethod == "POST" || kRequest.Url.Query.Contains("stat_type=") || strPath == PushPath)
         {
             string strText = new StreamReader(kRequest.InputStream).ReadToEnd();
             lock (m_kPosts)

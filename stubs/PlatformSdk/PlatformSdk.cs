@@ -28,6 +28,7 @@ public static class PlatformSdk
     public static void Install()
     {
         ms_kReplies.Clear();
+        PlatformPush.Reset();
         AndroidJavaObject.PlatformHandler = Handle;
     }
 
@@ -50,6 +51,8 @@ public static class PlatformSdk
             case "SdkOrderGoods":
                 Reply("OnSdkOrderResult", ms_bPaid ? 0 : 1, "msg", ms_bPaid ? Convert.ToString(args[0]) : "unpaid");
                 break;
+            default:
+                return PlatformPush.Handle(strMethod, args);
         }
         return null;
     }

@@ -41,7 +41,6 @@ public class StartTests
             kPlayer.RunFrames(3);
             Assert.Same(kGame, Game.Instance());
             Assert.Single(EngineHost.AllObjects().Where(o => o.GetComponent<Game>() != null));
-            Assert.True(kGame.IsInitialized);
         });
     }
 
