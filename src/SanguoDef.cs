@@ -1,7 +1,7 @@
 /// <summary>Battle constants and helpers: global warrior IDs are side * 5 + index (red 0-4, blue 5-9, neutral 10-14).</summary>
 public static class SanguoDef
 {
-    public const int INVALID_CHARID = 0;
+    public const int INVALID_CHARID = -1;
     public const int INVALID_CARD_GUID = 0;
     public const int MAX_SOLDIRE_QIBING = 16;
     public const int MAX_SOLDIRE_QIANGBING = 20;

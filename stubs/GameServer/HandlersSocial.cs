@@ -37,16 +37,15 @@ public partial class GameServer
             if (s.m_kPlayer != null)
             {
                 SendFriends(s.m_kPlayer);
-                SCPlayerView kView = new SCPlayerView();
-                foreach (Session o in OnlineSessions().Where(o => o != s))
-                {
-                    kView.players.Add(ViewPlayer(o.m_kPlayer));
-                    SCPlayerView kMe = new SCPlayerView();
-                    kMe.players.Add(ViewPlayer(s.m_kPlayer));
-                    o.Send(ProtocolType.SC_PLAYERVIEW_ADD, kMe);
-                }
-                s.Send(ProtocolType.SC_PLAYERVIEW_ADD, kView);
+                ShowInView(s);
             }
+        });
+        Handler kCreate;
+        m_kHandlers.TryGetValue((int)ProtocolType.CS_CREATE_CHAR, out kCreate);
+        Register(ProtocolType.CS_CREATE_CHAR, (s, b) =>
+        {
+            kCreate?.Invoke(s, b);
+            ShowInView(s);
         });
         Register(ProtocolType.CS_FRIEND_REQ_INFO, (s, b) => Mine(s, p => SendFriends(p)));
         Register(ProtocolType.CS_FRIEND_REQ_PLAYERID, (s, b) => Mine(s, p => OnFriendRequest(s, p, IntParam(s, b))));
@@ -269,6 +268,24 @@ public partial class GameServer
         k.tech_lv.AddRange(TechLevels(o));
         k.cards.AddRange(Leaders(o).Select(c => new SingleCard { guid = c.guid, cardID = c.cardID, caredLevel = c.cardLevel, cardAdvLevel = c.cardAdvLevel }));
         s.Send(ProtocolType.SC_REMOTEPLAYER_DETAILEDINFO, k);
+    }
+
+    /// <summary>A named player and the other named players online come into each other's view.</summary>
+    void ShowInView(Session s)
+    {
+        if (s.m_kPlayer == null || Player(s.m_kPlayer.m_nUid) == null)
+        {
+            return;
+        }
+        SCPlayerView kView = new SCPlayerView();
+        foreach (Session o in OnlineSessions().Where(o => o != s && Player(o.m_kPlayer.m_nUid) != null))
+        {
+            kView.players.Add(ViewPlayer(o.m_kPlayer));
+            SCPlayerView kMe = new SCPlayerView();
+            kMe.players.Add(ViewPlayer(s.m_kPlayer));
+            o.Send(ProtocolType.SC_PLAYERVIEW_ADD, kMe);
+        }
+        s.Send(ProtocolType.SC_PLAYERVIEW_ADD, kView);
     }
 
     SCPlayerView.Player ViewPlayer(PlayerState p)

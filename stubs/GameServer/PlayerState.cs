@@ -32,6 +32,7 @@ public class PlayerState
         m_strAccount = strAccount;
         m_strMac = strMac;
         m_kUser.uiPlayerID = (uint)nUid;
+        m_kUser.avatarmodel = SanguoDef.INVALID_CHARID;
         m_kAssets.money = 100;
         m_kAssets.nGoldCoin = 1000;
         m_kAssets.nSilverCoin = 1000;

@@ -12,7 +12,7 @@ public sealed class PlayerProcess : IDisposable
     readonly List<string> m_kLines = new List<string>();
     public readonly string m_strDataDir;
 
-    public PlayerProcess(GameServer kServer, string strDataDir = null, string strStart = null)
+    public PlayerProcess(GameServer kServer, string strDataDir = null, string strStart = null, string strUser = "testuser")
     {
         m_strDataDir = strDataDir ?? Directory.CreateTempSubdirectory("game").FullName;
         ProcessStartInfo kInfo = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll") + (strStart != null ? " " + strStart : ""));
@@ -22,7 +22,8 @@ public sealed class PlayerProcess : IDisposable
         kInfo.WorkingDirectory = AppContext.BaseDirectory;
         kInfo.Environment["GAME_DATA_DIR"] = m_strDataDir;
         kInfo.Environment["GAME_SERVER_PORT"] = kServer.Port.ToString();
-        kInfo.Environment["GAME_HOST_URL"] = "http://127.0.0.1:" + kServer.HttpPort + "/";
+        kInfo.Environment["GAME_HOST_URL"] = kServer.HttpBase;
+        kInfo.Environment["GAME_SDK_USER"] = strUser;
         m_kProc = Process.Start(kInfo);
         m_kProc.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_kLines) m_kLines.Add(e.Data); };
         m_kProc.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_kLines) m_kLines.Add(e.Data); };
@@ -35,8 +36,8 @@ public sealed class PlayerProcess : IDisposable
         get { lock (m_kLines) return m_kLines.ToArray(); }
     }
 
-    /// <summary>Waits until a printed line contains the text; false after the time is up.</summary>
-    public bool WaitFor(string strText, int nSeconds = 60)
+    /// <summary>Waits until a printed line contains the text, typing the poll line (such as show) each half second; false after the time is up.</summary>
+    public bool WaitFor(string strText, string strPoll = null, int nSeconds = 60)
     {
         DateTime kEnd = DateTime.Now.AddSeconds(nSeconds);
         while (DateTime.Now < kEnd && !m_kProc.HasExited)
@@ -45,7 +46,11 @@ public sealed class PlayerProcess : IDisposable
             {
                 return true;
             }
-            Thread.Sleep(50);
+            if (strPoll != null)
+            {
+                Type(strPoll);
+            }
+            Thread.Sleep(500);
         }
         return Lines.Any(l => l.Contains(strText));
     }
@@ -58,6 +63,7 @@ public sealed class PlayerProcess : IDisposable
 
     public void Dispose()
     {
+        File.WriteAllLines(Path.Combine(m_strDataDir, "console.txt"), Lines);
         if (!m_kProc.HasExited)
         {
             Type("quit");
