@@ -78,6 +78,9 @@ public class Game : MonoBehaviour
     {
         Singleton<SdkInterface>.Instance().InitSdk();
         GTHttp.Init(this);
+        PushInterface kPush = Singleton<PushInterface>.Instance();
+        kPush.InitPush();
+        kPush.BindPush();
         ActivateSceneInitObject();
         StartCoroutine(Initialise());
     }
@@ -124,6 +127,12 @@ public class Game : MonoBehaviour
         Singleton<SYSLotteryCard>.Instance().Update();
         Singleton<SYSGiftPackageSystem>.Instance().Update();
         Singleton<SYSDefeatGuideSystem>.Instance().Update();
+    }
+
+    // The debug console and the traffic overlay draw with GUI, so only from OnGUI.
+    void OnGUI()
+    {
+        Singleton<DebugOutput>.Instance().Update();
     }
 
     public NetConnector GetNetConnector()
