@@ -92,6 +92,10 @@ public class Game : MonoBehaviour
         m_kReciever.Update();
         m_kSender.Update();
         Singleton<UIManager>.Instance().Update();
+        if (m_bConnectionLost)
+        {
+            ShowConnectionLost();
+        }
         if (IsInitialized)
         {
             UpdateSystems();
@@ -159,9 +163,21 @@ public class Game : MonoBehaviour
         }
     }
 
+    // Set from the connection's read thread; the notice is shown on the next frame.
+    private volatile bool m_bConnectionLost = false;
+
     public void OnConnectionLost()
     {
-        Debug.LogWarning("Connection lost");
+        m_bConnectionLost = true;
+    }
+
+    // The lost-connection notice: confirm logs in again, cancel returns to the start scene.
+    void ShowConnectionLost()
+    {
+        m_bConnectionLost = false;
+        Singleton<UIManager>.Instance().ShowConfirmAskUI(ConstString.UI_Disconnect_Notice01,
+            () => Singleton<SYSLogin>.Instance().Login((int)LoginType.ELT_Reconnection),
+            () => LoadScene(ELevel.LVL_Start, true, true, 0));
     }
 
     /// <summary>The guide runner, a component on the game's object (it uses Invoke).</summary>

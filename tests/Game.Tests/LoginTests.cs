@@ -24,7 +24,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void LogInCreatesACharacterAndReachesTheCity()
+    public void LogInCreatesACharacterReachesTheCityAndSeesTheConnectionLost()
     {
         GameServer kServer = Server();
         using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "login1"))
@@ -46,6 +46,10 @@ public class LoginTests
             kGame.Type("click LVL_CharCreate/m_kBtnNameInputOK");
             Assert.True(kGame.WaitFor("LVL_Jinzhou", "show"));
             Assert.Equal("HeroOne", Player(kServer, "login1").m_kUser.playername);
+
+            kServer.CloseSessions();
+            Assert.True(kGame.WaitFor("UI_MessageBoxConfirm_Prefab", "show"));
+            Assert.Single(kGame.Lines, l => l.Contains("server closed"));
         }
     }
 }
