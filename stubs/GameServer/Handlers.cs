@@ -29,6 +29,7 @@ public partial class GameServer
         RegisterShopHandlers();
         RegisterBuduiHandlers();
         RegisterTownHandlers();
+        RegisterSocialHandlers();
         RegisterPlatformHandlers();
     }
 

@@ -222,6 +222,11 @@ namespace UnityEngine
                     continue;
                 }
                 string strAsset;
+                if (kAssets.TryGetValue(f.Name, out strAsset) && (f.FieldType.IsPrimitive || f.FieldType == typeof(string)))
+                {
+                    f.SetValue(c, Convert.ChangeType(strAsset, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    continue;
+                }
                 if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))
                 {
                     f.SetValue(c, Load(strAsset, f.FieldType));
@@ -285,8 +290,8 @@ namespace UnityEngine
 
         static object Blank(GameObject kRoot, GameObject kOwner, string strName, Type t)
         {
-            GameObject g = EngineHost.Subtree(kOwner).FirstOrDefault(x => x.m_strName == strName)
-                ?? EngineHost.Subtree(kRoot).FirstOrDefault(x => x.m_strName == strName);
+            GameObject g = EngineHost.Subtree(kOwner).FirstOrDefault(x => x != kOwner && x.m_strName == strName)
+                ?? EngineHost.Subtree(kRoot).FirstOrDefault(x => x != kOwner && x.m_strName == strName);
             if (g == null && t != typeof(GameObject) && kOwner.GetComponent(t) != null)
             {
                 return kOwner.GetComponent(t);

@@ -30,12 +30,10 @@ public class LoginTests
         using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "login1"))
         {
             Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
-            kGame.Type("click LVL_Start/m_kBtns/m_kBtnLogin");
-            Assert.True(kGame.WaitFor("LVL_CharCreate/m_kBtnChar0", "show"));
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
             Assert.Equal("", Player(kServer, "login1").m_kUser.playername);
 
-            kGame.Type("click LVL_CharCreate/m_kBtnChar0");
-            Assert.True(kGame.WaitFor("LVL_CharCreate/m_kCharName", "show"));
+            Assert.True(kGame.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
             kGame.Type("type LVL_CharCreate/m_kCharName x");
             kGame.Type("click LVL_CharCreate/m_kBtnNameInputOK");
             kGame.Type("type LVL_CharCreate/m_kCharName Hero One");

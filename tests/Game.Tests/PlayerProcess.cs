@@ -36,13 +36,14 @@ public sealed class PlayerProcess : IDisposable
         get { lock (m_kLines) return m_kLines.ToArray(); }
     }
 
-    /// <summary>Waits until a printed line contains the text, typing the poll line (such as show) each half second; false after the time is up.</summary>
+    /// <summary>Waits until a line printed from now on contains the text, typing the poll line (such as show) each half second; false after the time is up.</summary>
     public bool WaitFor(string strText, string strPoll = null, int nSeconds = 60)
     {
+        int nFrom = Lines.Length;
         DateTime kEnd = DateTime.Now.AddSeconds(nSeconds);
         while (DateTime.Now < kEnd && !m_kProc.HasExited)
         {
-            if (Lines.Any(l => l.Contains(strText)))
+            if (Lines.Skip(nFrom).Any(l => l.Contains(strText)))
             {
                 return true;
             }
@@ -52,7 +53,21 @@ public sealed class PlayerProcess : IDisposable
             }
             Thread.Sleep(500);
         }
-        return Lines.Any(l => l.Contains(strText));
+        return Lines.Skip(nFrom).Any(l => l.Contains(strText));
+    }
+
+    /// <summary>Clicks until the text shows (a view may still be coming in).</summary>
+    public bool ClickUntil(string strPath, string strText)
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            Type("click " + strPath);
+            if (WaitFor(strText, "show", 3))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public void Type(string strLine)
