@@ -12,6 +12,7 @@ public class UIManager : Singleton<UIManager>
     static readonly FULLSCREENUI[] ms_kCityUIs = { FULLSCREENUI.UI_Dialog, FULLSCREENUI.UI_CONVERSATION };
 
     private List<FULLSCREENUI> m_kTypes = new List<FULLSCREENUI>();
+    private List<FULLSCREENUI> m_kOverlays = new List<FULLSCREENUI>();
     private List<GameObject> m_kObjs = new List<GameObject>();
     private List<GameObject> m_kPopups = new List<GameObject>();
     private GameObject m_kMain;
@@ -41,7 +42,7 @@ public class UIManager : Singleton<UIManager>
             if (m_kMain == null)
             {
                 m_kMain = ResourceMgr.LoadUIResources("UI/" + eUI + "_Prefab");
-                if (m_kMain != null && m_kObjs.Count > 0)
+                if (m_kMain != null && m_kTypes.Exists(e => !m_kOverlays.Contains(e)))
                 {
                     m_kMain.SetActive(false);
                 }
@@ -65,6 +66,10 @@ public class UIManager : Singleton<UIManager>
         }
         m_kTypes.Add(eUI);
         m_kObjs.Add(go);
+        if (bShowFrontUI)
+        {
+            m_kOverlays.Add(eUI);
+        }
         MessageHelper.Broadcast<FULLSCREENUI>(MessageName.MN_CurrentFullscreenUIChanged, eUI);
         return go;
     }
@@ -79,6 +84,7 @@ public class UIManager : Singleton<UIManager>
         GameObject go = m_kObjs[i];
         m_kTypes.RemoveAt(i);
         m_kObjs.RemoveAt(i);
+        m_kOverlays.Remove(eUI);
         UnityEngine.Object.Destroy(go);
         if (!bShowFrontUI && i == m_kObjs.Count && GetFront() != null)
         {
@@ -199,6 +205,7 @@ public class UIManager : Singleton<UIManager>
         }
         UnityEngine.Object.Destroy(m_kMain);
         m_kTypes.Clear();
+        m_kOverlays.Clear();
         m_kObjs.Clear();
         m_kPopups.Clear();
         m_kMain = null;

@@ -368,10 +368,9 @@ namespace UnityEngine
             {
                 return t;
             }
-            Assembly kEntry = Assembly.GetEntryAssembly();
-            if (kEntry != null)
+            foreach (Assembly kLoaded in AppDomain.CurrentDomain.GetAssemblies())
             {
-                foreach (AssemblyName n in kEntry.GetReferencedAssemblies())
+                foreach (AssemblyName n in kLoaded.GetReferencedAssemblies())
                 {
                     try
                     {

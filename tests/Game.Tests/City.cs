@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The program started in the test's process (stubs/Player's start), logged in as a new player and standing in the city; tests of the features after log-in share it.</summary>
+public sealed class City : IDisposable
+{
+    public const string ms_strAccount = "city";
+    public readonly GameServer m_kServer;
+    public readonly Player m_kPlayer = new Player();
+    readonly StringWriter m_kOut = new StringWriter();
+    readonly TextWriter m_kOldOut = Console.Out;
+
+    public City()
+    {
+        m_kServer = LoginTests.Server();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("city").FullName);
+        Environment.SetEnvironmentVariable("GAME_HOST_URL", m_kServer.HttpBase);
+        Environment.SetEnvironmentVariable("GAME_SDK_USER", ms_strAccount);
+        Console.SetOut(m_kOut);
+        try
+        {
+            LogIn();
+        }
+        catch
+        {
+            Dispose();
+            File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "console.txt"), Output);
+            throw;
+        }
+    }
+
+    void LogIn()
+    {
+        m_kPlayer.Start("GameCreate");
+        Assert.True(Until(() => Find("LVL_Start/m_kBtns/m_kBtnLogin") != null && Output.Contains("UILoginReceiver.cs")));
+        Assert.True(Until(() => { Click("LVL_Start/m_kBtns/m_kBtnLogin"); return Find("LVL_CharCreate/m_kBtnChar0") != null; }));
+        Assert.True(Until(() => { Click("LVL_CharCreate/m_kBtnChar0"); return Find("LVL_CharCreate/m_kCharName") != null; }));
+        Type("LVL_CharCreate/m_kCharName", "CityHero");
+        Click("LVL_CharCreate/m_kBtnNameInputOK");
+        Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN)));
+    }
+
+    /// <summary>The server's state of this player.</summary>
+    public PlayerState State
+    {
+        get
+        {
+            lock (m_kServer.m_kLock)
+            {
+                return m_kServer.m_kPlayers.Values.First(p => p.m_strAccount == ms_strAccount);
+            }
+        }
+    }
+
+    /// <summary>All that the program printed so far.</summary>
+    public string Output
+    {
+        get { return m_kOut.ToString(); }
+    }
+
+    /// <summary>Runs frames (the network answers between them) until the condition holds; false after the time is up.</summary>
+    public bool Until(Func<bool> kCondition, int nSeconds = 30)
+    {
+        DateTime kEnd = DateTime.Now.AddSeconds(nSeconds);
+        while (DateTime.Now < kEnd)
+        {
+            m_kPlayer.RunFrames(1);
+            if (kCondition())
+            {
+                return true;
+            }
+            Thread.Sleep(5);
+        }
+        return false;
+    }
+
+    /// <summary>Runs frames for a while (for answers that must not come).</summary>
+    public void Wait(float fSeconds)
+    {
+        Until(() => false, 0);
+        DateTime kEnd = DateTime.Now.AddSeconds(fSeconds);
+        while (DateTime.Now < kEnd)
+        {
+            m_kPlayer.RunFrames(1);
+            Thread.Sleep(5);
+        }
+    }
+
+    public GameObject Find(string strPath)
+    {
+        return GameObject.Find(strPath);
+    }
+
+    /// <summary>The click the player types: false when there is no such object.</summary>
+    public bool Click(string strPath)
+    {
+        StringWriter kOut = new StringWriter();
+        m_kPlayer.Execute("click " + strPath, kOut);
+        m_kPlayer.RunFrames(1);
+        return kOut.ToString().Length == 0;
+    }
+
+    public void Type(string strPath, string strText)
+    {
+        m_kPlayer.Execute("type " + strPath + " " + strText, m_kOut);
+    }
+
+    /// <summary>The active objects and labels, as `show` prints them.</summary>
+    public string Show()
+    {
+        StringWriter kOut = new StringWriter();
+        m_kPlayer.Show(kOut);
+        return kOut.ToString();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(m_kOldOut);
+        EngineHost.Reset();
+    }
+}
+
+[CollectionDefinition("City")]
+public class CityCollection : ICollectionFixture<City>
+{
+}
