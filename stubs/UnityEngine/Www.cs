@@ -136,6 +136,10 @@ namespace UnityEngine
             {
                 m_strError = e.Message;
             }
+            if (m_strError == null && m_strCacheFile != null && AssetBundle.CreateFromMemoryImmediate(m_kBytes) == null)
+            {
+                m_strError = "not an asset bundle";
+            }
             if (m_strError == null && m_strCacheFile != null)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(m_strCacheFile));
