@@ -323,7 +323,7 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Once per scene: makes the scene's view (Resources/Scenes/<ELevel name>, if there is one). A battle
+    /// Once per scene: makes the scene's view (Resources/Scenes/<ELevel name>, if there is one); a player without cards picks the first one in the city. A battle
     /// scene's Battlefield reports its own set-up; any other scene is then up.
     /// </summary>
     public void ActivateSceneInitObject()
@@ -341,6 +341,10 @@ public class Game : MonoBehaviour
         if (Singleton<SYSSceneHelp>.Instance().IsInCityScene((int)m_eCurScene))
         {
             Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_MAIN);
+            if (Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 0)
+            {
+                Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_PICK_FIRST_CARD, true);
+            }
         }
         if (m_eCurScene < ELevel.LVL_BattleField_0 || m_eCurScene > ELevel.LVL_BattleField_3)
         {

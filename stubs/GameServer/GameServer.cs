@@ -19,6 +19,8 @@ public partial class GameServer
     readonly List<Session> m_kSessions = new List<Session>();
 
     public readonly object m_kLock = new object();
+    /// <summary>The types of the messages handled, in order.</summary>
+    public readonly List<int> m_kReceived = new List<int>();
     public int Port { get; private set; }
 
     public static GameServer Instance
@@ -141,6 +143,7 @@ public partial class GameServer
                     {
                         lock (m_kServer.m_kLock)
                         {
+                            m_kServer.m_kReceived.Add(nType);
                             kHandler(this, new MemoryStream(kBody));
                         }
                     }

@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The program started in the test's process (stubs/Player's start), logged in as a new player and standing in the city; tests of the features after log-in share it.</summary>
+/// <summary>The program started in the test's process (stubs/Player's start), logged in as a new player, its first card picked, standing in the city; tests of the features after log-in share it.</summary>
 public sealed class City : IDisposable
 {
     public const string ms_strAccount = "city";
@@ -41,7 +41,10 @@ public sealed class City : IDisposable
         Assert.True(Until(() => { Click("LVL_CharCreate/m_kBtnChar0"); return Find("LVL_CharCreate/m_kCharName") != null; }));
         Type("LVL_CharCreate/m_kCharName", "CityHero");
         Click("LVL_CharCreate/m_kBtnNameInputOK");
-        Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN)));
+        // A new player picks the first card in the city (CityNetTests checks it).
+        Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0")));
+        Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK");
+        Assert.True(Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1 && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN)));
     }
 
     /// <summary>The server's state of this player.</summary>
