@@ -54,15 +54,14 @@ public class UIManager : Singleton<UIManager>
         {
             return m_kObjs[i];
         }
-        GameObject kFront = GetFront();
         GameObject go = ResourceMgr.LoadUIResources("UI/" + eUI + "_Prefab");
         if (go == null)
         {
             return null;
         }
-        if (!bShowFrontUI && kFront != null)
+        if (!bShowFrontUI)
         {
-            kFront.SetActive(false);
+            ShowFront(false);
         }
         m_kTypes.Add(eUI);
         m_kObjs.Add(go);
@@ -86,9 +85,9 @@ public class UIManager : Singleton<UIManager>
         m_kObjs.RemoveAt(i);
         m_kOverlays.Remove(eUI);
         UnityEngine.Object.Destroy(go);
-        if (!bShowFrontUI && i == m_kObjs.Count && GetFront() != null)
+        if (!bShowFrontUI && i == m_kObjs.Count)
         {
-            GetFront().SetActive(true);
+            ShowFront(true);
         }
         MessageHelper.Broadcast<FULLSCREENUI>(MessageName.MN_CurrentFullscreenUIChanged, GetStackTopUIType());
     }
@@ -108,9 +107,26 @@ public class UIManager : Singleton<UIManager>
         m_kPopups.RemoveAll(go => go == null);
     }
 
-    private GameObject GetFront()
+    /// <summary>
+    /// Shows or hides the top screen and, under overlays, the screens below down to a full screen or the main screen.
+    /// </summary>
+    private void ShowFront(bool bShow)
     {
-        return m_kObjs.Count > 0 ? m_kObjs[m_kObjs.Count - 1] : m_kMain;
+        for (int i = m_kObjs.Count - 1; i >= 0; --i)
+        {
+            if (m_kObjs[i] != null)
+            {
+                m_kObjs[i].SetActive(bShow);
+            }
+            if (!m_kOverlays.Contains(m_kTypes[i]))
+            {
+                return;
+            }
+        }
+        if (m_kMain != null)
+        {
+            m_kMain.SetActive(bShow);
+        }
     }
 
     public bool IsUIOpen(FULLSCREENUI eUI)
