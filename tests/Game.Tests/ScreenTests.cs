@@ -79,4 +79,31 @@ public class ScreenTests
         Assert.Equal("yesno", strRan);
         Assert.Null(m_kCity.Find("UI_MessageBoxConfirm_Prefab(Clone)"));
     }
+
+    [Fact]
+    public void SettingsAreReadBackAfterARestartAndLogOutReturnsToTheStart()
+    {
+        Home();
+        Assert.True(m_kCity.Click(ms_strMain + "/m_kConfigBtn"));
+        m_kCity.Wait(0.1f);
+        Assert.True(m_kCity.Click("UI_CONFIG_Prefab(Clone)/m_kGameEffectLow"));
+        Assert.True(m_kCity.Click("UI_CONFIG_Prefab(Clone)/m_kGameMusic"));
+        Assert.Equal("ChooseButton01_Atlas", m_kCity.Find("UI_CONFIG_Prefab(Clone)/m_kEffectLowSprite").GetComponent<UISprite>().spriteName);
+        Assert.Equal("SwitchButton02_Atlas", m_kCity.Find("UI_CONFIG_Prefab(Clone)/m_kGameMusicSprite").GetComponent<UISprite>().spriteName);
+        UI.CloseConfigUI();
+
+        string strDir = Directory.CreateTempSubdirectory("screens").FullName;
+        File.Copy(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "PlayerPrefs.txt"), Path.Combine(strDir, "PlayerPrefs.txt"));
+        using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strDir, strUser: "screens"))
+        {
+            Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
+            Assert.True(kGame.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
+            kGame.Type("type LVL_CharCreate/m_kCharName Screens");
+            kGame.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(kGame.ClickUntil(ms_strMain + "/m_kConfigBtn", "UI_CONFIG_Prefab(Clone)/_musicConfig \"" + ConstString.Close + "\""));
+            Assert.Contains(kGame.Lines, l => l.EndsWith(" Quality: 1"));
+            Assert.True(kGame.ClickUntil("UI_CONFIG_Prefab(Clone)/m_kLogout", "LVL_Start/m_kBtns/m_kBtnLogin"));
+        }
+    }
 }
