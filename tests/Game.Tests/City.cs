@@ -122,6 +122,10 @@ public sealed class City : IDisposable
 
     public void Dispose()
     {
+        if (Game.Instance() != null)
+        {
+            Game.Instance().Disconnect();
+        }
         Console.SetOut(m_kOldOut);
         EngineHost.Reset();
     }

@@ -31,20 +31,6 @@ public class StartTests
     }
 
     [Fact]
-    public void StartMakesOneGameThatSurvivesASecondGameCreate()
-    {
-        Run("GameCreate", 3, (kPlayer, kOut) =>
-        {
-            Game kGame = Game.Instance();
-            Assert.NotNull(kGame);
-            new GameObject("second").AddComponent<GameCreate>();
-            kPlayer.RunFrames(3);
-            Assert.Same(kGame, Game.Instance());
-            Assert.Single(EngineHost.AllObjects().Where(o => o.GetComponent<Game>() != null));
-        });
-    }
-
-    [Fact]
     public void HelloWorldPrints()
     {
         Assert.Contains("hello world 世界", Run("HelloWorld", 1));
@@ -97,5 +83,28 @@ public class StartTests
     static string[] Lines(string strText)
     {
         return strText.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+    }
+}
+
+/// <summary>The game's start, on the one game of the test process (singletons live as long as the process).</summary>
+[Collection("City")]
+public class GameStartTests
+{
+    readonly City m_kCity;
+
+    public GameStartTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    [Fact]
+    public void StartMakesOneGameThatSurvivesASecondGameCreate()
+    {
+        Game kGame = Game.Instance();
+        Assert.NotNull(kGame);
+        new GameObject("second").AddComponent<GameCreate>();
+        m_kCity.m_kPlayer.RunFrames(3);
+        Assert.Same(kGame, Game.Instance());
+        Assert.Single(EngineHost.AllObjects(), o => o.GetComponent<Game>() != null);
     }
 }
