@@ -29,6 +29,7 @@ public class UITuitu : MonoBehaviour
     void Start()
     {
         UIEventListener.Get(m_btnClose).onClick += OnClose;
+        Refresh();
     }
 
     void Update()

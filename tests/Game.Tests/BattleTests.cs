@@ -1,0 +1,81 @@
+using System.Linq;
+using sanguoprotocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Battles: levels, the battle scene and its states, results, repeat battle, boss challenge and the defeat guide (issue 6).</summary>
+[Collection("City")]
+public class BattleTests
+{
+    const string ms_strTuitu = "UI_TUITU_Prefab(Clone)/", ms_strResult = "UI_BATTLE_RESULT_Prefab(Clone)/", ms_strLottery = "UI_BATTLE_CARD_LOTTERY_Prefab(Clone)/m_btnOK";
+    readonly City m_kCity;
+
+    public BattleTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    /// <summary>The player's troops led by new cards of these ids (the other troops emptied), orders to spare, the battle's skill guide done.</summary>
+    void Arrange(params int[] kCards)
+    {
+        int[] kGuids;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kGuids = kCards.Select(n => m_kCity.State.AddCard(n).guid).ToArray();
+            m_kCity.State.m_kAssets.nMilitaryOrder = 20;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        for (int i = 0; i < 5; ++i)
+        {
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, 0);
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, i < kGuids.Length ? kGuids[i] : 0);
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = 5 }, ProtocolType.CS_FINISH_GUIDE);
+        m_kCity.Wait(1);
+    }
+
+    /// <summary>The hero walks into the city's level gate (past the activity prompt); the level screen opens.</summary>
+    void OpenLevelScreen()
+    {
+        m_kCity.Until(() => !m_kCity.Click("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG"), 5);
+        GameObject kHero = m_kCity.Find("LVL_Jinzhou/Hero");
+        kHero.transform.position = Vector3.zero;
+        m_kCity.Wait(0.2f);
+        kHero.transform.position = new Vector3(-17.1f, -1.2f, 76.05f);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strTuitu + "m_kGrid/Level_1") != null, 5));
+    }
+
+    /// <summary>Fight on the formation screen (no friend asked); true when the battle has run to its result screen.</summary>
+    bool Fight()
+    {
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
+        return m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60);
+    }
+
+    [Fact]
+    public void StoryLevelIsFoughtFromTheLevelScreenAndItsStarsStored()
+    {
+        Arrange(5, 4, 3);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kLevels.normalstars[1] = 0;
+        }
+        OpenLevelScreen();
+        m_kCity.Click(ms_strTuitu + "m_kGrid/Level_1");
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(Fight());
+        Assert.Equal(1, LogicDllInterface.GetBattleFinished());
+        Assert.True(SYSBattleSystem.Instance().m_bWin);
+        int nShown = Enumerable.Range(0, 5).Count(i => m_kCity.Find(ms_strResult + "m_kWinStars" + i) != null);
+        Assert.Null(m_kCity.Find(ms_strLottery));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(ms_strResult + "m_kBtnOKWin") && m_kCity.Find(ms_strLottery) != null, 10));
+        m_kCity.Click(ms_strLottery);
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Equal(nShown, m_kCity.State.m_kLevels.normalstars[1]);
+        }
+        Assert.True(nShown > 1);
+    }
+}
