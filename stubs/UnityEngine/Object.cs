@@ -30,7 +30,7 @@ namespace UnityEngine
 
         internal static bool Alive(Object o)
         {
-            return !ReferenceEquals(o, null) && !o.m_bDestroyed;
+            return !ReferenceEquals(o, null) && !o.m_bDestroyed && !(o is Component && ((Component)o).m_kGameObject == null);
         }
 
         public static implicit operator bool(Object o)

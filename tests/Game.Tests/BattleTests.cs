@@ -53,6 +53,21 @@ public class BattleTests
         return m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60);
     }
 
+    /// <summary>OK on the result screen, then on the lottery where there is one; back in the city.</summary>
+    void Leave()
+    {
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(ms_strResult + "m_kBtnOKWin"), 10));
+        m_kCity.Until(() => m_kCity.Click(ms_strLottery), 2);
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
+    }
+
+    /// <summary>Level 1's stage panel from the level screen.</summary>
+    void OpenLevel()
+    {
+        OpenLevelScreen();
+        m_kCity.Click(ms_strTuitu + "m_kGrid/Level_1");
+    }
+
     [Fact]
     public void StoryLevelIsFoughtFromTheLevelScreenAndItsStarsStored()
     {
@@ -61,8 +76,7 @@ public class BattleTests
         {
             m_kCity.State.m_kLevels.normalstars[1] = 0;
         }
-        OpenLevelScreen();
-        m_kCity.Click(ms_strTuitu + "m_kGrid/Level_1");
+        OpenLevel();
         m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
         Assert.True(Fight());
         Assert.Equal(1, LogicDllInterface.GetBattleFinished());
@@ -77,5 +91,44 @@ public class BattleTests
             Assert.Equal(nShown, m_kCity.State.m_kLevels.normalstars[1]);
         }
         Assert.True(nShown > 1);
+    }
+
+    /// <summary>The repeat-battle button of a five-star level: refused without the orders or the counts for five battles, else five rewards shown one by one.</summary>
+    [Fact]
+    public void RepeatBattleIsRefusedWithoutOrdersOrCountsElseShowsFiveRewards()
+    {
+        const string strRepeat = ms_strTuitu + "m_kRepeatBattle/m_btnRepeatBattle", strBox = "UI_MessageBox_Prefab(Clone)/m_Button";
+        Arrange(5, 4, 3);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kLevels.normalstars[1] = 5;
+            m_kCity.m_kServer.Battles(m_kCity.State).m_nRepeatCount = 5;
+        }
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(Fight());
+        Leave();
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.nMilitaryOrder = 4;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        OpenLevel();
+        Assert.True(m_kCity.Click(strRepeat));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ConstString.MilitaryOrdersNotEnough), 5));
+        m_kCity.Click(strBox);
+        Arrange(5, 4, 3);
+        Assert.True(m_kCity.Click(strRepeat));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strTuitu + "m_kRepeatResult/m_btnOK") != null, 40));
+        Assert.Equal(5, m_kCity.Find(ms_strTuitu + "m_kRepeatResult/m_kGrid").transform.childCount);
+        m_kCity.Click(ms_strTuitu + "m_kRepeatResult/m_btnOK");
+        m_kCity.Click(ms_strTuitu + "m_kGrid/Level_1");
+        Assert.True(m_kCity.Click(strRepeat));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(string.Format(ConstString.RepeatBattleCountNotEnough, 5)), 5));
+        m_kCity.Click(strBox);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Equal(0, m_kCity.m_kServer.Battles(m_kCity.State).m_nRepeatCount);
+        }
     }
 }
