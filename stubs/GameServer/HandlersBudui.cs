@@ -40,7 +40,7 @@ public partial class GameServer
             {
                 LimitAsset kLimit = new LimitAsset();
                 kLimit.IntFlag.Add(PlayerState.ms_nTroops);
-                kLimit.bitFlag = (1 << 14) | (1 << 19);
+                kLimit.bitFlag = (1 << 14) | (1 << 19) | (1 << 1) | (1 << 4) | (1 << 6) | (1 << 7) | (1 << 8) | (1 << 13) | (1 << 17) | (1 << 20);
                 s.Send(ProtocolType.SC_LIMIT_ASSET, kLimit);
             }
         });
