@@ -20,7 +20,13 @@ public class CardTests
     /// <summary>The player's cards are these csv ids (guids in this order), with a purse; the client gets them through the cards reply.</summary>
     int[] Arrange(params int[] kCsvIds)
     {
+        return Arrange(null, kCsvIds);
+    }
+
+    int[] Arrange(Action<PlayerState> kSetUp, params int[] kCsvIds)
+    {
         int[] kGuids;
+        int nSoul;
         lock (m_kCity.m_kServer.m_kLock)
         {
             PlayerState p = m_kCity.State;
@@ -31,13 +37,15 @@ public class CardTests
             p.m_kAssets.nJade = 1000;
             p.m_kAssets.nBlood = 0;
             kGuids = kCsvIds.Select(n => p.AddCard(n).guid).ToArray();
+            kSetUp?.Invoke(p);
+            nSoul = p.m_kAssets.cardsoul;
         }
         foreach (FULLSCREENUI e in new[] { FULLSCREENUI.UI_AdvStar, FULLSCREENUI.UI_Card_Operation, FULLSCREENUI.UI_CARD_BROWSE })
         {
             UIManager.Instance().CloseUI(e);
         }
         Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
-        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == kCsvIds.Length && SYSInfoSystem.Instance().GetCardSoul() == 10000));
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == kCsvIds.Length && SYSInfoSystem.Instance().GetCardSoul() == nSoul));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCard") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_CARD_BROWSE), 5));
         return kGuids;
     }
@@ -138,5 +146,51 @@ public class CardTests
         Assert.Equal(new[] { 3, 1, 1 }, new[] { c.cardLevel, c.cardAdvLevel, c.cardStar });
         Assert.Null(ServerCard(g[1]));
         Assert.Equal(10000 - 100 - 200 - 400 - 200, SYSInfoSystem.Instance().GetCardSoul());
+    }
+
+    /// <summary>The game's notice for a refused action; its box is closed again.</summary>
+    void AssertNotice(string strText)
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MessageBox_Prefab(Clone)/m_mainMessage")?.GetComponent<UILabel>().text == strText));
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MessageBox_Prefab(Clone)") == null));
+    }
+
+    [Fact]
+    public void AdvanceStoneAndUpgradeAreRefusedWhereTheCardCannot()
+    {
+        int[] g = Arrange(p => { p.m_kCards.cards[0].cardAdvLevel = 3; p.m_kAssets.cardsoul = 0; }, 1, 2);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems1") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        m_kCity.Click(ms_strOp + "m_kButton2");
+        AssertNotice(ConstString.UI_Card_CanNotAdvance);
+        Assert.False(m_kCity.Find(ms_strOp + "m_kPanel2"));
+        m_kCity.Click(ms_strOp + "m_kButton3");
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel3") != null));
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_Card_Operation);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        m_kCity.Click(ms_strOp + "m_kButton3");
+        AssertNotice(ConstString.UI_CARD_STONELIMIT);
+        m_kCity.Click(ms_strOp + "m_kButton1");
+        m_kCity.Click(ms_strOp + "m_kPanel1/m_kBtnUpgrade");
+        AssertNotice(ConstString.CardSoulNotEnough);
+        Assert.Equal(1, ServerCard(g[1]).cardLevel);
+    }
+
+    [Fact]
+    public void DecomposeRemovesFreeCardsAndCreditsSoulAndBlood()
+    {
+        int[] g = Arrange(1, 3, 5);
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(0, ETroopRoles.TR_Chief, g[2]);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().CardUsingState(g[2], false) != ECardUsingState.CUS_Free));
+        m_kCity.Click(ms_strBrowse + "m_kDecomposeBtn");
+        Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kCorrect") == "2/3"));
+        m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0");
+        m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems1");
+        Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kGetSoul") == "250" && Text(ms_strBrowse + "m_kGetBlood") == "5"));
+        m_kCity.Click(ms_strBrowse + "m_kDecConfirmBtn");
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));
+        Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kCorrect") == "0/1"));
+        Assert.Equal(new[] { g[2] }, Singleton<SYSCardSystem>.Instance().GetAllCardGuid());
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 10250 && SYSInfoSystem.Instance().GetBlood() == 5));
     }
 }
