@@ -216,7 +216,7 @@ namespace UnityEngine
             foreach (FieldInfo f in Cloner.Fields(c.GetType()))
             {
                 string strAsm = f.DeclaringType.Assembly.GetName().Name;
-                if (strAsm == "UnityEngine" || strAsm == "NGUI" || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)
+                if (strAsm == "UnityEngine" || (strAsm == "NGUI" && !kAssets.ContainsKey(f.Name)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)
                     || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
                 {
                     continue;
