@@ -14,13 +14,28 @@ public class StoreTests
         m_kCity = kCity;
     }
 
-    /// <summary>Sets the server's money, then opens the store from the main screen (its button shows past story step 70) on a tab.</summary>
+    /// <summary>Sets the player's money on the server and brings it to the game with a redeem code worth nothing.</summary>
+    void Money(int nMoney)
+    {
+        string strCode = Guid.NewGuid().ToString("N");
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.money = nMoney;
+            GameServer.ms_kRedeemCodes[strCode] = 0;
+        }
+        GameEvent e = new GameEvent();
+        e.strparam.Add(strCode);
+        Game.Instance().GetNetMsgSender().Send(e, ProtocolType.CS_REDEEM);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney && Notice(ConstString.ExchangeSuccess)));
+    }
+
+    /// <summary>Sets the money, then opens the store from the main screen (its button shows past story step 70) on a tab.</summary>
     void OpenStore(int nMoney, string strTab)
     {
+        Money(nMoney);
         lock (m_kCity.m_kServer.m_kLock)
         {
             m_kCity.State.m_kTasks.finishedtaskid = Math.Max(m_kCity.State.m_kTasks.finishedtaskid, 80);
-            m_kCity.State.m_kAssets.money = nMoney;
         }
         Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strShop + "m_kRootPanel") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnShop") && m_kCity.Find(ms_strShop + "m_kRootPanel") != null), 10));
@@ -33,6 +48,13 @@ public class StoreTests
         bool b = m_kCity.Until(() => m_kCity.Show().Contains("m_mainMessage \"" + strText + "\"") || (m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button") && false), 10);
         m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
         return b;
+    }
+
+    /// <summary>Leaves a screen by its title's return button.</summary>
+    void Close(string strPanel)
+    {
+        Assert.True(m_kCity.Click(strPanel + "UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strPanel + "UI_Title_Prefab(Clone)") == null));
     }
 
     bool Redeem(string strCode, string strNotice)
@@ -58,6 +80,7 @@ public class StoreTests
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
         Assert.True(Notice(ConstString.MoneyNotEnough));
         Assert.Equal(nOrders + 10, m_kCity.State.m_kAssets.nMilitaryOrder);
+        Close(ms_strShop + "m_kRootPanel/");
     }
 
     [Fact]
@@ -68,6 +91,7 @@ public class StoreTests
         Assert.Equal(100, m_kCity.State.m_kAssets.money);
         Assert.True(Redeem("WELCOME", ConstString.UsedAlready));
         Assert.True(Redeem("NOSUCHCODE", ConstString.VerificationCodeError));
+        Close(ms_strShop + "m_kRootPanel/");
         Assert.Equal(100, m_kCity.State.m_kAssets.money);
     }
 
@@ -95,5 +119,27 @@ public class StoreTests
         }
         Assert.Equal(60, m_kCity.State.m_kAssets.money);
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text == "60"));
+        Close(ms_strShop + "m_kRootPanel/");
+    }
+
+    [Fact]
+    public void APackageWhoseConditionsHoldIsBoughtAndOneWhoseConditionFailsIsNot()
+    {
+        const string strScreen = "UI_NormalGiftPackage_Prefab(Clone)/m_kGrid/";
+        Money(50);
+        int nSoul = m_kCity.State.m_kAssets.cardsoul;
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strScreen + "Package1") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kNormalGiftPackage") && false), 10));
+        Assert.Equal("0/1", m_kCity.Find(strScreen + "Package1/m_kLabCount").GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Click(strScreen + "Package1/m_kBtnBuy"));
+        Assert.True(Notice(ConstString.BuySuccess));
+        Assert.Equal(20, m_kCity.State.m_kAssets.money);
+        Assert.Equal(nSoul + 100, m_kCity.State.m_kAssets.cardsoul);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strScreen + "Package1/m_kLabCount").GetComponent<UILabel>().text == "1/1"));
+
+        Assert.True(m_kCity.Click(strScreen + "Package4/m_kBtnBuy"));
+        m_kCity.Wait(1);
+        Assert.Equal(20, m_kCity.State.m_kAssets.money);
+        Assert.Equal("0/1", m_kCity.Find(strScreen + "Package4/m_kLabCount").GetComponent<UILabel>().text);
+        Close("UI_NormalGiftPackage_Prefab(Clone)/");
     }
 }
