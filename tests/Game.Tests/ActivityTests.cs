@@ -1,0 +1,97 @@
+using System.Linq;
+using sanguoprotocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The activities: the list, joins and claims (issue 11).</summary>
+[Collection("City")]
+public class ActivityTests
+{
+    const string ms_strBase = "UI_ACTIVITY_BASE_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public ActivityTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    /// <summary>Opens the activity screen from the main screen; the activities it lists.</summary>
+    UIActivityBaseItem[] Open()
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strBase + "m_kPanelMain") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn") && false), 10));
+        m_kCity.Wait(0.5f);
+        return m_kCity.Find(ms_strBase + "m_kGrid").GetComponentsInChildren<UIActivityBaseItem>();
+    }
+
+    void Close()
+    {
+        Assert.True(m_kCity.Click(ms_strBase + "m_kPanelMain/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+    }
+
+    /// <summary>Selects a listed activity (a click on its entry) and presses its join button.</summary>
+    void Join(int nID)
+    {
+        GameObject go = Open().First(k => k.m_iActivityID == nID).m_kBtnSelect;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Assert.True(m_kCity.Click(ms_strBase + "m_kBtnJoin"));
+    }
+
+    int Money()
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            return m_kCity.State.m_kAssets.money;
+        }
+    }
+
+    AccumulationActivityPlayerData Count(int nID)
+    {
+        return m_kCity.m_kServer.Activities(m_kCity.State).m_kCounts.kAccumulationActivityAsset.First(a => a.iActivityId == nID);
+    }
+
+    [Fact]
+    public void TheScreensListTheServersOpenActivitiesWithTheirTimeLeft()
+    {
+        Assert.Equal(new[] { 101, 102, 103, 104, 106 }, Open().Select(k => k.m_iActivityID).OrderBy(n => n));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kLabelRightTime \"" + ConstString.UI_Activity_TimeLeftClose)));
+        Close();
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.Contains("m_kItemSeed(Clone)/m_kLabActivity \"Gold card chase\"", m_kCity.Show());
+        Assert.True(m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kBtnClose"));
+    }
+
+    [Fact]
+    public void TheLoginRewardIsClaimedOnceADay()
+    {
+        int nMoney = Money();
+        Join(101);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney + 50));
+        Join(101);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney + 50, Money());
+        Close();
+    }
+
+    [Fact]
+    public void ARechargeBackRewardIsRefusedBeforeItsCountAndClaimedOnceReached()
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Count(104).iCount = 0;
+        }
+        int nMoney = Money();
+        Join(104);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney, Money());
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Count(104).iCount = 1;
+        }
+        Join(104);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
+        Close();
+    }
+}
