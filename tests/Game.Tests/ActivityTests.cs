@@ -94,4 +94,18 @@ public class ActivityTests
         Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
         Close();
     }
+
+    [Fact]
+    public void ANewActivitysPromptShowsAndClosesWithItsFinishMessage()
+    {
+        const string strPrompt = "UI_ACTIVITY_PROMPT_Prefab(Clone)/";
+        bool bFinished = false;
+        MessageHandler kFinish = () => bFinished = true;
+        MessageHelper.AddListener(MessageName.MN_ActivityPromptFinish, kFinish);
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The daily login reward is open.\"")));
+        Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));
+        MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
+        Assert.True(bFinished);
+    }
 }
