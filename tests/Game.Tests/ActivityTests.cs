@@ -108,4 +108,21 @@ public class ActivityTests
         MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
         Assert.True(bFinished);
     }
+
+    [Fact]
+    public void JoiningTheGoldCardActivityWithADifficultyOpensItsFormation()
+    {
+        const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
+        Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
+        Assert.True(m_kCity.Click(strGold + "m_arrModeBtn1"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)") != null));
+        UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
+        Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
+        Assert.Equal(1 + (int)EActivityGoldCardBattleMode.BM_Medium, kBuzhen.m_nLevel);
+        UIManager.Instance().CloseBuzhenUI();
+        UIManager.Instance().CloseGoldCardUI();
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
+    }
 }

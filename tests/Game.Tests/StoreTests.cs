@@ -42,11 +42,11 @@ public class StoreTests
         Assert.True(m_kCity.Click(ms_strShop + strTab));
     }
 
-    /// <summary>Waits for the game's notice with this text (closing others before it) and closes it.</summary>
+    /// <summary>Waits for the game's notice with this text (closing others before it) and closes the notices.</summary>
     bool Notice(string strText)
     {
         bool b = m_kCity.Until(() => m_kCity.Show().Contains("m_mainMessage \"" + strText + "\"") || (m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button") && false), 10);
-        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button")));
         return b;
     }
 
