@@ -348,7 +348,8 @@ public partial class GameServer
 
     /// <summary>
     /// A paid order [strparam: serial], once: the row's money and extra money (or its gift package) are credited,
-    /// its RMB value counts as recharged; answered with the assets, the first-recharge and BUY_GAMEMONEY [1] events.
+    /// its RMB value counts as recharged (and adds to the recharge activities' counts), a monthly-card row grants
+    /// the card of the activity selling it; answered with the assets, the first-recharge and BUY_GAMEMONEY [1] events.
     /// </summary>
     void OnPayOrder(Session s, MemoryStream b)
     {
@@ -370,6 +371,15 @@ public partial class GameServer
             {
                 GivePackage(s, N(r, 15));
             }
+            foreach (AccumulationActivityPlayerData a in Activities(p).m_kCounts.kAccumulationActivityAsset)
+            {
+                a.iCount += N(r, 5);
+            }
+            foreach (string[] a in Table("CSVActivity").Where(x => N(r, 11) == 1 && N(x, 1) == (int)EActivityType.EAT_LunaCard && N(x, 17) == kOrder.Value))
+            {
+                GrantLunaCard(p, N(a, 0));
+            }
+            SendActivityAssets(s, Activities(p));
         }
         s.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         s.Send(ProtocolType.SC_RECHARGE_REWARD, RewardCards(p, CS_LOTTERY_Type.CS_LOTTERY_QUERY, -1));

@@ -125,4 +125,29 @@ public class ActivityTests
         UIManager.Instance().CloseGoldCardUI();
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
     }
+
+    [Fact]
+    public void TheMonthlyCardIsBoughtThroughTheSdkAndItsRewardClaimedOnceADay()
+    {
+        int nMoney = Money();
+        Join(102);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney, Money());
+        try
+        {
+            PlatformSdk.ms_bPaid = true;
+            Join(102);
+            Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCLunaCardAsset>(DataTypeIndex.DTI_LunaCardAsset).kLunaCardDatas.Exists(c => c.iActivityID == 102 && c.bPaid)));
+        }
+        finally
+        {
+            PlatformSdk.ms_bPaid = false;
+        }
+        Join(102);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 100));
+        Join(102);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney + 100, Money());
+        Close();
+    }
 }
