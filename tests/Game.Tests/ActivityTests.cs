@@ -1,0 +1,153 @@
+using System.Linq;
+using sanguoprotocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The activities: the list, joins and claims (issue 11).</summary>
+[Collection("City")]
+public class ActivityTests
+{
+    const string ms_strBase = "UI_ACTIVITY_BASE_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public ActivityTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    /// <summary>Opens the activity screen from the main screen; the activities it lists.</summary>
+    UIActivityBaseItem[] Open()
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strBase + "m_kPanelMain") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn") && false), 10));
+        m_kCity.Wait(0.5f);
+        return m_kCity.Find(ms_strBase + "m_kGrid").GetComponentsInChildren<UIActivityBaseItem>();
+    }
+
+    void Close()
+    {
+        Assert.True(m_kCity.Click(ms_strBase + "m_kPanelMain/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+    }
+
+    /// <summary>Selects a listed activity (a click on its entry) and presses its join button.</summary>
+    void Join(int nID)
+    {
+        GameObject go = Open().First(k => k.m_iActivityID == nID).m_kBtnSelect;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Assert.True(m_kCity.Click(ms_strBase + "m_kBtnJoin"));
+    }
+
+    int Money()
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            return m_kCity.State.m_kAssets.money;
+        }
+    }
+
+    AccumulationActivityPlayerData Count(int nID)
+    {
+        return m_kCity.m_kServer.Activities(m_kCity.State).m_kCounts.kAccumulationActivityAsset.First(a => a.iActivityId == nID);
+    }
+
+    [Fact]
+    public void TheScreensListTheServersOpenActivitiesWithTheirTimeLeft()
+    {
+        Assert.Equal(new[] { 101, 102, 103, 104, 106 }, Open().Select(k => k.m_iActivityID).OrderBy(n => n));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kLabelRightTime \"" + ConstString.UI_Activity_TimeLeftClose)));
+        Close();
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.Contains("m_kItemSeed(Clone)/m_kLabActivity \"Gold card chase\"", m_kCity.Show());
+        Assert.True(m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kBtnClose"));
+    }
+
+    [Fact]
+    public void TheLoginRewardIsClaimedOnceADay()
+    {
+        int nMoney = Money();
+        Join(101);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney + 50));
+        Join(101);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney + 50, Money());
+        Close();
+    }
+
+    [Fact]
+    public void ARechargeBackRewardIsRefusedBeforeItsCountAndClaimedOnceReached()
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Count(104).iCount = 0;
+        }
+        int nMoney = Money();
+        Join(104);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney, Money());
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Count(104).iCount = 1;
+        }
+        Join(104);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
+        Close();
+    }
+
+    [Fact]
+    public void ANewActivitysPromptShowsAndClosesWithItsFinishMessage()
+    {
+        const string strPrompt = "UI_ACTIVITY_PROMPT_Prefab(Clone)/";
+        bool bFinished = false;
+        MessageHandler kFinish = () => bFinished = true;
+        MessageHelper.AddListener(MessageName.MN_ActivityPromptFinish, kFinish);
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The daily login reward is open.\"")));
+        Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));
+        MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
+        Assert.True(bFinished);
+    }
+
+    [Fact]
+    public void JoiningTheGoldCardActivityWithADifficultyOpensItsFormation()
+    {
+        const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
+        Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
+        Assert.True(m_kCity.Click(strGold + "m_arrModeBtn1"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)") != null));
+        UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
+        Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
+        Assert.Equal(1 + (int)EActivityGoldCardBattleMode.BM_Medium, kBuzhen.m_nLevel);
+        UIManager.Instance().CloseBuzhenUI();
+        UIManager.Instance().CloseGoldCardUI();
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
+    }
+
+    [Fact]
+    public void TheMonthlyCardIsBoughtThroughTheSdkAndItsRewardClaimedOnceADay()
+    {
+        int nMoney = Money();
+        Join(102);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney, Money());
+        try
+        {
+            PlatformSdk.ms_bPaid = true;
+            Join(102);
+            Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCLunaCardAsset>(DataTypeIndex.DTI_LunaCardAsset).kLunaCardDatas.Exists(c => c.iActivityID == 102 && c.bPaid)));
+        }
+        finally
+        {
+            PlatformSdk.ms_bPaid = false;
+        }
+        Join(102);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 100));
+        Join(102);
+        m_kCity.Wait(1);
+        Assert.Equal(nMoney + 100, Money());
+        Close();
+    }
+}
