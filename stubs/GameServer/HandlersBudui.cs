@@ -40,7 +40,7 @@ public partial class GameServer
             {
                 LimitAsset kLimit = new LimitAsset();
                 kLimit.IntFlag.Add(PlayerState.ms_nTroops);
-                kLimit.bitFlag = (1 << 14) | (1 << 19);
+                kLimit.bitFlag = (1 << 14) | (1 << 19) | (1 << 23);
                 s.Send(ProtocolType.SC_LIMIT_ASSET, kLimit);
             }
         });
