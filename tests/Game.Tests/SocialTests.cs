@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Linq;
+using sanguoprotocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Friends, chat and character info (issue 14), between the city's player and other players of the stand-in.</summary>
+[Collection("City")]
+public class SocialTests
+{
+    const string ms_strFriend = "UI_FRIEND_Prefab(Clone)/";
+    const string ms_strInfo = "UI_CHAR_INFO_Prefab(Clone)/";
+    static int ms_nNextUid = 90001;
+    readonly City m_kCity;
+
+    public SocialTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    /// <summary>Another named player with a lead card, known to the stand-in only (call under the server's lock).</summary>
+    PlayerState Other(string strName)
+    {
+        PlayerState o = new PlayerState(ms_nNextUid, strName.ToLowerInvariant(), "mac" + ms_nNextUid);
+        o.m_kUser.playername = strName + ms_nNextUid;
+        o.m_kTroops.troops[0].commandercardguid = o.AddCard(1).guid;
+        m_kCity.m_kServer.m_kPlayers[ms_nNextUid++] = o;
+        return o;
+    }
+
+    GameServer.SocialState Social(PlayerState p)
+    {
+        return m_kCity.m_kServer.Social(p);
+    }
+
+    void Open(string strButton, FULLSCREENUI eUI)
+    {
+        UIManager.Instance().CloseUI(eUI);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/" + strButton) && UIManager.Instance().IsUIOpen(eUI), 5));
+    }
+
+    /// <summary>The active rows under the grid, by the text of their label.</summary>
+    Dictionary<string, GameObject> Rows(string strGrid, string strLabel)
+    {
+        Transform t = m_kCity.Find(strGrid).transform;
+        return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeInHierarchy)
+            .ToDictionary(g => g.transform.Find(strLabel).GetComponent<UILabel>().text);
+    }
+
+    static void Press(GameObject kRow, string strButton)
+    {
+        kRow.transform.Find(strButton).gameObject.SendMessage("OnClick");
+    }
+
+    /// <summary>True once a message box shows the text (the boxes shown before it are closed).</summary>
+    bool Notice(string strText)
+    {
+        return m_kCity.Until(() =>
+        {
+            GameObject go = m_kCity.Find("UI_MessageBox_Prefab(Clone)");
+            bool b = go != null && go.GetComponent<UIMessageBox>().m_mainMessage.text == strText;
+            m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+            return b;
+        }, 10);
+    }
+
+    [Fact]
+    public void AFriendRequestIsAcceptedAndAnotherRefused()
+    {
+        PlayerState kBee, kCat, p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kBee = Other("Bee");
+            kCat = Other("Cat");
+            Social(p).m_kFriends.Clear();
+            Social(p).m_kRequests.AddRange(new[] { kBee.m_nUid, kCat.m_nUid });
+        }
+        Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
+        string strReqs = ms_strFriend + "m_kPanelReqFriend/m_kSelectPanel/m_kGirdBase";
+        Assert.True(m_kCity.Until(() => Rows(strReqs, "m_kLabPlayerName").Count == 2));
+        m_kCity.Wait(0.2f);
+        Press(Rows(strReqs, "m_kLabPlayerName")[kBee.m_kUser.playername], "m_kBtnAdd");
+        Press(Rows(strReqs, "m_kLabPlayerName")[kCat.m_kUser.playername], "m_kBtnRefuse");
+
+        Assert.True(m_kCity.Until(() => Rows(strReqs, "m_kLabPlayerName").Count == 0));
+        Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").Keys.SequenceEqual(new[] { kBee.m_kUser.playername })));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Equal(new[] { kBee.m_nUid }, Social(p).m_kFriends);
+            Assert.Equal(new[] { p.m_nUid }, Social(kBee).m_kFriends);
+            Assert.Empty(Social(kCat).m_kFriends);
+            Assert.Empty(Social(p).m_kRequests);
+        }
+    }
+
+    [Fact]
+    public void AddingByIdAsksThatPlayerAndAnUnknownIdIsRefusedWithTheGamesMessage()
+    {
+        PlayerState kDee;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kDee = Other("Dee");
+        }
+        Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
+        m_kCity.Type(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendInput", kDee.m_nUid.ToString());
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendConfirm"));
+        Assert.True(m_kCity.Until(() =>
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return Social(kDee).m_kRequests.SequenceEqual(new[] { m_kCity.State.m_nUid });
+            }
+        }));
+
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnAddFriend"));
+        m_kCity.Type(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendInput", "89999");
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendConfirm"));
+        Assert.True(Notice(ConstString.UI_Add_Detail_NotSelected));
+    }
+
+    [Fact]
+    public void RenamingCostsMoneyAndAnEmptyOrSensitiveNameIsRefused()
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.money = 500;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == 500));
+        Open("m_kBtnHead", FULLSCREENUI.UI_CHAR_INFO);
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kBtnChangeName"));
+        string[] kErrors = UTF8String.m_kCharacterNameError;
+        foreach (var k in new[] { new { Name = "", Error = kErrors[0] }, new { Name = "xAdmin", Error = kErrors[2] } })
+        {
+            m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", k.Name);
+            Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
+            Assert.True(Notice(k.Error));
+            Assert.Null(m_kCity.Find("UI_MessageBoxConfirm_Prefab(Clone)"));
+        }
+
+        m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", "Renamed");
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetPlayerName() == "Renamed" && SYSInfoSystem.Instance().GetMoney() == 450));
+        Assert.Equal("Renamed", m_kCity.State.m_kUser.playername);
+    }
+}
