@@ -144,4 +144,53 @@ public class SocialTests
         Assert.True(m_kCity.Until(() => PlayerData.Instance().GetPlayerName() == "Renamed" && SYSInfoSystem.Instance().GetMoney() == 450));
         Assert.Equal("Renamed", m_kCity.State.m_kUser.playername);
     }
+
+    [Fact]
+    public void AChatMessageReachesAnotherPlayerOnTheWorldChannelAndPrivately()
+    {
+        using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "talker"))
+        {
+            Assert.True(kOther.WaitFor("UILoginReceiver.cs"));
+            Assert.True(kOther.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
+            Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
+            kOther.Type("type LVL_CharCreate/m_kCharName Talker");
+            kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(kOther.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnChat", "UI_CHAT_Prefab(Clone)/m_kInput"));
+            kOther.Type("type UI_CHAT_Prefab(Clone)/m_kInput hi #02 all");
+            kOther.Type("click UI_CHAT_Prefab(Clone)/m_kBtnSend");
+
+            Open("m_kBtnChat", FULLSCREENUI.UI_CHAT);
+            string strItems = "UI_CHAT_Prefab(Clone)/m_kPanelParent/m_kGrid";
+            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("hi     all")));
+            GameObject kItem = Rows(strItems, "m_kLabContent")["hi     all"];
+            Assert.Equal("[fedc6f]Talker[-]", kItem.transform.Find("m_kLabName").GetComponent<UILabel>().text);
+            Assert.True(kItem.transform.Find("m_kTexFaceIcon").gameObject.activeSelf);
+            Assert.Contains(SYSChat.Instance().GetMainChatMsg(), m => SYSChat.Instance().FormatMsg(m.m_extraInfo) == "[" + ConstString.UI_Chat_world + "]Talker:hi #02 all");
+
+            PlayerState p = m_kCity.State, o;
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                o = m_kCity.m_kServer.m_kPlayers.Values.First(x => x.m_strAccount == "talker");
+                o.m_kTroops.troops[0].commandercardguid = o.AddCard(1).guid;
+                Social(p).m_kFriends.Clear();
+                Social(p).m_kFriends.Add(o.m_nUid);
+                Social(o).m_kFriends.Add(p.m_nUid);
+            }
+            Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
+            Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").ContainsKey("Talker")));
+            Open("m_kBtnChat", FULLSCREENUI.UI_CHAT);
+            Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnFriend"));
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kFriendPanel/m_kGrid/m_kFriendItem(Clone)/m_kBtnTalk"), 5));
+            m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "just for you");
+            Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
+            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("just for you")));
+            m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "you admin");
+            Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
+            Assert.True(Notice(UTF8String.m_kCharacterNameError[2]));
+            kOther.Type("click UI_CHAT_Prefab(Clone)/m_kBtnClose");
+            kOther.Type("click UI_MAIN_Prefab(Clone)/m_kBtnToolbarExpand");
+            Assert.True(kOther.WaitFor(p.m_kUser.playername + ":just for you", "show", 20));
+            Assert.DoesNotContain(kOther.Lines, l => l.Contains("you admin"));
+        }
+    }
 }
