@@ -92,7 +92,6 @@ public class CSVNPC
 		{
 		    return;
 		}
-#if UNITY_IPHONE
         // Decrypt. Read Only.
         byte[] bytes = bin.bytes;
         char[] characters = System.Text.Encoding.UTF8.GetChars(bytes);
@@ -205,107 +204,6 @@ public class CSVNPC
 	       _asset.Unload();
 		   _asset = null;
 		}
-#else
-      
-        System.IO.MemoryStream memStream = new System.IO.MemoryStream(bin.bytes);
-        System.IO.StreamReader sr = null;
-		try
-        {
-            sr = new System.IO.StreamReader(memStream, System.Text.Encoding.UTF8);
-			
-			// kernel file, 2 lines of note, skip those lines
-			sr.ReadLine();
-			sr.ReadLine();
-			
-			string strLine = sr.ReadLine();
-			//tables' separator character is comma
-			string[] strArray = CSVReader.SplitCsvLine(strLine);
-   		    int nColumnNum = strArray.Length;
-            strLine = sr.ReadLine();
-			
-			// data begins from line 4, so line number begins with 4
-            int nLine = 4;
-			while(strLine != null)
-			{
-				strArray = CSVReader.SplitCsvLine(strLine);
-				if(strArray.Length != nColumnNum)
-				{
-		            UnityEngine.Debug.LogError(string.Format("ColumnNum is not equal in line {0} of CSVNPC: {1} != {2}",nLine, strArray.Length, nColumnNum));
-				}
-				
-				Item kItem = new Item();
-				if (0 >= strArray.Length)
-				{
-		            UnityEngine.Debug.LogError(string.Format("Column is less than 1 in Line {0} CSVNPC", nLine));
-				}
-					kItem.id = System.Convert.ToInt32(strArray[0]);
-								if (1 >= strArray.Length)
-				{
-		            UnityEngine.Debug.LogError(string.Format("Column is less than 2 in Line {0} CSVNPC", nLine));
-				}
-					kItem.iType = System.Convert.ToInt32(strArray[1]);
-								if (2 >= strArray.Length)
-				{
-		            UnityEngine.Debug.LogError(string.Format("Column is less than 3 in Line {0} CSVNPC", nLine));
-				}
-					kItem.iMapID = System.Convert.ToInt32(strArray[2]);
-								if (3 >= strArray.Length)
-				{
-		            UnityEngine.Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVNPC", nLine));
-				}
-					kItem.fX = float.Parse(strArray[3]);
-					if (4 >= strArray.Length)
-				    {
-		                UnityEngine.Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVNPC", nLine));
-				    }
-					kItem.fY = float.Parse(strArray[4]);
-					if (5 >= strArray.Length)
-				    {
-		                UnityEngine.Debug.LogError(string.Format("Column is less than 6 in Line {0} CSVNPC", nLine));
-				    }
-					kItem.fZ = float.Parse(strArray[5]);
-					if (6 >= strArray.Length)
-				    {
-		                UnityEngine.Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVNPC", nLine));
-				    }
-					kItem.strName = strArray[6].Trim();
-					if (7 >= strArray.Length)
-				    {
-		                UnityEngine.Debug.LogError(string.Format("Column is less than 8 in Line {0} CSVNPC", nLine));
-				    }
-					kItem.strTexture = strArray[7].Trim();
-					if (8 >= strArray.Length)
-				    {
-		                UnityEngine.Debug.LogError(string.Format("Column is less than 9 in Line {0} CSVNPC", nLine));
-				    }
-					kItem.nFunction = System.Convert.ToInt32(strArray[8]);
-				if(m_kItems.ContainsKey(kItem.id))
-				{
-		            UnityEngine.Debug.LogError(string.Format("The id {0} is duplicated in CSVNPC, line {1}", kItem.id, nLine));
-				}
-				m_kItems.Add(kItem.id, kItem);
-			
-               // next line
-               strLine = sr.ReadLine();
-			   nLine++;
-		    }
-			sr.Close();
-            sr.Dispose();
-        }
-        catch (System.Exception e)
-        {
-	       UnityEngine.Debug.LogError("CSVNPC load failed");
-	       UnityEngine.Debug.LogError(e.Message);
-            sr.Close();
-            sr.Dispose();
-        }
-		finally
-		{
-	       _asset.Unload();
-		   _asset = null;
-		}	
-
-#endif
 	}
 
 						//'Read rows's ID field

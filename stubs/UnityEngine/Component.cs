@@ -137,7 +137,7 @@ namespace UnityEngine
             if (!kByName.TryGetValue(name, out kFound))
             {
                 List<MethodInfo> kList = new List<MethodInfo>();
-                for (Type b = t; b != null && b.Assembly != typeof(Object).Assembly; b = b.BaseType)
+                for (Type b = t; b != null && b != typeof(MonoBehaviour) && (b.Assembly != typeof(Object).Assembly || b.IsSubclassOf(typeof(MonoBehaviour))); b = b.BaseType)
                 {
                     foreach (MethodInfo m in b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
