@@ -511,4 +511,30 @@ public class ComponentTests
         Run(0.1f);
         Assert.Equal(3010, kQueue.GetComponentInChildren<Renderer>().material.renderQueue);
     }
+
+    [Fact]
+    public void CardCaptureStepsThroughTheCardsOfItsQualityNamingEachCaptureAfterItsCard()
+    {
+        string strDir = System.IO.Directory.CreateTempSubdirectory("capture").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", strDir);
+        Environment.SetEnvironmentVariable("GAME_HOST_URL", LoginTests.Server().HttpBase);
+        Player kPlayer = new Player();
+        kPlayer.Start("CardCapture");
+        CardCapture kCapture = kPlayer.m_kFirst.GetComponent<CardCapture>();
+        kCapture.m_kCamera = Child(kCapture, "camera").AddComponent<Camera>();
+        kCapture.CaptureMode = CardCapture.CaptureType.Gold;
+        string strOut = System.IO.Path.Combine(strDir, "_CardCapture");
+        List<string> kNames = new List<string>();
+        DateTime kEnd = DateTime.Now.AddSeconds(60);
+        while (kNames.Count < 3 && DateTime.Now < kEnd)
+        {
+            kPlayer.RunFrames(1);
+            System.Threading.Thread.Sleep(1);
+            if (System.IO.Directory.Exists(strOut))
+            {
+                kNames.AddRange(System.IO.Directory.GetFiles(strOut).Select(System.IO.Path.GetFileName).Except(kNames));
+            }
+        }
+        Assert.Equal(new[] { "Gold General.png", "Gold General Shadow.png", "Gold General Echo.png" }, kNames);
+    }
 }
