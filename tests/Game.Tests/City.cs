@@ -47,6 +47,18 @@ public sealed class City : IDisposable
         Assert.True(Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1 && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN)));
     }
 
+    /// <summary>Closes the message boxes and screens that earlier tests left, down to the main screen.</summary>
+    public void Home()
+    {
+        UIManager kUI = UIManager.Instance();
+        Assert.True(Until(() =>
+        {
+            kUI.CloseUI(kUI.GetStackTopUIType());
+            Click("UI_MessageBox_Prefab(Clone)/m_Button");
+            return kUI.GetStackTopUIType() == FULLSCREENUI.No_UI && kUI.IsUIOpen(FULLSCREENUI.UI_MAIN) && Find("UI_MessageBox_Prefab(Clone)") == null;
+        }, 10));
+    }
+
     /// <summary>The server's state of this player.</summary>
     public PlayerState State
     {

@@ -16,7 +16,7 @@ public class CityNetTests
     public void TheFirstCardPickedInTheCityIsThePlayers()
     {
         Assert.Null(m_kCity.Find("UI_PICK_FIRST_CARD_Prefab(Clone)"));
-        int nGuid = Singleton<SYSCardSystem>.Instance().GetAllCardGuid()[0];
+        int nGuid = Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Min();
         Assert.Equal(1, Singleton<SYSCardSystem>.Instance().FindOneCard(nGuid).GetCsvId());
         Assert.Contains(m_kCity.State.m_kCards.cards, c => c.guid == nGuid && c.cardID == 1);
     }

@@ -74,13 +74,13 @@ public class StoreTests
         Assert.True(Notice(ConstString.BuySuccess));
         Assert.Equal(5, m_kCity.State.m_kAssets.money);
         Assert.Equal(nOrders + 10, m_kCity.State.m_kAssets.nMilitaryOrder);
-        Assert.Equal("5", m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text);
 
         Assert.True(m_kCity.Click(strItem));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
         Assert.True(Notice(ConstString.MoneyNotEnough));
         Assert.Equal(nOrders + 10, m_kCity.State.m_kAssets.nMilitaryOrder);
         Close(ms_strShop + "m_kRootPanel/");
+        Assert.Equal("5", m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -118,8 +118,8 @@ public class StoreTests
             PlatformSdk.ms_bPaid = false;
         }
         Assert.Equal(60, m_kCity.State.m_kAssets.money);
-        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text == "60"));
         Close(ms_strShop + "m_kRootPanel/");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text == "60"));
     }
 
     [Fact]
