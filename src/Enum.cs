@@ -153,7 +153,7 @@ public enum EGameEvent{
 	GE_Version_Info = 101 ,//获得远程包版本号
 	GE_Server_Time = 102,	//服务器时间
 	GE_FACEBOOK_INVITED_IDS = 103, //好友关系列表
-	EGE_InviteClickReward = 104,	// claim an invite reward
+	EGE_InviteClickReward = 107,	// claim an invite reward (104-106 are the repeat battle's)
 };
 
 public enum EPVPType{

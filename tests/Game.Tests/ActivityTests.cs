@@ -28,13 +28,19 @@ public class ActivityTests
         Assert.True(m_kCity.Click(ms_strBase + "m_kPanelMain/UI_Title_Prefab(Clone)/m_kRetBtnR"));
     }
 
-    /// <summary>Selects a listed activity (a click on its entry) and presses its join button.</summary>
-    void Join(int nID)
+    /// <summary>Selects a listed activity (a click on its entry).</summary>
+    void Select(int nID)
     {
         GameObject go = Open().First(k => k.m_iActivityID == nID).m_kBtnSelect;
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>Selects a listed activity and presses its join button.</summary>
+    void Join(int nID)
+    {
+        Select(nID);
         Assert.True(m_kCity.Click(ms_strBase + "m_kBtnJoin"));
     }
 
@@ -148,6 +154,26 @@ public class ActivityTests
         Join(102);
         m_kCity.Wait(1);
         Assert.Equal(nMoney + 100, Money());
+        Close();
+    }
+
+    [Fact]
+    public void TheAccumulationRewardIsClaimedAtItsCountAndAnInviteStepsRewardThroughItsGameEvent()
+    {
+        const string strInvite = ms_strBase + "m_kPageInvite/";
+        int nMoney = Money();
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Count(103).iCount = 100;
+            m_kCity.m_kServer.Activities(m_kCity.State).m_kInvite.iInviteState[0] = 1;
+        }
+        Join(103);
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 200));
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_Rebate);
+        Select(106);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strInvite + "m_kOBJGetReward0") != null));
+        Assert.Null(m_kCity.Find(strInvite + "m_kOBJGetReward1"));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(strInvite + "m_kOBJGetReward0") && m_kCity.Find(strInvite + "m_kTexSuccess0") != null, 10));
         Close();
     }
 }
