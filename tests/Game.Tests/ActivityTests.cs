@@ -13,6 +13,7 @@ public class ActivityTests
     public ActivityTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>Opens the activity screen from the main screen; the activities it lists.</summary>

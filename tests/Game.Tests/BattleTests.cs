@@ -13,6 +13,7 @@ public class BattleTests
     public BattleTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>The player's troops led by new cards of these ids (the other troops emptied), orders to spare, the battle's skill guide done.</summary>

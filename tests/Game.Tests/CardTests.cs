@@ -15,6 +15,7 @@ public class CardTests
     public CardTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>The player's cards are these csv ids (guids in this order), with a purse; the client gets them through the cards reply.</summary>

@@ -42,9 +42,11 @@ public sealed class City : IDisposable
         Type("LVL_CharCreate/m_kCharName", "CityHero");
         Click("LVL_CharCreate/m_kBtnNameInputOK");
         // A new player picks the first card in the city (CityNetTests checks it).
-        Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0")));
+        Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0")
+            && Find("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kCardDummy").transform.childCount > 0));
         Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK");
-        Assert.True(Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1 && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN)));
+        Assert.True(Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1));
+        Home();
     }
 
     /// <summary>Closes the message boxes and screens that earlier tests left, down to the main screen.</summary>
@@ -56,7 +58,7 @@ public sealed class City : IDisposable
             kUI.CloseUI(kUI.GetStackTopUIType());
             Click("UI_MessageBox_Prefab(Clone)/m_Button");
             return kUI.GetStackTopUIType() == FULLSCREENUI.No_UI && kUI.IsUIOpen(FULLSCREENUI.UI_MAIN) && Find("UI_MessageBox_Prefab(Clone)") == null;
-        }, 10));
+        }, 10), Show());
     }
 
     /// <summary>The server's state of this player.</summary>

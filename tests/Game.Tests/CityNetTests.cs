@@ -10,6 +10,7 @@ public class CityNetTests
     public CityNetTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     [Fact]

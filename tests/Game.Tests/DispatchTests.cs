@@ -14,6 +14,7 @@ public class DispatchTests
     public DispatchTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>The player holds these cards (csv ids) and the server's dispatch state as given; the dispatch screen is open.</summary>

@@ -12,6 +12,7 @@ public class PlatformTests
     public PlatformTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     void Command(string strLine)

@@ -13,6 +13,7 @@ public class ScreenTests
     public ScreenTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     static UIManager UI

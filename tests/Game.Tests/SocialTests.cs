@@ -16,6 +16,7 @@ public class SocialTests
     public SocialTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>Another named player with a lead card, known to the stand-in only (call under the server's lock).</summary>

@@ -95,6 +95,7 @@ public class GameStartTests
     public GameStartTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     [Fact]

@@ -12,6 +12,7 @@ public class StoreTests
     public StoreTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     /// <summary>Sets the player's money on the server and brings it to the game with a redeem code worth nothing.</summary>

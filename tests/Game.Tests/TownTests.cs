@@ -13,6 +13,7 @@ public class TownTests
     public TownTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     static UIManager UI
