@@ -324,18 +324,15 @@ public static class LogicDllInterface
         {
             return;
         }
-        // At the first close fight between red and blue, a player's battle may turn into a duel.
+        // The first close fight between red and blue in a player's battle turns into a duel.
         if (!ms_bDuelChecked && (ms_bManual || (ms_nRunMode & RM_REPLAY) != 0) && w.nMili != 1 && w.nSide + e.nSide == 1)
         {
             ms_bDuelChecked = true;
-            if (Rnd() < 0.5f)
-            {
-                ms_nPkRed = w.nSide == 0 ? w.Gid : e.Gid;
-                ms_nPkBlue = w.nSide == 0 ? e.Gid : w.Gid;
-                ms_bHitSet[0] = ms_bHitSet[1] = false;
-                Add(ms_nPkRed, AT_PK_START, ms_nPkBlue, w.fX, w.fY);
-                return;
-            }
+            ms_nPkRed = w.nSide == 0 ? w.Gid : e.Gid;
+            ms_nPkBlue = w.nSide == 0 ? e.Gid : w.Gid;
+            ms_bHitSet[0] = ms_bHitSet[1] = false;
+            Add(ms_nPkRed, AT_PK_START, ms_nPkBlue, w.fX, w.fY);
+            return;
         }
         // Damage types as EDamageType: spear 6, archer shot 7, cavalry charge 4 then hand to hand 3.
         int nType = w.nMili == 1 ? 7 : w.nMili == 0 ? 6 : w.bCharged ? 3 : 4;

@@ -131,4 +131,27 @@ public class BattleTests
             Assert.Equal(0, m_kCity.m_kServer.Battles(m_kCity.State).m_nRepeatCount);
         }
     }
+
+    /// <summary>In a battle: the drum beaten in the duel the module starts counts for red, and a warrior's skill asked with its button and the cast button is cast.</summary>
+    [Fact]
+    public void DuelDrumAndSkillButtonsReachTheBattleModule()
+    {
+        const string strUI = "UI_BATTLEFIELD_prefab(Clone)/";
+        Arrange(3, 5, 4);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_DANTIAO_Prefab(Clone)/m_kDrumBtn"), 60));
+        m_kCity.Until(() => !m_kCity.Click("UI_DANTIAO_Prefab(Clone)/m_kDrumBtn"), 30);
+        Assert.True(LogicDllInterface.GetDrumHits(0) > 0);
+        Assert.True(m_kCity.Until(() =>
+        {
+            m_kCity.Click(strUI + "m_kWarriorsBtnRoot/m_kItem(Clone)");
+            m_kCity.Click(strUI + "m_kSkillCastBtn");
+            return LogicDllInterface.GetSkillCastCount(0) > 0;
+        }, 60));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
+        Leave();
+    }
 }
