@@ -92,7 +92,7 @@ public class CSVNPC
 		{
 		    return;
 		}
-#if UNITY_IPHONE
+#if true
         // Decrypt. Read Only.
         byte[] bytes = bin.bytes;
         char[] characters = System.Text.Encoding.UTF8.GetChars(bytes);

@@ -34,10 +34,14 @@ public class BattleTests
         m_kCity.Wait(1);
     }
 
-    /// <summary>The hero walks into the city's level gate (past the activity prompt); the level screen opens.</summary>
+    /// <summary>The hero walks into the city's level gate (past the activity prompt, the screens left open closed); the level screen opens.</summary>
     void OpenLevelScreen()
     {
         m_kCity.Until(() => !m_kCity.Click("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG"), 5);
+        while (UIManager.Instance().GetStackTopUIType() != FULLSCREENUI.No_UI)
+        {
+            UIManager.Instance().CloseUI(UIManager.Instance().GetStackTopUIType());
+        }
         GameObject kHero = m_kCity.Find("LVL_Jinzhou/Hero");
         kHero.transform.position = Vector3.zero;
         m_kCity.Wait(0.2f);
@@ -153,5 +157,19 @@ public class BattleTests
         }, 60));
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
         Leave();
+    }
+
+    [Fact]
+    public void LostStoryBattleOpensTheDefeatGuideWhoseLinksLeadOn()
+    {
+        Arrange(1);
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(0, ETroopRoles.TR_Chief, 0);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(Fight());
+        Assert.False(SYSBattleSystem.Instance().m_bWin);
+        Leave();
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_DEFEAT_GUIDE_Prefab(Clone)/m_kGrid/m_kItemSeed(Clone)/m_kBtn0"), 5));
+        Assert.True(m_kCity.Until(() => UIManager.Instance().GetStackTopUIType() == FULLSCREENUI.UI_BUDUI, 5));
     }
 }
