@@ -34,14 +34,20 @@ public class BattleTests
         m_kCity.Wait(1);
     }
 
-    /// <summary>The hero walks into the city's level gate (past the activity prompt, the screens left open closed); the level screen opens.</summary>
-    void OpenLevelScreen()
+    /// <summary>The city with no screen over the main one: the activity prompt clicked away, the screens left open closed.</summary>
+    void ClearScreens()
     {
         m_kCity.Until(() => !m_kCity.Click("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG"), 5);
         while (UIManager.Instance().GetStackTopUIType() != FULLSCREENUI.No_UI)
         {
             UIManager.Instance().CloseUI(UIManager.Instance().GetStackTopUIType());
         }
+    }
+
+    /// <summary>The hero walks into the city's level gate; the level screen opens.</summary>
+    void OpenLevelScreen()
+    {
+        ClearScreens();
         GameObject kHero = m_kCity.Find("LVL_Jinzhou/Hero");
         kHero.transform.position = Vector3.zero;
         m_kCity.Wait(0.2f);
@@ -171,5 +177,23 @@ public class BattleTests
         Leave();
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_DEFEAT_GUIDE_Prefab(Clone)/m_kGrid/m_kItemSeed(Clone)/m_kBtn0"), 5));
         Assert.True(m_kCity.Until(() => UIManager.Instance().GetStackTopUIType() == FULLSCREENUI.UI_BUDUI, 5));
+    }
+
+    /// <summary>The boss challenge's fight is a challenge battle (type 7); a won one moves the boss to its next level and uses a try.</summary>
+    [Fact]
+    public void WonBossChallengeAdvancesItsProgress()
+    {
+        Arrange(5, 4, 3);
+        ClearScreens();
+        int nIndex = SYSChallengeSystem.Instance().GetData().iLevelIndex, nCount = SYSChallengeSystem.Instance().GetChallengeCount();
+        // As the main screen's challenge button does (it is hidden while the server keeps the boss battle locked).
+        UIManager.Instance().ShowUI(FULLSCREENUI.UI_BOSS_CHALLENGE);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BOSS_CHALLENGE_Prefab(Clone)/m_btnFight") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_BUZHEN), 5));
+        Assert.True(Fight());
+        Assert.Equal((int)EBattleType.EBT_Challenge, SYSBattleSystem.Instance().GetBattleType());
+        Assert.True(SYSBattleSystem.Instance().m_bWin);
+        Leave();
+        Assert.True(m_kCity.Until(() => SYSChallengeSystem.Instance().GetData().iLevelIndex == nIndex + 1, 5));
+        Assert.Equal(nCount - 1, SYSChallengeSystem.Instance().GetChallengeCount());
     }
 }
