@@ -140,6 +140,7 @@ public class BattleTests
         {
             Assert.Equal(0, m_kCity.m_kServer.Battles(m_kCity.State).m_nRepeatCount);
         }
+        ClearScreens();
     }
 
     /// <summary>In a battle: the drum beaten in the duel the module starts counts for red, and a warrior's skill asked with its button and the cast button is cast.</summary>
@@ -177,6 +178,7 @@ public class BattleTests
         Leave();
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_DEFEAT_GUIDE_Prefab(Clone)/m_kGrid/m_kItemSeed(Clone)/m_kBtn0"), 5));
         Assert.True(m_kCity.Until(() => UIManager.Instance().GetStackTopUIType() == FULLSCREENUI.UI_BUDUI, 5));
+        ClearScreens();
     }
 
     /// <summary>The boss challenge's fight is a challenge battle (type 7); a won one moves the boss to its next level and uses a try.</summary>
