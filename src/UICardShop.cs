@@ -460,8 +460,7 @@ public class UICardShop : MonoBehaviour
     void SetCardStatus(int iStatus)
     {
         // Status values 1 to 3 select prompt, claim button or claimed sprite. Any other value
-        // leaves the current display unchanged. A status of 4 passes the range check but is past
-        // the end of the three-entry array.
+        // leaves the current display unchanged.
         int nIndex = iStatus - 1;
         if (nIndex < 0 || nIndex >= m_kCardStatus.Length)
         {

@@ -152,8 +152,7 @@ public class CardTests
     void AssertNotice(string strText)
     {
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MessageBox_Prefab(Clone)/m_mainMessage")?.GetComponent<UILabel>().text == strText));
-        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
-        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MessageBox_Prefab(Clone)") == null));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button")));
     }
 
     [Fact]
