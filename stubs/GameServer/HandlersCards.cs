@@ -10,9 +10,6 @@ public partial class GameServer
     // The game event that ends the client's wait after a decompose (UICardBrowse), with value 1.
     const int ms_nDecomposeEvent = 7;
 
-    /// <summary>The level of a player's guild, for the guild tech's decompose bonus (0: no guild); the guild handlers set it.</summary>
-    public static Func<PlayerState, int> ms_kGuildLevel = p => 0;
-
     /// <summary>Called at the end of RegisterHandlers.</summary>
     void RegisterCardHandlers()
     {
@@ -172,7 +169,7 @@ public partial class GameServer
             nBlood += Col("CSVFixedCardSoul", nQuality, 2) + Col("CSVCardAdvanced", c.cardAdvLevel, 3) + (bFu ? Col("CSVCardLevel", c.cardLevel, 6) : 0);
             p.m_kCards.cards.Remove(c);
         }
-        int nGuildLevel = ms_kGuildLevel(p);
+        int nGuildLevel = GuildOf(p.m_nUid) == null ? 0 : (int)GuildOf(p.m_nUid).m_kInfo.level;
         p.m_kAssets.cardsoul += nSoul + (nGuildLevel == 0 ? 0 : nSoul * Col("CSVGuildTech", nGuildLevel, 3) / 100);
         p.m_kAssets.nBlood += nBlood;
         SendCards(s);

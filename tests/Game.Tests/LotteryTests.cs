@@ -59,9 +59,12 @@ public class LotteryTests
         lock (m_kCity.m_kServer.m_kLock)
         {
             System.Collections.IEnumerable kSessions = (System.Collections.IEnumerable)typeof(GameServer).GetField("m_kSessions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m_kCity.m_kServer);
-            foreach (GameServer.Session s in kSessions.Cast<GameServer.Session>().Where(x => x.m_kPlayer == m_kCity.State).ToList())
+            lock (kSessions)
             {
-                s.Send(eType, kBody(s.m_kPlayer));
+                foreach (GameServer.Session s in kSessions.Cast<GameServer.Session>().Where(x => x.m_kPlayer == m_kCity.State).ToList())
+                {
+                    s.Send(eType, kBody(s.m_kPlayer));
+                }
             }
         }
     }
