@@ -193,4 +193,93 @@ public class SocialTests
             Assert.DoesNotContain(kOther.Lines, l => l.Contains("you admin"));
         }
     }
+
+    [Fact]
+    public void AFriendsProfileShowsFromTheFriendList()
+    {
+        PlayerState kBee, p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kBee = Other("Bee");
+            Social(p).m_kFriends.Clear();
+            Social(p).m_kFriends.Add(kBee.m_nUid);
+            Social(kBee).m_kFriends.Add(p.m_nUid);
+        }
+        Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
+        Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").ContainsKey(kBee.m_kUser.playername)));
+        m_kCity.Wait(0.2f);
+        Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName")[kBee.m_kUser.playername].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kAddFriend_Detail/m_kBtnDetail"));
+
+        string strInfo = ms_strFriend + "m_kAddFriend_Detail/m_kUIGlobalPlayerInfo/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strInfo + "m_labPlayerName").GetComponent<UILabel>().text == kBee.m_kUser.playername + "(" + kBee.m_nUid + ")"));
+        Assert.Equal("Spear Captain", m_kCity.Find(strInfo + "m_kWarriorName0").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TheNearbyPlayersListAndAPlayersDetails()
+    {
+        using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "walker"))
+        {
+            Assert.True(kOther.WaitFor("UILoginReceiver.cs"));
+            Assert.True(kOther.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
+            Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
+            kOther.Type("type LVL_CharCreate/m_kCharName Walker");
+            kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.Any(r => r.playername == "Walker"), 60));
+
+            UIManager.Instance().CloseRemotePlayerUI();
+            UIManager.Instance().ShowRemotePlayerUI();
+            string strList = "UI_REMOTE_PLAYER_Prefab(Clone)/m_kGridBase";
+            Assert.True(m_kCity.Until(() => Rows(strList, "m_kLabPlayerName").ContainsKey("Walker")));
+            m_kCity.Wait(0.2f);
+            Press(Rows(strList, "m_kLabPlayerName")["Walker"], "m_kBtnChick");
+            uint nUid = Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.First(r => r.playername == "Walker").playerid;
+            Assert.True(m_kCity.Until(() => m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_labPlayerName").GetComponent<UILabel>().text == "Walker(" + nUid + ")"));
+        }
+    }
+
+    [Fact]
+    public void TheRankListsShow()
+    {
+        UIManager.Instance().CloseRanking();
+        UIManager.Instance().ShowUI(FULLSCREENUI.UI_Ranking);
+        string strList = "UI_Ranking_Prefab(Clone)/m_kItem/m_kContentGrid";
+        Assert.True(m_kCity.Until(() => Rows(strList, "m_kFiller/m_kLabels0").ContainsKey(m_kCity.State.m_kUser.playername)));
+        int nRank;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            nRank = m_kCity.m_kServer.m_kPlayers.Values.Where(o => !string.IsNullOrEmpty(o.m_kUser.playername)).OrderByDescending(o => o.m_kCards.cards.Count).ToList().IndexOf(m_kCity.State) + 1;
+        }
+        Assert.Equal(nRank.ToString(), Rows(strList, "m_kFiller/m_kLabels0")[m_kCity.State.m_kUser.playername].transform.Find("m_kLabRank").GetComponent<UILabel>().text);
+        Assert.Equal(nRank.ToString(), m_kCity.Find("UI_Ranking_Prefab(Clone)/m_kItem/m_kMyRank").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TheChallengeToggleAndTheDefaultSkillOrderReachTheServer()
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.Town(p).m_kReserved.Int32Data.Clear();
+            foreach (SCDataTroops.OneTroop t in p.m_kTroops.troops)
+            {
+                t.commandercardguid = 0;
+                t.SkillPriority = 0;
+            }
+            p.m_kTroops.troops[0].commandercardguid = p.AddCard(1).guid;
+            p.m_kTroops.troops[0].SkillPriority = 3;
+            p.m_kTroops.troops[2].commandercardguid = p.AddCard(2).guid;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSTroopsSetSkillPriority { troopindex = 4, Priority = 5 }, ProtocolType.CS_REQ_SET_SKILL_PRIORITY);
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCDataTroops>(DataTypeIndex.DTI_Troops).troops[2].commandercardguid != 0));
+        Open("m_kBtnHead", FULLSCREENUI.UI_CHAR_INFO);
+        Assert.Equal(ConstString.Open, m_kCity.Find(ms_strInfo + "m_kChallengeDisableToggleLabel").GetComponent<UILabel>().text);
+
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kChallengeDisableToggle"));
+        Assert.Equal(ConstString.Close, m_kCity.Find(ms_strInfo + "m_kChallengeDisableToggleLabel").GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kSkillPanel/m_kBtnAutoFight"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(4) == 1));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCDataTroops>(DataTypeIndex.DTI_Troops).troops.Select(t => t.SkillPriority).SequenceEqual(new[] { 1, 0, 3, 0, 5 })));
+    }
 }
