@@ -65,7 +65,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void AFriendRequestIsAcceptedAndAnotherRefused()
+    public void AFriendRequestIsAcceptedAnotherRefusedAndTheFriendGivenAGiftAndDeleted()
     {
         PlayerState kBee, kCat, p = m_kCity.State;
         lock (m_kCity.m_kServer.m_kLock)
@@ -73,6 +73,7 @@ public class SocialTests
             kBee = Other("Bee");
             kCat = Other("Cat");
             Social(p).m_kFriends.Clear();
+            Social(p).m_nFriendValue = 300;
             Social(p).m_kRequests.AddRange(new[] { kBee.m_nUid, kCat.m_nUid });
         }
         Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
@@ -90,6 +91,18 @@ public class SocialTests
             Assert.Equal(new[] { p.m_nUid }, Social(kBee).m_kFriends);
             Assert.Empty(Social(kCat).m_kFriends);
             Assert.Empty(Social(p).m_kRequests);
+        }
+
+        Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName")[kBee.m_kUser.playername].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnGift"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strFriend + "m_kLabFriendValueText").GetComponent<UILabel>().text == "150"));
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnDeleteFriend"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").Count == 0));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Equal(1, Social(kBee).m_nGifts);
+            Assert.Empty(Social(kBee).m_kFriends);
         }
     }
 
