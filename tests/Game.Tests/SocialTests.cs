@@ -195,8 +195,12 @@ public class SocialTests
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnFriend"));
             Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kFriendPanel/m_kGrid/m_kFriendItem(Clone)/m_kBtnTalk"), 5));
             m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "just for you");
+            Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnFace"));
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_FaceSelect_Prefab(Clone)/m_kMainPanel/m_kGrid/m_kItem(Clone)"), 5));
+            Assert.True(m_kCity.Click("UI_FaceSelect_Prefab(Clone)/m_kMainPanel/m_kBtnConfirm"));
+            Assert.Equal("just for you#01", m_kCity.Find("UI_CHAT_Prefab(Clone)/m_kInput").GetComponent<UIInput>().value);
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
-            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("just for you")));
+            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("just for you   ")));
             m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "you admin");
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
             Assert.True(Notice(UTF8String.m_kCharacterNameError[2]));
