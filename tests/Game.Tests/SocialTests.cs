@@ -270,6 +270,11 @@ public class SocialTests
         }
         Assert.Equal(nRank.ToString(), Rows(strList, "m_kFiller/m_kLabels0")[m_kCity.State.m_kUser.playername].transform.Find("m_kLabRank").GetComponent<UILabel>().text);
         Assert.Equal(nRank.ToString(), m_kCity.Find("UI_Ranking_Prefab(Clone)/m_kItem/m_kMyRank").GetComponent<UILabel>().text);
+
+        string strTitle = "UI_Ranking_Prefab(Clone)/m_kItem/m_kTitle/m_kLabels3";
+        Assert.Equal("Cards", m_kCity.Find(strTitle).GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Click("UI_Ranking_Prefab(Clone)/m_kDragPanelTitle/m_kSp/m_kGrid/m_kTitle(Clone)"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strTitle).GetComponent<UILabel>().text == "Power", 5));
     }
 
     [Fact]
