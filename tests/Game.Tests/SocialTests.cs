@@ -132,14 +132,9 @@ public class SocialTests
     }
 
     [Fact]
-    public void RenamingCostsMoneyAndAnEmptyOrSensitiveNameIsRefused()
+    public void RenamingCostsMoneyAndAnEmptyOrSensitiveNameOrAShortPurseIsRefused()
     {
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            m_kCity.State.m_kAssets.money = 500;
-        }
-        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
-        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == 500));
+        Money(40);
         Open("m_kBtnHead", FULLSCREENUI.UI_CHAR_INFO);
         Assert.True(m_kCity.Click(ms_strInfo + "m_kBtnChangeName"));
         string[] kErrors = UTF8String.m_kCharacterNameError;
@@ -151,11 +146,27 @@ public class SocialTests
             Assert.Null(m_kCity.Find("UI_MessageBoxConfirm_Prefab(Clone)"));
         }
 
-        m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", "Renamed");
-        Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
-        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        foreach (int nMoney in new[] { 40, 500 })
+        {
+            Money(nMoney);
+            m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", "Renamed");
+            Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        }
+        Assert.True(Notice(ConstString.MoneyNotEnough));
         Assert.True(m_kCity.Until(() => PlayerData.Instance().GetPlayerName() == "Renamed" && SYSInfoSystem.Instance().GetMoney() == 450));
         Assert.Equal("Renamed", m_kCity.State.m_kUser.playername);
+    }
+
+    /// <summary>The player's money, on the server and, through the cards reply, on the client.</summary>
+    void Money(int nMoney)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.money = nMoney;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney));
     }
 
     [Fact]
