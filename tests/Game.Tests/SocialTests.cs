@@ -66,7 +66,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void AFriendRequestIsAcceptedAndAnotherRefused()
+    public void AFriendRequestIsAcceptedAnotherRefusedAndTheFriendGivenAGiftAndDeleted()
     {
         PlayerState kBee, kCat, p = m_kCity.State;
         lock (m_kCity.m_kServer.m_kLock)
@@ -74,6 +74,7 @@ public class SocialTests
             kBee = Other("Bee");
             kCat = Other("Cat");
             Social(p).m_kFriends.Clear();
+            Social(p).m_nFriendValue = 300;
             Social(p).m_kRequests.AddRange(new[] { kBee.m_nUid, kCat.m_nUid });
         }
         Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
@@ -91,6 +92,18 @@ public class SocialTests
             Assert.Equal(new[] { p.m_nUid }, Social(kBee).m_kFriends);
             Assert.Empty(Social(kCat).m_kFriends);
             Assert.Empty(Social(p).m_kRequests);
+        }
+
+        Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName")[kBee.m_kUser.playername].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnGift"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strFriend + "m_kLabFriendValueText").GetComponent<UILabel>().text == "150"));
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnDeleteFriend"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").Count == 0));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Equal(1, Social(kBee).m_nGifts);
+            Assert.Empty(Social(kBee).m_kFriends);
         }
     }
 
@@ -120,14 +133,9 @@ public class SocialTests
     }
 
     [Fact]
-    public void RenamingCostsMoneyAndAnEmptyOrSensitiveNameIsRefused()
+    public void RenamingCostsMoneyAndAnEmptyOrSensitiveNameOrAShortPurseIsRefused()
     {
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            m_kCity.State.m_kAssets.money = 500;
-        }
-        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
-        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == 500));
+        Money(40);
         Open("m_kBtnHead", FULLSCREENUI.UI_CHAR_INFO);
         Assert.True(m_kCity.Click(ms_strInfo + "m_kBtnChangeName"));
         string[] kErrors = UTF8String.m_kCharacterNameError;
@@ -139,11 +147,27 @@ public class SocialTests
             Assert.Null(m_kCity.Find("UI_MessageBoxConfirm_Prefab(Clone)"));
         }
 
-        m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", "Renamed");
-        Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
-        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        foreach (int nMoney in new[] { 40, 500 })
+        {
+            Money(nMoney);
+            m_kCity.Type(ms_strInfo + "m_kChangeNewName/m_kCharName", "Renamed");
+            Assert.True(m_kCity.Click(ms_strInfo + "m_kChangeNewName/m_kConfirm"));
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
+        }
+        Assert.True(Notice(ConstString.MoneyNotEnough));
         Assert.True(m_kCity.Until(() => PlayerData.Instance().GetPlayerName() == "Renamed" && SYSInfoSystem.Instance().GetMoney() == 450));
         Assert.Equal("Renamed", m_kCity.State.m_kUser.playername);
+    }
+
+    /// <summary>The player's money, on the server and, through the cards reply, on the client.</summary>
+    void Money(int nMoney)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.money = nMoney;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney));
     }
 
     [Fact]
@@ -183,8 +207,12 @@ public class SocialTests
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnFriend"));
             Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kFriendPanel/m_kGrid/m_kFriendItem(Clone)/m_kBtnTalk"), 5));
             m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "just for you");
+            Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnFace"));
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_FaceSelect_Prefab(Clone)/m_kMainPanel/m_kGrid/m_kItem(Clone)"), 5));
+            Assert.True(m_kCity.Click("UI_FaceSelect_Prefab(Clone)/m_kMainPanel/m_kBtnConfirm"));
+            Assert.Equal("just for you#01", m_kCity.Find("UI_CHAT_Prefab(Clone)/m_kInput").GetComponent<UIInput>().value);
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
-            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("just for you")));
+            Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("just for you   ")));
             m_kCity.Type("UI_CHAT_Prefab(Clone)/m_kInput", "you admin");
             Assert.True(m_kCity.Click("UI_CHAT_Prefab(Clone)/m_kBtnSend"));
             Assert.True(Notice(UTF8String.m_kCharacterNameError[2]));
@@ -193,5 +221,99 @@ public class SocialTests
             Assert.True(kOther.WaitFor(p.m_kUser.playername + ":just for you", "show", 20));
             Assert.DoesNotContain(kOther.Lines, l => l.Contains("you admin"));
         }
+    }
+
+    [Fact]
+    public void AFriendsProfileShowsFromTheFriendList()
+    {
+        PlayerState kBee, p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kBee = Other("Bee");
+            Social(p).m_kFriends.Clear();
+            Social(p).m_kFriends.Add(kBee.m_nUid);
+            Social(kBee).m_kFriends.Add(p.m_nUid);
+        }
+        Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
+        Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").ContainsKey(kBee.m_kUser.playername)));
+        m_kCity.Wait(0.2f);
+        Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName")[kBee.m_kUser.playername].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(ms_strFriend + "m_kAddFriend_Detail/m_kBtnDetail"));
+
+        string strInfo = ms_strFriend + "m_kAddFriend_Detail/m_kUIGlobalPlayerInfo/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strInfo + "m_labPlayerName").GetComponent<UILabel>().text == kBee.m_kUser.playername + "(" + kBee.m_nUid + ")"));
+        Assert.Equal("Spear Captain", m_kCity.Find(strInfo + "m_kWarriorName0").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TheNearbyPlayersListAndAPlayersDetails()
+    {
+        using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "walker"))
+        {
+            Assert.True(kOther.WaitFor("UILoginReceiver.cs"));
+            Assert.True(kOther.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
+            Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
+            kOther.Type("type LVL_CharCreate/m_kCharName Walker");
+            kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.Any(r => r.playername == "Walker"), 60));
+
+            UIManager.Instance().CloseRemotePlayerUI();
+            UIManager.Instance().ShowRemotePlayerUI();
+            string strList = "UI_REMOTE_PLAYER_Prefab(Clone)/m_kGridBase";
+            Assert.True(m_kCity.Until(() => Rows(strList, "m_kLabPlayerName").ContainsKey("Walker")));
+            m_kCity.Wait(0.2f);
+            Press(Rows(strList, "m_kLabPlayerName")["Walker"], "m_kBtnChick");
+            uint nUid = Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.First(r => r.playername == "Walker").playerid;
+            Assert.True(m_kCity.Until(() => m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_labPlayerName").GetComponent<UILabel>().text == "Walker(" + nUid + ")"));
+        }
+    }
+
+    [Fact]
+    public void TheRankListsShow()
+    {
+        UIManager.Instance().CloseRanking();
+        UIManager.Instance().ShowUI(FULLSCREENUI.UI_Ranking);
+        string strList = "UI_Ranking_Prefab(Clone)/m_kItem/m_kContentGrid";
+        Assert.True(m_kCity.Until(() => Rows(strList, "m_kFiller/m_kLabels0").ContainsKey(m_kCity.State.m_kUser.playername)));
+        int nRank;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            nRank = m_kCity.m_kServer.m_kPlayers.Values.Where(o => !string.IsNullOrEmpty(o.m_kUser.playername)).OrderByDescending(o => o.m_kCards.cards.Count).ToList().IndexOf(m_kCity.State) + 1;
+        }
+        Assert.Equal(nRank.ToString(), Rows(strList, "m_kFiller/m_kLabels0")[m_kCity.State.m_kUser.playername].transform.Find("m_kLabRank").GetComponent<UILabel>().text);
+        Assert.Equal(nRank.ToString(), m_kCity.Find("UI_Ranking_Prefab(Clone)/m_kItem/m_kMyRank").GetComponent<UILabel>().text);
+
+        string strTitle = "UI_Ranking_Prefab(Clone)/m_kItem/m_kTitle/m_kLabels3";
+        Assert.Equal("Cards", m_kCity.Find(strTitle).GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Click("UI_Ranking_Prefab(Clone)/m_kDragPanelTitle/m_kSp/m_kGrid/m_kTitle(Clone)"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strTitle).GetComponent<UILabel>().text == "Power", 5));
+    }
+
+    [Fact]
+    public void TheChallengeToggleAndTheDefaultSkillOrderReachTheServer()
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.Town(p).m_kReserved.Int32Data.Clear();
+            foreach (SCDataTroops.OneTroop t in p.m_kTroops.troops)
+            {
+                t.commandercardguid = 0;
+                t.SkillPriority = 0;
+            }
+            p.m_kTroops.troops[0].commandercardguid = p.AddCard(1).guid;
+            p.m_kTroops.troops[0].SkillPriority = 3;
+            p.m_kTroops.troops[2].commandercardguid = p.AddCard(2).guid;
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSTroopsSetSkillPriority { troopindex = 4, Priority = 5 }, ProtocolType.CS_REQ_SET_SKILL_PRIORITY);
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCDataTroops>(DataTypeIndex.DTI_Troops).troops[2].commandercardguid != 0));
+        Open("m_kBtnHead", FULLSCREENUI.UI_CHAR_INFO);
+        Assert.Equal(ConstString.Open, m_kCity.Find(ms_strInfo + "m_kChallengeDisableToggleLabel").GetComponent<UILabel>().text);
+
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kChallengeDisableToggle"));
+        Assert.Equal(ConstString.Close, m_kCity.Find(ms_strInfo + "m_kChallengeDisableToggleLabel").GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Click(ms_strInfo + "m_kSkillPanel/m_kBtnAutoFight"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(4) == 1));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<SCDataTroops>(DataTypeIndex.DTI_Troops).troops.Select(t => t.SkillPriority).SequenceEqual(new[] { 1, 0, 3, 0, 5 })));
     }
 }
