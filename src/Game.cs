@@ -92,6 +92,7 @@ public class Game : MonoBehaviour
         m_kReciever.Update();
         m_kSender.Update();
         Singleton<UIManager>.Instance().Update();
+        Singleton<QualityManager>.Instance().Update();
         if (m_bConnectionLost)
         {
             ShowConnectionLost();

@@ -513,28 +513,46 @@ public class ComponentTests
     }
 
     [Fact]
-    public void CardCaptureStepsThroughTheCardsOfItsQualityNamingEachCaptureAfterItsCard()
+    public void CardCaptureStartedByNameCapturesItsCardNamingTheFileAfterIt()
     {
-        string strDir = System.IO.Directory.CreateTempSubdirectory("capture").FullName;
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", strDir);
-        Environment.SetEnvironmentVariable("GAME_HOST_URL", LoginTests.Server().HttpBase);
-        Player kPlayer = new Player();
-        kPlayer.Start("CardCapture");
-        CardCapture kCapture = kPlayer.m_kFirst.GetComponent<CardCapture>();
-        kCapture.m_kCamera = Child(kCapture, "camera").AddComponent<Camera>();
-        kCapture.CaptureMode = CardCapture.CaptureType.Gold;
-        string strOut = System.IO.Path.Combine(strDir, "_CardCapture");
-        List<string> kNames = new List<string>();
-        DateTime kEnd = DateTime.Now.AddSeconds(60);
-        while (kNames.Count < 3 && DateTime.Now < kEnd)
+        using (PlayerProcess kTool = new PlayerProcess(LoginTests.Server(), strStart: "CardCapture"))
         {
-            kPlayer.RunFrames(1);
-            System.Threading.Thread.Sleep(1);
-            if (System.IO.Directory.Exists(strOut))
+            string strFile = System.IO.Path.Combine(kTool.m_strDataDir, "_CardCapture", "Spear Captain.png");
+            for (int i = 0; i < 120 && !System.IO.File.Exists(strFile); i++)
             {
-                kNames.AddRange(System.IO.Directory.GetFiles(strOut).Select(System.IO.Path.GetFileName).Except(kNames));
+                System.Threading.Thread.Sleep(500);
             }
+            Assert.True(System.IO.File.Exists(strFile), string.Join("\n", kTool.Lines));
         }
-        Assert.Equal(new[] { "Gold General.png", "Gold General Shadow.png", "Gold General Echo.png" }, kNames);
+    }
+
+    [Fact]
+    public void QualityManagerTakesTheSavedQualityAtTheStart()
+    {
+        string strDir = System.IO.Directory.CreateTempSubdirectory("quality").FullName;
+        System.IO.File.WriteAllText(System.IO.Path.Combine(strDir, "PlayerPrefs.txt"), "Quality\ti1\n");
+        using (PlayerProcess kGame = new PlayerProcess(LoginTests.Server(), strDir))
+        {
+            Assert.True(kGame.WaitFor("Quality: 1"));
+        }
+    }
+
+    [Fact]
+    public void MeshAnimationPlaysItsTroopsBakedClipFallingBackForTheClipsItLacks()
+    {
+        Singleton<QualityManager>.Instance().SetQualityLevel(QualityLevel.High);
+        MeshAnimation.ReleaseAnimationCache();
+        MeshAnimation.GenerateAnimationCache();
+        SampAnimSystem.PrefabAnimInfo kSpear = SampAnimSystem.Instance().GetPrefabAnimInfo("qiangbingPrefab");
+        Assert.Equal(1f / 30f, kSpear.m_fFrequency);
+        MeshAnimation kAnim = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("BattleModelPrefab"))).GetComponent<MeshAnimation>();
+        Assert.False(kAnim.enabled);
+        kAnim.PlayAnimation("attack2");
+        Assert.True(kAnim.enabled);
+        Assert.Same(kSpear.m_kVertices["attack1"].m_kVertexList, kAnim.m_kMeshFilter.mesh.vertices);
+        kAnim.PlayAnimation("walk");
+        Assert.Same(kSpear.m_kVertices["attack1"].m_kVertexList, kAnim.m_kMeshFilter.mesh.vertices);
+        kAnim.PlayAnimation("idle2");
+        Assert.Same(kSpear.m_kVertices["idle2"].m_kVertexList, kAnim.m_kMeshFilter.mesh.vertices);
     }
 }
