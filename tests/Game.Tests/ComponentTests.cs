@@ -555,4 +555,21 @@ public class ComponentTests
         kAnim.PlayAnimation("idle2");
         Assert.Same(kSpear.m_kVertices["idle2"].m_kVertexList, kAnim.m_kMeshFilter.mesh.vertices);
     }
+
+    [Fact]
+    public void UITexCutoffTakesItsOwnCopyOfTheCardMaterialAndHidesTheCardAtNoPercent()
+    {
+        UITexCutoff kCut = Make<UITexCutoff>(k => k.m_kTex = k.gameObject.AddComponent<UITexture>());
+        Material kShared = kCut.m_kTex.material;
+        Assert.NotNull(kShared.mainTexture);
+        EngineHost.RunFrame(0.05f);
+        Assert.NotSame(kShared, kCut.m_kTex.material);
+        kCut.SetPercent(0f);
+        Assert.False(kCut.gameObject.activeSelf);
+        kCut.SetPercent(0.5f);
+        Assert.True(kCut.gameObject.activeSelf);
+        kCut.gameObject.SetActive(false);
+        kCut.PlayAnimation(1f);
+        Assert.True(kCut.gameObject.activeSelf);
+    }
 }
