@@ -63,6 +63,15 @@ public partial class GameServer
         return k;
     }
 
+    /// <summary>Sends a message to the player's sessions, as a push does.</summary>
+    public void SendTo(PlayerState p, ProtocolType eType, object kBody)
+    {
+        lock (m_kSessions)
+        {
+            m_kSessions.Where(s => s.m_kPlayer == p).ToList().ForEach(s => s.Send(eType, kBody));
+        }
+    }
+
     static List<int> Params(Session kSession, MemoryStream kBody)
     {
         return kSession.m_kPlayer == null ? new List<int>() : kSession.Read<GameEvent>(kBody).intparam;

@@ -1,0 +1,97 @@
+using System.Linq;
+using sanguoprotocol;
+using Xunit;
+
+/// <summary>Troops, formation, skill order and troop tech (issue 7).</summary>
+[Collection("City")]
+public class TroopTests
+{
+    const string ms_strBudui = "UI_BUDUI_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public TroopTests(City kCity)
+    {
+        m_kCity = kCity;
+        Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
+    }
+
+    /// <summary>Three level-20 cards and the given weapons more on the server, sent to the game as the server's card and weapon lists.</summary>
+    public static PlayerState AddCards(City kCity, params int[] kWeapons)
+    {
+        PlayerState p = kCity.State;
+        int nCards = Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count + 3;
+        lock (kCity.m_kServer.m_kLock)
+        {
+            p.AddCard(1);
+            p.AddCard(2);
+            p.AddCard(3);
+            p.m_kCards.cards.ForEach(c => c.cardLevel = 20);
+            kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
+            foreach (int n in kWeapons)
+            {
+                kCity.m_kServer.AddWeapon(p, n);
+            }
+            kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = kCity.m_kServer.Weapons(p) });
+        }
+        Assert.True(kCity.Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == nCards));
+        return p;
+    }
+
+    /// <summary>Opens the troop screen from the main screen with troop 0 led by the best free card.</summary>
+    public static void OpenTroopWithChief(City kCity)
+    {
+        Assert.True(kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(kCity.Until(() => kCity.Find(ms_strBudui + "m_kBtnWarriorSelectList0") != null));
+        if (SYSBuduiSystem.GetChiefGUID(0) == 0)
+        {
+            Assert.True(kCity.Click(ms_strBudui + "m_kBtnWarriorSelectList0"));
+            Assert.True(kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
+            Assert.True(kCity.Until(() => SYSBuduiSystem.GetChiefGUID(0) != 0));
+        }
+    }
+
+    bool Server(System.Func<PlayerState, bool> kCondition)
+    {
+        return m_kCity.Until(() =>
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return kCondition(m_kCity.State);
+            }
+        });
+    }
+
+    [Fact]
+    public void TroopCommanderRetinuePlanAndWeaponChangeOnTheServerAndTheScreen()
+    {
+        AddCards(m_kCity, 4);
+        OpenTroopWithChief(m_kCity);
+        int nChief = SYSBuduiSystem.GetChiefGUID(0);
+        Assert.True(Server(p => p.m_kTroops.troops[0].commandercardguid == nChief));
+        Assert.Contains(ms_strBudui + "m_kGrid/UIBigCard_Prefab(Clone)/m_kLabName \"" + SYSBuduiSystem.GetTroopName_UTF_8(0) + "\"", m_kCity.Show());
+
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnSuiCong"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kPanelSuiCong/m_kAddCardBtn0"));
+        Assert.True(m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
+        Assert.True(Server(p => p.m_kTroops.troops[0].xianfengcardguid != 0));
+
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kChangeTroopList1"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
+        Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
+        Assert.True(Server(p => p.m_kTroops.troops[0].commandercardguid == 0));
+        Assert.True(m_kCity.Until(() => Singleton<SYSBuduiSystem>.Instance().GetUsingPlan() == 1 && SYSBuduiSystem.GetChiefGUID(0) == 0));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kChangeTroopList0"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
+        Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
+        Assert.True(m_kCity.Until(() => Singleton<SYSBuduiSystem>.Instance().GetUsingPlan() == 0 && SYSBuduiSystem.GetChiefGUID(0) == nChief));
+
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
+        Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid != 0));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeaponDetail/m_kLabName \"Eagle Bow\"")));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
+        Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid == 0));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
+}
