@@ -1,5 +1,6 @@
 using System.Linq;
 using sanguoprotocol;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Troops, formation, skill order and troop tech (issue 7).</summary>
@@ -93,5 +94,67 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid == 0));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
+
+    /// <summary>Troop 0 led by a new Horse Lady (cavalry, skill morale 4), troop 1 by a new Gold General (spear, 5), two cells apart; soldier level 2; then the formation screen in skill-order mode from the troop screen.</summary>
+    UIBuzhenWarriorItem[] OpenFormation()
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            SCDataTroops.OneTroop t0 = p.m_kTroops.troops[0], t1 = p.m_kTroops.troops[1];
+            t0.commandercardguid = p.AddCard(3).guid;
+            t1.commandercardguid = p.AddCard(4).guid;
+            t0.fx = 1.5f / 11;
+            t1.fx = 3.5f / 11;
+            t0.fy = t1.fy = 1.5f / 7;
+            p.m_kTech.soldires.ForEach(k => k.level = 2);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_SOLDIRES, p.m_kTech);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
+        }
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetTroopName_UTF_8(1) == "Gold General"));
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kWarriorItem(Clone)") != null));
+        return m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponentsInChildren<UIBuzhenWarriorItem>();
+    }
+
+    void CloseFormation()
+    {
+        Singleton<UIManager>.Instance().CloseBuzhenUI();
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
+
+    [Fact]
+    public void FormationRefusesAnOccupiedCellAndSavesPositionAndTacticOnTheServer()
+    {
+        UIBuzhenWarriorItem w = OpenFormation().First(x => x.m_kName.text == "Horse Lady");
+        Vector3 kStart = w.m_kIconBlockObj.transform.localPosition;
+        w.m_kDragBtnObj.SendMessage("OnClick");
+        w.m_kDragBtnObj.transform.localPosition = w.m_kMatCell2UI.MultiplyPoint(new Vector3(3.5f, 1.5f, 0));
+        m_kCity.Wait(0.2f);
+        Assert.Equal(kStart, w.m_kIconBlockObj.transform.localPosition);
+        w.m_kDragBtnObj.transform.localPosition = w.m_kMatCell2UI.MultiplyPoint(new Vector3(5.5f, 4.5f, 0));
+        m_kCity.Wait(0.2f);
+        Assert.NotEqual(kStart, w.m_kIconBlockObj.transform.localPosition);
+        Assert.Contains("m_kZhanfaBtns1/Label \"Charge\"", m_kCity.Show());
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kZhanfaBtns1"));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
+        Assert.True(Server(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
+        CloseFormation();
+    }
+
+    [Fact]
+    public void Scratch()
+    {
+        int n0 = m_kCity.Output.Length;
+        OpenFormation();
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnOpenConfig"));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnHeadRoot0"));
+        m_kCity.Wait(0.3f);
+        System.IO.File.WriteAllText("/tmp/h7/sk.show", m_kCity.Show());
+        System.IO.File.WriteAllText("/tmp/h7/sk.out", m_kCity.Output.Substring(n0));
+        CloseFormation();
     }
 }
