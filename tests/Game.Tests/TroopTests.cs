@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using sanguoprotocol;
 using UnityEngine;
@@ -145,16 +146,36 @@ public class TroopTests
         CloseFormation();
     }
 
-    [Fact]
-    public void Scratch()
+    /// <summary>Clicks the skill slot, then the listed card of that name; false when the list lacks it (the list is then cancelled).</summary>
+    bool PickForSlot(int nSlot, string strName)
     {
-        int n0 = m_kCity.Output.Length;
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnHeadRoot" + nSlot));
+        UILabel kItem = m_kCity.Find("UI_SelectCard_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.text.StartsWith(strName));
+        bool bListed = kItem != null;
+        Assert.True(m_kCity.Click(bListed ? "UI_SelectCard_Prefab(Clone)/m_kGrid/" + kItem.name : "UI_SelectCard_Prefab(Clone)/m_kBtnCancel"));
+        return bListed;
+    }
+
+    [Fact]
+    public void SkillOrderKeepsEachGroupInItsMoraleBudgetAndRoundTripsAsOneMaskPerTroop()
+    {
         OpenFormation();
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnOpenConfig"));
-        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnHeadRoot0"));
-        m_kCity.Wait(0.3f);
-        System.IO.File.WriteAllText("/tmp/h7/sk.show", m_kCity.Show());
-        System.IO.File.WriteAllText("/tmp/h7/sk.out", m_kCity.Output.Substring(n0));
+        Assert.True(PickForSlot(0, "Gold General"));
+        Assert.True(PickForSlot(1, "Gold General"));
+        Assert.False(PickForSlot(2, "Horse Lady"));
+        Assert.True(PickForSlot(3, "Horse Lady"));
+        Assert.True(PickForSlot(4, "Horse Lady"));
+        Assert.True(PickForSlot(5, "Horse Lady"));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnInSave"));
+        Assert.True(Server(p => m_kCity.m_kServer.Budui(p).m_kSkillConfigs.GetValueOrDefault((int)EBattleType.EBT_PVP)?.SequenceEqual(new[] { 8 | 16 | 32, 1 | 2, 0, 0, 0 }) == true));
+        CloseFormation();
+        OpenFormation();
+        string strShow = m_kCity.Show();
+        for (int i = 0; i < 7; i++)
+        {
+            Assert.Contains("m_kBtnHeadRoot" + i + "/Label \"CostMorale" + new[] { 5, 5, 0, 4, 4, 4, 0 }[i] + "\"", strShow);
+        }
         CloseFormation();
     }
 }
