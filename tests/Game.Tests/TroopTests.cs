@@ -178,4 +178,19 @@ public class TroopTests
         }
         CloseFormation();
     }
+
+    [Fact]
+    public void AutoBattleAndSpeedSettingsTakeEffectAfterTheServersReply()
+    {
+        OpenFormation();
+        SCAckBattleSetting k = PlayerData.Instance().GetDataObject<SCAckBattleSetting>(DataTypeIndex.DTI_BattleSetting);
+        bool bAuto = k.autoBattle;
+        int nSpeed = k.battleSpeed == 1 ? 2 : 1;
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kAutoBtn"));
+        Assert.True(Server(p => p.m_kTroops.autoBattle == !bAuto));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kSpeedBtn"));
+        Assert.True(Server(p => p.m_kTroops.battleSpeed == nSpeed && p.m_kTroops.autoBattle == !bAuto));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().m_fBattleSpeed == PlayerData.Instance().m_fBattleSpeedArray[nSpeed]));
+        CloseFormation();
+    }
 }
