@@ -193,4 +193,28 @@ public class TroopTests
         Assert.True(m_kCity.Until(() => PlayerData.Instance().m_fBattleSpeed == PlayerData.Instance().m_fBattleSpeedArray[nSpeed]));
         CloseFormation();
     }
+
+    [Fact]
+    public void TechUpgradeChangesLevelAndCostAfterTheReplyAndOneUnpaidIsRefusedWithTheMessage()
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p.m_kTech.soldires[0] = new SCDataSoldiresTech.Soldire { level = 1 };
+            p.m_kAssets.nTechPower = 100;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_SOLDIRES, p.m_kTech);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => TechSystem.GetSoldierLevel(EMiliType.MT_QiangBing) == 1));
+        Singleton<UIManager>.Instance().ShowSoldierTechUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kOverview/m_kItem(Clone)/m_kEnterBtn")));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.0 100\"")));
+        Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.1 200\"") && m_kCity.Show().Contains("m_kRoot/m_kLabTechPower \"0\"")));
+        Assert.True(Server(s => s.m_kTech.soldires[0].itemsLevel[0] == 1 && s.m_kAssets.nTechPower == 0));
+        Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"TechPowerNotEnough\"")));
+        Assert.Equal(1, m_kCity.State.m_kTech.soldires[0].itemsLevel[0]);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
+    }
 }
