@@ -118,6 +118,7 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kWarriorItem(Clone)") != null));
+        m_kCity.Wait(0.2f);
         return m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponentsInChildren<UIBuzhenWarriorItem>();
     }
 
