@@ -129,7 +129,7 @@ public class TroopTests
     }
 
     [Fact]
-    public void FormationRefusesAnOccupiedCellAndSavesPositionAndTacticOnTheServer()
+    public void FormationRefusesAnOccupiedCellSavesPositionAndTacticAndPreviewsTheLevelsThreeOpponents()
     {
         UIBuzhenWarriorItem w = OpenFormation().First(x => x.m_kName.text == "Horse Lady");
         Vector3 kStart = w.m_kIconBlockObj.transform.localPosition;
@@ -145,6 +145,10 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
         Assert.True(Server(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
         CloseFormation();
+        Singleton<UIManager>.Instance().ShowBuzhenUI(2);
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kOpponentItem(Clone)") != null));
+        Assert.Equal(3, m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponentsInChildren<UIBuzhenOpponentItem>().Count(o => o.gameObject.activeInHierarchy));
+        Singleton<UIManager>.Instance().CloseBuzhenUI();
     }
 
     /// <summary>Clicks the skill slot, then the listed card of that name; false when the list lacks it (the list is then cancelled).</summary>
