@@ -1,0 +1,83 @@
+using System.Linq;
+using sanguoprotocol;
+using Xunit;
+
+/// <summary>Magic weapons: list, upgrade, smriti, equip (issue 13).</summary>
+[Collection("City")]
+public class WeaponTests
+{
+    const string ms_strWeapon = "UI_Weapon_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public WeaponTests(City kCity)
+    {
+        m_kCity = kCity;
+        Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
+    }
+
+    bool Server(System.Func<PlayerState, bool> kCondition)
+    {
+        return m_kCity.Until(() =>
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return kCondition(m_kCity.State);
+            }
+        });
+    }
+
+    /// <summary>A new Dragon Spear (spear: +2 force per enhance level) on the server, with the given card soul and blood, sent to the game.</summary>
+    OneMagicWeapon NewSpear(int nCardSoul, int nBlood)
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon w;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            w = m_kCity.m_kServer.AddWeapon(p, 3);
+            p.m_kAssets.cardsoul = nCardSoul;
+            p.m_kAssets.nBlood = nBlood;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid) != null && SYSInfoSystem.Instance().GetCardSoul() == nCardSoul));
+        return w;
+    }
+
+    [Fact]
+    public void TheWeaponListShowsEachWeaponAndThePickedOnesAttributes()
+    {
+        OneMagicWeapon w = NewSpear(0, 0);
+        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strWeapon + "m_kGrid/Weapon" + w.guid) != null));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            string strShow = m_kCity.Show();
+            foreach (OneMagicWeapon k in m_kCity.m_kServer.Weapons(m_kCity.State))
+            {
+                Assert.Contains(ms_strWeapon + "m_kGrid/Weapon" + k.guid + "/m_kLabName \"" + CSVMagicWeapon.Instance().GetItem(k.csvid).strName + "\"", strShow);
+            }
+        }
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
+        Assert.Contains(ms_strWeapon + "m_kLabName \"Dragon Spear\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + w.baseAttr[0] + "\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurBingli \"[ffd700]StrengthWithColon[-]" + w.baseAttr[2] + "\"", m_kCity.Show());
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
+    }
+
+    [Fact]
+    public void AnUpgradeRaisesLevelAndForceAndOneWithoutCardSoulIsRefusedWithTheMessage()
+    {
+        OneMagicWeapon w = NewSpear(10, 5);
+        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
+        Assert.True(Server(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid).GetEnhanceLev() == 1));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"CardSoulNotEnough\"")));
+        Assert.Equal(1, w.enhanceLev);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
+    }
+}
