@@ -80,4 +80,41 @@ public class WeaponTests
         Assert.Equal(1, w.enhanceLev);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
     }
+
+    void PickWeapon(string strButton, string strLabel)
+    {
+        Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/" + strButton));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == strLabel).name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+    }
+
+    [Fact]
+    public void SmritiTakesTheCostItShowsAndItsResultArrives()
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon a, b;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            a = m_kCity.m_kServer.AddWeapon(p, 1);
+            a.enhanceLev = 3;
+            b = m_kCity.m_kServer.AddWeapon(p, 5);
+            p.m_kAssets.nSmritiReel = 100;
+            p.m_kAssets.money = 1000;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null && SYSInfoSystem.Instance().GetSmritiReel() == 100));
+        Singleton<UIManager>.Instance().ShowSmritiUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kBtnSmritiWeapon")));
+        PickWeapon("m_kBtnAddWeaponR", "Feather Fan +0");
+        PickWeapon("m_kBtnAddWeaponL", "Iron Knife +3");
+        string strShow = m_kCity.Show();
+        Assert.Contains("m_kPanelSmritiWeapon/m_kLabSmritiNum \"[FFFFFF]3\"", strShow);
+        Assert.Contains("m_kPanelSmritiWeapon/m_kLabDiamondNum \"[FFFFFF]30\"", strShow);
+        Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/m_kBtnConfirm"));
+        Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
+        Assert.True(Server(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
+        Singleton<UIManager>.Instance().CloseSmritiUI();
+    }
 }
