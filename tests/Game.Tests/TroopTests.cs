@@ -39,19 +39,6 @@ public class TroopTests
         return p;
     }
 
-    /// <summary>Opens the troop screen from the main screen with troop 0 led by the best free card.</summary>
-    public static void OpenTroopWithChief(City kCity)
-    {
-        Assert.True(kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
-        Assert.True(kCity.Until(() => kCity.Find(ms_strBudui + "m_kBtnWarriorSelectList0") != null));
-        if (SYSBuduiSystem.GetChiefGUID(0) == 0)
-        {
-            Assert.True(kCity.Click(ms_strBudui + "m_kBtnWarriorSelectList0"));
-            Assert.True(kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
-            Assert.True(kCity.Until(() => SYSBuduiSystem.GetChiefGUID(0) != 0));
-        }
-    }
-
     bool Server(System.Func<PlayerState, bool> kCondition)
     {
         return m_kCity.Until(() =>
@@ -66,8 +53,12 @@ public class TroopTests
     [Fact]
     public void TroopCommanderRetinuePlanAndWeaponChangeOnTheServerAndTheScreen()
     {
-        AddCards(m_kCity, 4);
-        OpenTroopWithChief(m_kCity);
+        AddCards(m_kCity, 2, 3, 4);
+        int nOld = SYSBuduiSystem.GetChiefGUID(0);
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBudui + "m_kBtnWarriorSelectList0")));
+        Assert.True(m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetChiefGUID(0) != nOld));
         int nChief = SYSBuduiSystem.GetChiefGUID(0);
         Assert.True(Server(p => p.m_kTroops.troops[0].commandercardguid == nChief));
         Assert.Contains(ms_strBudui + "m_kGrid/UIBigCard_Prefab(Clone)/m_kLabName \"" + SYSBuduiSystem.GetTroopName_UTF_8(0) + "\"", m_kCity.Show());
@@ -90,7 +81,8 @@ public class TroopTests
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid != 0));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeaponDetail/m_kLabName \"Eagle Bow\"")));
+        string strWeapon = Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(m_kCity.State.m_kTroops.troops[0].magicweaponguid).GetName();
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeaponDetail/m_kLabName \"" + strWeapon + "\"")));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid == 0));
