@@ -117,4 +117,30 @@ public class WeaponTests
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
         Singleton<UIManager>.Instance().CloseSmritiUI();
     }
+
+    [Fact]
+    public void AWeaponAnotherTroopHasIsRefusedWithTheMessage()
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon w;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p.m_kTroops.troops[0].commandercardguid = p.AddCard(3).guid;
+            p.m_kTroops.troops[1].commandercardguid = p.AddCard(5).guid;
+            w = m_kCity.m_kServer.AddWeapon(p, 4);
+            w.enhanceLev = 7;
+            p.m_kTroops.troops[1].magicweaponguid = w.guid;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
+        }
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetTroopName_UTF_8(1) == "Diamond Lord"));
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnChangeWeapon")));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Eagle Bow +7").name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"UI_Weapon_IsEquip\"")));
+        Assert.True(p.m_kTroops.troops[0].magicweaponguid != w.guid && p.m_kTroops.troops[1].magicweaponguid == w.guid);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
 }
