@@ -39,6 +39,13 @@ public class TroopTests
         return p;
     }
 
+    /// <summary>Waits for the message box with the text and closes it, so that the next message can show.</summary>
+    public static void CloseMessage(City kCity, string strText)
+    {
+        Assert.True(kCity.Until(() => kCity.Show().Contains("UI_MessageBox_Prefab(Clone)/m_mainMessage \"" + strText + "\"")));
+        Assert.True(kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button"));
+    }
+
     bool Server(System.Func<PlayerState, bool> kCondition)
     {
         return m_kCity.Until(() =>
@@ -136,6 +143,7 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kZhanfaBtns1"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
         Assert.True(Server(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
+        CloseMessage(m_kCity, "SaveSuccess");
         CloseFormation();
         Singleton<UIManager>.Instance().ShowBuzhenUI(2);
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kOpponentItem(Clone)") != null));
@@ -165,6 +173,7 @@ public class TroopTests
         Assert.True(PickForSlot(4, "Horse Lady"));
         Assert.True(PickForSlot(5, "Horse Lady"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnInSave"));
+        CloseMessage(m_kCity, "SaveSuccess");
         Assert.True(Server(p => m_kCity.m_kServer.Budui(p).m_kSkillConfigs.GetValueOrDefault((int)EBattleType.EBT_PVP)?.SequenceEqual(new[] { 8 | 16 | 32, 1 | 2, 0, 0, 0 }) == true));
         CloseFormation();
         OpenFormation();
@@ -210,7 +219,7 @@ public class TroopTests
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.1 200\"") && m_kCity.Show().Contains("m_kRoot/m_kLabTechPower \"0\"")));
         Assert.True(Server(s => s.m_kTech.soldires[0].itemsLevel[0] == 1 && s.m_kAssets.nTechPower == 0));
         Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"TechPowerNotEnough\"")));
+        CloseMessage(m_kCity, "TechPowerNotEnough");
         Assert.Equal(1, m_kCity.State.m_kTech.soldires[0].itemsLevel[0]);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
     }

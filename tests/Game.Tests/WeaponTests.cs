@@ -76,7 +76,7 @@ public class WeaponTests
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
         Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"CardSoulNotEnough\"")));
+        TroopTests.CloseMessage(m_kCity, "CardSoulNotEnough");
         Assert.Equal(1, w.enhanceLev);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
     }
@@ -139,7 +139,7 @@ public class WeaponTests
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnChangeWeapon")));
         string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Eagle Bow +7").name;
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("\"UI_Weapon_IsEquip\"")));
+        TroopTests.CloseMessage(m_kCity, "UI_Weapon_IsEquip");
         Assert.True(p.m_kTroops.troops[0].magicweaponguid != w.guid && p.m_kTroops.troops[1].magicweaponguid == w.guid);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
     }
