@@ -1,0 +1,146 @@
+using System.Linq;
+using sanguoprotocol;
+using Xunit;
+
+/// <summary>Magic weapons: list, upgrade, smriti, equip (issue 13).</summary>
+[Collection("City")]
+public class WeaponTests
+{
+    const string ms_strWeapon = "UI_Weapon_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public WeaponTests(City kCity)
+    {
+        m_kCity = kCity;
+        Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
+    }
+
+    bool Server(System.Func<PlayerState, bool> kCondition)
+    {
+        return m_kCity.Until(() =>
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return kCondition(m_kCity.State);
+            }
+        });
+    }
+
+    /// <summary>A new Dragon Spear (spear: +2 force per enhance level) on the server, with the given card soul and blood, sent to the game.</summary>
+    OneMagicWeapon NewSpear(int nCardSoul, int nBlood)
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon w;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            w = m_kCity.m_kServer.AddWeapon(p, 3);
+            p.m_kAssets.cardsoul = nCardSoul;
+            p.m_kAssets.nBlood = nBlood;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid) != null && SYSInfoSystem.Instance().GetCardSoul() == nCardSoul));
+        return w;
+    }
+
+    [Fact]
+    public void TheWeaponListShowsEachWeaponAndThePickedOnesAttributes()
+    {
+        OneMagicWeapon w = NewSpear(0, 0);
+        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strWeapon + "m_kGrid/Weapon" + w.guid) != null));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            string strShow = m_kCity.Show();
+            foreach (OneMagicWeapon k in m_kCity.m_kServer.Weapons(m_kCity.State))
+            {
+                Assert.Contains(ms_strWeapon + "m_kGrid/Weapon" + k.guid + "/m_kLabName \"" + CSVMagicWeapon.Instance().GetItem(k.csvid).strName + "\"", strShow);
+            }
+        }
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
+        Assert.Contains(ms_strWeapon + "m_kLabName \"Dragon Spear\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + w.baseAttr[0] + "\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurBingli \"[ffd700]StrengthWithColon[-]" + w.baseAttr[2] + "\"", m_kCity.Show());
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
+    }
+
+    [Fact]
+    public void AnUpgradeRaisesLevelAndForceAndOneWithoutCardSoulIsRefusedWithTheMessage()
+    {
+        OneMagicWeapon w = NewSpear(10, 5);
+        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
+        Assert.True(Server(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid).GetEnhanceLev() == 1));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
+        TroopTests.CloseMessage(m_kCity, "CardSoulNotEnough");
+        Assert.Equal(1, w.enhanceLev);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
+    }
+
+    void PickWeapon(string strButton, string strLabel)
+    {
+        Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/" + strButton));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == strLabel).name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+    }
+
+    [Fact]
+    public void SmritiTakesTheCostItShowsAndItsResultArrives()
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon a, b;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            a = m_kCity.m_kServer.AddWeapon(p, 1);
+            a.enhanceLev = 3;
+            b = m_kCity.m_kServer.AddWeapon(p, 5);
+            p.m_kAssets.nSmritiReel = 100;
+            p.m_kAssets.money = 1000;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null && SYSInfoSystem.Instance().GetSmritiReel() == 100));
+        Singleton<UIManager>.Instance().ShowSmritiUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kBtnSmritiWeapon")));
+        PickWeapon("m_kBtnAddWeaponR", "Feather Fan +0");
+        PickWeapon("m_kBtnAddWeaponL", "Iron Knife +3");
+        string strShow = m_kCity.Show();
+        Assert.Contains("m_kPanelSmritiWeapon/m_kLabSmritiNum \"[FFFFFF]3\"", strShow);
+        Assert.Contains("m_kPanelSmritiWeapon/m_kLabDiamondNum \"[FFFFFF]30\"", strShow);
+        Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/m_kBtnConfirm"));
+        Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
+        Assert.True(Server(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
+        Singleton<UIManager>.Instance().CloseSmritiUI();
+    }
+
+    [Fact]
+    public void AWeaponAnotherTroopHasIsRefusedWithTheMessage()
+    {
+        PlayerState p = m_kCity.State;
+        OneMagicWeapon w;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p.m_kTroops.troops[0].commandercardguid = p.AddCard(3).guid;
+            p.m_kTroops.troops[1].commandercardguid = p.AddCard(5).guid;
+            w = m_kCity.m_kServer.AddWeapon(p, 4);
+            w.enhanceLev = 7;
+            p.m_kTroops.troops[1].magicweaponguid = w.guid;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
+        }
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetTroopName_UTF_8(1) == "Diamond Lord"));
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnChangeWeapon")));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Eagle Bow +7").name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+        TroopTests.CloseMessage(m_kCity, "UI_Weapon_IsEquip");
+        Assert.True(p.m_kTroops.troops[0].magicweaponguid != w.guid && p.m_kTroops.troops[1].magicweaponguid == w.guid);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
+}
