@@ -35,6 +35,16 @@ public class TownTests
         }, 10));
     }
 
+    /// <summary>Taps the story dialog on until the story reaches the step.</summary>
+    void TalkUntil(int nTask)
+    {
+        Assert.True(m_kCity.Until(() =>
+        {
+            m_kCity.Click("UI_Dialog_Prefab(Clone)/m_kBackGround");
+            return Task == nTask;
+        }));
+    }
+
     [Fact]
     public void GoWalksToTheStoryNpcWhoseTalkFinishesTheTaskAndTheLevelTaskLeadsToTheLevels()
     {
@@ -54,15 +64,47 @@ public class TownTests
             CSMove kMove = m_kCity.m_kServer.Town(m_kCity.State).m_kMove;
             return kMove != null && CityHelper.GetHorizontalDistance(new Vector3(kMove.destposx, 0, kMove.destposz), new Vector3(kNpc.fX, 0, kNpc.fZ)) < CityHelper.m_fValidNpcInteractDistance;
         }, 5));
-        Assert.True(m_kCity.Until(() =>
-        {
-            m_kCity.Click("UI_Dialog_Prefab(Clone)/m_kBackGround");
-            return Task == 3;
-        }));
+        TalkUntil(3);
         Assert.Equal(2, m_kCity.State.m_kTasks.finishedtaskid);
         Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Dialog));
         Assert.StartsWith(ConstString.ToBattle, m_kCity.Find(ms_strMain + "m_kGoLabel").GetComponent<UILabel>().text);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnTask"));
         Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+        TalkUntil(4);
+        Assert.True(m_kCity.Until(() => m_kCity.State.m_kTasks.finishedtaskid == 3 && UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+    }
+
+    string Label(string strPath)
+    {
+        GameObject kGo = m_kCity.Find(strPath);
+        return kGo == null ? null : kGo.GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void EachAdventureIsPlayedBackMessageByMessageWithItsRewardsAndClosesAtItsEnd()
+    {
+        Home();
+        const string A = "UI_ADVENTURE_Prefab(Clone)/m_kRoot/";
+        string[] kLabels = { "m_kMsg/m_kMsgText", "m_kStage/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
+        foreach (int nRow in CSVAdventure.Instance().m_kItems.Keys)
+        {
+            Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_ADVENTURE_REQUEST);
+            Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE)));
+            System.Collections.Generic.List<string> kSeen = new System.Collections.Generic.List<string>();
+            Assert.True(m_kCity.Until(() =>
+            {
+                kSeen.AddRange(kLabels.Select(l => Label(A + l)).Where(t => !string.IsNullOrEmpty(t) && !kSeen.Contains(t)));
+                m_kCity.Click(A + (m_kCity.Find(A + "m_kReward") != null ? "m_kReward/m_kRewardBtn" : m_kCity.Find(A + "m_kMsg") != null ? "m_kMsg/m_kMsgBtn"
+                    : m_kCity.Find(A + "m_kSmall") != null || m_kCity.Find(A + "m_kMedium") != null ? "m_kStage/m_kStageBtn" : "m_kBig/m_kBtn"));
+                return !UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE);
+            }, 10));
+            CSVAdventure.Item kAdv = CSVAdventure.Instance().m_kItems.Values.First(a => a.strTitle == kSeen[0]);
+            string[] kMsgs = Enumerable.Range(1, 4 - kAdv.nSize).Select(i => SYSAdventureSystem.GetMsgText(kAdv.id, i)).ToArray();
+            Assert.Equal(kMsgs, kSeen.Where(kMsgs.Contains));
+            Assert.Contains(kSeen, t => t.Contains(SYSAdventureSystem.GetRewardName(kAdv.id, 1)) || t == ConstString.Regret);
+            Assert.Equal(ConstString.CongratulationsToGet, kSeen.Last());
+        }
     }
 }
