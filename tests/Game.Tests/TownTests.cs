@@ -107,4 +107,26 @@ public class TownTests
             Assert.Equal(ConstString.CongratulationsToGet, kSeen.Last());
         }
     }
+
+    [Fact]
+    public void TheRatingRewardIsClaimedOnceThroughItsGameEvent()
+    {
+        Home();
+        const string E = "UI_Evaluate_Prefab(Clone)/";
+        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
+        m_kCity.Wait(0.1f);
+        int nMoney = m_kCity.State.m_kAssets.money, nGold = m_kCity.State.m_kAssets.nGoldCoin;
+        Assert.True(m_kCity.Click(E + "m_kBtnOK"));
+        Assert.Equal(ConstString.UI_Evaluate_Take, Label(E + "m_kBtnOK/m_kBtnLab"));
+        Assert.True(m_kCity.Click(E + "m_kBtnOK"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(2) == 10000));
+        Assert.Equal(nMoney + 50, SYSInfoSystem.Instance().GetMoney());
+        Assert.Equal(nGold + 1000, m_kCity.State.m_kAssets.nGoldCoin);
+        Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Evaluate) || SYSInfoSystem.Instance().IsShowEvaluteUI());
+        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
+        m_kCity.Wait(0.1f);
+        Assert.True(m_kCity.Click(E + "m_kBtnOK") && m_kCity.Click(E + "m_kBtnOK"));
+        m_kCity.Wait(0.5f);
+        Assert.Equal(nMoney + 50, m_kCity.State.m_kAssets.money);
+    }
 }
