@@ -129,4 +129,20 @@ public class TownTests
         m_kCity.Wait(0.5f);
         Assert.Equal(nMoney + 50, m_kCity.State.m_kAssets.money);
     }
+
+    [Fact]
+    public void TappedNpcTalksWhenTheHeroReachesItAndATappedPortalLeadsToTheLevels()
+    {
+        Home();
+        const string C = "UI_CONVERSATION_Prefab(Clone)";
+        Assert.True(m_kCity.Click("LVL_Jinzhou/zhangrang_prefab"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(C) != null));
+        Assert.Equal(CSVConversationLogic.Instance().GetItem(1).nContent, Label(C + "/m_kContent"));
+        Assert.True(CityHelper.GetHorizontalDistance(m_kCity.Find("LVL_Jinzhou/Hero").transform.position, m_kCity.Find("LVL_Jinzhou/zhangrang_prefab").transform.position) < CityHelper.m_fValidNpcInteractDistance);
+        Assert.True(m_kCity.Click(C));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(C) == null, 5));
+        Assert.True(m_kCity.Click("LVL_Jinzhou/PortalFx"));
+        Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+    }
 }
