@@ -1,4 +1,4 @@
-// Stand-in for the platform SDK (the activity and Utils class behind AndroidJavaObject): sign-in as a set user, billing unpaid, no other features.
+// Stand-in for the platform SDK (the activity and Utils class behind AndroidJavaObject): sign-in as a set user, billing unpaid, Facebook invites of the friends a setting names, no other features.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -50,6 +50,10 @@ public static class PlatformSdk
                 break;
             case "SdkOrderGoods":
                 Reply("OnSdkOrderResult", ms_bPaid ? 0 : 1, "msg", ms_bPaid ? Convert.ToString(args[0]) : "unpaid");
+                break;
+            case "SdkFacebookGameInviteFriends":
+                string strFriends = Environment.GetEnvironmentVariable("GAME_SDK_FRIENDS");
+                Reply("onFacebookInvitedResult", string.IsNullOrEmpty(strFriends) ? 1 : 0, "msg", "", "facebookId", strFriends ?? "");
                 break;
             default:
                 return PlatformPush.Handle(strMethod, args);

@@ -145,4 +145,26 @@ public class TownTests
         Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
         UI.CloseUI(FULLSCREENUI.UI_TUITU);
     }
+
+    [Fact]
+    public void FacebookShareGoesToTheSdkAndTheNewlyInvitedFriendsAreSent()
+    {
+        Home();
+        const string F = "UI_USA_facebook_Prefab(Clone)/";
+        UI.ShowUI(FULLSCREENUI.UI_USA_facebook);
+        m_kCity.Wait(0.1f);
+        Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnTuiGuang"));
+        Assert.True(m_kCity.Click(F + "m_kPanelTuiGuang/m_kBtnTuiGuangShare"));
+        Assert.Contains("Calling Android method: FacebookShareLink", m_kCity.Output);
+        Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnInvite"));
+        foreach (string strFriends in new[] { "fb1|fb2", "fb2|fb3" })
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", strFriends);
+            Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
+            Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetFacebookInviteInfo().m_strInviteId.Contains("fb" + strFriends[strFriends.Length - 1])));
+        }
+        Assert.Equal(new[] { "fb1", "fb2", "fb3" }, m_kCity.m_kServer.Town(m_kCity.State).m_kInvited);
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", null);
+        UI.CloseUI(FULLSCREENUI.UI_USA_facebook);
+    }
 }
