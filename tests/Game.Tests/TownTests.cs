@@ -25,6 +25,17 @@ public class TownTests
         get { return Singleton<SYSTaskSystem>.Instance().GetCurrentTaskIndex(); }
     }
 
+    int TaskSends
+    {
+        get
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return m_kCity.m_kServer.m_kReceived.Count(t => t == (int)ProtocolType.CS_TASK_FINISHED);
+            }
+        }
+    }
+
     /// <summary>Closes what other tests left open, down to the city's main screen.</summary>
     void Home()
     {
@@ -64,7 +75,9 @@ public class TownTests
             CSMove kMove = m_kCity.m_kServer.Town(m_kCity.State).m_kMove;
             return kMove != null && CityHelper.GetHorizontalDistance(new Vector3(kMove.destposx, 0, kMove.destposz), new Vector3(kNpc.fX, 0, kNpc.fZ)) < CityHelper.m_fValidNpcInteractDistance;
         }, 5));
+        int nSends = TaskSends;
         TalkUntil(3);
+        Assert.Equal(nSends + 1, TaskSends);
         Assert.Equal(2, m_kCity.State.m_kTasks.finishedtaskid);
         Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Dialog));
         Assert.StartsWith(ConstString.ToBattle, m_kCity.Find(ms_strMain + "m_kGoLabel").GetComponent<UILabel>().text);
@@ -74,6 +87,16 @@ public class TownTests
         TalkUntil(4);
         Assert.True(m_kCity.Until(() => m_kCity.State.m_kTasks.finishedtaskid == 3 && UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
         UI.CloseUI(FULLSCREENUI.UI_TUITU);
+        // A checkpoint behind the story (a late reply) leaves it where it is.
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kTasks.finishedtaskid = 1;
+        }
+        nSends = TaskSends;
+        Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
+        Assert.True(m_kCity.Until(() => TaskSends > nSends));
+        m_kCity.Wait(0.3f);
+        Assert.Equal(4, Task);
     }
 
     string Label(string strPath)
