@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using sanguoprotocol;
 using UnityEngine;
@@ -25,14 +26,11 @@ public class TownTests
         get { return Singleton<SYSTaskSystem>.Instance().GetCurrentTaskIndex(); }
     }
 
-    int TaskSends
+    int Sends(ProtocolType eType)
     {
-        get
+        lock (m_kCity.m_kServer.m_kLock)
         {
-            lock (m_kCity.m_kServer.m_kLock)
-            {
-                return m_kCity.m_kServer.m_kReceived.Count(t => t == (int)ProtocolType.CS_TASK_FINISHED);
-            }
+            return m_kCity.m_kServer.m_kReceived.Count(t => t == (int)eType);
         }
     }
 
@@ -75,9 +73,9 @@ public class TownTests
             CSMove kMove = m_kCity.m_kServer.Town(m_kCity.State).m_kMove;
             return kMove != null && CityHelper.GetHorizontalDistance(new Vector3(kMove.destposx, 0, kMove.destposz), new Vector3(kNpc.fX, 0, kNpc.fZ)) < CityHelper.m_fValidNpcInteractDistance;
         }, 5));
-        int nSends = TaskSends;
+        int nSends = Sends(ProtocolType.CS_TASK_FINISHED);
         TalkUntil(3);
-        Assert.Equal(nSends + 1, TaskSends);
+        Assert.Equal(nSends + 1, Sends(ProtocolType.CS_TASK_FINISHED));
         Assert.Equal(2, m_kCity.State.m_kTasks.finishedtaskid);
         Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Dialog));
         Assert.StartsWith(ConstString.ToBattle, m_kCity.Find(ms_strMain + "m_kGoLabel").GetComponent<UILabel>().text);
@@ -92,9 +90,9 @@ public class TownTests
         {
             m_kCity.State.m_kTasks.finishedtaskid = 1;
         }
-        nSends = TaskSends;
+        nSends = Sends(ProtocolType.CS_TASK_FINISHED);
         Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
-        Assert.True(m_kCity.Until(() => TaskSends > nSends));
+        Assert.True(m_kCity.Until(() => Sends(ProtocolType.CS_TASK_FINISHED) > nSends));
         m_kCity.Wait(0.3f);
         Assert.Equal(4, Task);
     }
@@ -111,11 +109,11 @@ public class TownTests
         Home();
         const string A = "UI_ADVENTURE_Prefab(Clone)/m_kRoot/";
         string[] kLabels = { "m_kMsg/m_kMsgText", "m_kStage/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
-        foreach (int nRow in CSVAdventure.Instance().m_kItems.Keys)
+        for (int n = 0; n < CSVAdventure.Instance().m_kItems.Count; n++)
         {
             Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_ADVENTURE_REQUEST);
             Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE)));
-            System.Collections.Generic.List<string> kSeen = new System.Collections.Generic.List<string>();
+            List<string> kSeen = new List<string>();
             Assert.True(m_kCity.Until(() =>
             {
                 kSeen.AddRange(kLabels.Select(l => Label(A + l)).Where(t => !string.IsNullOrEmpty(t) && !kSeen.Contains(t)));
@@ -180,13 +178,15 @@ public class TownTests
         Assert.True(m_kCity.Click(F + "m_kPanelTuiGuang/m_kBtnTuiGuangShare"));
         Assert.Contains("Calling Android method: FacebookShareLink", m_kCity.Output);
         Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnInvite"));
-        foreach (string strFriends in new[] { "fb1|fb2", "fb2|fb3" })
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", strFriends);
-            Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
-            Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetFacebookInviteInfo().m_strInviteId.Contains("fb" + strFriends[strFriends.Length - 1])));
-        }
-        Assert.Equal(new[] { "fb1", "fb2", "fb3" }, m_kCity.m_kServer.Town(m_kCity.State).m_kInvited);
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", "fb1|fb2");
+        Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetFacebookInviteInfo().m_strInviteId.Count == 2));
+        Assert.Equal(new[] { "fb1", "fb2" }, m_kCity.m_kServer.Town(m_kCity.State).m_kInvited);
+        int nSends = Sends(ProtocolType.CS_FACEBOOK_INVITED_IDS);
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", "fb2");
+        Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
+        m_kCity.Wait(0.5f);
+        Assert.Equal(nSends, Sends(ProtocolType.CS_FACEBOOK_INVITED_IDS));
         System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", null);
         UI.CloseUI(FULLSCREENUI.UI_USA_facebook);
     }
