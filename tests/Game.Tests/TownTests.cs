@@ -108,7 +108,7 @@ public class TownTests
     {
         Home();
         const string A = "UI_ADVENTURE_Prefab(Clone)/m_kRoot/";
-        string[] kLabels = { "m_kMsg/m_kMsgText", "m_kStage/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
+        string[] kLabels = { "m_kMsg/m_kMsgText", "m_kSmall/m_kStageText", "m_kMedium/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
         for (int n = 0; n < CSVAdventure.Instance().m_kItems.Count; n++)
         {
             Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_ADVENTURE_REQUEST);
@@ -117,8 +117,8 @@ public class TownTests
             Assert.True(m_kCity.Until(() =>
             {
                 kSeen.AddRange(kLabels.Select(l => Label(A + l)).Where(t => !string.IsNullOrEmpty(t) && !kSeen.Contains(t)));
-                m_kCity.Click(A + (m_kCity.Find(A + "m_kReward") != null ? "m_kReward/m_kRewardBtn" : m_kCity.Find(A + "m_kMsg") != null ? "m_kMsg/m_kMsgBtn"
-                    : m_kCity.Find(A + "m_kSmall") != null || m_kCity.Find(A + "m_kMedium") != null ? "m_kStage/m_kStageBtn" : "m_kBig/m_kBtn"));
+                string strBtn = new[] { "m_kReward/m_kRewardBtn", "m_kMsg/m_kMsgBtn", "m_kSmall/m_kStageBtn", "m_kMedium/m_kStageBtn" }.FirstOrDefault(b => m_kCity.Find(A + b) != null);
+                m_kCity.Click(A + (strBtn ?? "m_kBig/m_kBtn"));
                 return !UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE);
             }, 10));
             CSVAdventure.Item kAdv = CSVAdventure.Instance().m_kItems.Values.First(a => a.strTitle == kSeen[0]);
