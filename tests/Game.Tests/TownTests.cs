@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using sanguoprotocol;
 using UnityEngine;
@@ -26,6 +27,14 @@ public class TownTests
         get { return Singleton<SYSTaskSystem>.Instance().GetCurrentTaskIndex(); }
     }
 
+    int Sends(ProtocolType eType)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            return m_kCity.m_kServer.m_kReceived.Count(t => t == (int)eType);
+        }
+    }
+
     /// <summary>Closes what other tests left open, down to the city's main screen.</summary>
     void Home()
     {
@@ -34,6 +43,16 @@ public class TownTests
             UI.CloseUI(UI.GetStackTopUIType());
             return UI.GetStackTopUIType() == FULLSCREENUI.No_UI && UI.IsUIOpen(FULLSCREENUI.UI_MAIN);
         }, 10));
+    }
+
+    /// <summary>Taps the story dialog on until the story reaches the step.</summary>
+    void TalkUntil(int nTask)
+    {
+        Assert.True(m_kCity.Until(() =>
+        {
+            m_kCity.Click("UI_Dialog_Prefab(Clone)/m_kBackGround");
+            return Task == nTask;
+        }));
     }
 
     [Fact]
@@ -55,15 +74,121 @@ public class TownTests
             CSMove kMove = m_kCity.m_kServer.Town(m_kCity.State).m_kMove;
             return kMove != null && CityHelper.GetHorizontalDistance(new Vector3(kMove.destposx, 0, kMove.destposz), new Vector3(kNpc.fX, 0, kNpc.fZ)) < CityHelper.m_fValidNpcInteractDistance;
         }, 5));
-        Assert.True(m_kCity.Until(() =>
-        {
-            m_kCity.Click("UI_Dialog_Prefab(Clone)/m_kBackGround");
-            return Task == 3;
-        }));
+        int nSends = Sends(ProtocolType.CS_TASK_FINISHED);
+        TalkUntil(3);
+        Assert.Equal(nSends + 1, Sends(ProtocolType.CS_TASK_FINISHED));
         Assert.Equal(2, m_kCity.State.m_kTasks.finishedtaskid);
         Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Dialog));
         Assert.StartsWith(ConstString.ToBattle, m_kCity.Find(ms_strMain + "m_kGoLabel").GetComponent<UILabel>().text);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnTask"));
         Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+        TalkUntil(4);
+        Assert.True(m_kCity.Until(() => m_kCity.State.m_kTasks.finishedtaskid == 3 && UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+        // A checkpoint behind the story (a late reply) leaves it where it is.
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kTasks.finishedtaskid = 1;
+        }
+        nSends = Sends(ProtocolType.CS_TASK_FINISHED);
+        Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
+        Assert.True(m_kCity.Until(() => Sends(ProtocolType.CS_TASK_FINISHED) > nSends));
+        m_kCity.Wait(0.3f);
+        Assert.Equal(4, Task);
+    }
+
+    string Label(string strPath)
+    {
+        GameObject kGo = m_kCity.Find(strPath);
+        return kGo == null ? null : kGo.GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void EachAdventureIsPlayedBackMessageByMessageWithItsRewardsAndClosesAtItsEnd()
+    {
+        Home();
+        const string A = "UI_ADVENTURE_Prefab(Clone)/m_kRoot/";
+        string[] kLabels = { "m_kMsg/m_kMsgText", "m_kSmall/m_kStageText", "m_kMedium/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
+        for (int n = 0; n < CSVAdventure.Instance().m_kItems.Count; n++)
+        {
+            Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_ADVENTURE_REQUEST);
+            Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE)));
+            List<string> kSeen = new List<string>();
+            Assert.True(m_kCity.Until(() =>
+            {
+                kSeen.AddRange(kLabels.Select(l => Label(A + l)).Where(t => !string.IsNullOrEmpty(t) && !kSeen.Contains(t)));
+                string strBtn = new[] { "m_kReward/m_kRewardBtn", "m_kMsg/m_kMsgBtn", "m_kSmall/m_kStageBtn", "m_kMedium/m_kStageBtn" }.FirstOrDefault(b => m_kCity.Find(A + b) != null);
+                m_kCity.Click(A + (strBtn ?? "m_kBig/m_kBtn"));
+                return !UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE);
+            }, 10));
+            CSVAdventure.Item kAdv = CSVAdventure.Instance().m_kItems.Values.First(a => a.strTitle == kSeen[0]);
+            string[] kMsgs = Enumerable.Range(1, 4 - kAdv.nSize).Select(i => SYSAdventureSystem.GetMsgText(kAdv.id, i)).ToArray();
+            Assert.Equal(kMsgs, kSeen.Where(kMsgs.Contains));
+            Assert.Contains(kSeen, t => t.Contains(SYSAdventureSystem.GetRewardName(kAdv.id, 1)) || t == ConstString.Regret);
+            Assert.Equal(ConstString.CongratulationsToGet, kSeen.Last());
+        }
+    }
+
+    [Fact]
+    public void TheRatingRewardIsClaimedOnceThroughItsGameEvent()
+    {
+        Home();
+        const string E = "UI_Evaluate_Prefab(Clone)/";
+        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
+        m_kCity.Wait(0.1f);
+        int nMoney = m_kCity.State.m_kAssets.money, nGold = m_kCity.State.m_kAssets.nGoldCoin;
+        Assert.True(m_kCity.Click(E + "m_kBtnOK"));
+        Assert.Equal(ConstString.UI_Evaluate_Take, Label(E + "m_kBtnOK/m_kBtnLab"));
+        Assert.True(m_kCity.Click(E + "m_kBtnOK"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(2) == 10000));
+        Assert.Equal(nMoney + 50, SYSInfoSystem.Instance().GetMoney());
+        Assert.Equal(nGold + 1000, m_kCity.State.m_kAssets.nGoldCoin);
+        Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Evaluate) || SYSInfoSystem.Instance().IsShowEvaluteUI());
+        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
+        m_kCity.Wait(0.1f);
+        Assert.True(m_kCity.Click(E + "m_kBtnOK") && m_kCity.Click(E + "m_kBtnOK"));
+        m_kCity.Wait(0.5f);
+        Assert.Equal(nMoney + 50, m_kCity.State.m_kAssets.money);
+    }
+
+    [Fact]
+    public void TappedNpcTalksWhenTheHeroReachesItAndATappedPortalLeadsToTheLevels()
+    {
+        Home();
+        const string C = "UI_CONVERSATION_Prefab(Clone)";
+        Assert.True(m_kCity.Click("LVL_Jinzhou/zhangrang_prefab"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(C) != null));
+        Assert.Equal(CSVConversationLogic.Instance().GetItem(1).nContent, Label(C + "/m_kContent"));
+        Assert.True(CityHelper.GetHorizontalDistance(m_kCity.Find("LVL_Jinzhou/Hero").transform.position, m_kCity.Find("LVL_Jinzhou/zhangrang_prefab").transform.position) < CityHelper.m_fValidNpcInteractDistance);
+        Assert.True(m_kCity.Click(C));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(C) == null, 5));
+        Assert.True(m_kCity.Click("LVL_Jinzhou/PortalFx"));
+        Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_TUITU)));
+        UI.CloseUI(FULLSCREENUI.UI_TUITU);
+    }
+
+    [Fact]
+    public void FacebookShareGoesToTheSdkAndTheNewlyInvitedFriendsAreSent()
+    {
+        Home();
+        const string F = "UI_USA_facebook_Prefab(Clone)/";
+        UI.ShowUI(FULLSCREENUI.UI_USA_facebook);
+        m_kCity.Wait(0.1f);
+        Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnTuiGuang"));
+        Assert.True(m_kCity.Click(F + "m_kPanelTuiGuang/m_kBtnTuiGuangShare"));
+        Assert.Contains("Calling Android method: FacebookShareLink", m_kCity.Output);
+        Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnInvite"));
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", "fb1|fb2");
+        Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetFacebookInviteInfo().m_strInviteId.Count == 2));
+        Assert.Equal(new[] { "fb1", "fb2" }, m_kCity.m_kServer.Town(m_kCity.State).m_kInvited);
+        int nSends = Sends(ProtocolType.CS_FACEBOOK_INVITED_IDS);
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", "fb2");
+        Assert.True(m_kCity.Click(F + "m_kPanelInvite/m_kBtnDoInvite"));
+        m_kCity.Wait(0.5f);
+        Assert.Equal(nSends, Sends(ProtocolType.CS_FACEBOOK_INVITED_IDS));
+        System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", null);
+        UI.CloseUI(FULLSCREENUI.UI_USA_facebook);
     }
 }
