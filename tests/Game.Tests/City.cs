@@ -43,7 +43,7 @@ public sealed class City : IDisposable
         Click("LVL_CharCreate/m_kBtnNameInputOK");
         // A new player picks the first card in the city (CityNetTests checks it).
         Assert.True(Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0")
-            && Find("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kCardDummy").transform.childCount > 0));
+            && Find("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kCardDummy") is GameObject kDummy && kDummy.transform.childCount > 0));
         Click("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK");
         Assert.True(Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1));
         Home();
