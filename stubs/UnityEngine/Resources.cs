@@ -132,7 +132,8 @@ namespace UnityEngine
         }
 
         // Builds a prefab template (not in the scene): "Type, Type" for the root, "child/path: Type" for
-        // children, "m_kField: N" for array sizes, "field = resource/path" for assets.
+        // children ("inactive" among the types starts the object inactive), "m_kField: N" for array sizes,
+        // "field = resource/path" for assets.
         internal static GameObject BuildPrefab(string strName, string strText)
         {
             GameObject kRoot = new GameObject(strName, false);
@@ -172,6 +173,11 @@ namespace UnityEngine
                 }
                 foreach (string s in strTypes.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0))
                 {
+                    if (s == "inactive")
+                    {
+                        kGo.m_bActive = false;
+                        continue;
+                    }
                     Type t = EngineHost.FindType(s);
                     if (t == null)
                     {

@@ -167,6 +167,6 @@ public class LotteryTests
         m_kCity.Click(ms_strShop + "m_kGetBtn");
         Assert.True(m_kCity.Until(() => PlayerData.Instance().GetShopCardStatus(0) == 3 && Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 1));
         Assert.Equal(new[] { 1 }, ServerCards());
-        Assert.True(m_kCity.Find(ms_strShop + "m_kSpriteGet"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strShop + "m_kSpriteGet") != null && m_kCity.Find(ms_strShop + "m_kGetBtn") == null));
     }
 }
