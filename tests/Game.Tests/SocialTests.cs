@@ -36,7 +36,7 @@ public class SocialTests
 
     void Open(string strButton, FULLSCREENUI eUI)
     {
-        UIManager.Instance().CloseUI(eUI);
+        m_kCity.Home();
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/" + strButton) && UIManager.Instance().IsUIOpen(eUI), 5));
     }
 
@@ -180,6 +180,8 @@ public class SocialTests
             Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
             kOther.Type("type LVL_CharCreate/m_kCharName Talker");
             kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(kOther.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0", "m_kCardDummy/"));
+            Assert.True(kOther.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK", "UI_MAIN_Prefab(Clone)/m_kBtnChat"));
             Assert.True(kOther.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnChat", "UI_CHAT_Prefab(Clone)/m_kInput"));
             kOther.Type("type UI_CHAT_Prefab(Clone)/m_kInput hi #02 all");
             kOther.Type("click UI_CHAT_Prefab(Clone)/m_kBtnSend");
