@@ -100,11 +100,12 @@ public class TroopTests
     UIBuzhenWarriorItem[] OpenFormation()
     {
         PlayerState p = m_kCity.State;
+        int nChief1;
         lock (m_kCity.m_kServer.m_kLock)
         {
             SCDataTroops.OneTroop t0 = p.m_kTroops.troops[0], t1 = p.m_kTroops.troops[1];
             t0.commandercardguid = p.AddCard(3).guid;
-            t1.commandercardguid = p.AddCard(4).guid;
+            t1.commandercardguid = nChief1 = p.AddCard(4).guid;
             t0.fx = 1.5f / 11;
             t1.fx = 3.5f / 11;
             t0.fy = t1.fy = 1.5f / 7;
@@ -113,7 +114,7 @@ public class TroopTests
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_SOLDIRES, p.m_kTech);
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
         }
-        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetTroopName_UTF_8(1) == "Gold General"));
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetChiefGUID(1) == nChief1));
         Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kWarriorItem(Clone)") != null));
@@ -211,7 +212,7 @@ public class TroopTests
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_SOLDIRES, p.m_kTech);
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
-        Assert.True(m_kCity.Until(() => TechSystem.GetSoldierLevel(EMiliType.MT_QiangBing) == 1));
+        Assert.True(m_kCity.Until(() => TechSystem.GetSoldierLevel(EMiliType.MT_QiangBing) == 1 && SYSInfoSystem.Instance().GetTechPower() == 100));
         Singleton<UIManager>.Instance().ShowSoldierTechUI();
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kOverview/m_kItem(Clone)/m_kEnterBtn")));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.0 100\"")));
