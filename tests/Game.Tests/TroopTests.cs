@@ -14,6 +14,7 @@ public class TroopTests
     public TroopTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
         Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
     }
 

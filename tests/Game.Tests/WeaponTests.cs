@@ -12,6 +12,7 @@ public class WeaponTests
     public WeaponTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
         Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
     }
 
