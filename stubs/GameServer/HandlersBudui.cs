@@ -40,7 +40,7 @@ public partial class GameServer
             {
                 LimitAsset kLimit = new LimitAsset();
                 kLimit.IntFlag.Add(PlayerState.ms_nTroops);
-                kLimit.bitFlag = (1 << 14) | (1 << 19);
+                kLimit.bitFlag = (1 << 14) | (1 << 19) | (1 << 22) | (1 << 16) | (1 << 3) | (1 << 5);
                 s.Send(ProtocolType.SC_LIMIT_ASSET, kLimit);
             }
         });

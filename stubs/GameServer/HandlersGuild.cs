@@ -100,7 +100,7 @@ public partial class GameServer
     }
 
     /// <summary>Sends to the open sessions of these players.</summary>
-    void SendTo(IEnumerable<uint> kUids, ProtocolType eType, object kBody)
+    public void SendTo(IEnumerable<uint> kUids, ProtocolType eType, object kBody)
     {
         HashSet<uint> kSet = new HashSet<uint>(kUids);
         lock (m_kSessions)

@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using sanguoprotocol;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Guilds and the guild war against the game-server stand-in (issue 15).</summary>
+[Collection("City")]
+public class GuildTests
+{
+    const string ms_strMain = "UI_MAIN_Prefab(Clone)/";
+    const string ms_strList = "UI_Guild_List_Prefab(Clone)/";
+    const string ms_strConfirm = "UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn";
+    const string ms_strMessage = "UI_MessageBoxConfirm_Prefab(Clone)/m_message";
+    readonly City m_kCity;
+
+    public GuildTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    string Label(string strPath)
+    {
+        GameObject go = m_kCity.Find(strPath);
+        return go == null ? null : go.GetComponent<UILabel>().text;
+    }
+
+    bool InGuildScene()
+    {
+        return EngineHost.SceneName.StartsWith("LVL_Guild_") && EngineHost.SceneName != "LVL_Guild_Battle";
+    }
+
+    /// <summary>The player in no guild (a guild it led goes) with this many diamonds, in the city; the client told.</summary>
+    void NoGuild(int nMoney)
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kGuilds.RemoveAll(g => g.m_kMembers.Any(m => m.uid == p.m_nUid && m.title == 2));
+            m_kCity.m_kServer.m_kGuilds.ForEach(g => g.m_kMembers.RemoveAll(m => m.uid == p.m_nUid));
+            m_kCity.m_kServer.m_kGuilds.ForEach(g => g.m_kApplicants.RemoveAll(m => m.uid == p.m_nUid));
+            p.m_kAssets.money = nMoney;
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo());
+        }
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney && Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 0));
+        if (InGuildScene())
+        {
+            Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
+        }
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnGuild") != null));
+    }
+
+    /// <summary>Another player, logged in over its own connection, who leads a guild of this name (level 2).</summary>
+    NetworkStream Officer(string strName, out GameServer.Guild kGuild)
+    {
+        TcpClient kClient = new TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
+        Send(kClient.GetStream(), ProtocolType.N_CS_LOGIN, new NCSLogin { strAID = "officer" + strName });
+        PlayerState o = null;
+        Assert.True(m_kCity.Until(() => (o = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_strAccount == "officer" + strName)) != null));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kGuild = new GameServer.Guild();
+            kGuild.m_kInfo = new GuildDetailInfo { id = (uint)(900 + o.m_nUid % 100), name = strName, level = 2, master_name = strName };
+            kGuild.m_kMembers.Add(new GuildMemberInfo { uid = (uint)o.m_nUid, name = strName, title = 2 });
+            m_kCity.m_kServer.m_kGuilds.Add(kGuild);
+        }
+        return kClient.GetStream();
+    }
+
+    static void Send(NetworkStream kStream, ProtocolType eType, object kBody)
+    {
+        MemoryStream m = new MemoryStream();
+        new sanguoSerializer().Serialize(m, kBody);
+        byte[] kFrame = new byte[10 + m.Length];
+        BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)kFrame.Length)).CopyTo(kFrame, 0);
+        BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)eType)).CopyTo(kFrame, 4);
+        m.ToArray().CopyTo(kFrame, 10);
+        kStream.Write(kFrame, 0, kFrame.Length);
+    }
+
+    [Fact]
+    public void CreateRefusesAShortNameThenEntersTheNewGuildWhoseMasterDissolvesIt()
+    {
+        NoGuild(SYSGuild.CREATE_GUILD_DIAMOND);
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Click(ms_strList + "m_kUseDiamond"));
+        m_kCity.Type(ms_strList + "m_kCreatePanel/m_kGuildName", "x");
+        m_kCity.Click(ms_strList + "m_kCreateGuild");
+        Assert.True(m_kCity.Until(() => Label("UI_MessageBox_Prefab(Clone)/m_mainMessage") == UTF8String.m_kCharacterNameError[0]));
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+
+        m_kCity.Type(ms_strList + "m_kCreatePanel/m_kGuildName", "Tigers");
+        m_kCity.Click(ms_strList + "m_kCreateGuild");
+        Assert.True(m_kCity.Click(ms_strConfirm));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.name == "Tigers" && Label(ms_strMessage) == ConstString.UI_Guild_Msg_EnterConfirm));
+        Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        m_kCity.Wait(0.5f);
+        m_kCity.Click(ms_strConfirm);
+        Assert.True(m_kCity.Until(InGuildScene));
+
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnInfo"));
+        Assert.True(m_kCity.Click("UI_Guild_Info_Prefab(Clone)/m_kBtnDissolve"));
+        m_kCity.Click(ms_strConfirm);
+        Assert.True(m_kCity.Until(() => Label(ms_strMessage) == ConstString.UI_Guild_DisConfirm02));
+        m_kCity.Wait(0.5f);
+        m_kCity.Click(ms_strConfirm);
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 0));
+        Assert.Null(m_kCity.m_kServer.GuildOf(m_kCity.State.m_nUid));
+    }
+
+    [Fact]
+    public void ApplyWithdrawApplyAgainAndTheOfficersAcceptLetsAMemberInWhoCannotPromote()
+    {
+        NoGuild(0);
+        GameServer.Guild kGuild;
+        NetworkStream kOfficer = Officer("Wolves", out kGuild);
+        string strRow = ms_strList + "m_kGrid/m_kItem(Clone)/", strApply = strRow + "m_kApply";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Until(() => (Label(strRow + "m_LabName") ?? "").EndsWith("Wolves")));
+        m_kCity.Wait(0.5f);
+
+        m_kCity.Click(strApply);
+        Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_CancelApply));
+        Assert.Single(kGuild.m_kApplicants);
+        m_kCity.Click(strApply);
+        Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_Apply));
+        Assert.Empty(kGuild.m_kApplicants);
+        m_kCity.Click(strApply);
+        Assert.True(m_kCity.Until(() => kGuild.m_kApplicants.Count == 1));
+
+        Send(kOfficer, ProtocolType.CS_REQ_PASS_GUILD_APPLICANT, new CSReqGuild { id = (uint)m_kCity.State.m_nUid, type = 1 });
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.name == "Wolves"));
+        Assert.True(m_kCity.Click(ms_strList + "m_kClose1"));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Until(InGuildScene));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnMember"));
+        string strPanel = "UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strPanel + "m_kGrid/m_kItem(Clone)") != null));
+        Assert.NotNull(m_kCity.Find(strPanel + "m_kBtn0"));
+        Assert.False(m_kCity.Click(strPanel + "m_kBtn2"));
+        kOfficer.Close();
+        NoGuild(0);
+    }
+}
