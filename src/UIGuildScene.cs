@@ -107,6 +107,7 @@ public class UIGuildScene : MonoBehaviour
         {
             kDlg = Singleton<UIManager>.Instance().ShowGuildActivity();
             kDlg.transform.localPosition = new Vector3(0f, 0f, -0.5f);
+            UIEventListener.Get(kDlg.transform.Find("m_kBtnGuildWar").gameObject).onClick = g => Singleton<SYSGuildBattleSystem>.Instance().EnterGuildWar();
         }
         else if (kGo == m_kBtnTech)
         {

@@ -503,7 +503,7 @@ public class UIGuildWarNormal : MonoBehaviour
         {
             m_iDirty = Singleton<SYSGuildBattleSystem>.Instance().m_nBattleDirty;
             _RefreshUI();
-
+            m_bJoin = Singleton<SYSGuildBattleSystem>.Instance().GetJoin();
             _refreshPathFinder();
         }
 

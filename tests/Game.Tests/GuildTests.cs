@@ -47,11 +47,13 @@ public class GuildTests
             m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo());
         }
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney && Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 0));
-        if (InGuildScene())
+        if (EngineHost.SceneName != "LVL_Jinzhou")
         {
             Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
         }
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnGuild") != null));
+        Singleton<UIManager>.Instance().CloseActivityOpen();
+        Singleton<UIManager>.Instance().CloseGuildList();
     }
 
     /// <summary>Another player, logged in over its own connection, who leads a guild of this name (level 2).</summary>
@@ -145,6 +147,53 @@ public class GuildTests
         Assert.NotNull(m_kCity.Find(strPanel + "m_kBtn0"));
         Assert.False(m_kCity.Click(strPanel + "m_kBtn2"));
         kOfficer.Close();
+        NoGuild(0);
+    }
+
+    [Fact]
+    public void AWarMoveIsNotOfferedWhileDeployingAndTakesAFreeBuildingInTheBattle()
+    {
+        NoGuild(0);
+        PlayerState p = m_kCity.State;
+        GameServer.Guild kRed = new GameServer.Guild(), kBlue = new GameServer.Guild();
+        kRed.m_kInfo = new GuildDetailInfo { id = 801, name = "Red", level = 1 };
+        kRed.m_kMembers.Add(new GuildMemberInfo { uid = (uint)p.m_nUid, name = "Me", title = 2 });
+        kBlue.m_kInfo = new GuildDetailInfo { id = 802, name = "Blue", level = 1 };
+        kBlue.m_kMembers.Add(new GuildMemberInfo { uid = 1, name = "Foe", title = 2 });
+        GameServer.GuildWar w;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kGuilds.Add(kRed);
+            m_kCity.m_kServer.m_kGuilds.Add(kBlue);
+            w = m_kCity.m_kServer.StartGuildWar(kRed, kBlue);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = kRed.m_kInfo });
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 801));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Until(InGuildScene));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnActivity"));
+        Assert.True(m_kCity.Click("UI_Guild_Activity_Prefab(Clone)/m_kBtnGuildWar"));
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Guild_Battle" && Singleton<SYSGuildBattleSystem>.Instance().GetJoin()));
+        m_kCity.Wait(0.5f);
+
+        string strWar = "LVL_Guild_Battle/m_kGuildWar/", strNormal = strWar + "m_kNormal/";
+        Assert.True(m_kCity.Click(strWar + "m_kBuildings1"));
+        Assert.False(m_kCity.Click(strNormal + "m_kBtnFight"));
+        Assert.False(m_kCity.Click(strNormal + "m_kBtnMove"));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.SetWarStage(w, (uint)EGuildWarStage.EGWS_BATTLE);
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_iMyState == (int)EGuildWarStage.EGWS_BATTLE));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings1") && m_kCity.Click(strNormal + "m_kBtnFight")));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().GetBuildingData(2).m_iOwnerID == 801));
+        Assert.Equal(801, w.m_kOwner[2]);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.SetWarStage(w, 0);
+            m_kCity.m_kServer.m_kGuilds.Remove(kBlue);
+        }
         NoGuild(0);
     }
 }
