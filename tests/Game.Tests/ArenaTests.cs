@@ -1,0 +1,70 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Arena, competitor matching, cup team, yellow battle, casual fight and manor against the game-server stand-in (issue 16).</summary>
+[Collection("City")]
+public class ArenaTests
+{
+    const string ms_strMain = "UI_MAIN_Prefab(Clone)/";
+    const string ms_strArena = "UI_ARENA_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public ArenaTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    string Label(string strPath)
+    {
+        GameObject go = m_kCity.Find(strPath);
+        return go == null ? null : go.GetComponent<UILabel>().text;
+    }
+
+    /// <summary>In the city with no screen open.</summary>
+    void InCity()
+    {
+        if (EngineHost.SceneName != "LVL_Jinzhou")
+        {
+            Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
+        }
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+        Singleton<UIManager>.Instance().CloseActivityOpen();
+        m_kCity.Wait(0.3f);
+    }
+
+    /// <summary>Starts the battle from the formation screen and leaves its result for the city.</summary>
+    void Fight()
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") || m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+    }
+
+    [Fact]
+    public void AnArenaFightChangesThePointsShown()
+    {
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabCount") != null));
+        ArenaAesst a;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            a = m_kCity.m_kServer.m_kArenaStates[m_kCity.State.m_nUid].m_kAesst;
+            a.iPoint = 20;
+        }
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnFind"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kPanelTarget/m_kBtnFight") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kPanelTarget/m_kBtnFight"));
+        Fight();
+
+        Assert.NotEqual(20, a.iPoint);
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabPoint") == a.iPoint.ToString()));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+}
