@@ -38,6 +38,12 @@ public class ArenaTests
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
         m_kCity.Wait(0.3f);
         m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        Result();
+    }
+
+    /// <summary>Leaves the battle's result for the city.</summary>
+    void Result()
+    {
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
         Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") || m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
         Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
@@ -65,6 +71,30 @@ public class ArenaTests
         Assert.NotEqual(20, a.iPoint);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
         Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabPoint") == a.iPoint.ToString()));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    [Fact]
+    public void TheCompetitorSearchRetriesUntilFoundThenTheFightIsRecorded()
+    {
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCompetitor") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
+        string strComp = "UI_Competitor_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strComp + "m_kBtnFindTarget") != null));
+        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[m_kCity.State.m_nUid];
+        int nRecords = k.m_kComp.kRecords.Count;
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strComp + "m_kBtnFindTarget"));
+        bool bQueued = false;
+        Assert.True(m_kCity.Until(() => (bQueued |= k.m_nFindTries == 1) && m_kCity.Find(strComp + "m_kPanelFindTarget/m_kPanelFindObj") != null, 30));
+        Result();
+
+        Assert.Equal(nRecords + 1, k.m_kComp.kRecords.Count);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCompetitor>.Instance().m_kBattleRecordList.Count == nRecords + 1));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Competitor);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 }
