@@ -97,4 +97,48 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Competitor);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
+
+    /// <summary>Sets the player's diamonds on the server and tells the client.</summary>
+    void Money(int nMoney)
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p.m_kAssets.money = nMoney;
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_RES_PRODUCE_SYNC_STAT, p.m_kRes);
+        }
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney));
+    }
+
+    [Fact]
+    public void APlotUpgradeIsRefusedWithoutThePriceAndTakenWithIt()
+    {
+        InCity();
+        sanguoprotocol.SCResourceProduceAsset.Unit u = m_kCity.State.m_kRes.arrUnit[0];
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            u.bValid = 1;
+            u.iLevel = 1;
+        }
+        Money(19);
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Click(strRes + "m_kBtnUpgradeWithDiamond"));
+        Assert.True(m_kCity.Click(strRes + "m_kPanelUintUpgrade/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Until(() => Label("UI_MessageBox_Prefab(Clone)/m_mainMessage") == ConstString.MoneyNotEnough));
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+        m_kCity.Wait(0.5f);
+        Assert.Equal(1, u.iLevel);
+
+        Money(20);
+        Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Click(strRes + "m_kPanelUintUpgrade/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<sanguoprotocol.SCResourceProduceAsset>(DataTypeIndex.DTI_Res).arrUnit[0].iLevel == 2));
+        Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
+    }
 }
