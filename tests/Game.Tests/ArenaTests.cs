@@ -141,4 +141,33 @@ public class ArenaTests
         Assert.Equal(0, m_kCity.State.m_kAssets.money);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
     }
+
+    void OpenCupTeam()
+    {
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCupTeam") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCupTeam"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_CupTeam_Prefab(Clone)/m_kGroups0/m_kTeam1") != null));
+        m_kCity.Wait(0.3f);
+    }
+
+    [Fact]
+    public void ACupTeamBetIsPaidAndTheTeamFightMovesTheBracketOn()
+    {
+        InCity();
+        Money(CSVCupTeamBet.Instance().GetItem(1).nBetValue);
+        OpenCupTeam();
+        string strCup = "UI_CupTeam_Prefab(Clone)/", strRound = Label(strCup + "m_kLabRound");
+        Assert.True(m_kCity.Click(strCup + "m_kGroups0/m_kTeam1"));
+        Assert.True(m_kCity.Click(strCup + "m_kDetail/m_kBtnBet"));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == 0));
+
+        Assert.True(m_kCity.Click(strCup + "m_kBtnFight"));
+        Result();
+        OpenCupTeam();
+        Assert.True(m_kCity.Until(() => Label(strCup + "m_kLabRound") == (int.Parse(strRound) + 1).ToString()));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_CupTeam);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
 }
