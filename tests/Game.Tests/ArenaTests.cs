@@ -170,4 +170,30 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_CupTeam);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
+
+    [Fact]
+    public void APlunderFightIsReportedAndAWinTakesTheResource()
+    {
+        InCity();
+        PlayerState p = m_kCity.State;
+        int nWins = p.m_kRes.successcount;
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBtnFindPlunderTarget") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kBtnFindPlunderTarget"));
+        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[p.m_nUid];
+        Assert.True(m_kCity.Until(() => k.m_kPlunder != null && m_kCity.Find(strRes + "m_kPanelPlunder/m_kBtnDoPlunder") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kPanelPlunder/m_kBtnDoPlunder"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        bool bPvp = false, bWin = false;
+        Assert.True(m_kCity.Until(() => (bPvp |= k.m_nBattleType == (int)EBattleType.EBT_PVP) && m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        bWin = m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kPanelLose") == null;
+        Result();
+        Assert.Equal(0, k.m_nBattleType);
+        Assert.Equal(nWins + (bWin ? 1 : 0), p.m_kRes.successcount);
+    }
 }
