@@ -196,4 +196,46 @@ public class ArenaTests
         Assert.Equal(0, k.m_nBattleType);
         Assert.Equal(nWins + (bWin ? 1 : 0), p.m_kRes.successcount);
     }
+
+    static void Send(System.Net.Sockets.NetworkStream kStream, ProtocolType eType, object kBody)
+    {
+        System.IO.MemoryStream m = new System.IO.MemoryStream();
+        new sanguoSerializer().Serialize(m, kBody);
+        byte[] kFrame = new byte[10 + m.Length];
+        System.BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((short)kFrame.Length)).CopyTo(kFrame, 0);
+        System.BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((short)eType)).CopyTo(kFrame, 4);
+        m.ToArray().CopyTo(kFrame, 10);
+        kStream.Write(kFrame, 0, kFrame.Length);
+    }
+
+    [Fact]
+    public void ACasualFightAgainstAPlayerInViewIsReported()
+    {
+        InCity();
+        System.Net.Sockets.TcpClient kRival = new System.Net.Sockets.TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
+        Send(kRival.GetStream(), ProtocolType.N_CS_LOGIN, new sanguoprotocol.NCSLogin { strAID = "rival" });
+        Send(kRival.GetStream(), ProtocolType.CS_CREATE_CHAR, new sanguoprotocol.CSCreateChar { name = "Rival" });
+        string strView = "UI_REMOTE_PLAYER_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Count > 0));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState r = System.Linq.Enumerable.First(m_kCity.m_kServer.m_kPlayers.Values, x => x.m_strAccount == "rival");
+            r.m_kTroops.troops[0].commandercardguid = r.AddCard(1).guid;
+        }
+        Singleton<UIManager>.Instance().ShowRemotePlayerUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick"));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(strView + "m_kRemotePlayerDetailedInfo/m_kBtnChallenge"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
+        bool bCasual = false;
+        Assert.True(m_kCity.Until(() => (bCasual |= k.m_nBattleType == (int)EBattleType.EBT_Casual_Fight) && m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Result();
+        Assert.Equal(0, k.m_nBattleType);
+        kRival.Close();
+    }
 }
