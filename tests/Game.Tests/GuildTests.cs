@@ -196,4 +196,50 @@ public class GuildTests
         }
         NoGuild(0);
     }
+
+    /// <summary>Clicks a member's row, then an action button, then the confirm.</summary>
+    void MemberAct(string strButton)
+    {
+        string strPanel = "UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strPanel + "m_kGrid/m_kItem(Clone)") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strPanel + "m_kGrid/m_kItem(Clone)"));
+        Assert.True(m_kCity.Click(strPanel + strButton));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strConfirm) != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strConfirm));
+    }
+
+    [Fact]
+    public void AMasterVisitsPromotesAndExilesAMember()
+    {
+        NoGuild(0);
+        PlayerState p = m_kCity.State;
+        GameServer.Guild g = new GameServer.Guild();
+        g.m_kInfo = new GuildDetailInfo { id = 700, name = "Bears", level = 1 };
+        GuildMemberInfo kPal = new GuildMemberInfo { uid = 2, name = "Pal" }, kMe = new GuildMemberInfo { uid = (uint)p.m_nUid, name = "Me", title = 2 };
+        g.m_kMembers.Add(kPal);
+        g.m_kMembers.Add(kMe);
+        int nOrders = p.m_kAssets.nMilitaryOrder;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kGuilds.Add(g);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_MEMBER_INFO, new SCGuildMemberInfo { member_self = kMe });
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = g.m_kInfo });
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 700));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Until(InGuildScene));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnMember"));
+
+        MemberAct("m_kBtn0");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/m_kPanelVisit") != null && (Singleton<SYSGuild>.Instance().GetVisit() ?? new SCVisitGuildMember()).visited_name == "Pal"));
+        Assert.Equal(nOrders + 1, p.m_kAssets.nMilitaryOrder);
+        MemberAct("m_kBtn2");
+        Assert.True(m_kCity.Until(() => kPal.title == 1));
+        MemberAct("m_kBtn1");
+        Assert.True(m_kCity.Until(() => g.m_kMembers.Count == 1));
+        NoGuild(0);
+    }
 }
