@@ -113,6 +113,8 @@ public class GuildTests
         m_kCity.Click(ms_strConfirm);
         Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 0));
         Assert.Null(m_kCity.m_kServer.GuildOf(m_kCity.State.m_nUid));
+        m_kCity.Wait(0.5f);
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
     }
 
     [Fact]
