@@ -153,7 +153,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void AWarMoveIsNotOfferedWhileDeployingAndTakesAFreeBuildingInTheBattle()
+    public void AWarMoveIsNotOfferedWhileDeployingThenTakesAFreeBuildingAndFightsForAHeldOne()
     {
         NoGuild(0);
         PlayerState p = m_kCity.State;
@@ -191,10 +191,24 @@ public class GuildTests
         Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings1") && m_kCity.Click(strNormal + "m_kBtnFight")));
         Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().GetBuildingData(2).m_iOwnerID == 801));
         Assert.Equal(801, w.m_kOwner[2]);
+
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState f = new PlayerState(1, "foe", "foe");
+            f.m_kTroops.troops[0].commandercardguid = f.AddCard(1).guid;
+            m_kCity.m_kServer.m_kPlayers[1] = f;
+            w.m_kOwner[4] = 802;
+            w.m_kWarriors[1].from_building = w.m_kWarriors[1].to_building = 4;
+        }
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings3") && m_kCity.Click(strNormal + "m_kBtnFight")));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(m_kCity.Until(() => w.m_kFeeds.Count(x => x.op_type == 0) == 1 && w.m_kBattles.Count == 0));
         lock (m_kCity.m_kServer.m_kLock)
         {
             m_kCity.m_kServer.SetWarStage(w, 0);
             m_kCity.m_kServer.m_kGuilds.Remove(kBlue);
+            m_kCity.m_kServer.m_kPlayers.Remove(1);
         }
         NoGuild(0);
     }
