@@ -1,0 +1,241 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Arena, competitor matching, cup team, yellow battle, casual fight and manor against the game-server stand-in (issue 16).</summary>
+[Collection("City")]
+public class ArenaTests
+{
+    const string ms_strMain = "UI_MAIN_Prefab(Clone)/";
+    const string ms_strArena = "UI_ARENA_Prefab(Clone)/";
+    readonly City m_kCity;
+
+    public ArenaTests(City kCity)
+    {
+        m_kCity = kCity;
+    }
+
+    string Label(string strPath)
+    {
+        GameObject go = m_kCity.Find(strPath);
+        return go == null ? null : go.GetComponent<UILabel>().text;
+    }
+
+    /// <summary>In the city with no screen open.</summary>
+    void InCity()
+    {
+        if (EngineHost.SceneName != "LVL_Jinzhou")
+        {
+            Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
+        }
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+        Singleton<UIManager>.Instance().CloseActivityOpen();
+        m_kCity.Wait(0.3f);
+    }
+
+    /// <summary>Starts the battle from the formation screen and leaves its result for the city.</summary>
+    void Fight()
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        Result();
+    }
+
+    /// <summary>Leaves the battle's result for the city.</summary>
+    void Result()
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") || m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+    }
+
+    [Fact]
+    public void AnArenaFightChangesThePointsShown()
+    {
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabCount") != null));
+        ArenaAesst a;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            a = m_kCity.m_kServer.m_kArenaStates[m_kCity.State.m_nUid].m_kAesst;
+            a.iPoint = 20;
+        }
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnFind"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kPanelTarget/m_kBtnFight") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kPanelTarget/m_kBtnFight"));
+        Fight();
+
+        Assert.NotEqual(20, a.iPoint);
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabPoint") == a.iPoint.ToString()));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    [Fact]
+    public void TheCompetitorSearchRetriesUntilFoundThenTheFightIsRecorded()
+    {
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCompetitor") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
+        string strComp = "UI_Competitor_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strComp + "m_kBtnFindTarget") != null));
+        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[m_kCity.State.m_nUid];
+        int nRecords = k.m_kComp.kRecords.Count;
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strComp + "m_kBtnFindTarget"));
+        bool bQueued = false;
+        Assert.True(m_kCity.Until(() => (bQueued |= k.m_nFindTries == 1) && m_kCity.Find(strComp + "m_kPanelFindTarget/m_kPanelFindObj") != null, 30));
+        Result();
+
+        Assert.Equal(nRecords + 1, k.m_kComp.kRecords.Count);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCompetitor>.Instance().m_kBattleRecordList.Count == nRecords + 1));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Competitor);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    /// <summary>Sets the player's diamonds on the server and tells the client.</summary>
+    void Money(int nMoney)
+    {
+        PlayerState p = m_kCity.State;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p.m_kAssets.money = nMoney;
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_RES_PRODUCE_SYNC_STAT, p.m_kRes);
+        }
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney));
+    }
+
+    [Fact]
+    public void APlotUpgradeIsRefusedWithoutThePriceAndTakenWithIt()
+    {
+        InCity();
+        sanguoprotocol.SCResourceProduceAsset.Unit u = m_kCity.State.m_kRes.arrUnit[0];
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            u.bValid = 1;
+            u.iLevel = 1;
+        }
+        Money(19);
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Click(strRes + "m_kBtnUpgradeWithDiamond"));
+        Assert.True(m_kCity.Click(strRes + "m_kPanelUintUpgrade/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Until(() => Label("UI_MessageBox_Prefab(Clone)/m_mainMessage") == ConstString.MoneyNotEnough));
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+        m_kCity.Wait(0.5f);
+        Assert.Equal(1, u.iLevel);
+
+        Money(20);
+        Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Click(strRes + "m_kPanelUintUpgrade/m_kBtnUpgrade"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<sanguoprotocol.SCResourceProduceAsset>(DataTypeIndex.DTI_Res).arrUnit[0].iLevel == 2));
+        Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
+    }
+
+    void OpenCupTeam()
+    {
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCupTeam") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCupTeam"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_CupTeam_Prefab(Clone)/m_kGroups0/m_kTeam1") != null));
+        m_kCity.Wait(0.3f);
+    }
+
+    [Fact]
+    public void ACupTeamBetIsPaidAndTheTeamFightMovesTheBracketOn()
+    {
+        InCity();
+        Money(CSVCupTeamBet.Instance().GetItem(1).nBetValue);
+        OpenCupTeam();
+        string strCup = "UI_CupTeam_Prefab(Clone)/", strRound = Label(strCup + "m_kLabRound");
+        Assert.True(m_kCity.Click(strCup + "m_kGroups0/m_kTeam1"));
+        Assert.True(m_kCity.Click(strCup + "m_kDetail/m_kBtnBet"));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == 0));
+
+        Assert.True(m_kCity.Click(strCup + "m_kBtnFight"));
+        Result();
+        OpenCupTeam();
+        Assert.True(m_kCity.Until(() => Label(strCup + "m_kLabRound") == (int.Parse(strRound) + 1).ToString()));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_CupTeam);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    [Fact]
+    public void APlunderFightIsReportedAndAWinTakesTheResource()
+    {
+        InCity();
+        PlayerState p = m_kCity.State;
+        int nWins = p.m_kRes.successcount;
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBtnFindPlunderTarget") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kBtnFindPlunderTarget"));
+        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[p.m_nUid];
+        Assert.True(m_kCity.Until(() => k.m_kPlunder != null && m_kCity.Find(strRes + "m_kPanelPlunder/m_kBtnDoPlunder") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kPanelPlunder/m_kBtnDoPlunder"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        bool bPvp = false, bWin = false;
+        Assert.True(m_kCity.Until(() => (bPvp |= k.m_nBattleType == (int)EBattleType.EBT_PVP) && m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        bWin = m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kPanelLose") == null;
+        Result();
+        Assert.Equal(0, k.m_nBattleType);
+        Assert.Equal(nWins + (bWin ? 1 : 0), p.m_kRes.successcount);
+    }
+
+    static void Send(System.Net.Sockets.NetworkStream kStream, ProtocolType eType, object kBody)
+    {
+        System.IO.MemoryStream m = new System.IO.MemoryStream();
+        new sanguoSerializer().Serialize(m, kBody);
+        byte[] kFrame = new byte[10 + m.Length];
+        System.BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((short)kFrame.Length)).CopyTo(kFrame, 0);
+        System.BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((short)eType)).CopyTo(kFrame, 4);
+        m.ToArray().CopyTo(kFrame, 10);
+        kStream.Write(kFrame, 0, kFrame.Length);
+    }
+
+    [Fact]
+    public void ACasualFightAgainstAPlayerInViewIsReported()
+    {
+        InCity();
+        System.Net.Sockets.TcpClient kRival = new System.Net.Sockets.TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
+        Send(kRival.GetStream(), ProtocolType.N_CS_LOGIN, new sanguoprotocol.NCSLogin { strAID = "rival" });
+        Send(kRival.GetStream(), ProtocolType.CS_CREATE_CHAR, new sanguoprotocol.CSCreateChar { name = "Rival" });
+        string strView = "UI_REMOTE_PLAYER_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Count > 0));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState r = System.Linq.Enumerable.First(m_kCity.m_kServer.m_kPlayers.Values, x => x.m_strAccount == "rival");
+            r.m_kTroops.troops[0].commandercardguid = r.AddCard(1).guid;
+        }
+        Singleton<UIManager>.Instance().ShowRemotePlayerUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick"));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(strView + "m_kRemotePlayerDetailedInfo/m_kBtnChallenge"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
+        bool bCasual = false;
+        Assert.True(m_kCity.Until(() => (bCasual |= k.m_nBattleType == (int)EBattleType.EBT_Casual_Fight) && m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Result();
+        Assert.Equal(0, k.m_nBattleType);
+        kRival.Close();
+    }
+}
