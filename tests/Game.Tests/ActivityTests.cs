@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using sanguoprotocol;
 using UnityEngine;
@@ -109,7 +110,14 @@ public class ActivityTests
         bool bFinished = false;
         MessageHandler kFinish = () => bFinished = true;
         MessageHelper.AddListener(MessageName.MN_ActivityPromptFinish, kFinish);
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The daily login reward is open.\"")));
+        // Activity 107 opens at 1000 power: the player's maximum reaches it.
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            ReservedDataAsset k = m_kCity.m_kServer.Town(m_kCity.State).m_kReserved;
+            k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli] = Math.Max(k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli], 1000);
+            m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_RESERVED_ASSET, k);
+        }
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The veterans' news is open.\"")));
         Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
         Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));
         MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
