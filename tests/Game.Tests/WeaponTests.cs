@@ -1,5 +1,6 @@
 using System.Linq;
 using sanguoprotocol;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Magic weapons: list, upgrade, smriti, equip (issue 13).</summary>
@@ -142,5 +143,42 @@ public class WeaponTests
         TroopTests.CloseMessage(m_kCity, "UI_Weapon_IsEquip");
         Assert.True(p.m_kTroops.troops[0].magicweaponguid != w.guid && p.m_kTroops.troops[1].magicweaponguid == w.guid);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
+    }
+
+    /// <summary>A won level 1 (it drops a Steel Sword) gives the player the weapon, shown on the battle result screen.</summary>
+    [Fact]
+    public void AWonLevelsWeaponDropShowsOnTheResultScreen()
+    {
+        const string strResult = "UI_BATTLE_RESULT_Prefab(Clone)/";
+        m_kCity.Home();
+        int nWeapons;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState p = m_kCity.State;
+            for (int i = 0; i < 5; ++i)
+            {
+                p.m_kTroops.troops[i].commandercardguid = i < 3 ? p.AddCard(5 - i).guid : 0;
+            }
+            p.m_kAssets.nMilitaryOrder = 20;
+            nWeapons = m_kCity.m_kServer.Weapons(p).Count;
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
+            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = 5 }, ProtocolType.CS_FINISH_GUIDE);
+        m_kCity.Until(() => !m_kCity.Click("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG"), 5);
+        GameObject kHero = m_kCity.Find("LVL_Jinzhou/Hero");
+        kHero.transform.position = Vector3.zero;
+        m_kCity.Wait(0.2f);
+        kHero.transform.position = new Vector3(-17.1f, -1.2f, 76.05f);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_TUITU_Prefab(Clone)/m_kGrid/Level_1"), 5));
+        m_kCity.Click("UI_TUITU_Prefab(Clone)/m_kRepeatBattle/m_btnNormalBattle");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strResult + "m_kWeapons/m_kBtns0/UIWeaponIconPrefab(Clone)/m_kLabName \"Steel Sword\""), 60));
+        Assert.True(Server(p => m_kCity.m_kServer.Weapons(p).Count == nWeapons + 1 && m_kCity.m_kServer.Weapons(p).Last().csvid == 2));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(strResult + "m_kBtnOKWin"), 10));
+        m_kCity.Until(() => m_kCity.Click("UI_BATTLE_CARD_LOTTERY_Prefab(Clone)/m_btnOK"), 2);
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
     }
 }
