@@ -12,6 +12,7 @@ public class ArenaTests
     public ArenaTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     string Label(string strPath)

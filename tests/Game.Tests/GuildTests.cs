@@ -20,6 +20,7 @@ public class GuildTests
     public GuildTests(City kCity)
     {
         m_kCity = kCity;
+        kCity.Home();
     }
 
     string Label(string strPath)
