@@ -351,12 +351,8 @@ public class UIManager : Singleton<UIManager>
 
     public GameObject ShowSMarketUI(int nMarket)
     {
-        GameObject go = ShowUI(FULLSCREENUI.UI_SMarket, true);
-        if (go != null)
-        {
-            go.SendMessage("Init", nMarket, SendMessageOptions.DontRequireReceiver);
-        }
-        return go;
+        Singleton<SYSShopSystem>.Instance().m_eCurrentTabIndex = nMarket;
+        return ShowUI(FULLSCREENUI.UI_SHOP, true);
     }
 
     public GameObject ShowEventUI() { return ShowUI(FULLSCREENUI.UI_Event, true); }

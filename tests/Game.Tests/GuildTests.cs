@@ -63,7 +63,7 @@ public class GuildTests
         TcpClient kClient = new TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
         Send(kClient.GetStream(), ProtocolType.N_CS_LOGIN, new NCSLogin { strAID = "officer" + strName });
         PlayerState o = null;
-        Assert.True(m_kCity.Until(() => (o = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_strAccount == "officer" + strName)) != null));
+        Assert.True(m_kCity.Until(() => { lock (m_kCity.m_kServer.m_kLock) { return (o = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_strAccount == "officer" + strName)) != null; } }));
         lock (m_kCity.m_kServer.m_kLock)
         {
             kGuild = new GameServer.Guild();
@@ -259,6 +259,32 @@ public class GuildTests
         Assert.True(m_kCity.Until(() => kPal.title == 1));
         MemberAct("m_kBtn1");
         Assert.True(m_kCity.Until(() => g.m_kMembers.Count == 1));
+        NoGuild(0);
+    }
+
+    [Fact]
+    public void TheGuildShopOpensTheStoreAtItsCardSoulGoodsAndReturnsToTheGuild()
+    {
+        NoGuild(0);
+        PlayerState p = m_kCity.State;
+        GameServer.Guild g = new GameServer.Guild();
+        g.m_kInfo = new GuildDetailInfo { id = 701, name = "Owls", level = 1 };
+        g.m_kMembers.Add(new GuildMemberInfo { uid = (uint)p.m_nUid, name = "Me", title = 2 });
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kGuilds.Add(g);
+            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = g.m_kInfo });
+        }
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 701));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Until(InGuildScene));
+        m_kCity.Wait(0.5f);
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnShop"));
+        string strShop = "UI_SHOP_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strShop + "m_kTabCardsoul") != null));
+        Assert.Null(m_kCity.Find(strShop + "m_kPanelControlToken"));
+        Assert.True(m_kCity.Click(strShop + "m_kRootPanel/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_SHOP_Prefab(Clone)") == null && m_kCity.Find(EngineHost.SceneName + "/m_kBtnShop") != null));
         NoGuild(0);
     }
 }
