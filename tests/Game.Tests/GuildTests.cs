@@ -153,10 +153,10 @@ public class GuildTests
         NoGuild(0);
     }
 
-    [Fact]
-    public void AWarMoveIsNotOfferedWhileDeployingThenTakesAFreeBuildingAndFightsForAHeldOne()
+    /// <summary>The player, master of Red (with this many diamonds), on the war map of Red against Blue, deploying.</summary>
+    GameServer.GuildWar War(int nMoney, Action<GameServer.GuildWar> kArrange = null)
     {
-        NoGuild(0);
+        NoGuild(nMoney);
         PlayerState p = m_kCity.State;
         GameServer.Guild kRed = new GameServer.Guild(), kBlue = new GameServer.Guild();
         kRed.m_kInfo = new GuildDetailInfo { id = 801, name = "Red", level = 1 };
@@ -169,6 +169,7 @@ public class GuildTests
             m_kCity.m_kServer.m_kGuilds.Add(kRed);
             m_kCity.m_kServer.m_kGuilds.Add(kBlue);
             w = m_kCity.m_kServer.StartGuildWar(kRed, kBlue);
+            kArrange?.Invoke(w);
             m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = kRed.m_kInfo });
         }
         Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 801));
@@ -181,7 +182,25 @@ public class GuildTests
         Assert.True(m_kCity.Click("UI_Guild_Activity_Prefab(Clone)/m_kBtnGuildWar"));
         Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Guild_Battle" && Singleton<SYSGuildBattleSystem>.Instance().GetJoin()));
         m_kCity.Wait(0.5f);
+        return w;
+    }
 
+    /// <summary>Ends the war and drops Blue and its master.</summary>
+    void EndWar(GameServer.GuildWar w)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.SetWarStage(w, 0);
+            m_kCity.m_kServer.m_kGuilds.Remove(w.m_kBlue);
+            m_kCity.m_kServer.m_kPlayers.Remove(1);
+        }
+        NoGuild(0);
+    }
+
+    [Fact]
+    public void AWarMoveIsNotOfferedWhileDeployingThenTakesAFreeBuildingAndFightsForAHeldOne()
+    {
+        GameServer.GuildWar w = War(0);
         string strWar = "LVL_Guild_Battle/m_kGuildWar/", strNormal = strWar + "m_kNormal/";
         Assert.True(m_kCity.Click(strWar + "m_kBuildings1"));
         Assert.False(m_kCity.Click(strNormal + "m_kBtnFight"));
@@ -207,13 +226,19 @@ public class GuildTests
         Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings3") && m_kCity.Click(strNormal + "m_kBtnFight")));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
         Assert.True(m_kCity.Until(() => w.m_kFeeds.Count(x => x.op_type == 0) == 1 && w.m_kBattles.Count == 0));
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            m_kCity.m_kServer.SetWarStage(w, 0);
-            m_kCity.m_kServer.m_kGuilds.Remove(kBlue);
-            m_kCity.m_kServer.m_kPlayers.Remove(1);
-        }
-        NoGuild(0);
+        EndWar(w);
+    }
+
+    [Fact]
+    public void AFighterWhoUsedFiveBattlesBuysOneMoreForDiamonds()
+    {
+        GameServer.GuildWar w = War(10, x => { m_kCity.m_kServer.SetWarStage(x, (uint)EGuildWarStage.EGWS_BATTLE); x.m_kWarriors[m_kCity.State.m_nUid].battle_count = 5; });
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_iMyBattleCount == 5));
+        Assert.True(m_kCity.Click("LVL_Guild_Battle/m_kGuildWar/m_kNormal/m_kBtnAdd"));
+        Assert.True(m_kCity.Click(ms_strConfirm));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_iBuyCount == 1 && Singleton<SYSGuildBattleSystem>.Instance().m_iMaxBattleCount == 6));
+        Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        EndWar(w);
     }
 
     /// <summary>Clicks a member's row, then an action button, then the confirm.</summary>
