@@ -230,6 +230,17 @@ public class GuildTests
     }
 
     [Fact]
+    public void TheMasterCommandsHisGuildToABuildingInBattle()
+    {
+        GameServer.GuildWar w = War(0, x => m_kCity.m_kServer.SetWarStage(x, (uint)EGuildWarStage.EGWS_BATTLE));
+        Singleton<SYSGuildBattleSystem>.Instance().m_fCmdTime = Time.time - 20;
+        string strWar = "LVL_Guild_Battle/m_kGuildWar/";
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings0") && m_kCity.Click(strWar + "m_kNormal/m_kBtnFocus")));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_kMasterCmd != null && Singleton<SYSGuildBattleSystem>.Instance().m_kMasterCmd.building_id == 1));
+        EndWar(w);
+    }
+
+    [Fact]
     public void AFighterWhoUsedFiveBattlesBuysOneMoreForDiamonds()
     {
         GameServer.GuildWar w = War(10, x => { m_kCity.m_kServer.SetWarStage(x, (uint)EGuildWarStage.EGWS_BATTLE); x.m_kWarriors[m_kCity.State.m_nUid].battle_count = 5; });
