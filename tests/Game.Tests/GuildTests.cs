@@ -241,6 +241,16 @@ public class GuildTests
     }
 
     [Fact]
+    public void TheBattleFeedShowsTheWarsEventsInTheInfoView()
+    {
+        GameServer.GuildWar w = War(0, x => x.m_kFeeds.Add(new GuildWarBattleFeed { op_type = 1, guild_id_1 = 802, name_1 = "Foe", name_2 = "Me" }));
+        string strWar = "LVL_Guild_Battle/m_kGuildWar/";
+        Assert.True(m_kCity.Click(strWar + "m_kNormal/m_kBtnInfo"));
+        Assert.True(m_kCity.Until(() => (Singleton<SYSGuildBattleSystem>.Instance().GetBattleFeed()?.feeds.Any(f => f.name_1 == "Foe") ?? false) && (Label(strWar + "m_kInfo/m_kContent") ?? "") != ""));
+        EndWar(w);
+    }
+
+    [Fact]
     public void AFighterWhoUsedFiveBattlesBuysOneMoreForDiamonds()
     {
         GameServer.GuildWar w = War(10, x => { m_kCity.m_kServer.SetWarStage(x, (uint)EGuildWarStage.EGWS_BATTLE); x.m_kWarriors[m_kCity.State.m_nUid].battle_count = 5; });
