@@ -1,4 +1,4 @@
-/// <summary>After an activity battle is won: shows the activity's screen and waits for MN_BattleActivityFinish, then exits.</summary>
+/// <summary>After an activity battle is won: shows the gold card's screen (the yellow battle goes back to the city) and waits for MN_BattleActivityFinish, then exits.</summary>
 public class BattleStateActivity : FSMState
 {
     private bool m_bFinished;
@@ -16,7 +16,12 @@ public class BattleStateActivity : FSMState
     {
         m_bFinished = false;
         MessageHelper.AddListener(MessageName.MN_BattleActivityFinish, OnActivityFinish);
-        Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_ACTIVITY_GOLD_CARD);
+        // The yellow battle's screen comes back by itself in the city.
+        m_bFinished = Singleton<SYSActivitySystem>.Instance().GetAcivity(Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID()) is SYSActivityYellowBattle;
+        if (!m_bFinished)
+        {
+            Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_ACTIVITY_GOLD_CARD);
+        }
     }
 
     public override void Exit()

@@ -31,6 +31,7 @@ public partial class GameServer
         RegisterTownHandlers();
         RegisterSocialHandlers();
         RegisterPlatformHandlers();
+        RegisterYellowBattleHandlers();
     }
 
     /// <summary>Finds the player by SDK account, else by the MAC string issued at an earlier login, else by uid; makes a new one.</summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using Xunit;
 
 /// <summary>Arena, competitor matching, cup team, yellow battle, casual fight and manor against the game-server stand-in (issue 16).</summary>
@@ -240,5 +241,46 @@ public class ArenaTests
         Result();
         Assert.Equal(0, k.m_nBattleType);
         kRival.Close();
+    }
+    [Fact]
+    public void AYellowBattleFightCostsFatigueAWinCountsItsKillsAndFatigueIsBought()
+    {
+        InCity();
+        GameServer.YellowState y;
+        int[] kGuids;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            y = m_kCity.m_kServer.Yellow(m_kCity.State);
+            y.m_nFatigue = 1;
+            kGuids = new[] { 5, 4, 3 }.Select(n => m_kCity.State.AddCard(n).guid).ToArray();
+        }
+        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        for (int i = 0; i < 5; ++i)
+        {
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, 0);
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, i < 3 ? kGuids[i] : 0);
+        }
+        int nKills = y.m_nKills;
+        Money(10);
+        string strYB = "UI_Activity_YellowBattle_Prefab(Clone)/";
+        Singleton<SYSActivitySystem>.Instance().JoinActivity(108);
+        Assert.True(m_kCity.Until(() => Label(strYB + "m_kLabStrengthPercent") == ConstString.YellowBattleFatigue + ":1"));
+        Assert.True(m_kCity.Click(strYB + "m_kBtnNpc0"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null, 15));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.Null(m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kPanelLose"));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") || m_kCity.Find(strYB + "m_kBtnBuy") != null));
+        Assert.True(m_kCity.Until(() => Label(strYB + "m_kLabStrengthPercent") == ConstString.YellowBattleFatigue + ":0", 15));
+        Assert.True(y.m_nKills > nKills);
+        Assert.True(m_kCity.Until(() => Label(strYB + "m_kLabPlayerKillNum") == ConstString.YellowBattleTotalKill + y.m_nKills, 15));
+
+        Assert.True(m_kCity.Click(strYB + "m_kBtnBuy"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));
+        Assert.True(m_kCity.Until(() => Label(strYB + "m_kLabStrengthPercent") == ConstString.YellowBattleFatigue + ":5", 10));
+        Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        Assert.True(m_kCity.Click(strYB + "m_kPanelRoot/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnArena") != null && m_kCity.Find(strYB + "m_kBtnBuy") == null));
     }
 }
