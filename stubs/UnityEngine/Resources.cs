@@ -133,7 +133,7 @@ namespace UnityEngine
 
         // Builds a prefab template (not in the scene): "Type, Type" for the root, "child/path: Type" for
         // children ("inactive" among the types starts the object inactive), "m_kField: N" for array sizes,
-        // "field = resource/path" for assets.
+        // "field = resource/path" for assets, "field = child/path" for one of the prefab's own objects.
         internal static GameObject BuildPrefab(string strName, string strText)
         {
             GameObject kRoot = new GameObject(strName, false);
@@ -235,7 +235,9 @@ namespace UnityEngine
                 }
                 if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))
                 {
-                    f.SetValue(c, Load(strAsset, f.FieldType));
+                    // A path in the prefab names one of its objects; anything else is a resource.
+                    Transform kNamed = kRoot.transform.Find(strAsset);
+                    f.SetValue(c, kNamed == null ? Load(strAsset, f.FieldType) : f.FieldType == typeof(GameObject) ? kNamed.gameObject : (object)kNamed.GetComponent(f.FieldType));
                     continue;
                 }
                 Type t = f.FieldType;

@@ -264,9 +264,13 @@ public class SocialTests
             string strList = "UI_REMOTE_PLAYER_Prefab(Clone)/m_kGridBase";
             Assert.True(m_kCity.Until(() => Rows(strList, "m_kLabPlayerName").ContainsKey("Walker")));
             m_kCity.Wait(0.2f);
+            Assert.Null(m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo"));
             Press(Rows(strList, "m_kLabPlayerName")["Walker"], "m_kBtnChick");
             uint nUid = Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.First(r => r.playername == "Walker").playerid;
             Assert.True(m_kCity.Until(() => m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_labPlayerName").GetComponent<UILabel>().text == "Walker(" + nUid + ")"));
+            Assert.Null(m_kCity.Find(strList));
+            Assert.True(m_kCity.Click("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_btnReturn"));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strList) != null && m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo") == null, 5));
         }
     }
 
