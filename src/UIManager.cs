@@ -387,7 +387,7 @@ public class UIManager : Singleton<UIManager>
     public GameObject ShowGuildTech() { return ShowUI(FULLSCREENUI.UI_Guild_Tech); }
     public void CloseGuildTech() { CloseUI(FULLSCREENUI.UI_Guild_Tech); }
     public void CloseGuildWarBattle() { CloseUI(FULLSCREENUI.UI_Guild_War_Battle); }
-    public GameObject ShowKakaoRank() { return ShowUI(FULLSCREENUI.UI_KakaoRank); }
+    public GameObject ShowKakaoRank() { return ShowUI(FULLSCREENUI.UI_Ranking); }
     public GameObject ShowLotteryCardUI() { return ShowUI(FULLSCREENUI.UI_LOTTERY_CARD); }
     public GameObject ShowLotteryModeUI() { return ShowUI(FULLSCREENUI.UI_Lottery_Mode); }
     public void CloseLotteryModeUI() { CloseUI(FULLSCREENUI.UI_Lottery_Mode); }

@@ -278,7 +278,8 @@ public class SocialTests
     public void TheRankListsShow()
     {
         UIManager.Instance().CloseRanking();
-        UIManager.Instance().ShowUI(FULLSCREENUI.UI_Ranking);
+        // The main screen's ranking button (shown in Kakao builds) opens it so.
+        UIManager.Instance().ShowKakaoRank();
         string strList = "UI_Ranking_Prefab(Clone)/m_kItem/m_kContentGrid";
         Assert.True(m_kCity.Until(() => Rows(strList, "m_kFiller/m_kLabels0").ContainsKey(m_kCity.State.m_kUser.playername)));
         int nRank;
