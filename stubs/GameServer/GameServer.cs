@@ -80,6 +80,44 @@ public partial class GameServer
         m_kHandlers[(int)eType] = kHandler;
     }
 
+    /// <summary>Puts a handler in front of the one registered: it reads the message first, and the earlier one gets it when it returns false.</summary>
+    public void RegisterFirst<T>(ProtocolType eType, Func<Session, T, bool> kTakes)
+    {
+        Handler kEarlier;
+        m_kHandlers.TryGetValue((int)eType, out kEarlier);
+        Register(eType, (s, b) =>
+        {
+            if (!kTakes(s, s.Read<T>(b)) && kEarlier != null)
+            {
+                b.Position = 0;
+                kEarlier(s, b);
+            }
+        });
+    }
+
+    /// <summary>A feature's state of the player, made on first use.</summary>
+    static T StateOf<T>(Dictionary<int, T> kStates, PlayerState p) where T : new()
+    {
+        T k;
+        if (!kStates.TryGetValue(p.m_nUid, out k))
+        {
+            k = kStates[p.m_nUid] = new T();
+        }
+        return k;
+    }
+
+    /// <summary>Runs a handler after the one registered.</summary>
+    public void RegisterAfter(ProtocolType eType, Handler kMore)
+    {
+        Handler kEarlier;
+        m_kHandlers.TryGetValue((int)eType, out kEarlier);
+        Register(eType, (s, b) =>
+        {
+            kEarlier?.Invoke(s, b);
+            kMore(s, b);
+        });
+    }
+
     /// <summary>Closes every client connection, as a server going away does.</summary>
     public void CloseSessions()
     {

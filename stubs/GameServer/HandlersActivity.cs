@@ -26,27 +26,15 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game and game-event handlers already there still run.</summary>
     void RegisterActivityHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 SendActivities(s);
             }
         });
         Register(ProtocolType.CS_ACTIVITY_EVENT, OnActivityEvent);
-        Handler kGameEvent;
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
-        {
-            if (!OnInviteReward(s, s.Read<GameEvent>(b)) && kGameEvent != null)
-            {
-                b.Position = 0;
-                kGameEvent(s, b);
-            }
-        });
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnInviteReward);
     }
 
     /// <summary>The player's activity state, made on first use with an entry per CSVActivity row and invite step.</summary>

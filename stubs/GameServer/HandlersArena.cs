@@ -55,10 +55,8 @@ public partial class GameServer
                 m_kCards = kCards.Length == 0 ? new int[0] : Enumerable.Range(i, 3).Select(n => kCards[n % kCards.Length]).ToArray() });
         }
         m_kCupAlive.Add(Enumerable.Range(0, BET_TEAMS).ToList());
-        Handler kEnter, kEvent, kReport;
+        Handler kEnter;
         m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kEvent);
-        m_kHandlers.TryGetValue((int)ProtocolType.CS_REAL_BATTLE_INFO, out kReport);
         Register(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
             if (s.m_kPlayer != null)
@@ -72,32 +70,24 @@ public partial class GameServer
                 s.Send(ProtocolType.SC_ENEMY_ASSET, Arena(s.m_kPlayer).m_kEnemies);
             }
         });
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, (s, e) =>
         {
-            GameEvent e = s.Read<GameEvent>(b);
-            if (s.m_kPlayer != null && e.eventtype == EventID.EID_ARENA_BATTLE_BEGIN)
+            bool bBegin = s.m_kPlayer != null && e.eventtype == EventID.EID_ARENA_BATTLE_BEGIN;
+            if (bBegin)
             {
                 OnArenaBattle(s);
             }
-            else if (kEvent != null)
-            {
-                b.Position = 0;
-                kEvent(s, b);
-            }
+            return bBegin;
         });
-        Register(ProtocolType.CS_REAL_BATTLE_INFO, (s, b) =>
+        RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, (s, r) =>
         {
-            BattleInfo r = s.Read<BattleInfo>(b);
             ArenaState k = s.m_kPlayer == null ? null : Arena(s.m_kPlayer);
-            if (k != null && k.m_nBattleType != 0 && r.iparam.Count > 0 && r.iparam[0] == k.m_nBattleID)
+            bool bMine = k != null && k.m_nBattleType != 0 && r.iparam.Count > 0 && r.iparam[0] == k.m_nBattleID;
+            if (bMine)
             {
                 OnFightReport(s, k, r.bWin);
             }
-            else if (kReport != null)
-            {
-                b.Position = 0;
-                kReport(s, b);
-            }
+            return bMine;
         });
         Register(ProtocolType.CS_ARENA_GET_TOTAL_RANK, (s, b) => SendArenaRank(s));
         Register(ProtocolType.CS_ARENA_FIND_TARGET, OnArenaFind);
@@ -138,12 +128,7 @@ public partial class GameServer
 
     public ArenaState Arena(PlayerState p)
     {
-        ArenaState k;
-        if (!m_kArenaStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kArenaStates[p.m_nUid] = new ArenaState();
-        }
-        return k;
+        return StateOf(m_kArenaStates, p);
     }
 
     /// <summary>All players and kept opponents, by the given points, best first.</summary>

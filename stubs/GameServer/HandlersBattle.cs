@@ -26,11 +26,8 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game and game-event handlers already there still run.</summary>
     void RegisterBattleHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 s.Send(ProtocolType.SC_CHALLENGE_ASSET, Battles(s.m_kPlayer).m_kChallenge);
@@ -40,16 +37,7 @@ public partial class GameServer
         Register(ProtocolType.CS_BATTLE, OnBattle);
         Register(ProtocolType.CS_REAL_BATTLE_INFO, OnBattleReport);
         Register(ProtocolType.CS_Challenge_Index, (s, b) => { });
-        Handler kGameEvent;
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
-        {
-            if (!OnRepeatEvent(s, s.Read<GameEvent>(b)) && kGameEvent != null)
-            {
-                b.Position = 0;
-                kGameEvent(s, b);
-            }
-        });
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnRepeatEvent);
     }
 
     /// <summary>The player's battle state; the challenge starts at the first CSVChallenge row, level 1, 5 tries.</summary>

@@ -55,12 +55,7 @@ public partial class GameServer
 
     public BuduiState Budui(PlayerState p)
     {
-        BuduiState k;
-        if (!m_kBuduiStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kBuduiStates[p.m_nUid] = new BuduiState();
-        }
-        return k;
+        return StateOf(m_kBuduiStates, p);
     }
 
     /// <summary>Sends a message to the player's sessions, as a push does.</summary>

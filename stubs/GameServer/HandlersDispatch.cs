@@ -24,11 +24,8 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game handler already there still runs, then the dispatch is sent.</summary>
     void RegisterDispatchHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             SendDispatch(s);
         });
         Register(ProtocolType.CS_REQ_ACCREDIT_CARDS_INFO, (s, b) => SendDispatch(s));
@@ -45,12 +42,7 @@ public partial class GameServer
 
     public DispatchState Dispatch(PlayerState p)
     {
-        DispatchState k;
-        if (!m_kDispatchStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kDispatchStates[p.m_nUid] = new DispatchState();
-        }
-        return k;
+        return StateOf(m_kDispatchStates, p);
     }
 
     void SendDispatch(Session s)

@@ -58,26 +58,8 @@ public partial class GameServer
         Register(ProtocolType.CS_REQ_GUILD_WAR_MASTER_CMD, OnWarCmd);
         Register(ProtocolType.CS_REQ_GUILD_WAR_ROUND_BATTLE_FEED, (s, b) => Mine(s, (p, g) =>
             s.Send(ProtocolType.SC_GUILD_WAR_ROUND_BATTLE_FEED, new SCGuildWarBattleFeed { feeds = g == null || g.m_kWar == null ? new List<GuildWarBattleFeed>() : g.m_kWar.m_kFeeds })));
-        Handler kGameEvent;
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
-        {
-            if (!OnBuyWarBattle(s, s.Read<GameEvent>(b)) && kGameEvent != null)
-            {
-                b.Position = 0;
-                kGameEvent(s, b);
-            }
-        });
-        Handler kReport;
-        m_kHandlers.TryGetValue((int)ProtocolType.CS_REAL_BATTLE_INFO, out kReport);
-        Register(ProtocolType.CS_REAL_BATTLE_INFO, (s, b) =>
-        {
-            if (!OnWarBattleReport(s, s.Read<BattleInfo>(b)) && kReport != null)
-            {
-                b.Position = 0;
-                kReport(s, b);
-            }
-        });
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnBuyWarBattle);
+        RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, OnWarBattleReport);
     }
 
     /// <summary>The guild a player belongs to, or null.</summary>

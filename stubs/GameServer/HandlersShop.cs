@@ -35,11 +35,8 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game handler already there still runs.</summary>
     void RegisterShopHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 ShopState k = Shop(s.m_kPlayer);
@@ -65,12 +62,7 @@ public partial class GameServer
 
     public ShopState Shop(PlayerState p)
     {
-        ShopState k;
-        if (!m_kShopStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kShopStates[p.m_nUid] = new ShopState();
-        }
-        return k;
+        return StateOf(m_kShopStates, p);
     }
 
     static GameEvent Event(int nType, params int[] kParams)

@@ -29,22 +29,16 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game and game-event handlers already there still run.</summary>
     void RegisterSocialHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 SendFriends(s.m_kPlayer);
                 ShowInView(s);
             }
         });
-        Handler kCreate;
-        m_kHandlers.TryGetValue((int)ProtocolType.CS_CREATE_CHAR, out kCreate);
-        Register(ProtocolType.CS_CREATE_CHAR, (s, b) =>
+        RegisterAfter(ProtocolType.CS_CREATE_CHAR, (s, b) =>
         {
-            kCreate?.Invoke(s, b);
             ShowInView(s);
         });
         Register(ProtocolType.CS_FRIEND_REQ_INFO, (s, b) => Mine(s, p => SendFriends(p)));
@@ -61,26 +55,12 @@ public partial class GameServer
         Register(ProtocolType.CS_GET_PLAYER_BASIC_INFO, (s, b) => Mine(s, p => s.Send(ProtocolType.CS_GET_PLAYER_BASIC_INFO, BasicInfo(s.Read<CSGetPlayerBasicInfo>(b).plid))));
         Register(ProtocolType.CS_REQ_REMOTEPLAYER_DETAILEDINFO, (s, b) => Mine(s, p => SendDetailedInfo(s, IntParam(s, b))));
         Register(ProtocolType.CS_TOPLIST_QUERY, (s, b) => Mine(s, p => s.Send(ProtocolType.SC_TOPLIST_REP, TopList(p, IntParam(s, b)))));
-        Handler kGameEvent;
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
-        {
-            if (!OnSocialEvent(s, s.Read<GameEvent>(b)) && kGameEvent != null)
-            {
-                b.Position = 0;
-                kGameEvent(s, b);
-            }
-        });
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnSocialEvent);
     }
 
     public SocialState Social(PlayerState p)
     {
-        SocialState k;
-        if (!m_kSocialStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kSocialStates[p.m_nUid] = new SocialState();
-        }
-        return k;
+        return StateOf(m_kSocialStates, p);
     }
 
     /// <summary>The player id a friend, profile or rank request names (its first int).</summary>

@@ -24,11 +24,8 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers; the enter-game and game-event handlers already there still run.</summary>
     void RegisterTownHandlers()
     {
-        Handler kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 s.Send(ProtocolType.SC_RESERVED_ASSET, Town(s.m_kPlayer).m_kReserved);
@@ -39,16 +36,7 @@ public partial class GameServer
         Register(ProtocolType.CS_FINISH_GUIDE, OnFinishGuide);
         Register(ProtocolType.CS_ADVENTURE_REQUEST, (s, b) => Mine(s, p => SendAdventure(s, p)));
         Register(ProtocolType.CS_FACEBOOK_INVITED_IDS, OnInvited);
-        Handler kGameEvent;
-        m_kHandlers.TryGetValue((int)ProtocolType.SC_GAME_EVENT, out kGameEvent);
-        Register(ProtocolType.SC_GAME_EVENT, (s, b) =>
-        {
-            if (!OnEvaluate(s, s.Read<GameEvent>(b)) && kGameEvent != null)
-            {
-                b.Position = 0;
-                kGameEvent(s, b);
-            }
-        });
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnEvaluate);
     }
 
     public TownState Town(PlayerState p)

@@ -13,12 +13,10 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers, after RegisterBattleHandlers (whose enter-game and battle-report handlers still run).</summary>
     void RegisterWeaponHandlers()
     {
-        Handler kEnter, kOnReport;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
+        Handler kOnReport;
         m_kHandlers.TryGetValue((int)ProtocolType.CS_REAL_BATTLE_INFO, out kOnReport);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
                 s.Send(ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = Weapons(s.m_kPlayer) });
@@ -46,12 +44,7 @@ public partial class GameServer
 
     public List<OneMagicWeapon> Weapons(PlayerState p)
     {
-        List<OneMagicWeapon> k;
-        if (!m_kWeaponStates.TryGetValue(p.m_nUid, out k))
-        {
-            k = m_kWeaponStates[p.m_nUid] = new List<OneMagicWeapon>();
-        }
-        return k;
+        return StateOf(m_kWeaponStates, p);
     }
 
     OneMagicWeapon Weapon(PlayerState p, int nGuid)

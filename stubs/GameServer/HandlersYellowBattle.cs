@@ -19,11 +19,9 @@ public partial class GameServer
     /// <summary>Called at the end of RegisterHandlers: sends the yellow battle's state on entering; takes its activity events (CSVActivity nType 5) and its battle reports.</summary>
     void RegisterYellowBattleHandlers()
     {
-        Handler kEvent, kReport, kEnter;
-        m_kHandlers.TryGetValue((int)ProtocolType.N_ENTER_GAME, out kEnter);
-        Register(ProtocolType.N_ENTER_GAME, (s, b) =>
+        Handler kReport;
+        RegisterAfter(ProtocolType.N_ENTER_GAME, (s, b) =>
         {
-            kEnter?.Invoke(s, b);
             string[] r = Table("CSVActivity").FirstOrDefault(x => N(x, 1) == (int)EActivityType.EAT_YellowBattle);
             if (s.m_kPlayer != null && r != null)
             {
@@ -31,21 +29,15 @@ public partial class GameServer
                 OnYellowEvent(s, r, EActivityYellowBattleMsgType.YBMT_Playerinfo, 0);
             }
         });
-        m_kHandlers.TryGetValue((int)ProtocolType.CS_ACTIVITY_EVENT, out kEvent);
         m_kHandlers.TryGetValue((int)ProtocolType.CS_REAL_BATTLE_INFO, out kReport);
-        Register(ProtocolType.CS_ACTIVITY_EVENT, (s, b) =>
+        RegisterFirst<GameEvent>(ProtocolType.CS_ACTIVITY_EVENT, (s, e) =>
         {
-            GameEvent e = s.Read<GameEvent>(b);
             string[] r = s.m_kPlayer == null || e.intparam.Count < 3 ? null : Table("CSVActivity").FirstOrDefault(x => N(x, 0) == e.intparam[0] && N(x, 1) == (int)EActivityType.EAT_YellowBattle);
             if (r != null)
             {
                 OnYellowEvent(s, r, (EActivityYellowBattleMsgType)e.intparam[1], e.intparam[2]);
             }
-            else if (kEvent != null)
-            {
-                b.Position = 0;
-                kEvent(s, b);
-            }
+            return r != null;
         });
         Register(ProtocolType.CS_REAL_BATTLE_INFO, (s, b) =>
         {
