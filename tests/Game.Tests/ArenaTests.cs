@@ -25,8 +25,7 @@ public class ArenaTests
     /// <summary>In the city with no screen open, the battle's skill guide done (it pauses a new player's battle).</summary>
     void InCity()
     {
-        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSFinishGuide { prototype = 301, eGuideType = (int)GUIDE_TYPE.GT_SKILL }, ProtocolType.CS_FINISH_GUIDE);
-        Assert.True(m_kCity.Until(() => PlayerData.Instance().IsGuideFinish((int)GUIDE_TYPE.GT_SKILL)));
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_SKILL);
         if (EngineHost.SceneName != "LVL_Jinzhou")
         {
             Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);

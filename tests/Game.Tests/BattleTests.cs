@@ -31,7 +31,7 @@ public class BattleTests
             SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, 0);
             SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, i < kGuids.Length ? kGuids[i] : 0);
         }
-        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = 5 }, ProtocolType.CS_FINISH_GUIDE);
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_SKILL);
         m_kCity.Wait(1);
     }
 

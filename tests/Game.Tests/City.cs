@@ -61,6 +61,13 @@ public sealed class City : IDisposable
         }, 10), Show());
     }
 
+    /// <summary>Ends a guide as its last step does (CS_FINISH_GUIDE), until the game counts it finished.</summary>
+    public void FinishGuide(GUIDE_TYPE eGuide)
+    {
+        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSFinishGuide { prototype = 301, eGuideType = (int)eGuide }, ProtocolType.CS_FINISH_GUIDE);
+        Assert.True(Until(() => PlayerData.Instance().IsGuideFinish((int)eGuide)));
+    }
+
     /// <summary>The server's state of this player.</summary>
     public PlayerState State
     {

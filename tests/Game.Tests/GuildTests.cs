@@ -173,8 +173,7 @@ public class GuildTests
             m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = kRed.m_kInfo });
         }
         Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 801));
-        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = (int)GUIDE_TYPE.GT_SKILL }, ProtocolType.CS_FINISH_GUIDE);
-        Assert.True(m_kCity.Until(() => PlayerData.Instance().IsGuideFinish((int)GUIDE_TYPE.GT_SKILL)));
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_SKILL);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
         Assert.True(m_kCity.Until(InGuildScene));
         m_kCity.Wait(0.5f);

@@ -70,6 +70,26 @@ public sealed class PlayerProcess : IDisposable
         return false;
     }
 
+    /// <summary>Logs in as a new player and sends the character's name; false when a screen on the way did not come.</summary>
+    public bool CreateCharacter(string strName)
+    {
+        if (!WaitFor("UILoginReceiver.cs") || !ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0")
+            || !ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"))
+        {
+            return false;
+        }
+        Type("type LVL_CharCreate/m_kCharName " + strName);
+        Type("click LVL_CharCreate/m_kBtnNameInputOK");
+        return true;
+    }
+
+    /// <summary>Picks the first card in the city, until the text shows.</summary>
+    public bool PickFirstCard(string strThen)
+    {
+        return ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0", "m_kCardDummy/")
+            && ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK", strThen);
+    }
+
     public void Type(string strLine)
     {
         m_kProc.StandardInput.WriteLine(strLine);

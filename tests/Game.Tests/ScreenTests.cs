@@ -97,13 +97,8 @@ public class ScreenTests
         File.Copy(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "PlayerPrefs.txt"), Path.Combine(strDir, "PlayerPrefs.txt"));
         using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strDir, strUser: "screens"))
         {
-            Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
-            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
-            Assert.True(kGame.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
-            kGame.Type("type LVL_CharCreate/m_kCharName Screens");
-            kGame.Type("click LVL_CharCreate/m_kBtnNameInputOK");
-            Assert.True(kGame.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0", "m_kCardDummy/"));
-            Assert.True(kGame.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK", ms_strMain + "/m_kConfigBtn"));
+            Assert.True(kGame.CreateCharacter("Screens"));
+            Assert.True(kGame.PickFirstCard(ms_strMain + "/m_kConfigBtn"));
             Assert.True(kGame.ClickUntil(ms_strMain + "/m_kConfigBtn", "UI_CONFIG_Prefab(Clone)/_musicConfig \"" + ConstString.Close + "\""));
             Assert.Contains(kGame.Lines, l => l.EndsWith(" Quality: 1"));
             Assert.True(kGame.ClickUntil("UI_CONFIG_Prefab(Clone)/m_kLogout", "LVL_Start/m_kBtns/m_kBtnLogin"));

@@ -175,13 +175,8 @@ public class SocialTests
     {
         using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "talker"))
         {
-            Assert.True(kOther.WaitFor("UILoginReceiver.cs"));
-            Assert.True(kOther.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
-            Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
-            kOther.Type("type LVL_CharCreate/m_kCharName Talker");
-            kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
-            Assert.True(kOther.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kBtnChar0", "m_kCardDummy/"));
-            Assert.True(kOther.ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK", "UI_MAIN_Prefab(Clone)/m_kBtnChat"));
+            Assert.True(kOther.CreateCharacter("Talker"));
+            Assert.True(kOther.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnChat"));
             Assert.True(kOther.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnChat", "UI_CHAT_Prefab(Clone)/m_kInput"));
             kOther.Type("type UI_CHAT_Prefab(Clone)/m_kInput hi #02 all");
             kOther.Type("click UI_CHAT_Prefab(Clone)/m_kBtnSend");
@@ -252,11 +247,7 @@ public class SocialTests
     {
         using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "walker"))
         {
-            Assert.True(kOther.WaitFor("UILoginReceiver.cs"));
-            Assert.True(kOther.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
-            Assert.True(kOther.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
-            kOther.Type("type LVL_CharCreate/m_kCharName Walker");
-            kOther.Type("click LVL_CharCreate/m_kBtnNameInputOK");
+            Assert.True(kOther.CreateCharacter("Walker"));
             Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.Any(r => r.playername == "Walker"), 60));
 
             UIManager.Instance().CloseRemotePlayerUI();

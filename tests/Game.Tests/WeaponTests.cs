@@ -166,7 +166,7 @@ public class WeaponTests
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_TROOPS, p.m_kTroops);
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
-        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = 5 }, ProtocolType.CS_FINISH_GUIDE);
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_SKILL);
         m_kCity.Until(() => !m_kCity.Click("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG"), 5);
         GameObject kHero = m_kCity.Find("LVL_Jinzhou/Hero");
         kHero.transform.position = Vector3.zero;
