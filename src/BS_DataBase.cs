@@ -203,8 +203,43 @@ public class BS_DataBase : Singleton<BS_DataBase>
 	{
 	}
 
+	/// <summary>
+	/// Records the event and sends it as TYPE, TIME and DESC. Log-in success starts the session's
+	/// base data (strParam is the player ID) and sends it; a purchase's end sends the seconds since
+	/// its start, the activity button its count of presses.
+	/// </summary>
 	public void Event(DataBaseEventType type, string strParam = "")
 	{
+		switch (type)
+		{
+		case DataBaseEventType.LoginSucess:
+			m_baseData = new BaseData();
+			m_baseData.LocalUrl = m_tempURL + "client";
+			m_baseData.Platform = Singleton<SdkInterface>.Instance().Data.ChannelType.ToString();
+			m_baseData.Account = Singleton<SdkInterface>.Instance().Data.SdkUId;
+			m_baseData.Server = SYSServerSystem.Instance().GetSelectConnectInfo().m_iGameServerID.ToString();
+			m_baseData.PlayID = strParam;
+			m_baseData.Device = SystemInfo.deviceModel;
+			m_baseData.StarTime = DateTime.Now;
+			strParam = string.Format("{0}&PLAT={1}&ACNT={2}&SERV={3}&DEV={4}", strParam, m_baseData.Platform, m_baseData.Account, m_baseData.Server, m_baseData.Device);
+			break;
+		case DataBaseEventType.PurchaseStart:
+			m_purchase = new DBPurchaseData();
+			m_purchase.BeginTime = Time.realtimeSinceStartup;
+			break;
+		case DataBaseEventType.PurchaseEnd:
+			if (m_purchase != null)
+			{
+				m_purchase.SpanTime = Time.realtimeSinceStartup - m_purchase.BeginTime;
+				strParam = m_purchase.SpanTime.ToString();
+			}
+			break;
+		case DataBaseEventType.ActivityEvent:
+			m_btnEvents.ActivityTime = DateTime.Now;
+			strParam = (++m_btnEvents.ActivityCount).ToString();
+			break;
+		}
+		SendMsg(string.Format("&TYPE={0}&TIME={1}&DESC={2}", type.ToString(), DateTime.Now, strParam));
 	}
 
 	public void Exception(ExceptionData data)

@@ -31,6 +31,7 @@ public class UIMain : MonoBehaviour
     public GameObject m_kDebugBtn;
     public GameObject m_kDebugMiniBtn;
 	public GameObject m_kCmdInput;
+    public GameObject m_kBtnCmd;
 
     public GameObject m_kConfigBtn;
     public GameObject m_kBtnSmriti;
@@ -489,6 +490,7 @@ public class UIMain : MonoBehaviour
         UIEventListener.Get(m_kDebugBtn).onPress += OnDebug;
         UIEventListener.Get(m_kDebugMiniBtn).onPress += OnDebug;
         UIEventListener.Get(m_kConfigBtn).onPress += OnConfig;
+        UIEventListener.Get(m_kBtnCmd).onPress += OnCmd;
         UIEventListener.Get(m_kBtnSmriti).onPress += OnSmriti;
         UIEventListener.Get(m_kBtnChat).onPress += OnBtnChat;
         UIEventListener.Get(m_kBtnAdvStar).onPress += OnBtnAdvStar;

@@ -116,11 +116,11 @@ public partial class GameServer
 
     const string ServerListPath = "info.php";
 
-    /// <summary>The server list in SYSServerSystem's form: this one server, state 0 (open).</summary>
+    /// <summary>The server list in SYSServerSystem's form: this one server, state 0 (open); a LAN server (type 1) when GAME_SERVER_LAN is 1.</summary>
     string ServerList()
     {
         return "{\"list\":[{\"m_iGameServerID\":1,\"m_strConnectName\":\"Local\",\"m_strIP\":\"127.0.0.1\",\"m_iPort\":" + Port
-            + ",\"m_iType\":0}],\"state\":{\"1\":0}}";
+            + ",\"m_iType\":" + (Environment.GetEnvironmentVariable("GAME_SERVER_LAN") == "1" ? 1 : 0) + "}],\"state\":{\"1\":0}}";
     }
 
     /// <summary>A file under Bundles/ as it is, or for <key>.uab the zip of Bundles/<key>; null when there is neither.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +53,60 @@ public class PlatformTests
         GTHttp.Enqueue(strBase + "q.php?stat_type=3", (d, w) => kDone.Add("3"), true);
         Assert.True(m_kCity.Until(() => kDone.Count == 4, 10));
         Assert.Equal(new[] { "ok", "3", "2", "missing 3 False" }, kDone);
+    }
+    string[] Posts(string strPart)
+    {
+        lock (m_kCity.m_kServer.m_kPosts)
+        {
+            return m_kCity.m_kServer.m_kPosts.Where(p => p.Contains(strPart)).ToArray();
+        }
+    }
+
+    [Fact]
+    public void TheLogInAndEachActivityPressPostTheirStatisticsInTheSession()
+    {
+        string[] kLogin = Posts("&TYPE=LoginSucess&");
+        // The harness presses log-in until the next screen is up, so each answered press posts.
+        Assert.StartsWith("statistics.php?stat_type=client&SESSN=", kLogin.Last());
+        Assert.Contains("&DESC=" + PlayerData.Instance().GetPlayerID() + "&PLAT=", kLogin.Last());
+        Assert.Contains("&ACNT=" + City.ms_strAccount + "&SERV=1&", kLogin.Last());
+        string strSession = kLogin.Last().Split('&')[1];
+        int nPresses = Posts("&TYPE=ActivityEvent&").Length;
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2"));
+        Assert.True(m_kCity.Until(() => Posts("&TYPE=ActivityEvent&").Length == nPresses + 1, 10));
+        Assert.Contains("&" + strSession + "&", Posts("&TYPE=ActivityEvent&").Last());
+        Assert.EndsWith("&DESC=" + (nPresses + 1) + "\n", Posts("&TYPE=ActivityEvent&").Last());
+    }
+
+    [Fact]
+    public void OnALanServerTheMainScreensCommandInputSendsTheCommandWithThePlayerIdAfterQq()
+    {
+        ConnectInfo kServer = SYSServerSystem.Instance().GetSelectConnectInfo();
+        kServer.m_iType = ConnectInfo.ms_iTypeLan;
+        try
+        {
+            Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCmd"));
+            GameObject kInput = m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kCmdInput");
+            m_kCity.Type("UI_MAIN_Prefab(Clone)/m_kCmdInput", "qq additem 5");
+            Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kCmdInput/m_kConfirm"));
+            uint nPlayer = PlayerData.Instance().GetPlayerID();
+            Assert.True(m_kCity.Until(() => { lock (m_kCity.m_kServer.m_kLock) { return m_kCity.m_kServer.m_kGmCommands.Contains(m_kCity.State.m_nUid + " qq " + nPlayer + " additem 5"); } }, 10));
+            Assert.False(kInput.activeSelf);
+        }
+        finally
+        {
+            kServer.m_iType = ConnectInfo.ms_iTypeWan;
+        }
+    }
+
+    [Fact]
+    public void AWebImageLoadsIntoItsObjectsTexture()
+    {
+        GameObject kImage = new GameObject("WebImage");
+        GetWebImage kWeb = kImage.AddComponent<GetWebImage>();
+        kWeb.url = m_kCity.m_kServer.HttpBase + "Uab.lst";
+        Assert.True(m_kCity.Until(() => kWeb.finish, 10));
+        Assert.Equal("Uab", kImage.GetComponent<UITexture>().material.mainTexture.name);
+        Object.Destroy(kImage);
     }
 }
