@@ -405,13 +405,13 @@ public class Game : MonoBehaviour
         LoadScene(ELevel.LVL_BattleField_0, true, true, 0);
     }
 
-    /// <summary>Posts the client log of this type to the log host (nothing when the log is empty).</summary>
+    /// <summary>Posts the client log of this type to the log host (nothing when the log is empty), spaces as '*'.</summary>
     public void ReportLog(EClientLogType eType)
     {
         string strUrl = SYSInfoSystem.Instance().GetClientLogURL(eType);
         if (!string.IsNullOrEmpty(strUrl))
         {
-            StartCoroutine(PostLog(strUrl));
+            StartCoroutine(PostLog(strUrl.Replace(" ", "*")));
         }
     }
 

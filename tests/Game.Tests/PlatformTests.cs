@@ -63,6 +63,22 @@ public class PlatformTests
     }
 
     [Fact]
+    public void ThePushIdTheBindAnsweredIsPostedWithThePlayerAtEnterGame()
+    {
+        string strId = Singleton<PushInterface>.Instance().PushData.PushUserId;
+        Assert.False(string.IsNullOrEmpty(strId));
+        Assert.Contains(Posts(GameServer.PushPath + "?device_type=0&"), p => p.Contains("&uid=" + PlayerData.Instance().GetPlayerID() + "&user_id=" + strId + "\n"));
+    }
+
+    [Fact]
+    public void AServerBattleExceptionPostsTheBattleVerifyLog()
+    {
+        m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_GAME_EVENT, new sanguoprotocol.GameEvent { eventtype = 36, intparam = { 7 } });
+        string strLog = "stat_type=" + (int)EClientLogType.ECLT_BattleVerify + "&platform=";
+        Assert.True(m_kCity.Until(() => Posts(strLog).Any(p => p.Contains("&uid=" + PlayerData.Instance().GetPlayerID() + "&stat_info=*R:*B:&sign=")), 10));
+    }
+
+    [Fact]
     public void TheLogInAndEachActivityPressPostTheirStatisticsInTheSession()
     {
         string[] kLogin = Posts("&TYPE=LoginSucess&");
