@@ -228,9 +228,9 @@ namespace UnityEngine
                     continue;
                 }
                 string strAsset;
-                if (kAssets.TryGetValue(f.Name, out strAsset) && (f.FieldType.IsPrimitive || f.FieldType == typeof(string)))
+                if (kAssets.TryGetValue(f.Name, out strAsset) && (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string)))
                 {
-                    f.SetValue(c, Convert.ChangeType(strAsset, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, strAsset) : Convert.ChangeType(strAsset, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                     continue;
                 }
                 if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))

@@ -513,16 +513,17 @@ public class ComponentTests
     }
 
     [Fact]
-    public void CardCaptureStartedByNameCapturesItsCardNamingTheFileAfterIt()
+    public void CardCaptureSetToGoldStepsThroughTheGoldCardsNamingEachFileAfterItsCard()
     {
-        using (PlayerProcess kTool = new PlayerProcess(LoginTests.Server(), strStart: "CardCapture"))
+        using (PlayerProcess kTool = new PlayerProcess(LoginTests.Server(), strStart: "CardCaptureGold"))
         {
-            string strFile = System.IO.Path.Combine(kTool.m_strDataDir, "_CardCapture", "Spear Captain.png");
-            for (int i = 0; i < 120 && !System.IO.File.Exists(strFile); i++)
+            string strDir = System.IO.Path.Combine(kTool.m_strDataDir, "_CardCapture");
+            string[] kFiles = { "Gold General.png", "Gold General Shadow.png", "Gold General Echo.png" };
+            for (int i = 0; i < 240 && !kFiles.All(f => System.IO.File.Exists(System.IO.Path.Combine(strDir, f))); i++)
             {
                 System.Threading.Thread.Sleep(500);
             }
-            Assert.True(System.IO.File.Exists(strFile), string.Join("\n", kTool.Lines));
+            Assert.Equal(kFiles.OrderBy(f => f), System.IO.Directory.GetFiles(strDir).Select(System.IO.Path.GetFileName).OrderBy(f => f));
         }
     }
 
