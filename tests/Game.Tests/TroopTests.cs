@@ -145,7 +145,7 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kZhanfaBtns1"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
         Assert.True(Server(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
-        CloseMessage(m_kCity, "SaveSuccess");
+        CloseMessage(m_kCity, ConstString.SaveSuccess);
         CloseFormation();
         Singleton<UIManager>.Instance().ShowBuzhenUI(2);
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kOpponentItem(Clone)") != null));
@@ -175,14 +175,14 @@ public class TroopTests
         Assert.True(PickForSlot(4, "Horse Lady"));
         Assert.True(PickForSlot(5, "Horse Lady"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnInSave"));
-        CloseMessage(m_kCity, "SaveSuccess");
+        CloseMessage(m_kCity, ConstString.SaveSuccess);
         Assert.True(Server(p => m_kCity.m_kServer.Budui(p).m_kSkillConfigs.GetValueOrDefault((int)EBattleType.EBT_PVP)?.SequenceEqual(new[] { 8 | 16 | 32, 1 | 2, 0, 0, 0 }) == true));
         CloseFormation();
         OpenFormation();
         string strShow = m_kCity.Show();
         for (int i = 0; i < 7; i++)
         {
-            Assert.Contains("m_kBtnHeadRoot" + i + "/Label \"CostMorale" + new[] { 5, 5, 0, 4, 4, 4, 0 }[i] + "\"", strShow);
+            Assert.Contains("m_kBtnHeadRoot" + i + "/Label \"" + ConstString.CostMorale + new[] { 5, 5, 0, 4, 4, 4, 0 }[i] + "\"", strShow);
         }
         CloseFormation();
     }
@@ -221,7 +221,7 @@ public class TroopTests
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.1 200\"") && m_kCity.Show().Contains("m_kRoot/m_kLabTechPower \"0\"")));
         Assert.True(Server(s => s.m_kTech.soldires[0].itemsLevel[0] == 1 && s.m_kAssets.nTechPower == 0));
         Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
-        CloseMessage(m_kCity, "TechPowerNotEnough");
+        CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
         Assert.Equal(1, m_kCity.State.m_kTech.soldires[0].itemsLevel[0]);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
     }

@@ -61,8 +61,8 @@ public class WeaponTests
         }
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
         Assert.Contains(ms_strWeapon + "m_kLabName \"Dragon Spear\"", m_kCity.Show());
-        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + w.baseAttr[0] + "\"", m_kCity.Show());
-        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurBingli \"[ffd700]StrengthWithColon[-]" + w.baseAttr[2] + "\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]" + ConstString.ForceWithColon + "[-]" + w.baseAttr[0] + "\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurBingli \"[ffd700]" + ConstString.StrengthWithColon + "[-]" + w.baseAttr[2] + "\"", m_kCity.Show());
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
     }
 
@@ -76,9 +76,9 @@ public class WeaponTests
         Assert.True(Server(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
         Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid).GetEnhanceLev() == 1));
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
-        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]ForceWithColon[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
+        Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]" + ConstString.ForceWithColon + "[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
-        TroopTests.CloseMessage(m_kCity, "CardSoulNotEnough");
+        TroopTests.CloseMessage(m_kCity, ConstString.CardSoulNotEnough);
         Assert.Equal(1, w.enhanceLev);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
     }
@@ -141,7 +141,7 @@ public class WeaponTests
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnChangeWeapon")));
         string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Eagle Bow +7").name;
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
-        TroopTests.CloseMessage(m_kCity, "UI_Weapon_IsEquip");
+        TroopTests.CloseMessage(m_kCity, ConstString.UI_Weapon_IsEquip);
         Assert.True(p.m_kTroops.troops[0].magicweaponguid != w.guid && p.m_kTroops.troops[1].magicweaponguid == w.guid);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
     }
