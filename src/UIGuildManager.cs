@@ -40,6 +40,7 @@ public class UIGuildManager : MonoBehaviour
 
         UIEventListener.Get(m_kDescConfirm).onClick += OnFinishDesc;
         UIEventListener.Get(m_kDescCancel).onClick += OnFinishDesc;
+        m_kCurLabDesc = Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.desc;
 
         // Sets the application marker once at start; Update refreshes it whenever the application
         // list counter changes.

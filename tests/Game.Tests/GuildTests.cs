@@ -307,29 +307,58 @@ public class GuildTests
         NoGuild(0);
     }
 
-    [Fact]
-    public void TheGuildShopOpensTheStoreAtItsCardSoulGoodsAndReturnsToTheGuild()
+    /// <summary>The player, master of a guild of this id and level, in the guild scene; the client told.</summary>
+    GameServer.Guild Lead(uint nId, uint nLevel, string strDesc = "")
     {
         NoGuild(0);
         PlayerState p = m_kCity.State;
         GameServer.Guild g = new GameServer.Guild();
-        g.m_kInfo = new GuildDetailInfo { id = 701, name = "Owls", level = 1 };
+        g.m_kInfo = new GuildDetailInfo { id = nId, name = "G" + nId, level = nLevel, desc = strDesc };
         g.m_kMembers.Add(new GuildMemberInfo { uid = (uint)p.m_nUid, name = "Me", title = 2 });
         lock (m_kCity.m_kServer.m_kLock)
         {
             m_kCity.m_kServer.m_kGuilds.Add(g);
             m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = g.m_kInfo });
         }
-        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == 701));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == nId));
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
         Assert.True(m_kCity.Until(InGuildScene));
         m_kCity.Wait(0.5f);
+        return g;
+    }
+
+    [Fact]
+    public void TheGuildShopOpensTheStoreAtItsCardSoulGoodsAndReturnsToTheGuild()
+    {
+        Lead(701, 1);
         Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnShop"));
         string strShop = "UI_SHOP_Prefab(Clone)/";
         Assert.True(m_kCity.Until(() => m_kCity.Find(strShop + "m_kTabCardsoul") != null));
         Assert.Null(m_kCity.Find(strShop + "m_kPanelControlToken"));
         Assert.True(m_kCity.Click(strShop + "m_kRootPanel/UI_Title_Prefab(Clone)/m_kRetBtnR"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_SHOP_Prefab(Clone)") == null && m_kCity.Find(EngineHost.SceneName + "/m_kBtnShop") != null));
+        NoGuild(0);
+    }
+
+    [Fact]
+    public void TheMasterEditsTheGuildsDescriptionOneWithASensitiveWordRefused()
+    {
+        GameServer.Guild g = Lead(702, 1, "Old");
+        string strInfo = "UI_Guild_Info_Prefab(Clone)/", strPanel = strInfo + "m_kPanelDesc/";
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnInfo"));
+        Assert.True(m_kCity.Click(strInfo + "m_kBtnDesc"));
+        Assert.Equal("Old", Label(strPanel + "m_kInput/m_kLabDesc"));
+        m_kCity.Type(strPanel + "m_kInput", "you admin");
+        Assert.True(m_kCity.Click(strPanel + "m_kDescConfirm"));
+        Assert.True(m_kCity.Until(() => Label("UI_MessageBox_Prefab(Clone)/m_mainMessage") == UTF8String.m_kCharacterNameError[2]));
+        m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
+        m_kCity.Type(strPanel + "m_kInput", "Brave and kind");
+        Assert.True(m_kCity.Click(strPanel + "m_kDescConfirm"));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.desc == "Brave and kind"));
+        Assert.Equal("Brave and kind", g.m_kInfo.desc);
+        Assert.Null(m_kCity.Find(strPanel + "m_kInput"));
+        Assert.True(m_kCity.Click(strInfo + "m_kBtnDesc"));
+        Assert.Equal("Brave and kind", Label(strPanel + "m_kInput/m_kLabDesc"));
         NoGuild(0);
     }
 }
