@@ -307,8 +307,8 @@ public class GuildTests
         NoGuild(0);
     }
 
-    /// <summary>The player, master of a guild of this id and level, in the guild scene; the client told.</summary>
-    GameServer.Guild Lead(uint nId, uint nLevel, string strDesc = "")
+    /// <summary>The player, master of a guild of this id and level (bEnter: in the guild scene); the client told.</summary>
+    GameServer.Guild Lead(uint nId, uint nLevel, string strDesc = "", bool bEnter = true)
     {
         NoGuild(0);
         PlayerState p = m_kCity.State;
@@ -321,9 +321,12 @@ public class GuildTests
             m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = g.m_kInfo });
         }
         Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.id == nId));
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
-        Assert.True(m_kCity.Until(InGuildScene));
-        m_kCity.Wait(0.5f);
+        if (bEnter)
+        {
+            Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+            Assert.True(m_kCity.Until(InGuildScene));
+            m_kCity.Wait(0.5f);
+        }
         return g;
     }
 
@@ -359,6 +362,35 @@ public class GuildTests
         Assert.Null(m_kCity.Find(strPanel + "m_kInput"));
         Assert.True(m_kCity.Click(strInfo + "m_kBtnDesc"));
         Assert.Equal("Brave and kind", Label(strPanel + "m_kInput/m_kLabDesc"));
+        NoGuild(0);
+    }
+
+    [Fact]
+    public void TheGuildTechAddsItsPercentToTheSoulOfDecomposedCards()
+    {
+        Lead(703, 3, "", false);
+        int[] g;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState p = m_kCity.State;
+            p.m_kCards.cards.Clear();
+            p.m_kAssets.cardsoul = 10000;
+            g = new[] { p.AddCard(1).guid, p.AddCard(3).guid, p.AddCard(5).guid };
+        }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().GetAllCardGuid().Count == 3 && SYSInfoSystem.Instance().GetCardSoul() == 10000));
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(0, ETroopRoles.TR_Chief, g[2]);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().CardUsingState(g[2], false) != ECardUsingState.CUS_Free));
+        string strBrowse = "UI_CARD_BROWSE_Prefab(Clone)/";
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strMain + "m_kBtnCard") && m_kCity.Click(strBrowse + "m_kDecomposeBtn")));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click(strBrowse + "m_kGrid/Item0/m_kItems0");
+        m_kCity.Click(strBrowse + "m_kGrid/Item0/m_kItems1");
+        Assert.True(m_kCity.Until(() => Label(strBrowse + "m_kGetSoul") == "265" && Label(strBrowse + "m_kLabTechDesc") == ConstString.UI_GuildTechName03 + " Lv 3( + 6%)"));
+        m_kCity.Click(strBrowse + "m_kDecConfirmBtn");
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strConfirm)));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 10265));
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_CARD_BROWSE);
         NoGuild(0);
     }
 }
