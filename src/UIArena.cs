@@ -109,18 +109,14 @@ public class UIArena : MonoBehaviour
         m_kGrid.GetComponent<UIGrid>().Reposition();
     }
 
-    /// <summary>Type 0 is an opponent to fight, 1 the result of the arena battle, 2 a battle still running.</summary>
+    /// <summary>Type 0 is an opponent to fight, 1 the result of the arena battle.</summary>
     void OnBattleInfo(ArenaBattleInfo kInfo)
     {
         if (kInfo == null)
         {
             return;
         }
-        if (kInfo.iType == 2)
-        {
-            SYSInfoSystem.Instance().AddUIMessageNotice(ConstString.ArenaInBattle);
-        }
-        else if (kInfo.iType == 1)
+        if (kInfo.iType == 1)
         {
             m_kLabResult.text = (kInfo.bWin ? "+" : string.Empty) + kInfo.iAddPoint;
         }

@@ -20,6 +20,7 @@ public partial class GameServer
         public SCPvPInfo m_kPlunder;
         public EnemyAsset m_kEnemies = new EnemyAsset();
         public int m_nBattleType, m_nBattleTarget, m_nBattleID;
+        public long m_nBattleStart;
     }
 
     /// <summary>A kept opponent: a name, its cards (CSVCard ids), arena and competitor points.</summary>
@@ -32,7 +33,7 @@ public partial class GameServer
         public int m_nLevel = 1;
     }
 
-    const int MANOR_UNITS = 6, MANOR_MAX_LEVEL = 10, STORE_HOURS = 8, WIN_POINT = 10, BET_TEAMS = 4;
+    const int BATTLE_SECONDS = 600, MANOR_UNITS = 6, MANOR_MAX_LEVEL = 10, STORE_HOURS = 8, WIN_POINT = 10, BET_TEAMS = 4;
     public readonly Dictionary<int, ArenaState> m_kArenaStates = new Dictionary<int, ArenaState>();
     public readonly List<Opponent> m_kOpponents = new List<Opponent>();
     readonly List<string> m_kCupMessages = new List<string>();
@@ -150,7 +151,7 @@ public partial class GameServer
         s.Send(ProtocolType.SC_ARENA_ASSET, a.m_kAesst);
     }
 
-    /// <summary>Another player when there is one, fought as type 4; else a kept opponent, fought as type 5 on the first level. No battles left: no answer.</summary>
+    /// <summary>Another player when there is one, fought as type 4; else a kept opponent, fought as type 5 on the first level. No battles left: no answer; a battle still running: the in-battle event, or past its time the over-time event ending it.</summary>
     void OnArenaFind(Session s, MemoryStream b)
     {
         ArenaState k = Arena(s.m_kPlayer);
@@ -160,7 +161,11 @@ public partial class GameServer
         }
         if (k.m_nBattleType != 0)
         {
-            s.Send(ProtocolType.SC_ARENA_BATTLE_INFO, new ArenaBattleInfo { iType = 2 });
+            bool bOver = Now() - k.m_nBattleStart > BATTLE_SECONDS;
+            GameEvent e = new GameEvent { eventtype = (int)(bOver ? EGameEvent.GE_ArenaInBattleOverTime : EGameEvent.GE_ArenaInBattle) };
+            e.strparam.Add(Target(k.m_nBattleTarget).strName);
+            k.m_nBattleType = bOver ? 0 : k.m_nBattleType;
+            s.Send(ProtocolType.SC_GAME_EVENT, e);
             return;
         }
         PlayerState o = m_kPlayers.Values.FirstOrDefault(p => p != s.m_kPlayer && p.m_kCards.cards.Count > 0);
@@ -267,6 +272,7 @@ public partial class GameServer
         k.m_nBattleType = (int)eType;
         k.m_nBattleTarget = nTarget;
         k.m_nBattleID = m_nNextBattleID++;
+        k.m_nBattleStart = Now();
         BattleInfo kInfo = new BattleInfo { battledata = d };
         kInfo.iparam.Add(k.m_nBattleID);
         s.Send(ProtocolType.SC_PRO_BATTLE_INFO, kInfo);

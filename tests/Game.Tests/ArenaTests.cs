@@ -77,6 +77,45 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
+    /// <summary>True once a message box shows the text; the box is closed.</summary>
+    bool Notice(string strText)
+    {
+        return m_kCity.Until(() => Label("UI_MessageBox_Prefab(Clone)/m_mainMessage") == strText, 40) && m_kCity.Until(() => !m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button"));
+    }
+
+    [Fact]
+    public void AShownOpponentTimesOutAndAFindDuringABattleTellsOfIt()
+    {
+        InCity();
+        GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            k.m_kAesst.iBattleCount = 10;
+        }
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnFind") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnFind"));
+        Assert.True(m_kCity.Until(() => k.m_kTarget != null && m_kCity.Find(ms_strArena + "m_kPanelTarget") != null));
+        Assert.True(Notice(ConstString.ArenaInBattleOverTime));
+        Assert.Null(m_kCity.Find(ms_strArena + "m_kPanelTarget"));
+        Assert.True(m_kCity.Until(() => k.m_kTarget == null));
+
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            k.m_nBattleType = (int)EBattleType.EBT_Arena_PVE;
+            k.m_nBattleTarget = m_kCity.m_kServer.m_kOpponents[0].m_nUid;
+            k.m_nBattleStart = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnFind"));
+        Assert.True(Notice(string.Format(ConstString.ArenaInBattle, m_kCity.m_kServer.m_kOpponents[0].m_strName)));
+        k.m_nBattleStart -= 601;
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnFind"));
+        Assert.True(Notice(ConstString.ArenaInBattleOverTime));
+        Assert.Equal(0, k.m_nBattleType);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
     [Fact]
     public void TheCompetitorSearchRetriesUntilFoundThenTheFightIsRecorded()
     {
@@ -97,6 +136,27 @@ public class ArenaTests
 
         Assert.Equal(nRecords + 1, k.m_kComp.kRecords.Count);
         Assert.True(m_kCity.Until(() => Singleton<SYSCompetitor>.Instance().m_kBattleRecordList.Count == nRecords + 1));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Competitor);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    [Fact]
+    public void CancellingACompetitorSearchClosesItAndDequeuesThePlayer()
+    {
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCompetitor") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
+        string strFind = "UI_Competitor_Prefab(Clone)/m_kPanelFindTarget/";
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget")));
+        GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
+        Assert.True(m_kCity.Until(() => k.m_nFindTries == 1 && Label(strFind + "m_kLabTimeCount") == string.Format(ConstString.ArenaCountDown, 5), 15));
+        Assert.True(m_kCity.Click(strFind + "m_kBtnMatchClose"));
+        Assert.True(m_kCity.Until(() => k.m_nFindTries == 0 && m_kCity.Find(strFind + "m_kBtnMatchClose") == null));
+        m_kCity.Wait(6);
+        Assert.Equal(0, k.m_nFindTries);
+        Assert.Null(m_kCity.Find(strFind + "m_kPanelFindObj"));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Competitor);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
@@ -142,6 +202,36 @@ public class ArenaTests
         Assert.True(m_kCity.Click(strRes + "m_kPanelUintUpgrade/m_kBtnUpgrade"));
         Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataObject<sanguoprotocol.SCResourceProduceAsset>(DataTypeIndex.DTI_Res).arrUnit[0].iLevel == 2));
         Assert.Equal(0, m_kCity.State.m_kAssets.money);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
+    }
+
+    [Fact]
+    public void APlotIsHarvestedThenAGuardCardIsAssigned()
+    {
+        InCity();
+        PlayerState p = m_kCity.State;
+        sanguoprotocol.SCResourceProduceAsset m = p.m_kRes;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m.arrUnit.ForEach(x => x.lastgettime = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            m.arrUnit[0].bValid = m.arrUnit[0].iLevel = 1;
+            m.arrUnit[0].lastgettime -= 3600;
+            m.giud2 = 0;
+        }
+        Money(0);
+        int nRes = PlayerData.Instance().GetReservedInt32Value(0);
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => Label(strRes + "m_kBaseItem(Clone)/m_kLabRes") == "60"));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(0) == nRes + 60 && Label(strRes + "m_kBaseItem(Clone)/m_kLabRes") == "0"));
+        Assert.Equal(ConstString.ResourceProduce + " +60", Singleton<SysResProduce>.Instance().m_ResMsgList.Last());
+
+        Assert.True(m_kCity.Click(strRes + "m_kBtnWuJiangSet2"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1")));
+        Assert.True(m_kCity.Until(() => m.giud2 != 0 && PlayerData.Instance().GetDataObject<sanguoprotocol.SCResourceProduceAsset>(DataTypeIndex.DTI_Res).giud2 == m.giud2));
+        Assert.Contains(m.giud2, Singleton<SYSCardSystem>.Instance().GetAllCardGuid());
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
     }
 
