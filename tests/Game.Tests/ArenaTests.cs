@@ -149,7 +149,9 @@ public class ArenaTests
         m_kCity.Wait(0.3f);
         Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
         string strFind = "UI_Competitor_Prefab(Clone)/m_kPanelFindTarget/";
-        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget")));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget"));
         GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
         Assert.True(m_kCity.Until(() => k.m_nFindTries == 1 && Label(strFind + "m_kLabTimeCount") == string.Format(ConstString.ArenaCountDown, 5), 15));
         Assert.True(m_kCity.Click(strFind + "m_kBtnMatchClose"));
