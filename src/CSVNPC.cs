@@ -92,7 +92,7 @@ public class CSVNPC
 		{
 		    return;
 		}
-#if true
+#if UNITY_IPHONE
         // Decrypt. Read Only.
         byte[] bytes = bin.bytes;
         char[] characters = System.Text.Encoding.UTF8.GetChars(bytes);
