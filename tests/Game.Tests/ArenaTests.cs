@@ -8,6 +8,7 @@ public class ArenaTests
 {
     const string ms_strMain = "UI_MAIN_Prefab(Clone)/";
     const string ms_strArena = "UI_ARENA_Prefab(Clone)/";
+    const string ms_strComp = "UI_Competitor_Prefab(Clone)/";
     readonly City m_kCity;
 
     public ArenaTests(City kCity)
@@ -116,22 +117,27 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
-    [Fact]
-    public void TheCompetitorSearchRetriesUntilFoundThenTheFightIsRecorded()
+    /// <summary>Opens the competitor screen from the arena and starts its search.</summary>
+    void StartCompetitorSearch()
     {
         InCity();
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCompetitor") != null));
         m_kCity.Wait(0.3f);
         Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
-        string strComp = "UI_Competitor_Prefab(Clone)/";
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strComp + "m_kBtnFindTarget") != null));
-        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[m_kCity.State.m_nUid];
-        int nRecords = k.m_kComp.kRecords.Count;
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strComp + "m_kBtnFindTarget") != null));
         m_kCity.Wait(0.3f);
-        Assert.True(m_kCity.Click(strComp + "m_kBtnFindTarget"));
+        Assert.True(m_kCity.Click(ms_strComp + "m_kBtnFindTarget"));
+    }
+
+    [Fact]
+    public void TheCompetitorSearchRetriesUntilFoundThenTheFightIsRecorded()
+    {
+        GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
+        int nRecords = k.m_kComp.kRecords.Count;
+        StartCompetitorSearch();
         bool bQueued = false;
-        Assert.True(m_kCity.Until(() => (bQueued |= k.m_nFindTries == 1) && m_kCity.Find(strComp + "m_kPanelFindTarget/m_kPanelFindObj") != null, 30));
+        Assert.True(m_kCity.Until(() => (bQueued |= k.m_nFindTries == 1) && m_kCity.Find(ms_strComp + "m_kPanelFindTarget/m_kPanelFindObj") != null, 30));
         Result();
 
         Assert.Equal(nRecords + 1, k.m_kComp.kRecords.Count);
@@ -143,15 +149,8 @@ public class ArenaTests
     [Fact]
     public void CancellingACompetitorSearchClosesItAndDequeuesThePlayer()
     {
-        InCity();
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
-        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strArena + "m_kBtnCompetitor") != null));
-        m_kCity.Wait(0.3f);
-        Assert.True(m_kCity.Click(ms_strArena + "m_kBtnCompetitor"));
-        string strFind = "UI_Competitor_Prefab(Clone)/m_kPanelFindTarget/";
-        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget") != null));
-        m_kCity.Wait(0.3f);
-        Assert.True(m_kCity.Click("UI_Competitor_Prefab(Clone)/m_kBtnFindTarget"));
+        StartCompetitorSearch();
+        string strFind = ms_strComp + "m_kPanelFindTarget/";
         GameServer.ArenaState k = m_kCity.m_kServer.Arena(m_kCity.State);
         Assert.True(m_kCity.Until(() => k.m_nFindTries == 1 && Label(strFind + "m_kLabTimeCount") == string.Format(ConstString.ArenaCountDown, 5), 15));
         Assert.True(m_kCity.Click(strFind + "m_kBtnMatchClose"));
