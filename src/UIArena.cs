@@ -49,9 +49,15 @@ public class UIArena : MonoBehaviour
         UIEventListener.Get(m_kBtnFind).onClick += OnFind;
         UIEventListener.Get(m_kBtnFight).onClick += OnFight;
         UIEventListener.Get(m_kBtnCancel).onClick += OnCancel;
-        UIEventListener.Get(m_kBtnCompetitor).onClick += go => Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_Competitor);
-        UIEventListener.Get(m_kBtnCupTeam).onClick += go => Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_CupTeam);
+        UIEventListener.Get(m_kBtnCompetitor).onClick += OnCompetitor;
+        UIEventListener.Get(m_kBtnCupTeam).onClick += OnCupTeam;
         m_nBattleFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_ArenaBattleInfo);
+        // The last battle's result came while the screen was closed.
+        ArenaBattleInfo kInfo = PlayerData.Instance().GetDataObject<ArenaBattleInfo>(DataTypeIndex.DTI_ArenaBattleInfo);
+        if (kInfo != null && kInfo.iType == 1)
+        {
+            OnBattleInfo(kInfo);
+        }
         Singleton<SYSArenaSystem>.Instance().Send(ProtocolType.CS_ARENA_GET_TOTAL_RANK);
     }
 
@@ -148,6 +154,16 @@ public class UIArena : MonoBehaviour
             kMain.m_eBattleType = kInfo != null && kInfo.iParam > 0 ? EBattleType.EBT_Arena_PVE : EBattleType.EBT_Arena_PVP;
             kMain.m_nLevel = kInfo != null ? kInfo.iParam : 0;
         }
+    }
+
+    void OnCompetitor(GameObject go)
+    {
+        Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_Competitor);
+    }
+
+    void OnCupTeam(GameObject go)
+    {
+        Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_CupTeam);
     }
 
     void OnCancel(GameObject go)

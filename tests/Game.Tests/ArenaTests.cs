@@ -54,7 +54,7 @@ public class ArenaTests
     }
 
     [Fact]
-    public void AnArenaFightChangesThePointsShown()
+    public void AnArenaFightChangesThePointsShownAndItsResultShowsWhenTheArenaOpens()
     {
         InCity();
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
@@ -75,6 +75,7 @@ public class ArenaTests
         Assert.NotEqual(20, a.iPoint);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
         Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabPoint") == a.iPoint.ToString()));
+        Assert.Equal((a.iPoint > 20 ? "+" : "") + (a.iPoint - 20), Label(ms_strArena + "m_kLabResult"));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
