@@ -212,6 +212,7 @@ public class Game : MonoBehaviour
         IsInitialized = false;
         ConstString.InitialiseLocalText();
         InitializationDesc = ConstString.InitializationDescUpdatingUabList;
+        SYSServerSystem kServers = SYSServerSystem.Instance();
         UabManager kUab = Singleton<UabManager>.Instance();
         yield return StartCoroutine(kUab.DownloadUabInfoLists(new UabInfoListType[] { UabInfoListType.Essential, UabInfoListType.Critical,
             UabInfoListType.Compress, UabInfoListType.Deferred, UabInfoListType.Dynamic }));
@@ -260,6 +261,10 @@ public class Game : MonoBehaviour
         UT_IniConfigSystem kIni = Singleton<UT_IniConfigSystem>.Instance();
         kIni.Load("INI/config");
         while (!kIni.Update())
+        {
+            yield return null;
+        }
+        while (kServers.IsLoadingList)
         {
             yield return null;
         }

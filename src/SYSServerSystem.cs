@@ -23,6 +23,12 @@ public class SYSServerSystem : Singleton<SYSServerSystem>
         m_kDownload = new WWW(Singleton<SdkInterface>.Instance().Data.ServerListUrl);
     }
 
+    /// <summary>True until the list has arrived (or failed).</summary>
+    public bool IsLoadingList
+    {
+        get { return m_kDownload != null && !m_kDownload.isDone; }
+    }
+
     public bool BeConnectLan
     {
         get { return GetSelectConnectInfo().m_iType == ConnectInfo.ms_iTypeLan; }

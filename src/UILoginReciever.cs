@@ -113,7 +113,6 @@ public class UILoginReciever : MonoBehaviour
         MessageHelper.AddListener(MessageName.MN_SDKLoginSuccess, OnSDKLoginSuccess);
         MessageHelper.AddListener(MessageName.MN_SDKLogoutSuccess, OnSDKLogoutSuccess);
         InitSDKUI();
-        InitDebugBtn();
 
         m_kProgressBarRoot.gameObject.SetActive(true);
 
@@ -474,6 +473,7 @@ public class UILoginReciever : MonoBehaviour
         m_kFxList.SetActive(m_bShowFxFlag);
 
         m_kServerSelect.SetDefaultServer();
+        InitDebugBtn();
 
         ShowBtnServer(true);
 

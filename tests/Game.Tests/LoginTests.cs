@@ -31,6 +31,7 @@ public class LoginTests
         {
             Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
             Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0"));
+            Assert.DoesNotContain(kGame.Lines, l => l.StartsWith("LVL_Start/m_kBtnDebug"));
             Assert.Equal("", Player(kServer, "login1").m_kUser.playername);
 
             Assert.True(kGame.ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"));
@@ -48,6 +49,27 @@ public class LoginTests
             kServer.CloseSessions();
             Assert.True(kGame.WaitFor("UI_MessageBoxConfirm_Prefab", "show"));
             Assert.Single(kGame.Lines, l => l.Contains("server closed"));
+        }
+    }
+
+    [Fact]
+    public void OnALanServerTheLoginScreenShowsDebugAndCommandAndTheCommandHelperOpens()
+    {
+        GameServer kServer = Server();
+        Environment.SetEnvironmentVariable("GAME_SERVER_LAN", "1");
+        try
+        {
+            using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "lan1"))
+            {
+                Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
+                Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
+                Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnDebug", "LVL_Start/m_kPanelDebug/input"));
+                Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnCommand", "UI_CommandHelper_Prefab(Clone)/LogLabel"));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
         }
     }
 }
