@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The help pop-up for one screen's topic; a tap on it or the back key closes it.
+/// The help pop-up for one screen's topic (its text is the string table's under the topic's name); a tap on it or the back key closes it.
 /// </summary>
 public class UIHelp : MonoBehaviour
 {
@@ -33,10 +33,12 @@ public class UIHelp : MonoBehaviour
     }
 
     public HelpItem m_eItem;
+    public UILabel m_kLabText;
 
     public void Init(HelpItem eItem)
     {
         m_eItem = eItem;
+        m_kLabText.text = ConstString.Lan(eItem.ToString());
     }
 
     void OnClick()

@@ -79,6 +79,20 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
+    [Fact]
+    public void TheCompetitorHelpShowsItsTopicsTextAndATapClosesIt()
+    {
+        const string strHelp = "UI_HELP_Prefab(Clone)";
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strArena + "m_kBtnCompetitor")));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strComp + "m_kBtnHelp")));
+        Assert.True(m_kCity.Until(() => Label(strHelp + "/m_kLabText") == ConstString.Lan("HI_Competitor")));
+        Assert.StartsWith("Find a competitor", Label(strHelp + "/m_kLabText"));
+        Assert.True(m_kCity.Click(strHelp));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strHelp) == null));
+    }
+
     /// <summary>True once a message box shows the text; the box is closed.</summary>
     bool Notice(string strText)
     {
