@@ -30,7 +30,8 @@ public class UILotteryCard : MonoBehaviour
         MessageHelper.RemoveListener<Card, List<Card>>(MessageName.MN_LotteryCardRsp, OnLotteryCardRsp);
     }
 
-    bool OnCardClick(GameObject go)
+    /// <summary>A pick sends the draw; false (picking again) with the notice of why it can't be drawn.</summary>
+    public static bool OnCardClick(GameObject go)
     {
         string strMsg = MessageDispatcher.Instance().FireSendLotteryRequest();
         if (strMsg != null)

@@ -16,6 +16,8 @@ public partial class GameServer
         public HashSet<string> m_kRedeemed = new HashSet<string>();
         public SCGiftPackgeAsset m_kGifts = new SCGiftPackgeAsset();
         public SCDataSpecialLotterys m_kSpecial = new SCDataSpecialLotterys();
+        /// <summary>The battle draw (ECardLotteryType) the last won level gives, until drawn; 0 for none.</summary>
+        public int m_nBattleLottery;
     }
 
     /// <summary>The redeem codes held, with the money each gives.</summary>
@@ -51,6 +53,11 @@ public partial class GameServer
         });
         Register(ProtocolType.CS_LOTTERY_CARD, OnLotteryCard);
         Register(ProtocolType.CS_LOTTERY_COMPLETE, (s, b) => { });
+        RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, (s, r) =>
+        {
+            OnBattleLotteryReport(s, r);
+            return false;
+        });
         Register(ProtocolType.CS_MWEAPON_LOTTERY, OnWeaponLottery);
         Register(ProtocolType.CS_RECHARGE_REWARD, OnRechargeReward);
         Register(ProtocolType.CS_REQ_SHOP_BUY, OnShopBuy);
@@ -76,7 +83,8 @@ public partial class GameServer
     /// A card draw of a CSVLotteryType row (or a special-lottery activity, nParam1 its row), paid as the client
     /// checks it: free draws, one silver coin (diamond pool) or gold coin (country pools) a draw, the god value
     /// of 100, else the row's money; refused (no reply) when unpaid. The cards come from the pool (free:
-    /// quality up to 2, diamond: 2 and up, god: 4 and up, country pools: that country). The reply's first
+    /// quality up to 2, diamond: 2 and up, god: 4 and up, country pools: that country). A battle draw (CLS_Battle) is
+    /// the one the last won level gives, free, once, from its pool (OnBattleLotteryReport). The reply's first
     /// card is the card won and 3 decoys follow; for several draws a first card of guid 0 precedes them all.
     /// </summary>
     void OnLotteryCard(Session s, MemoryStream b)
@@ -92,6 +100,13 @@ public partial class GameServer
         {
             return;
         }
+        int nDraw = Shop(p).m_nBattleLottery, nBattleBase = (int)ECardLotteryType.CLT_Chalge_Battle_Base;
+        bool bBattle = nType >= (int)ECardLotteryType.CLT_Normal_Battle_Base && nType < (int)ECardLotteryType.CLT_No_FushangCard;
+        if (bBattle && (nDraw == 0 || nTimes > 1))
+        {
+            return;
+        }
+        int nMaxQuality = nDraw < nBattleBase ? nDraw - (int)ECardLotteryType.CLT_Normal_Battle_Base + 1 : (nDraw - nBattleBase) / 2 + 2 + (nDraw - nBattleBase) % 2;
         SCDataMyAssets m = p.m_kAssets;
         int nMoney = N(r, 2) * nTimes;
         if (a != null)
@@ -108,6 +123,10 @@ public partial class GameServer
             }
             l.lottimes += nTimes;
             s.Send(ProtocolType.SC_SPECIALLOTTERY, Shop(p).m_kSpecial);
+        }
+        else if (bBattle)
+        {
+            Shop(p).m_nBattleLottery = 0;
         }
         else if (nType == (int)LotteryType.LOTTERY_TYPE_FIRST)
         {
@@ -151,7 +170,7 @@ public partial class GameServer
             m.godvalue += N(r, 3) * nTimes;
         }
         List<string[]> kCards = Table("CSVCard");
-        List<string[]> kPool = kCards.Where(x => nType == 1 ? N(x, 2) <= 2 : nType == 2 ? N(x, 2) >= 2 : nType == 3 ? N(x, 2) >= 4
+        List<string[]> kPool = kCards.Where(x => bBattle ? N(x, 2) <= nMaxQuality : nType == 1 ? N(x, 2) <= 2 : nType == 2 ? N(x, 2) >= 2 : nType == 3 ? N(x, 2) >= 4
             : N(x, 3) == nType - (int)LotteryType.LOTTERY_TYPE_GOD).ToList();
         kPool = kPool.Count > 0 ? kPool : kCards;
         if (kPool.Count == 0)
@@ -177,6 +196,30 @@ public partial class GameServer
         }
         s.Send(ProtocolType.SC_LOTTERY_CARD, kReply);
         SendCards(s);
+    }
+
+    /// <summary>
+    /// The report of the level battle handed out: a won level (battle type 2) gives the battle draw of its stars past the
+    /// win's first (1 to 4: CLT_Normal_Battle1..4), a won boss-challenge level (7) that of its stage of five levels, the
+    /// fifth the stage's boss (CLT_Chalge_Battle/Boss1..3); a lost one none. Runs before the battle's own handler.
+    /// </summary>
+    void OnBattleLotteryReport(Session s, BattleInfo r)
+    {
+        BattleState k = s.m_kPlayer == null ? null : Battles(s.m_kPlayer);
+        if (k == null || k.m_kLast == null || r.iparam.Count == 0 || r.iparam[0] != k.m_kLast.iparam[0])
+        {
+            return;
+        }
+        int nType = k.m_kLast.battledata.type, nDraw = 0, nWon = k.m_kChallenge.iLevelIndex - 1;
+        if (r.bWin && nType == (int)EBattleType.EBT_PVE)
+        {
+            nDraw = (int)ECardLotteryType.CLT_Normal_Battle_Base + Math.Min(Math.Max(r.iGetStar - 1, 1), 4) - 1;
+        }
+        else if (r.bWin && nType == (int)EBattleType.EBT_Challenge)
+        {
+            nDraw = (int)ECardLotteryType.CLT_Chalge_Battle_Base + nWon / 5 * 2 + (nWon % 5 == 4 ? 1 : 0);
+        }
+        Shop(s.m_kPlayer).m_nBattleLottery = nDraw;
     }
 
     /// <summary>

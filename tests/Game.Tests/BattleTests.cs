@@ -104,6 +104,39 @@ public class BattleTests
         Assert.True(nShown > 1);
     }
 
+    /// <summary>A won level's lottery: a picked card back draws one card of the draw its stars give (quality up to the stars past the first), which the player gets; the card won closes it.</summary>
+    [Fact]
+    public void AWonLevelsLotteryDrawsACardOfItsStarsThatReachesThePlayer()
+    {
+        const string strShow = "UI_BATTLE_CARD_LOTTERY_Prefab(Clone)/m_kPanel/UI_LotteryCard_Prefab(Clone)/";
+        Arrange(5, 4, 3);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(Fight());
+        Assert.True(SYSBattleSystem.Instance().m_bWin);
+        int nMaxQuality = Mathf.Clamp(SYSBattleSystem.Instance().m_iGetStars - 1, 1, 4), nCards;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            nCards = m_kCity.State.m_kCards.cards.Count;
+        }
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(ms_strResult + "m_kBtnOKWin") && m_kCity.Find(strShow + "m_kSelectPanel/m_kAnimation2/m_kCardBackSeed(Clone)") != null, 10));
+        sanguoprotocol.SCDataCards.OneCard kWon = null;
+        Assert.True(m_kCity.Until(() =>
+        {
+            m_kCity.Click(strShow + "m_kSelectPanel/m_kAnimation2/m_kCardBackSeed(Clone)");
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                kWon = m_kCity.State.m_kCards.cards.Count > nCards ? m_kCity.State.m_kCards.cards.Last() : null;
+            }
+            return kWon != null;
+        }, 10));
+        Assert.Equal(nCards + 1, m_kCity.State.m_kCards.cards.Count);
+        Assert.True(CSVCard.Instance().GetItem(kWon.cardID).nQuality <= nMaxQuality);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().FindOneCard(kWon.guid) != null));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strShow + "m_kSingleCardPanel/m_kLabelName")?.GetComponent<UILabel>().text.EndsWith(CSVCard.Instance().GetItem(kWon.cardID).strName) == true));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click(strShow + "m_kSingleCardPanel/m_kBtnPanelGeneral") && EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
+    }
+
     /// <summary>The repeat-battle button of a five-star level: refused without the orders or the counts for five battles, else five rewards shown one by one.</summary>
     [Fact]
     public void RepeatBattleIsRefusedWithoutOrdersOrCountsElseShowsFiveRewards()
