@@ -199,6 +199,7 @@ public partial class GameServer
             {
                 m_kServer.m_kSessions.Remove(this);
             }
+            m_kServer.HideFromView(this);
         }
 
         bool ReadAll(byte[] kBuf, int nCount)

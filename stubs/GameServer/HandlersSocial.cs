@@ -268,6 +268,25 @@ public partial class GameServer
         s.Send(ProtocolType.SC_PLAYERVIEW_ADD, kView);
     }
 
+    /// <summary>A player whose connection ended (and who has no other) leaves the view of the named players online.</summary>
+    void HideFromView(Session s)
+    {
+        lock (m_kLock)
+        {
+            List<Session> kOnline = OnlineSessions();
+            if (s.m_kPlayer == null || Player(s.m_kPlayer.m_nUid) == null || kOnline.Any(o => o.m_kPlayer == s.m_kPlayer))
+            {
+                return;
+            }
+            SCPlayerView kView = new SCPlayerView();
+            kView.players.Add(ViewPlayer(s.m_kPlayer));
+            foreach (Session o in kOnline)
+            {
+                o.Send(ProtocolType.SC_PLAYERVIEW_REMOVE, kView);
+            }
+        }
+    }
+
     SCPlayerView.Player ViewPlayer(PlayerState p)
     {
         SCDataCards.OneCard c = LeadCard(p);

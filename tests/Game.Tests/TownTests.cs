@@ -191,4 +191,24 @@ public class TownTests
         System.Environment.SetEnvironmentVariable("GAME_SDK_FRIENDS", null);
         UI.CloseUI(FULLSCREENUI.UI_USA_facebook);
     }
+
+    /// <summary>A second player logging in comes into town as a remote player, named over its head and set on one of the map's walking points; it goes when that player quits.</summary>
+    [Fact]
+    public void ASecondPlayerInTownWalksAsARemotePlayerAndLeavesWhenItLogsOut()
+    {
+        const string strWalker = "LVL_Jinzhou/RemotePlayers/Walker";
+        if (EngineHost.SceneName != "LVL_Jinzhou")
+        {
+            Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
+        }
+        using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "walker"))
+        {
+            Assert.True(kOther.CreateCharacter("Walker"));
+            Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("/m_kLabName \"Walker\""), 60));
+            Vector3 kPos = m_kCity.Find(strWalker).transform.position;
+            Assert.Contains(CSVMovePosition.Instance().m_kItems.Values, i => i.iMapID == (int)ELevel.LVL_Jinzhou && i.fX == kPos.x && i.fZ == kPos.z);
+        }
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strWalker) == null, 20));
+        Assert.DoesNotContain("\"Walker\"", m_kCity.Show());
+    }
 }
