@@ -54,7 +54,7 @@ public class ArenaTests
     }
 
     [Fact]
-    public void AnArenaFightChangesThePointsShown()
+    public void AnArenaFightChangesThePointsShownAndItsResultShowsWhenTheArenaOpens()
     {
         InCity();
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
@@ -75,7 +75,22 @@ public class ArenaTests
         Assert.NotEqual(20, a.iPoint);
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
         Assert.True(m_kCity.Until(() => Label(ms_strArena + "m_kLabPoint") == a.iPoint.ToString()));
+        Assert.Equal((a.iPoint > 20 ? "+" : "") + (a.iPoint - 20), Label(ms_strArena + "m_kLabResult"));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
+    }
+
+    [Fact]
+    public void TheCompetitorHelpShowsItsTopicsTextAndATapClosesIt()
+    {
+        const string strHelp = "UI_HELP_Prefab(Clone)";
+        InCity();
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnArena"));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strArena + "m_kBtnCompetitor")));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strComp + "m_kBtnHelp")));
+        Assert.True(m_kCity.Until(() => Label(strHelp + "/m_kLabText") == ConstString.Lan("HI_Competitor")));
+        Assert.StartsWith("Find a competitor", Label(strHelp + "/m_kLabText"));
+        Assert.True(m_kCity.Click(strHelp));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strHelp) == null));
     }
 
     /// <summary>True once a message box shows the text; the box is closed.</summary>
