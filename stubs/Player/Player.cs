@@ -58,7 +58,7 @@ public class Player
             case "quit":
                 return false;
             case "click":
-                GameObject kTarget = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                GameObject kTarget = kParts.Length > 1 ? Find(kParts[1]) : null;
                 if (kTarget == null)
                 {
                     kOut.WriteLine("no object " + (kParts.Length > 1 ? kParts[1] : ""));
@@ -69,7 +69,7 @@ public class Player
                 kTarget.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 break;
             case "type":
-                GameObject kInputObj = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                GameObject kInputObj = kParts.Length > 1 ? Find(kParts[1]) : null;
                 UIInput kInput = kInputObj != null ? kInputObj.GetComponent<UIInput>() : null;
                 if (kInput == null)
                 {
@@ -88,6 +88,31 @@ public class Player
                 break;
         }
         return true;
+    }
+
+    /// <summary>GameObject.Find, where one name in the path may end in #N: the N-th (from 0) active child of that name, for rows that share a name.</summary>
+    static GameObject Find(string strPath)
+    {
+        int nHash = strPath.IndexOf('#');
+        int nSlash = nHash < 0 ? -1 : strPath.LastIndexOf('/', nHash);
+        int nEnd = nHash < 0 ? -1 : strPath.IndexOf('/', nHash);
+        int nIndex;
+        if (nSlash < 0 || !int.TryParse(strPath.Substring(nHash + 1, (nEnd < 0 ? strPath.Length : nEnd) - nHash - 1), out nIndex))
+        {
+            return GameObject.Find(strPath);
+        }
+        GameObject kParent = GameObject.Find(strPath.Substring(0, nSlash));
+        string strName = strPath.Substring(nSlash + 1, nHash - nSlash - 1);
+        for (int i = 0; kParent != null && i < kParent.transform.childCount; i++)
+        {
+            Transform t = kParent.transform.GetChild(i);
+            if (t.name == strName && t.gameObject.activeInHierarchy && nIndex-- == 0)
+            {
+                Transform r = nEnd < 0 ? t : t.Find(strPath.Substring(nEnd + 1));
+                return r != null && r.gameObject.activeInHierarchy ? r.gameObject : null;
+            }
+        }
+        return null;
     }
 
     public void Show(TextWriter kOut)
