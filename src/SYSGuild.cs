@@ -37,44 +37,82 @@ public class SYSGuild : Singleton<SYSGuild>
         m_bInit = true;
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_BASE_INFO, OnGuildBaseInfo);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_INFO, OnGuildMemberInfo);
-        Bind<SCGuildList>(ProtocolType.SC_GUILD_LIST, DataTypeIndex.DTI_GuildList, k => m_kGuildList = k);
-        Bind<SCGuildBaseInfo>(ProtocolType.SC_CREATE_GUILD, DataTypeIndex.DTI_GuildCreate, k => m_kBaseInfo = k);
-        Bind<SCGuildList>(ProtocolType.SC_APPLY_GUILD, DataTypeIndex.DTI_GuildApplyResult, k =>
-        {
-            m_kGuildList = k;
-            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
-        });
-        Bind<SCGuildBaseInfo>(ProtocolType.SC_DISMISS_GUILD, DataTypeIndex.DTI_GuildDissolve, k =>
-        {
-            m_kBaseInfo = k;
-            m_kMemberInfo = null;
-            m_kApplicants = null;
-        });
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_GUILD_APPLICANTS, DataTypeIndex.DTI_GuildApplyList, k => m_kApplicants = k);
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_GUILD_MEMBER_LIST, DataTypeIndex.DTI_GuildMember, k => m_kMembers = k);
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, DataTypeIndex.DTI_GuildMemberChange, k => m_kMembers = k);
-        Bind<SCGetGuildTech>(ProtocolType.SC_GET_GUILD_TECH, DataTypeIndex.DTI_GuildTech, k => m_kTech = k);
-        Bind<SCVisitGuildMember>(ProtocolType.SC_VISIT_GUILD_MEMBER, DataTypeIndex.DTI_GuildVisit, k => m_kVisit = k);
-    }
-
-    /// <summary>Keeps message eType's body (a T) with kKeep, then moves eIndex's dirty flag.</summary>
-    void Bind<T>(ProtocolType eType, DataTypeIndex eIndex, Action<T> kKeep) where T : class, new()
-    {
-        MessageDispatcher.Instance().RegeditMsgFunc((int)eType, (n, kStream) =>
-        {
-            kKeep(NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(T)) as T ?? new T());
-            PlayerData.Instance().IncreaseDirtyFlag(eIndex);
-        });
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_LIST, OnGuildList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_CREATE_GUILD, OnCreateGuild);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_APPLY_GUILD, OnApplyGuild);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_DISMISS_GUILD, OnDismissGuild);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_APPLICANTS, OnApplicants);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_LIST, OnGuildMember);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, OnTitleChange);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GET_GUILD_TECH, OnGuildTech);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VISIT_GUILD_MEMBER, OnVisit);
     }
 
     void OnGuildBaseInfo(int iMsgType, MemoryStream kStream)
     {
-        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo ?? new SCGuildBaseInfo();
+        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
     }
 
     void OnGuildMemberInfo(int iMsgType, MemoryStream kStream)
     {
         m_kMemberInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildMemberInfo)) as SCGuildMemberInfo;
+    }
+
+    void OnGuildList(int iMsgType, MemoryStream kStream)
+    {
+        m_kGuildList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildList)) as SCGuildList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
+    }
+
+    void OnCreateGuild(int iMsgType, MemoryStream kStream)
+    {
+        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildCreate);
+    }
+
+    void OnApplyGuild(int iMsgType, MemoryStream kStream)
+    {
+        m_kGuildList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildList)) as SCGuildList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyResult);
+    }
+
+    void OnDismissGuild(int iMsgType, MemoryStream kStream)
+    {
+        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
+        m_kMemberInfo = null;
+        m_kApplicants = null;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildDissolve);
+    }
+
+    void OnApplicants(int iMsgType, MemoryStream kStream)
+    {
+        m_kApplicants = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyList);
+    }
+
+    void OnGuildMember(int iMsgType, MemoryStream kStream)
+    {
+        m_kMembers = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMember);
+    }
+
+    void OnTitleChange(int iMsgType, MemoryStream kStream)
+    {
+        m_kMembers = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMemberChange);
+    }
+
+    void OnGuildTech(int iMsgType, MemoryStream kStream)
+    {
+        m_kTech = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGetGuildTech)) as SCGetGuildTech;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildTech);
+    }
+
+    void OnVisit(int iMsgType, MemoryStream kStream)
+    {
+        m_kVisit = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCVisitGuildMember)) as SCVisitGuildMember;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildVisit);
     }
 
     public SCGuildBaseInfo OnGetGuildBaseInfo()
