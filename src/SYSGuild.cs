@@ -42,6 +42,7 @@ public class SYSGuild : Singleton<SYSGuild>
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_APPLY_GUILD, OnApplyGuild);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_DISMISS_GUILD, OnDismissGuild);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_APPLICANTS, OnApplicants);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_PASS_GUILD_APPLICANT, OnApplicants);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_LIST, OnGuildMember);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, OnTitleChange);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GET_GUILD_TECH, OnGuildTech);
@@ -85,6 +86,7 @@ public class SYSGuild : Singleton<SYSGuild>
         PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildDissolve);
     }
 
+    /// <summary>The guild's applicants, also as they are left after one is passed.</summary>
     void OnApplicants(int iMsgType, MemoryStream kStream)
     {
         m_kApplicants = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
@@ -139,6 +141,11 @@ public class SYSGuild : Singleton<SYSGuild>
     public SCReqGuildMemberList GetGuildMember()
     {
         return m_kMembers;
+    }
+
+    public SCReqGuildMemberList GetApplicants()
+    {
+        return m_kApplicants;
     }
 
     public SCGetGuildTech GetTechList()
@@ -238,6 +245,12 @@ public class SYSGuild : Singleton<SYSGuild>
     public void OnReqApplyList()
     {
         Send(ProtocolType.CS_REQ_GUILD_APPLICANTS);
+    }
+
+    /// <summary>Takes an applicant into the guild (type 1).</summary>
+    public void OnReqPassApplicant(int nPlayerID)
+    {
+        Send(ProtocolType.CS_REQ_PASS_GUILD_APPLICANT, (uint)nPlayerID, 1);
     }
 
     public void ReqAllGuildList()

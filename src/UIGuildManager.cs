@@ -37,6 +37,7 @@ public class UIGuildManager : MonoBehaviour
         UIEventListener.Get(m_kBtnDesc).onClick += OpenUI;
         UIEventListener.Get(m_kBtnAudit).onClick += OpenUI;
         UIEventListener.Get(m_kBtnDissolve).onClick += OpenUI;
+        UIEventListener.Get(m_kClose).onClick += OnClose;
 
         UIEventListener.Get(m_kDescConfirm).onClick += OnFinishDesc;
         UIEventListener.Get(m_kDescCancel).onClick += OnFinishDesc;
@@ -148,6 +149,11 @@ public class UIGuildManager : MonoBehaviour
     void OnCloseAskUI()
     {
         Singleton<UIManager>.Instance().OnCloseConfirmAskUI();
+    }
+
+    void OnClose(GameObject kGo)
+    {
+        Singleton<UIManager>.Instance().CloseGuildInfo();
     }
 
     //解散公会成功

@@ -215,7 +215,7 @@ public partial class GameServer
         return r == null ? 20 : N(r, 1);
     }
 
-    /// <summary>An officer takes (type 1) or turns away (0) an applicant (id) who is still in no guild; the newcomer hears of it.</summary>
+    /// <summary>An officer takes (type 1) or turns away (0) an applicant (id) who is still in no guild; the newcomer hears of it, the officers get the applicants left.</summary>
     void OnPassApplicant(Session s, MemoryStream b)
     {
         CSReqGuild r = s.Read<CSReqGuild>(b);
@@ -235,7 +235,7 @@ public partial class GameServer
             SendTo(new[] { a.uid }, ProtocolType.SC_GUILD_BASE_INFO, new SCGuildBaseInfo { guild_info = g.m_kInfo });
             SendTo(new[] { a.uid }, ProtocolType.SC_GUILD_MEMBER_INFO, new SCGuildMemberInfo { member_self = a });
         }
-        SendApplicants(s, p, g);
+        SendTo(g.m_kMembers.Where(m => m.title > 0).Select(m => m.uid), ProtocolType.SC_PASS_GUILD_APPLICANT, new SCReqGuildMemberList { members = g.m_kApplicants });
         s.Send(ProtocolType.SC_GUILD_MEMBER_LIST, Roster(g));
     }
 

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Threading;
 using sanguoprotocol;
 using UnityEngine;
 using Xunit;
@@ -57,32 +55,42 @@ public class GuildTests
         Singleton<UIManager>.Instance().CloseGuildList();
     }
 
-    /// <summary>Another player, logged in over its own connection, who leads a guild of this name (level 2).</summary>
-    NetworkStream Officer(string strName, out GameServer.Guild kGuild)
+    /// <summary>Another player, in a process of its own, who creates a guild of its name and enters it; false when a screen on the way did not come.</summary>
+    static bool Master(PlayerProcess o, string strName)
     {
-        TcpClient kClient = new TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
-        Send(kClient.GetStream(), ProtocolType.N_CS_LOGIN, new NCSLogin { strAID = "officer" + strName });
-        PlayerState o = null;
-        Assert.True(m_kCity.Until(() => { lock (m_kCity.m_kServer.m_kLock) { return (o = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_strAccount == "officer" + strName)) != null; } }));
-        lock (m_kCity.m_kServer.m_kLock)
+        if (!o.CreateCharacter(strName) || !o.PickFirstCard(ms_strMain + "m_kBtnGuild") || !o.ClickUntil(ms_strMain + "m_kBtnGuild", ms_strList + "m_kUseDiamond"))
         {
-            kGuild = new GameServer.Guild();
-            kGuild.m_kInfo = new GuildDetailInfo { id = (uint)(900 + o.m_nUid % 100), name = strName, level = 2, master_name = strName };
-            kGuild.m_kMembers.Add(new GuildMemberInfo { uid = (uint)o.m_nUid, name = strName, title = 2 });
-            m_kCity.m_kServer.m_kGuilds.Add(kGuild);
+            return false;
         }
-        return kClient.GetStream();
+        o.Type("click " + ms_strList + "m_kUseDiamond");
+        o.Type("type " + ms_strList + "m_kCreatePanel/m_kGuildName " + strName);
+        return o.ClickUntil(ms_strList + "m_kCreateGuild", ms_strConfirm) && o.ClickUntil(ms_strConfirm, ConstString.UI_Guild_Msg_EnterConfirm) && o.ClickUntil(ms_strConfirm, "LVL_Guild_");
     }
 
-    static void Send(NetworkStream kStream, ProtocolType eType, object kBody)
+    /// <summary>What the other player's `show` prints now.</summary>
+    static string Show(PlayerProcess o)
     {
-        MemoryStream m = new MemoryStream();
-        new sanguoSerializer().Serialize(m, kBody);
-        byte[] kFrame = new byte[10 + m.Length];
-        BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)kFrame.Length)).CopyTo(kFrame, 0);
-        BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)eType)).CopyTo(kFrame, 4);
-        m.ToArray().CopyTo(kFrame, 10);
-        kStream.Write(kFrame, 0, kFrame.Length);
+        Thread.Sleep(1000);
+        int n = o.Lines.Length;
+        o.Type("show");
+        Thread.Sleep(1500);
+        return string.Join("\n", o.Lines.Skip(n));
+    }
+
+    /// <summary>The active rows of the member list: "title name" each, joined by "|".</summary>
+    string Members()
+    {
+        GameObject kGrid = m_kCity.Find("UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/m_kGrid");
+        string s = "";
+        for (int i = 0; kGrid != null && i < kGrid.transform.childCount; i++)
+        {
+            Transform t = kGrid.transform.GetChild(i);
+            if (t.gameObject.activeSelf)
+            {
+                s += (s.Length > 0 ? "|" : "") + t.Find("m_kLabPost").GetComponent<UILabel>().text + " " + t.Find("m_kLabName").GetComponent<UILabel>().text;
+            }
+        }
+        return s;
     }
 
     [Fact]
@@ -119,37 +127,60 @@ public class GuildTests
     }
 
     [Fact]
-    public void ApplyWithdrawApplyAgainAndTheOfficersAcceptLetsAMemberInWhoCannotPromote()
+    public void ApplyWithdrawApplyAgainAndTheMasterPassesThroughTheAuditPanelAMemberWhoGreetsButCannotPromote()
     {
         NoGuild(0);
-        GameServer.Guild kGuild;
-        NetworkStream kOfficer = Officer("Wolves", out kGuild);
-        string strRow = ms_strList + "m_kGrid/m_kItem(Clone)/", strApply = strRow + "m_kApply";
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
-        Assert.True(m_kCity.Until(() => (Label(strRow + "m_LabName") ?? "").EndsWith("Wolves")));
-        m_kCity.Wait(0.5f);
+        using (PlayerProcess o = new PlayerProcess(m_kCity.m_kServer, strUser: "wolves"))
+        {
+            Assert.True(Master(o, "Wolves"));
+            GameServer.Guild kGuild;
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                kGuild = m_kCity.m_kServer.GuildOf(m_kCity.m_kServer.m_kPlayers.Values.First(x => x.m_strAccount == "wolves").m_nUid);
+            }
+            string strRow = ms_strList + "m_kGrid/m_kItem(Clone)/", strApply = strRow + "m_kApply";
+            Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+            Assert.True(m_kCity.Until(() => (Label(strRow + "m_LabName") ?? "").EndsWith("Wolves")));
+            m_kCity.Wait(0.5f);
 
-        m_kCity.Click(strApply);
-        Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_CancelApply));
-        Assert.Single(kGuild.m_kApplicants);
-        m_kCity.Click(strApply);
-        Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_Apply));
-        Assert.Empty(kGuild.m_kApplicants);
-        m_kCity.Click(strApply);
-        Assert.True(m_kCity.Until(() => kGuild.m_kApplicants.Count == 1));
+            m_kCity.Click(strApply);
+            Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_CancelApply));
+            Assert.Single(kGuild.m_kApplicants);
+            m_kCity.Click(strApply);
+            Assert.True(m_kCity.Until(() => Label(strRow + "m_LabApply") == ConstString.UI_Guild_Apply));
+            Assert.Empty(kGuild.m_kApplicants);
+            m_kCity.Click(strApply);
+            Assert.True(m_kCity.Until(() => kGuild.m_kApplicants.Count == 1));
 
-        Send(kOfficer, ProtocolType.CS_REQ_PASS_GUILD_APPLICANT, new CSReqGuild { id = (uint)m_kCity.State.m_nUid, type = 1 });
-        Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.name == "Wolves"));
-        Assert.True(m_kCity.Click(ms_strList + "m_kClose1"));
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
-        Assert.True(m_kCity.Until(InGuildScene));
-        m_kCity.Wait(0.5f);
-        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnMember"));
-        string strPanel = "UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/";
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strPanel + "m_kGrid/m_kItem(Clone)") != null));
-        Assert.NotNull(m_kCity.Find(strPanel + "m_kBtn0"));
-        Assert.False(m_kCity.Click(strPanel + "m_kBtn2"));
-        kOfficer.Close();
+            // The master sees the badge, opens the audit panel and passes the applicant; the row and the badge go.
+            string strScene = o.Lines.Last(l => l.StartsWith("LVL_Guild_")).Split('/')[0], strAudit = "UI_Guild_Info_Prefab(Clone)/m_kPanelAudit/m_kGrid/m_kItem(Clone)/";
+            Assert.True(o.WaitFor(strScene + "/m_kBtnInfo/UI_Prompt_Prefab(Clone)", "show"));
+            Assert.True(o.ClickUntil(strScene + "/m_kBtnInfo", "m_kBtnAudit/UI_Prompt_Prefab(Clone)"));
+            Assert.True(o.ClickUntil("UI_Guild_Info_Prefab(Clone)/m_kBtnAudit", strAudit + "m_kLabName \"CityHero\""));
+            o.Type("click " + strAudit + "m_kBtnPass");
+            Assert.True(m_kCity.Until(() => Singleton<SYSGuild>.Instance().OnGetGuildBaseInfo().guild_info.name == "Wolves"));
+            Assert.True(m_kCity.Until(() =>
+            {
+                string strShow = Show(o);
+                return strShow.Contains("m_kPanelAudit/m_kGrid") && !strShow.Contains(strAudit) && !strShow.Contains("m_kBtnAudit/UI_Prompt_Prefab(Clone)");
+            }));
+
+            // Both see the two members with their titles.
+            o.Type("click UI_Guild_Info_Prefab(Clone)/m_kClose");
+            Assert.True(o.ClickUntil(strScene + "/m_kBtnMember", "m_kLabPost \"Member\""));
+            Assert.True(o.WaitFor("m_kLabPost \"[FF3333]Leader[-]\"", "show"));
+            Assert.True(m_kCity.Click(ms_strList + "m_kClose1"));
+            Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+            Assert.True(m_kCity.Until(InGuildScene));
+            m_kCity.Wait(0.5f);
+            Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnMember"));
+            Assert.True(m_kCity.Until(() => Members() == "[FF3333]Leader[-] Wolves|Member CityHero"));
+
+            // The member greets the master, and has no promote button.
+            MemberAct("m_kBtn0");
+            Assert.True(m_kCity.Until(() => Label("UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/m_kLabVisitDesc") == string.Format(ConstString.UI_GuildVisitDesc, "Wolves", 1)));
+            Assert.False(m_kCity.Click("UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/m_kBtn2"));
+        }
         NoGuild(0);
     }
 
@@ -275,7 +306,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void AMasterVisitsPromotesAndExilesAMember()
+    public void AMasterVisitsPromotesDemotesAndExilesAMember()
     {
         NoGuild(0);
         PlayerState p = m_kCity.State;
@@ -302,6 +333,8 @@ public class GuildTests
         Assert.Equal(nOrders + 1, p.m_kAssets.nMilitaryOrder);
         MemberAct("m_kBtn2");
         Assert.True(m_kCity.Until(() => kPal.title == 1));
+        MemberAct("m_kBtn3");
+        Assert.True(m_kCity.Until(() => kPal.title == 0));
         MemberAct("m_kBtn1");
         Assert.True(m_kCity.Until(() => g.m_kMembers.Count == 1));
         NoGuild(0);
