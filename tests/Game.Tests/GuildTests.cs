@@ -228,6 +228,24 @@ public class GuildTests
     }
 
     [Fact]
+    public void TheWarScreenOpensDeployingWithNoActionShownAndNoErrorLogged()
+    {
+        int nFrom = m_kCity.Output.Length;
+        GameServer.GuildWar w = War(0);
+        string strNormal = "LVL_Guild_Battle/m_kGuildWar/m_kNormal/";
+        foreach (string strHidden in new[] { "m_kNum", "m_kPanelConfirm", "m_kBtnConfirm", "m_kBtnMove", "m_kBtnFight", "m_kBtnDefend", "m_kBtnAdd", "m_kBtnGlobal", "m_kBtnFocus", "m_kBtnDetail" })
+        {
+            Assert.Null(m_kCity.Find(strNormal + strHidden));
+        }
+        Assert.Equal(ConstString.UI_Guild_War_Battle_Num + "5", Label(strNormal + "m_kLabBattleCount"));
+        Assert.Matches("^(09:5[0-9]|10:00)$", Label(strNormal + "m_kLabTime"));
+        string strOut = m_kCity.Output.Substring(nFrom);
+        Assert.DoesNotContain("Exception:", strOut);
+        Assert.DoesNotContain("Error:", strOut);
+        EndWar(w);
+    }
+
+    [Fact]
     public void AWarMoveIsNotOfferedWhileDeployingThenTakesAFreeBuildingAndFightsForAHeldOne()
     {
         GameServer.GuildWar w = War(0);
