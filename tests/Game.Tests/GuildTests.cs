@@ -294,7 +294,9 @@ public class GuildTests
         GameServer.GuildWar w = War(0, x => x.m_kFeeds.Add(new GuildWarBattleFeed { op_type = 1, guild_id_1 = 802, name_1 = "Foe", name_2 = "Me" }));
         string strWar = "LVL_Guild_Battle/m_kGuildWar/";
         Assert.True(m_kCity.Click(strWar + "m_kNormal/m_kBtnInfo"));
-        Assert.True(m_kCity.Until(() => (Singleton<SYSGuildBattleSystem>.Instance().GetBattleFeed()?.feeds.Any(f => f.name_1 == "Foe") ?? false) && (Label(strWar + "m_kInfo/m_kContent") ?? "") != ""));
+        DateTime t = UT_TimeSystem.CTimeToDate(0);
+        string strFeed = string.Format("【{0:D2}:{1:D2}:{2:D2}】", t.Hour, t.Minute, t.Second) + string.Format(ConstString.UI_GuildWar_Info_2, "[7a96ff]Foe[-]", "[ff0000]Me[-]", "[ff0000]Me[-]") + "\n";
+        Assert.True(m_kCity.Until(() => Label(strWar + "m_kInfo/m_kContent") == strFeed));
         EndWar(w);
     }
 
