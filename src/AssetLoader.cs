@@ -22,7 +22,7 @@ class AssetLoader : Singleton<AssetLoader>
 
     private UnityEngine.Object LoadAssetLocal(ref string assetPath)
     {
-        UnityEngine.Object assetObj = Resources.Load(assetPath);
+        UnityEngine.Object assetObj = ResourceMgr.SyncLoadResource(assetPath, true);
         if (assetObj == null)
         {
             Debug.LogError("load resource failed: " + assetPath);

@@ -6,19 +6,41 @@ using UnityEngine;
 /// </summary>
 public static class ResourceMgr
 {
-    /// <summary>A new instance of the prefab at strPath under Resources; null (logged unless the caller checks for it) when there is none.</summary>
-    public static GameObject SyncLoadResource(string strPath, bool bMayBeMissing = false)
+    /// <summary>
+    /// The prefab at strPath under Resources: taken as a GameObject (or asked for a component) it is a new
+    /// instance, taken as an Object the loaded asset, which AssetLoader instantiates itself; null (logged
+    /// unless the caller checks for it) when there is none.
+    /// </summary>
+    public static LoadedPrefab SyncLoadResource(string strPath, bool bMayBeMissing = false)
     {
-        GameObject kPrefab = Resources.Load(strPath, typeof(GameObject)) as GameObject;
-        if (kPrefab == null)
+        LoadedPrefab kLoaded = new LoadedPrefab();
+        kLoaded.m_kPrefab = Resources.Load(strPath, typeof(GameObject)) as GameObject;
+        if (kLoaded.m_kPrefab == null && !bMayBeMissing)
         {
-            if (!bMayBeMissing)
-            {
-                Debug.LogError("ResourceMgr: no prefab " + strPath);
-            }
-            return null;
+            Debug.LogError("ResourceMgr: no prefab " + strPath);
         }
-        return (GameObject)Object.Instantiate(kPrefab);
+        return kLoaded;
+    }
+
+    public struct LoadedPrefab
+    {
+        public GameObject m_kPrefab;
+
+        public static implicit operator GameObject(LoadedPrefab kLoaded)
+        {
+            return kLoaded.m_kPrefab == null ? null : (GameObject)Object.Instantiate(kLoaded.m_kPrefab);
+        }
+
+        public static implicit operator Object(LoadedPrefab kLoaded)
+        {
+            return kLoaded.m_kPrefab;
+        }
+
+        public T GetComponent<T>()
+        {
+            GameObject kObj = this;
+            return kObj == null ? default(T) : kObj.GetComponent<T>();
+        }
     }
 
     /// <summary>The asset of type T at strPath under Resources.</summary>
