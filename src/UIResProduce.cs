@@ -881,7 +881,7 @@ public class UIResProduce : MonoBehaviour
 
     /// <summary>
     /// The shown raid cost is parsed back from the label text and checked against card soul before
-    /// a target is requested. The wait screen blocks input until SC_PVP_FIND_TARGET arrives.
+    /// a target is requested. The wait screen blocks input until SC_PVP_INFO arrives.
     /// </summary>
     void onFindPlunder(GameObject go)
     {

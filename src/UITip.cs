@@ -49,15 +49,15 @@ public class UITip : MonoBehaviour
         m_kPanelText.SetItem(strTitle, strContent);
     }
 
-    /// <summary>
-    /// When the skill panel is showing, destruction is deferred through Invoke with zero delay
-    /// instead of happening inside the current click callback.
-    /// </summary>
     public void CloseTip()
     {
         CloseTip(null);
     }
 
+    /// <summary>
+    /// When the skill panel is showing, destruction is deferred through Invoke with zero delay
+    /// instead of happening inside the current click callback.
+    /// </summary>
     public void CloseTip(GameObject kGo)
     {
         if (m_kPanelSkill.gameObject.activeSelf)
