@@ -17,7 +17,12 @@ public class CardKeyComparer : ICardComparer
 
     protected static Card Find(int nGuid)
     {
-        return Singleton<SYSCardSystem>.Instance().FindOneCard(nGuid) ?? new Card();
+        Card kCard = Singleton<SYSCardSystem>.Instance().FindOneCard(nGuid);
+        if (kCard == null)
+        {
+            kCard = new Card();
+        }
+        return kCard;
     }
 
     public bool Compare(int nFrontGuid, int nBackGuid, ref bool bCanSwap)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// Sorts cards by its comparers in the order added: the first comparer that tells two cards apart
@@ -22,23 +21,33 @@ public class CardSorter
         AddComparer(new CardIdComparer(CardIdComparer.ID_SORT_TYPE.IST_SML_IN_FRONT));
     }
 
+    /// <summary>Two neighbours change places while the back one belongs in front (a bubble sort).</summary>
     public void Sort(List<int> kCardList)
     {
-        List<int> kSorted = kCardList.OrderBy(n => n, Comparer<int>.Create(Compare)).ToList();
-        kCardList.Clear();
-        kCardList.AddRange(kSorted);
+        for (int i = kCardList.Count - 1; i > 0; i--)
+        {
+            for (int j = 0; j < i; j++)
+            {
+                if (CanSwap(kCardList[j], kCardList[j + 1]))
+                {
+                    int nGuid = kCardList[j];
+                    kCardList[j] = kCardList[j + 1];
+                    kCardList[j + 1] = nGuid;
+                }
+            }
+        }
     }
 
-    private int Compare(int a, int b)
+    private bool CanSwap(int nFrontGuid, int nBackGuid)
     {
         foreach (ICardComparer kComparer in m_kComparers)
         {
-            bool bSwap = false;
-            if (kComparer.Compare(a, b, ref bSwap))
+            bool bCanSwap = false;
+            if (kComparer.Compare(nFrontGuid, nBackGuid, ref bCanSwap))
             {
-                return bSwap ? 1 : -1;
+                return bCanSwap;
             }
         }
-        return 0;
+        return false;
     }
 }

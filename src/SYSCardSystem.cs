@@ -173,7 +173,10 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
             kDetail.Clear();
         }
         nValue = 0;
-        kCard = kCard ?? FindOneCard(nGuid);
+        if (kCard == null)
+        {
+            kCard = FindOneCard(nGuid);
+        }
         if (kCard == null)
         {
             return;
@@ -498,13 +501,20 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
 
     public string GetFakeCardSkillDesc(Card kCard)
     {
-        return GetCardSkillDesc(kCard ?? m_kFakeCard, false);
+        if (kCard == null)
+        {
+            kCard = m_kFakeCard;
+        }
+        return GetCardSkillDesc(kCard, false);
     }
 
     public List<int> GetFakeCardPassiveSkill(Card kCard, MagicWeapon kWeapon)
     {
         List<int> kList = new List<int>();
-        kCard = kCard ?? m_kFakeCard;
+        if (kCard == null)
+        {
+            kCard = m_kFakeCard;
+        }
         if (kCard != null)
         {
             GetCardAttrs(kCard.GetCsvId(), kList);

@@ -36,22 +36,33 @@ public class SYSGuild : Singleton<SYSGuild>
         }
         m_bInit = true;
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_BASE_INFO, OnGuildBaseInfo);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_CREATE_GUILD, OnGuildBaseInfo);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_DISMISS_GUILD, OnGuildBaseInfo);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_INFO, OnGuildMemberInfo);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_LIST, OnGuildList);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_CREATE_GUILD, OnCreateGuild);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_APPLY_GUILD, OnApplyGuild);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_DISMISS_GUILD, OnDismissGuild);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_APPLICANTS, OnApplicants);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_PASS_GUILD_APPLICANT, OnApplicants);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_LIST, OnGuildMember);
-        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, OnTitleChange);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_APPLY_GUILD, OnGuildList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_APPLICANTS, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_PASS_GUILD_APPLICANT, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_LIST, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, OnMemberList);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GET_GUILD_TECH, OnGuildTech);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VISIT_GUILD_MEMBER, OnVisit);
     }
 
+    /// <summary>The player's guild; created (SC_CREATE_GUILD) or dissolved (SC_DISMISS_GUILD) also moves its flag.</summary>
     void OnGuildBaseInfo(int iMsgType, MemoryStream kStream)
     {
         m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
+        if (iMsgType == (int)ProtocolType.SC_CREATE_GUILD)
+        {
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildCreate);
+        }
+        else if (iMsgType == (int)ProtocolType.SC_DISMISS_GUILD)
+        {
+            m_kMemberInfo = null;
+            m_kApplicants = null;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildDissolve);
+        }
     }
 
     void OnGuildMemberInfo(int iMsgType, MemoryStream kStream)
@@ -59,50 +70,36 @@ public class SYSGuild : Singleton<SYSGuild>
         m_kMemberInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildMemberInfo)) as SCGuildMemberInfo;
     }
 
+    /// <summary>The guild list, also as it comes back after applying (SC_APPLY_GUILD).</summary>
     void OnGuildList(int iMsgType, MemoryStream kStream)
     {
         m_kGuildList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildList)) as SCGuildList;
         PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
+        if (iMsgType == (int)ProtocolType.SC_APPLY_GUILD)
+        {
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyResult);
+        }
     }
 
-    void OnCreateGuild(int iMsgType, MemoryStream kStream)
+    /// <summary>The applicants (also those left after one is passed), or the roster (also after a title change).</summary>
+    void OnMemberList(int iMsgType, MemoryStream kStream)
     {
-        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildCreate);
-    }
-
-    void OnApplyGuild(int iMsgType, MemoryStream kStream)
-    {
-        m_kGuildList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildList)) as SCGuildList;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyResult);
-    }
-
-    void OnDismissGuild(int iMsgType, MemoryStream kStream)
-    {
-        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
-        m_kMemberInfo = null;
-        m_kApplicants = null;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildDissolve);
-    }
-
-    /// <summary>The guild's applicants, also as they are left after one is passed.</summary>
-    void OnApplicants(int iMsgType, MemoryStream kStream)
-    {
-        m_kApplicants = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyList);
-    }
-
-    void OnGuildMember(int iMsgType, MemoryStream kStream)
-    {
-        m_kMembers = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMember);
-    }
-
-    void OnTitleChange(int iMsgType, MemoryStream kStream)
-    {
-        m_kMembers = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
-        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMemberChange);
+        SCReqGuildMemberList kList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
+        if (iMsgType == (int)ProtocolType.SC_GUILD_APPLICANTS || iMsgType == (int)ProtocolType.SC_PASS_GUILD_APPLICANT)
+        {
+            m_kApplicants = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyList);
+        }
+        else if (iMsgType == (int)ProtocolType.SC_GUILD_MEMBER_LIST)
+        {
+            m_kMembers = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMember);
+        }
+        else
+        {
+            m_kMembers = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMemberChange);
+        }
     }
 
     void OnGuildTech(int iMsgType, MemoryStream kStream)

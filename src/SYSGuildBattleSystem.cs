@@ -143,13 +143,23 @@ public class SYSGuildBattleSystem : Singleton<SYSGuildBattleSystem>
 
     void SetBuilding(SCNotifyBuildingState kState)
     {
-        GuildBattleBuildingData d = GetBuildingData((int)kState.building_id) ?? (m_kBuildings[(int)kState.building_id] = new GuildBattleBuildingData());
+        GuildBattleBuildingData d = GetBuildingData((int)kState.building_id);
+        if (d == null)
+        {
+            d = new GuildBattleBuildingData();
+            m_kBuildings[(int)kState.building_id] = d;
+        }
         d.m_iOwnerID = kState.owner_id;
     }
 
     void SetWarrior(SCNotifyGuildWarPlayerState p)
     {
-        GuildBattleWarriorData d = GetWarriorData((int)p.player_id) ?? (m_kWarriors[(int)p.player_id] = new GuildBattleWarriorData());
+        GuildBattleWarriorData d = GetWarriorData((int)p.player_id);
+        if (d == null)
+        {
+            d = new GuildBattleWarriorData();
+            m_kWarriors[(int)p.player_id] = d;
+        }
         bool bNewDefence = p.act == (int)EGuildWarActionType.EGWAT_DEFEND && (d.m_iState != p.act || d.m_iToBuilding != p.to_building);
         d.m_iGuildID = p.guild_id;
         d.m_iState = p.act;

@@ -65,7 +65,11 @@ public class SYSServerSystem : Singleton<SYSServerSystem>
     public ConnectInfo GetSelectConnectInfo()
     {
         GetNewConnectList();
-        return m_kSelect ?? new ConnectInfo();
+        if (m_kSelect == null)
+        {
+            return new ConnectInfo();
+        }
+        return m_kSelect;
     }
 
     public void SetSelectConnectInfo(int nIndex)

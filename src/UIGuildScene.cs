@@ -107,7 +107,7 @@ public class UIGuildScene : MonoBehaviour
         {
             kDlg = Singleton<UIManager>.Instance().ShowGuildActivity();
             kDlg.transform.localPosition = new Vector3(0f, 0f, -0.5f);
-            UIEventListener.Get(kDlg.transform.Find("m_kBtnGuildWar").gameObject).onClick = g => Singleton<SYSGuildBattleSystem>.Instance().EnterGuildWar();
+            UIEventListener.Get(kDlg.transform.Find("m_kBtnGuildWar").gameObject).onClick = OnGuildWar;
         }
         else if (kGo == m_kBtnTech)
         {
@@ -143,6 +143,10 @@ public class UIGuildScene : MonoBehaviour
     private void OnCloseAskUI()
     {
         Singleton<UIManager>.Instance().OnCloseConfirmAskUI();
+    }
+    private void OnGuildWar(GameObject kGo)
+    {
+        Singleton<SYSGuildBattleSystem>.Instance().EnterGuildWar();
     }
     private void SetGuildWarFx()
     {
