@@ -80,11 +80,14 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
         }
 
+        // A PNG's size comes from its header; other bytes give Unity's 8x8 question-mark image.
         public Texture2D texture
         {
             get
             {
-                Texture2D t = new Texture2D(1, 1);
+                byte[] b = bytes;
+                bool bPng = b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
+                Texture2D t = bPng ? new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]) : new Texture2D(8, 8);
                 t.name = Path.GetFileNameWithoutExtension(url);
                 return t;
             }

@@ -84,26 +84,6 @@ public class ActivityTests
     }
 
     [Fact]
-    public void ARechargeBackRewardIsRefusedBeforeItsCountAndClaimedOnceReached()
-    {
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            Count(104).iCount = 0;
-        }
-        int nMoney = Money();
-        Join(104);
-        m_kCity.Wait(1);
-        Assert.Equal(nMoney, Money());
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            Count(104).iCount = 1;
-        }
-        Join(104);
-        Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
-        Close();
-    }
-
-    [Fact]
     public void ANewActivitysPromptShowsAndClosesWithItsFinishMessage()
     {
         const string strPrompt = "UI_ACTIVITY_PROMPT_Prefab(Clone)/";

@@ -120,9 +120,14 @@ public class PlatformTests
     {
         GameObject kImage = new GameObject("WebImage");
         GetWebImage kWeb = kImage.AddComponent<GetWebImage>();
-        kWeb.url = m_kCity.m_kServer.HttpBase + "Uab.lst";
+        // A 3x2 PNG.
+        string strFile = System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "web.png");
+        System.IO.File.WriteAllBytes(strFile, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg=="));
+        kWeb.url = new System.Uri(strFile).AbsoluteUri;
         Assert.True(m_kCity.Until(() => kWeb.finish, 10));
-        Assert.Equal("Uab", kImage.GetComponent<UITexture>().material.mainTexture.name);
+        Texture kTexture = kImage.GetComponent<UITexture>().material.mainTexture;
+        Assert.Equal(3, kTexture.width);
+        Assert.Equal(2, kTexture.height);
         Object.Destroy(kImage);
     }
 }
