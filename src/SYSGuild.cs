@@ -36,45 +36,82 @@ public class SYSGuild : Singleton<SYSGuild>
         }
         m_bInit = true;
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_BASE_INFO, OnGuildBaseInfo);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_CREATE_GUILD, OnGuildBaseInfo);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_DISMISS_GUILD, OnGuildBaseInfo);
         MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_INFO, OnGuildMemberInfo);
-        Bind<SCGuildList>(ProtocolType.SC_GUILD_LIST, DataTypeIndex.DTI_GuildList, k => m_kGuildList = k);
-        Bind<SCGuildBaseInfo>(ProtocolType.SC_CREATE_GUILD, DataTypeIndex.DTI_GuildCreate, k => m_kBaseInfo = k);
-        Bind<SCGuildList>(ProtocolType.SC_APPLY_GUILD, DataTypeIndex.DTI_GuildApplyResult, k =>
-        {
-            m_kGuildList = k;
-            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
-        });
-        Bind<SCGuildBaseInfo>(ProtocolType.SC_DISMISS_GUILD, DataTypeIndex.DTI_GuildDissolve, k =>
-        {
-            m_kBaseInfo = k;
-            m_kMemberInfo = null;
-            m_kApplicants = null;
-        });
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_GUILD_APPLICANTS, DataTypeIndex.DTI_GuildApplyList, k => m_kApplicants = k);
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_GUILD_MEMBER_LIST, DataTypeIndex.DTI_GuildMember, k => m_kMembers = k);
-        Bind<SCReqGuildMemberList>(ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, DataTypeIndex.DTI_GuildMemberChange, k => m_kMembers = k);
-        Bind<SCGetGuildTech>(ProtocolType.SC_GET_GUILD_TECH, DataTypeIndex.DTI_GuildTech, k => m_kTech = k);
-        Bind<SCVisitGuildMember>(ProtocolType.SC_VISIT_GUILD_MEMBER, DataTypeIndex.DTI_GuildVisit, k => m_kVisit = k);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_LIST, OnGuildList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_APPLY_GUILD, OnGuildList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_APPLICANTS, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_PASS_GUILD_APPLICANT, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GUILD_MEMBER_LIST, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VICE_MASTER_TITLE_CHANGE, OnMemberList);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_GET_GUILD_TECH, OnGuildTech);
+        MessageDispatcher.Instance().RegeditMsgFunc((int)ProtocolType.SC_VISIT_GUILD_MEMBER, OnVisit);
     }
 
-    /// <summary>Keeps message eType's body (a T) with kKeep, then moves eIndex's dirty flag.</summary>
-    void Bind<T>(ProtocolType eType, DataTypeIndex eIndex, Action<T> kKeep) where T : class, new()
-    {
-        MessageDispatcher.Instance().RegeditMsgFunc((int)eType, (n, kStream) =>
-        {
-            kKeep(NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(T)) as T ?? new T());
-            PlayerData.Instance().IncreaseDirtyFlag(eIndex);
-        });
-    }
-
+    /// <summary>The player's guild; created (SC_CREATE_GUILD) or dissolved (SC_DISMISS_GUILD) also moves its flag.</summary>
     void OnGuildBaseInfo(int iMsgType, MemoryStream kStream)
     {
-        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo ?? new SCGuildBaseInfo();
+        m_kBaseInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildBaseInfo)) as SCGuildBaseInfo;
+        if (iMsgType == (int)ProtocolType.SC_CREATE_GUILD)
+        {
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildCreate);
+        }
+        else if (iMsgType == (int)ProtocolType.SC_DISMISS_GUILD)
+        {
+            m_kMemberInfo = null;
+            m_kApplicants = null;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildDissolve);
+        }
     }
 
     void OnGuildMemberInfo(int iMsgType, MemoryStream kStream)
     {
         m_kMemberInfo = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildMemberInfo)) as SCGuildMemberInfo;
+    }
+
+    /// <summary>The guild list, also as it comes back after applying (SC_APPLY_GUILD).</summary>
+    void OnGuildList(int iMsgType, MemoryStream kStream)
+    {
+        m_kGuildList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGuildList)) as SCGuildList;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildList);
+        if (iMsgType == (int)ProtocolType.SC_APPLY_GUILD)
+        {
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyResult);
+        }
+    }
+
+    /// <summary>The applicants (also those left after one is passed), or the roster (also after a title change).</summary>
+    void OnMemberList(int iMsgType, MemoryStream kStream)
+    {
+        SCReqGuildMemberList kList = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCReqGuildMemberList)) as SCReqGuildMemberList;
+        if (iMsgType == (int)ProtocolType.SC_GUILD_APPLICANTS || iMsgType == (int)ProtocolType.SC_PASS_GUILD_APPLICANT)
+        {
+            m_kApplicants = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildApplyList);
+        }
+        else if (iMsgType == (int)ProtocolType.SC_GUILD_MEMBER_LIST)
+        {
+            m_kMembers = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMember);
+        }
+        else
+        {
+            m_kMembers = kList;
+            PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildMemberChange);
+        }
+    }
+
+    void OnGuildTech(int iMsgType, MemoryStream kStream)
+    {
+        m_kTech = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCGetGuildTech)) as SCGetGuildTech;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildTech);
+    }
+
+    void OnVisit(int iMsgType, MemoryStream kStream)
+    {
+        m_kVisit = NetReciever.m_kSerializer.Deserialize(kStream, null, typeof(SCVisitGuildMember)) as SCVisitGuildMember;
+        PlayerData.Instance().IncreaseDirtyFlag(DataTypeIndex.DTI_GuildVisit);
     }
 
     public SCGuildBaseInfo OnGetGuildBaseInfo()
@@ -101,6 +138,11 @@ public class SYSGuild : Singleton<SYSGuild>
     public SCReqGuildMemberList GetGuildMember()
     {
         return m_kMembers;
+    }
+
+    public SCReqGuildMemberList GetApplicants()
+    {
+        return m_kApplicants;
     }
 
     public SCGetGuildTech GetTechList()
@@ -200,6 +242,12 @@ public class SYSGuild : Singleton<SYSGuild>
     public void OnReqApplyList()
     {
         Send(ProtocolType.CS_REQ_GUILD_APPLICANTS);
+    }
+
+    /// <summary>Takes an applicant into the guild (type 1).</summary>
+    public void OnReqPassApplicant(int nPlayerID)
+    {
+        Send(ProtocolType.CS_REQ_PASS_GUILD_APPLICANT, (uint)nPlayerID, 1);
     }
 
     public void ReqAllGuildList()
