@@ -70,13 +70,16 @@ public class ActivityTests
         Assert.True(m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kBtnClose"));
     }
 
+    /// <summary>The claim's activity event is handled with no error (it once reached the payment statistics, which threw).</summary>
     [Fact]
     public void TheLoginRewardIsClaimedOnceADay()
     {
         int nMoney = Money();
+        int nFrom = m_kCity.Output.Length;
         Join(101);
         Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney + 50));
+        Assert.DoesNotContain("Msgtype:", m_kCity.Output.Substring(nFrom));
         Join(101);
         m_kCity.Wait(1);
         Assert.Equal(nMoney + 50, Money());
