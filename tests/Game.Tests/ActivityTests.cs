@@ -120,7 +120,10 @@ public class ActivityTests
             k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli] = Math.Max(k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli], 1000);
             m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_RESERVED_ASSET, k);
         }
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The veterans' news is open.\"")));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kPanelMsgBox/m_kMsgBoxText \"The veterans' news is open.\"")));
+        // Only the message shows: the activities' panels (their titles and texts) stay hidden.
+        Assert.Equal(new[] { "m_kBtnBG", "m_kPanelMsgBox", "m_kPanelMsgBox/m_kMsgBoxText", "m_kPanelMsgBox/m_kMsgBoxTitle" },
+            m_kCity.Show().Split('\n').Where(l => l.StartsWith(strPrompt)).Select(l => l.Substring(strPrompt.Length).Split(' ')[0]).OrderBy(l => l, StringComparer.Ordinal));
         Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
         Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));
         MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
