@@ -81,6 +81,20 @@ public class UITexture : UIWidget
 {
     public bool m_bLoaded;
 
+    // A view's texture has its material (its shader's values are set through it); a plain one stands for it.
+    public new Material material
+    {
+        get
+        {
+            if (base.material == null)
+            {
+                base.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+            }
+            return base.material;
+        }
+        set { base.material = value; }
+    }
+
     public Texture mainTexture
     {
         get { return material != null ? material.mainTexture : null; }

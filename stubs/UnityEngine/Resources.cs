@@ -235,8 +235,8 @@ namespace UnityEngine
                 }
                 if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))
                 {
-                    // A path in the prefab names one of its objects; anything else is a resource.
-                    Transform kNamed = kRoot.transform.Find(strAsset);
+                    // A path in the prefab names one of its objects ("." its root); anything else is a resource.
+                    Transform kNamed = strAsset == "." ? kRoot.transform : kRoot.transform.Find(strAsset);
                     f.SetValue(c, kNamed == null ? Load(strAsset, f.FieldType) : f.FieldType == typeof(GameObject) ? kNamed.gameObject : (object)kNamed.GetComponent(f.FieldType));
                     continue;
                 }

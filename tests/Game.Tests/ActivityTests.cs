@@ -131,13 +131,29 @@ public class ActivityTests
     }
 
     [Fact]
+    public void TheGoldCardActivityOpensWithItsCardsAndTitleWhoseBackButtonClosesIt()
+    {
+        const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        int nFrom = m_kCity.Output.Length;
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strGold + "m_kPanelSelectCard/m_kGotPercentLbl3 \"" + UTF8String.ActivityGoldCardPercentDesc(0) + "\"")));
+        Assert.Equal(4, m_kCity.Find(strGold + "m_kPanelSelectCard").GetComponentsInChildren<UICard>().Length);
+        Assert.Null(m_kCity.Find(strGold + "m_kPanelSelectMode"));
+        Assert.True(m_kCity.Click(strGold + "m_kAnchor/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGold.TrimEnd('/')) == null && m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null));
+        Assert.DoesNotContain("Exception", m_kCity.Output.Substring(nFrom));
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
+    }
+
+    [Fact]
     public void JoiningTheGoldCardActivityWithADifficultyOpensItsFormation()
     {
         const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
         Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
-        Assert.True(m_kCity.Click(strGold + "m_arrModeBtn1"));
+        Assert.True(m_kCity.Click(strGold + "m_kPanelSelectMode/m_arrModeBtn1"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)") != null));
         UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
         Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
