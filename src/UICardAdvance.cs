@@ -46,6 +46,12 @@ public class UICardAdvance : MonoBehaviour
         m_kLabNeedLevel.text = kItem == null ? "-" : kItem.nCardLevel.ToString();
         m_kLabNeedJade.text = kItem == null ? "-" : kItem.nJade.ToString();
         m_kLabNeedSoul.text = kItem == null ? "-" : kItem.nCardSoul.ToString();
+        // The card screen's big card shows the new level and power too.
+        UICardOperation kOperation = NGUITools.FindInParents<UICardOperation>(gameObject);
+        if (kOperation != null)
+        {
+            kOperation.RefreshCard();
+        }
     }
 
     /// <summary>Refused when the card cannot advance further, is below the level the advance needs, or lacks jade or soul.</summary>

@@ -48,6 +48,12 @@ public class UICardUpgrade : MonoBehaviour
         m_kLabZhanli.text = nZhanli.ToString();
         m_kLabNeedSoul.text = kNext == null ? "-" : NeedSoul(kCard, kNext).ToString();
         m_kLabNeedBlood.text = kNext == null ? "-" : NeedBlood(kCard, kNext).ToString();
+        // The card screen's big card shows the new level and power too.
+        UICardOperation kOperation = NGUITools.FindInParents<UICardOperation>(gameObject);
+        if (kOperation != null)
+        {
+            kOperation.RefreshCard();
+        }
     }
 
     static int NeedSoul(Card kCard, CSVCardLevel.Item kNext)

@@ -58,10 +58,12 @@ public class Player
             case "quit":
                 return false;
             case "click":
-                GameObject kTarget = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                // The path is the rest of the line: an object's name may hold a space.
+                string strPath = kParts.Length > 1 ? strLine.Trim().Substring(kParts[0].Length).Trim() : "";
+                GameObject kTarget = strPath.Length > 0 ? GameObject.Find(strPath) : null;
                 if (kTarget == null)
                 {
-                    kOut.WriteLine("no object " + (kParts.Length > 1 ? kParts[1] : ""));
+                    kOut.WriteLine("no object " + strPath);
                     break;
                 }
                 kTarget.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);

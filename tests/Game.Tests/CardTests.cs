@@ -69,12 +69,12 @@ public class CardTests
     {
         Arrange(1, 4, 6, 7);
         Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kCorrect") == "4/4"));
-        Assert.Equal("Gold General", Text(ms_strBrowse + "m_kGrid/Item0/m_kItems0/UISmallCard_Prefab(Clone)/m_kUISmallCard/m_kName"));
+        Assert.Equal("Gold General", Text(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0/UISmallCard_Prefab(Clone)/m_kUISmallCard/m_kName"));
         m_kCity.Click(ms_strBrowse + "m_kBtnFilter");
         m_kCity.Click(ms_strBrowse + "m_kFilterPanel/m_kQualityFilter0");
         m_kCity.Click(ms_strBrowse + "m_kFilterPanel/m_kConfirm");
         Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kCorrect") == "1/4"));
-        Assert.Equal("Spear Captain", Text(ms_strBrowse + "m_kGrid/Item0/m_kItems0/UISmallCard_Prefab(Clone)/m_kUISmallCard/m_kName"));
+        Assert.Equal("Spear Captain", Text(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0/UISmallCard_Prefab(Clone)/m_kUISmallCard/m_kName"));
     }
 
     [Fact]
@@ -114,7 +114,7 @@ public class CardTests
     public void ViewShowsDetailsPassiveSkillsAndRecommendations()
     {
         Arrange(4);
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Wait(0.2f);
         Assert.Equal("Gold General", Text(ms_strOp + "m_kAnchor/UIBigCard_Prefab(Clone)/m_kLabName"));
         Assert.Equal("60", Text(ms_strOp + "m_kPanel0/m_kAttWuli0"));
@@ -122,17 +122,21 @@ public class CardTests
         Assert.Equal(new[] { "Gold General Shadow", "Gold General Echo", "Diamond Lord" }, Enumerable.Range(0, 3).Select(i => Text(ms_strOp + "m_kPanel0/kRecoomendCardList" + i + "/m_kCardName")));
     }
 
+    /// <summary>The card screen (and the browser it opens from) opens with no throw; its big card follows each level-up.</summary>
     [Fact]
     public void UpgradeAdvanceStoneAndStarChangeTheCard()
     {
+        int nFrom = m_kCity.Output.Length;
         int[] g = Arrange(4, 6, 7);
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Click(ms_strOp + "m_kButton1");
         for (int nLevel = 2; nLevel <= 3; nLevel++)
         {
             m_kCity.Click(ms_strOp + "m_kPanel1/m_kBtnUpgrade");
             Assert.True(m_kCity.Until(() => Text(ms_strOp + "m_kPanel1/m_kLabLevel") == nLevel.ToString()));
+            Assert.True(m_kCity.Until(() => Text(ms_strOp + "m_kAnchor/UIBigCard_Prefab(Clone)/m_kLabLevel") == nLevel.ToString()));
         }
+        Assert.DoesNotContain("Exception", m_kCity.Output.Substring(nFrom));
         m_kCity.Click(ms_strOp + "m_kButton2");
         m_kCity.Click(ms_strOp + "m_kPanel2/m_kBtnAdvance");
         Assert.True(m_kCity.Until(() => Text(ms_strOp + "m_kPanel2/m_kLabAdvLevel") == "1"));
@@ -160,14 +164,14 @@ public class CardTests
     public void AdvanceStoneAndUpgradeAreRefusedWhereTheCardCannot()
     {
         int[] g = Arrange(p => { p.m_kCards.cards[0].cardAdvLevel = 3; p.m_kAssets.cardsoul = 0; }, 1, 2);
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems1") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems1") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Click(ms_strOp + "m_kButton2");
         AssertNotice(ConstString.UI_Card_CanNotAdvance);
         Assert.False(m_kCity.Find(ms_strOp + "m_kPanel2"));
         m_kCity.Click(ms_strOp + "m_kButton3");
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel3") != null));
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_Card_Operation);
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Click(ms_strOp + "m_kButton3");
         AssertNotice(ConstString.UI_CARD_STONELIMIT);
         m_kCity.Click(ms_strOp + "m_kButton1");
@@ -184,8 +188,8 @@ public class CardTests
         Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().CardUsingState(g[2], false) != ECardUsingState.CUS_Free));
         m_kCity.Click(ms_strBrowse + "m_kDecomposeBtn");
         Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kCorrect") == "2/3"));
-        m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems0");
-        m_kCity.Click(ms_strBrowse + "m_kGrid/Item0/m_kItems1");
+        m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0");
+        m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems1");
         Assert.True(m_kCity.Until(() => Text(ms_strBrowse + "m_kGetSoul") == "250" && Text(ms_strBrowse + "m_kGetBlood") == "5"));
         m_kCity.Click(ms_strBrowse + "m_kDecConfirmBtn");
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));

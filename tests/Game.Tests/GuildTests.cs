@@ -384,8 +384,8 @@ public class GuildTests
         string strBrowse = "UI_CARD_BROWSE_Prefab(Clone)/";
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strMain + "m_kBtnCard") && m_kCity.Click(strBrowse + "m_kDecomposeBtn")));
         m_kCity.Wait(0.3f);
-        m_kCity.Click(strBrowse + "m_kGrid/Item0/m_kItems0");
-        m_kCity.Click(strBrowse + "m_kGrid/Item0/m_kItems1");
+        m_kCity.Click(strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0");
+        m_kCity.Click(strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems1");
         Assert.True(m_kCity.Until(() => Label(strBrowse + "m_kGetSoul") == "265" && Label(strBrowse + "m_kLabTechDesc") == ConstString.UI_GuildTechName03 + " Lv 3( + 6%)"));
         m_kCity.Click(strBrowse + "m_kDecConfirmBtn");
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strConfirm)));
