@@ -240,6 +240,16 @@ namespace UnityEngine
                     f.SetValue(c, kNamed == null ? Load(strAsset, f.FieldType) : f.FieldType == typeof(GameObject) ? kNamed.gameObject : (object)kNamed.GetComponent(f.FieldType));
                     continue;
                 }
+                if (kAssets.TryGetValue(f.Name, out strAsset) && f.GetValue(c) is Array && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && !Blankable(f.FieldType.GetElementType()))
+                {
+                    // An array of art (clips, textures, ...) takes the resource in each element.
+                    Array a = (Array)f.GetValue(c);
+                    for (int i = 0; i < a.Length; i++)
+                    {
+                        a.SetValue(Load(strAsset, f.FieldType.GetElementType()), i);
+                    }
+                    continue;
+                }
                 Type t = f.FieldType;
                 object v = f.GetValue(c);
                 int n;

@@ -199,4 +199,19 @@ public class BattleTests
         Assert.True(m_kCity.Until(() => SYSChallengeSystem.Instance().GetData().iLevelIndex == nIndex + 1, 5));
         Assert.Equal(nCount - 1, SYSChallengeSystem.Instance().GetChallengeCount());
     }
+
+    /// <summary>Each hit shows its damage number over the warrior's HP bar: a row of digit sprites cloned from the bar's number.</summary>
+    [Fact]
+    public void HitsShowTheirDamageNumbersOverTheHpBars()
+    {
+        Arrange(5, 4, 3);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
+        Assert.True(m_kCity.Until(() => Object.FindObjectsOfType<UIAtlasTypography>().Any(k => k.m_kSpriteList.Any(s => s.gameObject.activeSelf && s.spriteName?.StartsWith("Num") == true)), 60));
+        Assert.Contains("/m_kLabelDmgNumParent(Clone)/m_kLabel/m_kSpriteList0", m_kCity.Show());
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
+        Leave();
+    }
 }
