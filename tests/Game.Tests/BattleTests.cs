@@ -214,4 +214,39 @@ public class BattleTests
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
         Leave();
     }
+
+    /// <summary>The skill lesson stops the player's first battle: its first overlay picks a warrior, its second casts that warrior's skill and ends the lesson; the battle goes on.</summary>
+    [Fact]
+    public void TheSkillGuidePicksAWarriorThenCastsItsSkillAndTheBattleGoesOn()
+    {
+        const string strGuide = "UI_GuideSkill_Prefab(Clone)/";
+        Arrange(5, 4, 3);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kGuide.nGuideData &= ~(1L << (int)GUIDE_TYPE.GT_SKILL);
+            m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_DATA_GUIDE, m_kCity.State.m_kGuide);
+        }
+        Assert.True(m_kCity.Until(() => !PlayerData.Instance().IsGuideFinish((int)GUIDE_TYPE.GT_SKILL)));
+        int nCasts = 0;
+        MessageHandler<int> kCast = n => nCasts++;
+        MessageHelper.AddListener(MessageName.MN_RequestSkillCast, kCast);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide + "m_kGuideOne/m_kFirstBtn") != null, 60));
+        Assert.Null(m_kCity.Find(strGuide + "m_kGuideTwo"));
+        m_kCity.Wait(0.2f);
+        Assert.True(m_kCity.Click(strGuide + "m_kGuideOne/m_kFirstBtn"));
+        Assert.True(m_kCity.Click(strGuide + "m_kGuideTwo/m_kSecondBtn"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide.TrimEnd('/')) == null));
+        MessageHelper.RemoveListener(MessageName.MN_RequestSkillCast, kCast);
+        Assert.Equal(1, nCasts);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.NotEqual(0, m_kCity.State.m_kGuide.nGuideData & (1L << (int)GUIDE_TYPE.GT_SKILL));
+        }
+        Leave();
+    }
 }
