@@ -113,12 +113,17 @@ public class UICardSelect : MonoBehaviour
         Destroy(gameObject);
     }
 
-    /// <summary>The troop guide's steps 2 and 3 pick the first card listed.</summary>
+    /// <summary>The troop guide's step 2 marks the first card listed (past "none"), its step 3 confirms the mark.</summary>
     public void GuideBuduiSelect(int nStep)
     {
         if (nStep == 2 && m_kItems.Count > 0)
         {
-            OnItemClick(m_kItems[m_kItems.Count > 1 && m_kGuids[0] == SYSCardSystem.INVALID_GUID ? 1 : 0]);
+            m_kSelected.Clear();
+            m_kSelected.Add(m_kGuids[m_kItems.Count > 1 && m_kGuids[0] == SYSCardSystem.INVALID_GUID ? 1 : 0]);
+        }
+        else if (nStep == 3)
+        {
+            OnOK(gameObject);
         }
     }
 }

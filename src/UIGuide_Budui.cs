@@ -31,7 +31,7 @@ public class UIGuide_Budui : UIGuideBase
     {
         // The screens are looked up lazily each frame until found, because they may not exist yet
         // when the guide opens.
-        if (m_kUIMain == null)
+        if (m_kUIMain == null && FindObjectOfType<UIMain>() != null)
         {
             m_kUIMain = FindObjectOfType<UIMain>();
             // Places a copy of the troop button under the first overlay at the real button's x and

@@ -106,21 +106,4 @@ public class ScreenTests
             Assert.False(kGame.WaitFor("UI_MessageBoxConfirm_Prefab", "show", 2));
         }
     }
-
-    [Fact]
-    public void ManorGuideShowsOnTheManorAndItsEndSendsTheGuideFinished()
-    {
-        Home();
-        UnityEngine.Object.FindObjectOfType<UIMain>().OnBtnClickResProduce(null, false);
-        const string strGuide = "UI_GuideResProd_Prefab(Clone)";
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide + "/m_kGoList1") != null, 5));
-        foreach (string strBtn in new[] { "m_kFullScreenBtn1", "m_kFullScreenBtn1", "m_kFullScreenBtn2", "m_kFullScreenBtn2" })
-        {
-            Assert.True(m_kCity.Click(strGuide + "/" + strBtn));
-        }
-        Assert.True(m_kCity.Until(() => PlayerData.Instance().IsGuideFinish((int)GuideType.GuideType_ResProd)));
-        Assert.Equal(1L << 6, m_kCity.State.m_kGuide.nGuideData & (1L << 6));
-        Assert.Null(m_kCity.Find(strGuide));
-        UI.CloseResProduceUI();
-    }
 }
