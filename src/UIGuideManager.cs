@@ -10,7 +10,7 @@ public class UIGuideManager : MonoBehaviour
     public delegate void FinishGuide();
 
     /// <summary>
-    /// -1 means no guide is active; Show with the active type does nothing.
+    /// -1 means no guide is active; Show with the active type does nothing while its overlay loads or shows.
     /// </summary>
     private int m_eGuideType = -1;
     
@@ -26,7 +26,7 @@ public class UIGuideManager : MonoBehaviour
 
     public void Show(int eGuideType, GameObject kParent)
     {
-        if (m_eGuideType == eGuideType)
+        if (m_eGuideType == eGuideType && (m_kGuide != null || IsInvoking("Run")))
             return;
 
         m_eGuideType = eGuideType;

@@ -146,4 +146,21 @@ public class GuideTests
         Assert.True(Server(p => (p.m_kGuide.nGuideData & 1L << (int)GUIDE_TYPE.GT_RES_PROD) != 0));
         Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide.TrimEnd('/')) == null));
     }
+
+    /// <summary>A new player logs out with the troop guide open; after logging in again it shows again and runs.</summary>
+    [Fact]
+    public void AGuideOpenAtLogOutShowsAgainAfterLogIn()
+    {
+        const string strGuide = "UI_GuideBudui_Prefab(Clone)/m_kGoList";
+        using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strUser: "guides"))
+        {
+            Assert.True(kGame.CreateCharacter("Guides"));
+            Assert.True(kGame.PickFirstCard(strGuide + "0"));
+            Assert.True(kGame.ClickUntil(ms_strMain + "m_kConfigBtn", "UI_CONFIG_Prefab(Clone)/m_kLogout"));
+            Assert.True(kGame.ClickUntil("UI_CONFIG_Prefab(Clone)/m_kLogout", "LVL_Start/m_kBtns/m_kBtnLogin"));
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", strGuide + "0"));
+            Assert.True(kGame.ClickUntil(strGuide + "0", strGuide + "1"));
+            Assert.True(kGame.WaitFor("UI_BUDUI_Prefab(Clone)/m_kGrid", "show", 5));
+        }
+    }
 }
