@@ -70,13 +70,16 @@ public class ActivityTests
         Assert.True(m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kBtnClose"));
     }
 
+    /// <summary>The claim's activity event is handled with no error (it once reached the payment statistics, which threw).</summary>
     [Fact]
     public void TheLoginRewardIsClaimedOnceADay()
     {
         int nMoney = Money();
+        int nFrom = m_kCity.Output.Length;
         Join(101);
         Assert.True(m_kCity.Until(() => Money() == nMoney + 50));
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney + 50));
+        Assert.DoesNotContain("Msgtype:", m_kCity.Output.Substring(nFrom));
         Join(101);
         m_kCity.Wait(1);
         Assert.Equal(nMoney + 50, Money());
@@ -97,11 +100,30 @@ public class ActivityTests
             k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli] = Math.Max(k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli], 1000);
             m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_RESERVED_ASSET, k);
         }
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The veterans' news is open.\"")));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kPanelMsgBox/m_kMsgBoxText \"The veterans' news is open.\"")));
+        // Only the message shows: the activities' panels (their titles and texts) stay hidden.
+        Assert.Equal(new[] { "m_kBtnBG", "m_kPanelMsgBox", "m_kPanelMsgBox/m_kMsgBoxText", "m_kPanelMsgBox/m_kMsgBoxTitle" },
+            m_kCity.Show().Split('\n').Where(l => l.StartsWith(strPrompt)).Select(l => l.Substring(strPrompt.Length).Split(' ')[0]).OrderBy(l => l, StringComparer.Ordinal));
         Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
         Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));
         MessageHelper.RemoveListener(MessageName.MN_ActivityPromptFinish, kFinish);
         Assert.True(bFinished);
+    }
+
+    [Fact]
+    public void TheGoldCardActivityOpensWithItsCardsAndTitleWhoseBackButtonClosesIt()
+    {
+        const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        int nFrom = m_kCity.Output.Length;
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strGold + "m_kPanelSelectCard/m_kGotPercentLbl3 \"" + UTF8String.ActivityGoldCardPercentDesc(0) + "\"")));
+        Assert.Equal(4, m_kCity.Find(strGold + "m_kPanelSelectCard").GetComponentsInChildren<UICard>().Length);
+        Assert.Null(m_kCity.Find(strGold + "m_kPanelSelectMode"));
+        Assert.True(m_kCity.Click(strGold + "m_kAnchor/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGold.TrimEnd('/')) == null && m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null));
+        Assert.DoesNotContain("Exception", m_kCity.Output.Substring(nFrom));
+        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
     }
 
     [Fact]
@@ -111,7 +133,7 @@ public class ActivityTests
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
         Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
-        Assert.True(m_kCity.Click(strGold + "m_arrModeBtn1"));
+        Assert.True(m_kCity.Click(strGold + "m_kPanelSelectMode/m_arrModeBtn1"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)") != null));
         UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
         Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
