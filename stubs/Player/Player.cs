@@ -1,7 +1,9 @@
 // Stand-in for Unity's player: makes the first scene (GameCreate, or a named start component), runs the frame loop and takes typed lines.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -58,7 +60,7 @@ public class Player
             case "quit":
                 return false;
             case "click":
-                GameObject kTarget = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                GameObject kTarget = kParts.Length > 1 ? Find(kParts[1]) : null;
                 if (kTarget == null)
                 {
                     kOut.WriteLine("no object " + (kParts.Length > 1 ? kParts[1] : ""));
@@ -69,7 +71,7 @@ public class Player
                 kTarget.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 break;
             case "type":
-                GameObject kInputObj = kParts.Length > 1 ? GameObject.Find(kParts[1]) : null;
+                GameObject kInputObj = kParts.Length > 1 ? Find(kParts[1]) : null;
                 UIInput kInput = kInputObj != null ? kInputObj.GetComponent<UIInput>() : null;
                 if (kInput == null)
                 {
@@ -92,13 +94,14 @@ public class Player
 
     public void Show(TextWriter kOut)
     {
+        List<GameObject> kRoots = Siblings(null);
         foreach (GameObject kObj in EngineHost.AllObjects())
         {
-            if (!kObj.activeInHierarchy)
+            if (!Shown(kObj))
             {
                 continue;
             }
-            string strLine = PathOf(kObj.transform);
+            string strLine = PathOf(kObj, kRoots);
             UILabel kLabel = kObj.GetComponent<UILabel>();
             if (kLabel != null)
             {
@@ -108,9 +111,66 @@ public class Player
         }
     }
 
-    static string PathOf(Transform kTrans)
+    /// <summary>The object at a path as `show` prints it: names from a root down, the n-th (from 2) of
+    /// same-named shown siblings written NAME#n. The game's own GameObject.Find keeps the engine's way.</summary>
+    public static GameObject Find(string strPath)
     {
-        return kTrans.parent == null ? kTrans.name : PathOf(kTrans.parent) + "/" + kTrans.name;
+        List<GameObject> kLevel = Siblings(null);
+        GameObject kFound = null;
+        foreach (string strPart in strPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string strName = strPart;
+            int nHash = strPart.LastIndexOf('#');
+            int nNth;
+            if (nHash > 0 && int.TryParse(strPart.Substring(nHash + 1), out nNth) && nNth > 1)
+            {
+                strName = strPart.Substring(0, nHash);
+            }
+            else
+            {
+                nNth = 1;
+            }
+            kFound = kLevel.Where(g => g.name == strName).Skip(nNth - 1).FirstOrDefault();
+            if (kFound == null)
+            {
+                return null;
+            }
+            kLevel = Siblings(kFound.transform);
+        }
+        return kFound;
+    }
+
+    static bool Shown(GameObject kObj)
+    {
+        return kObj != null && kObj.activeInHierarchy;
+    }
+
+    /// <summary>The shown children of a parent, or the shown roots.</summary>
+    static List<GameObject> Siblings(Transform kParent)
+    {
+        List<GameObject> kList = new List<GameObject>();
+        if (kParent == null)
+        {
+            kList.AddRange(EngineHost.AllObjects().Where(g => g.transform.parent == null && Shown(g)));
+            return kList;
+        }
+        foreach (Transform t in kParent)
+        {
+            if (Shown(t.gameObject))
+            {
+                kList.Add(t.gameObject);
+            }
+        }
+        return kList;
+    }
+
+    static string PathOf(GameObject kObj, List<GameObject> kRoots)
+    {
+        Transform kParent = kObj.transform.parent;
+        List<GameObject> kSiblings = kParent == null ? kRoots : Siblings(kParent);
+        int nNth = kSiblings.Where(g => g.name == kObj.name).ToList().IndexOf(kObj) + 1;
+        string strName = nNth > 1 ? kObj.name + "#" + nNth : kObj.name;
+        return kParent == null ? strName : PathOf(kParent.gameObject, kRoots) + "/" + strName;
     }
 
     public static int Main(string[] args)

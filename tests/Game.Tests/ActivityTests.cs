@@ -30,13 +30,11 @@ public class ActivityTests
         Assert.True(m_kCity.Click(ms_strBase + "m_kPanelMain/UI_Title_Prefab(Clone)/m_kRetBtnR"));
     }
 
-    /// <summary>Selects a listed activity (a click on its entry).</summary>
+    /// <summary>Selects a listed activity: a click on its entry, the n-th of the list's same-named rows, by the path `show` prints.</summary>
     void Select(int nID)
     {
-        GameObject go = Open().First(k => k.m_iActivityID == nID).m_kBtnSelect;
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        int n = Array.FindIndex(Open(), k => k.m_iActivityID == nID);
+        Assert.True(m_kCity.Click(ms_strBase + "m_kGrid/m_kItemSeed(Clone)" + (n > 0 ? "#" + (n + 1) : "") + "/m_kBtnSelect"));
     }
 
     /// <summary>Selects a listed activity and presses its join button.</summary>

@@ -114,9 +114,10 @@ public sealed class City : IDisposable
         }
     }
 
+    /// <summary>The object at a path as `show` prints it.</summary>
     public GameObject Find(string strPath)
     {
-        return GameObject.Find(strPath);
+        return Player.Find(strPath);
     }
 
     /// <summary>The click the player types: false when there is no such object.</summary>

@@ -69,7 +69,7 @@ public class DispatchTests
         int[] kGuids = Arrange(new[] { 5, 1 });
         Assert.True(m_kCity.Click(ms_strScreen + "m_kBtnDispatch"));
         Assert.Equal(new[] { "Diamond Lord", "Spear Captain" }, Names("m_kSelectCard/m_kGrid", "m_kLabName"));
-        Items("m_kSelectCard/m_kGrid")[0].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(ms_strScreen + "m_kSelectCard/m_kGrid/UIBigCard_Prefab(Clone)(Clone)"));
         Assert.True(m_kCity.Click(ms_strScreen + "m_kSelectCard/m_kConfirm"));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"), 5));
 
@@ -115,16 +115,16 @@ public class DispatchTests
             k.m_kInfo.event_count = 2;
             nMoney = m_kCity.State.m_kAssets.money;
         });
-        List<GameObject> kRewards = Items("m_kRewardGrid");
-        kRewards[1].SendMessage("OnClick");
-        Assert.True(m_kCity.Until(() => kRewards[1].transform.Find("m_kTips").gameObject.activeSelf, 5));
+        const string strRewards = ms_strScreen + "m_kRewardGrid/m_kRewardSeed(Clone)";
+        Assert.True(m_kCity.Click(strRewards + "#2"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRewards + "#2/m_kTips") != null, 5));
         m_kCity.Wait(1);
         lock (m_kCity.m_kServer.m_kLock)
         {
             Assert.Empty(m_kCity.m_kServer.Dispatch(m_kCity.State).m_kInfo.rewards);
         }
 
-        kRewards[0].SendMessage("OnClick");
+        Assert.True(m_kCity.Click(strRewards));
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney + 100));
         lock (m_kCity.m_kServer.m_kLock)
         {

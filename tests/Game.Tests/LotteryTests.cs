@@ -43,13 +43,12 @@ public class LotteryTests
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnLottery") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_CARD_SHOP), 5));
     }
 
-    /// <summary>A click on the n-th child of the object at the path (the shop's draw types are clones of one name).</summary>
-    void ClickChild(string strPath, int n)
+    /// <summary>The player's click on the n-th (from 0) of a grid's same-named rows, by the path `show` prints for it.</summary>
+    void ClickRow(string strRow, int n)
     {
-        GameObject go = m_kCity.Find(strPath).transform.GetChild(n).gameObject;
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        string strPath = n == 0 ? strRow : strRow + "#" + (n + 1);
+        Assert.Contains(strPath, m_kCity.Show().Split('\n').Select(l => l.TrimEnd('\r')));
+        Assert.True(m_kCity.Click(strPath));
         m_kCity.Wait(0.1f);
     }
 
@@ -74,7 +73,7 @@ public class LotteryTests
     {
         int[] kOrder = PlayerData.Instance().GetLevelOpened(4, 0) ? new[] { 1, 1000, 2, 3, 4, 5, 6, 7 } : new[] { 1, 2, 3, 4, 5, 6, 7 };
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strShop + "m_kRightGrid").transform.childCount == kOrder.Length));
-        ClickChild(ms_strShop + "m_kRightGrid", Array.IndexOf(kOrder, (int)eType));
+        ClickRow(ms_strShop + "m_kRightGrid/m_kRightBtnItem(Clone)", Array.IndexOf(kOrder, (int)eType));
     }
 
     int[] ServerCards()
