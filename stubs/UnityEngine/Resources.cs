@@ -133,7 +133,9 @@ namespace UnityEngine
 
         // Builds a prefab template (not in the scene): "Type, Type" for the root, "child/path: Type" for
         // children ("inactive" among the types starts the object inactive), "m_kField: N" for array sizes,
-        // "field = resource/path" for assets, "field = child/path" for one of the prefab's own objects.
+        // "field = resource/path" for assets, "field = child/path" for one of the prefab's own objects
+        // ("." for the root); a field without a line binds the first same-named object within its
+        // component's own object, or a new blank child of it.
         internal static GameObject BuildPrefab(string strName, string strText)
         {
             GameObject kRoot = new GameObject(strName, false);
@@ -235,8 +237,8 @@ namespace UnityEngine
                 }
                 if (kAssets.TryGetValue(f.Name, out strAsset) && typeof(Object).IsAssignableFrom(f.FieldType))
                 {
-                    // A path in the prefab names one of its objects; anything else is a resource.
-                    Transform kNamed = kRoot.transform.Find(strAsset);
+                    // A path in the prefab names one of its objects ("." its root); anything else is a resource.
+                    Transform kNamed = strAsset == "." ? kRoot.transform : kRoot.transform.Find(strAsset);
                     f.SetValue(c, kNamed == null ? Load(strAsset, f.FieldType) : f.FieldType == typeof(GameObject) ? kNamed.gameObject : (object)kNamed.GetComponent(f.FieldType));
                     continue;
                 }
@@ -256,7 +258,7 @@ namespace UnityEngine
                     {
                         if (Unset(a.GetValue(i)))
                         {
-                            a.SetValue(Blank(kRoot, c.gameObject, f.Name + i, t.GetElementType()), i);
+                            a.SetValue(Blank(c.gameObject, f.Name + i, t.GetElementType()), i);
                         }
                     }
                 }
@@ -274,13 +276,13 @@ namespace UnityEngine
                     {
                         for (int i = 0; i < n; i++)
                         {
-                            kList.Add(Blank(kRoot, c.gameObject, f.Name + i, e));
+                            kList.Add(Blank(c.gameObject, f.Name + i, e));
                         }
                     }
                 }
                 else if (Unset(v) && Blankable(t))
                 {
-                    f.SetValue(c, Blank(kRoot, c.gameObject, f.Name, t));
+                    f.SetValue(c, Blank(c.gameObject, f.Name, t));
                 }
             }
         }
@@ -296,10 +298,10 @@ namespace UnityEngine
             return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
         }
 
-        static object Blank(GameObject kRoot, GameObject kOwner, string strName, Type t)
+        static object Blank(GameObject kOwner, string strName, Type t)
         {
-            GameObject g = EngineHost.Subtree(kOwner).FirstOrDefault(x => x != kOwner && x.m_strName == strName)
-                ?? EngineHost.Subtree(kRoot).FirstOrDefault(x => x != kOwner && x.m_strName == strName);
+            // Bound within the owner's own object, as the editor's references are.
+            GameObject g = EngineHost.Subtree(kOwner).FirstOrDefault(x => x != kOwner && x.m_strName == strName);
             if (g == null && t != typeof(GameObject) && kOwner.GetComponent(t) != null)
             {
                 return kOwner.GetComponent(t);
