@@ -10,7 +10,7 @@ public class UIWidget : MonoBehaviour
     public int depth;
     public Pivot pivot = Pivot.Center;
 
-    public Material material { get; set; }
+    public virtual Material material { get; set; }
 
     public float alpha
     {
@@ -80,16 +80,27 @@ public class UISlicedSprite : UISprite
 public class UITexture : UIWidget
 {
     public bool m_bLoaded;
+    Material mMat;
+
+    // The view's art is missing here: until one is set, its material is a blank placeholder of its own.
+    public override Material material
+    {
+        get
+        {
+            if (mMat == null)
+            {
+                mMat = new Material(Shader.Find("Unlit/Transparent Colored"));
+            }
+            return mMat;
+        }
+        set { mMat = value; }
+    }
 
     public Texture mainTexture
     {
         get { return material != null ? material.mainTexture : null; }
         set
         {
-            if (material == null)
-            {
-                material = new Material(Shader.Find("Unlit/Transparent Colored"));
-            }
             material.mainTexture = value;
         }
     }

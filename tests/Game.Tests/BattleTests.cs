@@ -167,6 +167,37 @@ public class BattleTests
         Leave();
     }
 
+    /// <summary>With auto battle on (the formation's auto button shows its own "on"), the duel ends by itself before the drum's time runs out: the stronger side gets the ten hits.</summary>
+    [Fact]
+    public void UnderAutoBattleTheDuelEndsByItself()
+    {
+        const string strBuzhen = "UI_BUZHEN_Prefab(Clone)/", strDuel = "UI_DANTIAO_Prefab(Clone)";
+        Arrange(3, 5, 4);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strBuzhen + "m_kAutoBtn") != null, 5));
+        try
+        {
+            Assert.True(m_kCity.Click(strBuzhen + "m_kAutoBtn"));
+            Assert.NotNull(m_kCity.Find(strBuzhen + "m_kAutoBtn/m_kBg"));
+            Assert.Null(m_kCity.Find(strBuzhen + "m_kSpeedBtn/m_kBg"));
+            m_kCity.Click(strBuzhen + "m_kFightBtn");
+            m_kCity.Click(strBuzhen + "m_kFriendPanel/m_kBtnOK");
+            float fStart = 0f;
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strDuel) != null && (fStart = Time.time) > 0f, 60));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strDuel) == null, 30));
+            // Its drum opens after 5.7 s and closes 8 s later; the duel ended before that.
+            Assert.True(Time.time - fStart < 8f);
+            Assert.Equal(new[] { 0, 10 }, new[] { LogicDllInterface.GetDrumHits(0), LogicDllInterface.GetDrumHits(1) }.OrderBy(n => n));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
+        }
+        finally
+        {
+            PlayerData.Instance().UpdateBattleSetting(false, 0);
+        }
+        Leave();
+    }
+
     [Fact]
     public void LostStoryBattleOpensTheDefeatGuideWhoseLinksLeadOn()
     {
