@@ -10,7 +10,7 @@ public class UIWidget : MonoBehaviour
     public int depth;
     public Pivot pivot = Pivot.Center;
 
-    public Material material { get; set; }
+    public virtual Material material { get; set; }
 
     public float alpha
     {
@@ -80,19 +80,20 @@ public class UISlicedSprite : UISprite
 public class UITexture : UIWidget
 {
     public bool m_bLoaded;
+    Material mMat;
 
-    // A view's texture has its material (its shader's values are set through it); a plain one stands for it.
-    public new Material material
+    // The view's art is missing here: until one is set, its material is a blank placeholder of its own.
+    public override Material material
     {
         get
         {
-            if (base.material == null)
+            if (mMat == null)
             {
-                base.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+                mMat = new Material(Shader.Find("Unlit/Transparent Colored"));
             }
-            return base.material;
+            return mMat;
         }
-        set { base.material = value; }
+        set { mMat = value; }
     }
 
     public Texture mainTexture
@@ -100,10 +101,6 @@ public class UITexture : UIWidget
         get { return material != null ? material.mainTexture : null; }
         set
         {
-            if (material == null)
-            {
-                material = new Material(Shader.Find("Unlit/Transparent Colored"));
-            }
             material.mainTexture = value;
         }
     }
