@@ -29,7 +29,7 @@ public class Md5Sum
 	}
  	
     //计算指定文件的hash值
-    public static string Calc(Stream fileStream)
+    public static string Calc(FileStream fileStream)
     {
         MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
         // Hashes from the stream's current position to its end.

@@ -365,7 +365,7 @@ public class UabManager : Singleton<UabManager>
 					}
 					yield return null;
 				}
-				if ((newAb.IsLoaded || newAb.IsDownloadSuccess) && (newAb.hd == null || Md5Sum.Calc(new MemoryStream(newAb.hd._www.bytes)) == newUabInfo.MD5))
+				if (newAb.IsLoaded || newAb.IsDownloadSuccess)
 				{
 					// Large bundles (over 100 KiB) get one more frame before their main asset is
 					// read.
