@@ -91,7 +91,6 @@ public class UIActivityPrompt : MonoBehaviour
     {
         CSVActivityPromptRich.Item item = CSVActivityPromptRich.Instance().GetItem(m_iActivityID);
 
-        m_iActivityID = -1;
         m_kPanelMsgBox.SetActive(false);
 
         if (item == null)
@@ -109,8 +108,6 @@ public class UIActivityPrompt : MonoBehaviour
 
     void UpdateCardActivity()
     {
-        // UpdateRichActivity has already reset m_iActivityID to -1, so this lookup uses -1, not
-        // the original activity id.
         CSVActivityPromptCard.Item item = CSVActivityPromptCard.Instance().GetItem(m_iActivityID);
 
         m_iActivityID = -1;
