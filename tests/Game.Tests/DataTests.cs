@@ -2,10 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using Xunit;
 
-/// <summary>The bundle update at start, and the tables, strings and ini read through the game's getters (issue 3).</summary>
+/// <summary>The bundle update at start, and the tables, strings and ini read through the game's getters and screens (issues 3 and 25).</summary>
 [Collection("City")]
 public class DataTests
 {
@@ -15,31 +14,25 @@ public class DataTests
         return Directory.Exists(strDir) ? Directory.GetFiles(strDir).Length : 0;
     }
 
-    /// <summary>Raises a bundle's version in the list; its md5 and size become those of what the server now serves, unless bKeepMd5.</summary>
-    static void Bump(string strBundles, string strKey, bool bKeepMd5)
+    /// <summary>Raises a bundle's version in its list, so that a start fetches it again.</summary>
+    static void Bump(string strBundles, string strList, string strKey)
     {
-        string strList = Path.Combine(strBundles, strKey.StartsWith("Critical") ? "U.lst" : "Uab.lst");
-        string[] kLines = File.ReadAllLines(strList);
+        string strPath = Path.Combine(strBundles, strList);
+        string[] kLines = File.ReadAllLines(strPath);
         for (int i = 0; i < kLines.Length; ++i)
         {
             string[] kParts = kLines[i].Split('|');
             if (kParts[0] == strKey)
             {
                 kParts[1] = (Convert.ToInt32(kParts[1], 16) + 1).ToString("x");
-                if (!bKeepMd5)
-                {
-                    byte[] kZip = GameServer.Bundle(Path.Combine(strBundles, strKey));
-                    kParts[2] = Convert.ToHexString(MD5.HashData(kZip)).ToLowerInvariant();
-                    kParts[3] = kZip.Length.ToString("x");
-                }
                 kLines[i] = string.Join("|", kParts);
             }
         }
-        File.WriteAllLines(strList, kLines);
+        File.WriteAllLines(strPath, kLines);
     }
 
     [Fact]
-    public void FirstStartDownloadsTheBundlesASecondNoneAndABadBundleIsRetriedFromItsBox()
+    public void FirstStartDownloadsTheBundlesASecondNoneAndOneMissingOnTheHostIsRetriedFromItsBox()
     {
         GameServer kServer = LoginTests.Server();
         string strBundles = Directory.CreateTempSubdirectory("bundles").FullName;
@@ -55,6 +48,10 @@ public class DataTests
             string strDataDir;
             using (PlayerProcess kGame = new PlayerProcess(kServer))
             {
+                // The list read after the string table shows its downloads' progress.
+                int nAfter = File.ReadAllLines(Path.Combine(strBundles, "U.lst")).Count(l => l.Trim().Length > 0);
+                Assert.True(kGame.WaitFor("/" + nAfter + " (", "show"));
+                Assert.Contains(kGame.Lines, l => l.Contains("m_kProgressLabel \"" + ConstString.InitializationDescUpdatingUab.Split('{')[0]));
                 Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
                 strDataDir = kGame.m_strDataDir;
             }
@@ -67,26 +64,21 @@ public class DataTests
             }
             Assert.Equal(nFirst, Cached(strDataDir));
 
-            // One bundle changed; one new in the list read after the strings, served broken until its retry box is up.
-            File.AppendAllText(Path.Combine(strBundles, "INI/config/config.ini"), "TempURL=\n");
-            Bump(strBundles, "INI/config", false);
-            string strBad = Path.Combine(strBundles, "Critical/Extra.uab");
-            Directory.CreateDirectory(Path.Combine(strBundles, "Critical/Extra"));
-            File.WriteAllText(Path.Combine(strBundles, "Critical/Extra/extra.txt"), "extra");
-            File.WriteAllText(Path.Combine(strBundles, "U.lst"), File.ReadAllLines(Path.Combine(strBundles, "Uab.lst"))[0].Replace("CSV/UTF8Strings", "Critical/Extra") + "\n");
-            Bump(strBundles, "Critical/Extra", false);
-            File.WriteAllText(strBad, "not a bundle");
+            // A table loaded after the string table changes, and the host has lost it until its retry box is up.
+            string strTable = Path.Combine(strBundles, "CSV/CSVZhanliLevel"), strLost = strTable + ".lost";
+            Bump(strBundles, "U.lst", "CSV/CSVZhanliLevel");
+            Directory.Move(strTable, strLost);
             using (PlayerProcess kGame = new PlayerProcess(kServer, strDataDir))
             {
                 Assert.True(kGame.WaitFor("m_kExternMsgBtn", "show", 90));
+                Assert.Contains(kGame.Lines, l => l.Contains("m_kProgressLabel \"" + string.Format(ConstString.InitializationDescUpdateUabFailed, 1, 1)));
                 Assert.DoesNotContain(kGame.Lines, l => l.Contains("UILoginReceiver.cs"));
-                File.Delete(strBad);
+                Directory.Move(strLost, strTable);
                 kGame.Type("click UI_MessageBox_Prefab(Clone)/m_kExternMsgBtn");
                 Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
-                Assert.Contains(kGame.Lines, l => l.Contains("_DownloadUabsInList INI/config!"));
-                Assert.Contains(kGame.Lines, l => l.Contains("_DownloadUabsInList Critical/Extra!"));
+                Assert.Contains(kGame.Lines, l => l.Contains("_DownloadUabsInList CSV/CSVZhanliLevel!"));
             }
-            Assert.Equal(nFirst + 2, Cached(strDataDir));
+            Assert.Equal(nFirst + 1, Cached(strDataDir));
         }
         finally
         {
@@ -107,6 +99,19 @@ public class DataTests
         Assert.True(Singleton<UT_IniConfigSystem>.Instance().Get("Database", "ReportCycle", out strCycle));
         Assert.Equal("50", strCycle);
         Assert.Equal(50, Singleton<BS_DataBase>.Instance().m_urlReportCycle);
+    }
+
+    /// <summary>A new player's main screen shows the title of its power tier (CSVZhanliLevel), whose troop limits keep plan 2 locked below the next tier.</summary>
+    [Fact]
+    public void TheMainScreenShowsThePowerTitleAndPlanTwoStaysLockedBelowItsTier()
+    {
+        using (PlayerProcess kGame = new PlayerProcess(LoginTests.Server(), null, null, "tieruser"))
+        {
+            Assert.True(kGame.CreateCharacter("Tiered"));
+            Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kPlayerName \"Recruit\""));
+            kGame.Type("click UI_MAIN_Prefab(Clone)/m_kBtnTroop");
+            Assert.True(kGame.ClickUntil("UI_BUDUI_Prefab(Clone)/m_kChangeTroopList1", "m_mainMessage \"" + string.Format(ConstString.UI_Budui_TroopLimit, 2, 400) + "\""));
+        }
     }
 
     [Fact]
