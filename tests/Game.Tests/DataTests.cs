@@ -110,7 +110,7 @@ public class DataTests
             Assert.True(kGame.CreateCharacter("Tiered"));
             Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kPlayerName \"Recruit\""));
             kGame.Type("click UI_MAIN_Prefab(Clone)/m_kBtnTroop");
-            Assert.True(kGame.ClickUntil("UI_BUDUI_Prefab(Clone)/m_kChangeTroopList1", "m_mainMessage \"" + string.Format(ConstString.UI_Budui_TroopLimit, 2, 400) + "\""));
+            Assert.True(kGame.ClickUntil("UI_BUDUI_Prefab(Clone)/m_kChangeTroopList1", "m_mainMessage \"" + string.Format(ConstString.UI_Budui_TroopLimit, 2, 1500) + "\""));
         }
     }
 

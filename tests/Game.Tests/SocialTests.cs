@@ -185,7 +185,7 @@ public class SocialTests
             string strItems = "UI_CHAT_Prefab(Clone)/m_kPanelParent/m_kGrid";
             Assert.True(m_kCity.Until(() => Rows(strItems, "m_kLabContent").ContainsKey("hi     all")));
             GameObject kItem = Rows(strItems, "m_kLabContent")["hi     all"];
-            Assert.Equal("[fedc6f]Talker[-]", kItem.transform.Find("m_kLabName").GetComponent<UILabel>().text);
+            Assert.Equal("[fedc6f]Talker[-][Recruit]", kItem.transform.Find("m_kLabName").GetComponent<UILabel>().text);
             Assert.True(kItem.transform.Find("m_kTexFaceIcon").gameObject.activeSelf);
             Assert.Contains(SYSChat.Instance().GetMainChatMsg(), m => SYSChat.Instance().FormatMsg(m.m_extraInfo) == "[" + ConstString.UI_Chat_world + "]Talker:hi #02 all");
 

@@ -76,6 +76,14 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
         Assert.True(Server(p => p.m_kTroops.troops[0].xianfengcardguid != 0));
 
+        // Plan 2 opens at the second power tier: the most power the server keeps for the player (reserved 0) reaches it.
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            List<int> kReserved = m_kCity.m_kServer.Town(m_kCity.State).m_kReserved.Int32Data;
+            kReserved[0] = System.Math.Max(kReserved[0], CSVZhanliLevel.Instance().GetItem(2).nZhanliLimit);
+            m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_RESERVED_ASSET, m_kCity.m_kServer.Town(m_kCity.State).m_kReserved);
+        }
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetZhanliLevel() >= 2));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kChangeTroopList1"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
