@@ -199,6 +199,10 @@ public partial class GameServer
             {
                 m_kServer.m_kSessions.Remove(this);
             }
+            if (m_kPlayer != null)
+            {
+                m_kServer.OnLeft(m_kPlayer);
+            }
         }
 
         bool ReadAll(byte[] kBuf, int nCount)

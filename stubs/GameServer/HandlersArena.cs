@@ -23,7 +23,7 @@ public partial class GameServer
         public long m_nBattleStart;
     }
 
-    /// <summary>A kept opponent: a name, its cards (CSVCard ids), arena and competitor points.</summary>
+    /// <summary>A kept opponent: a name, its cards (CSVCard ids), arena and competitor points, the card soul its manor holds.</summary>
     public class Opponent
     {
         public int m_nUid;
@@ -31,9 +31,10 @@ public partial class GameServer
         public int[] m_kCards;
         public int m_nPoint;
         public int m_nLevel = 1;
+        public int m_nCardSoul;
     }
 
-    const int BATTLE_SECONDS = 600, MANOR_UNITS = 6, MANOR_MAX_LEVEL = 10, STORE_HOURS = 8, WIN_POINT = 10, BET_TEAMS = 4;
+    const int BATTLE_SECONDS = 600, PROTECT_SECONDS = 8 * 3600, MANOR_UNITS = 6, MANOR_MAX_LEVEL = 10, STORE_HOURS = 8, WIN_POINT = 10, BET_TEAMS = 4;
     public readonly Dictionary<int, ArenaState> m_kArenaStates = new Dictionary<int, ArenaState>();
     public readonly List<Opponent> m_kOpponents = new List<Opponent>();
     readonly List<string> m_kCupMessages = new List<string>();
@@ -52,7 +53,7 @@ public partial class GameServer
         int[] kCards = Table("CSVCard").Select(r => N(r, 0)).ToArray();
         for (int i = 0; i < BET_TEAMS * 3; ++i)
         {
-            m_kOpponents.Add(new Opponent { m_nUid = 900 + i, m_strName = "Opponent" + (i + 1), m_nPoint = 10 * i, m_nLevel = 1 + i % 2,
+            m_kOpponents.Add(new Opponent { m_nUid = 900 + i, m_strName = "Opponent" + (i + 1), m_nPoint = 10 * i, m_nLevel = 1 + i % 2, m_nCardSoul = 1000 * (1 + i % 2),
                 m_kCards = kCards.Length == 0 ? new int[0] : Enumerable.Range(i, 3).Select(n => kCards[n % kCards.Length]).ToArray() });
         }
         m_kCupAlive.Add(Enumerable.Range(0, BET_TEAMS).ToList());
@@ -109,13 +110,7 @@ public partial class GameServer
         Register(ProtocolType.CS_RES_PRODUCE_SET_ATTR_INDEX, OnSetGuard);
         Register(ProtocolType.CS_RES_PRODUCE_GET_RES, OnHarvest);
         Register(ProtocolType.CS_PVP_FIND_RES_TARGET, (s, b) => OnPlunderFind(s, s.Read<CSPvPFindTarget>(b).targetid));
-        Register(ProtocolType.CS_PVP_FIND_BATTLE_TARGET, (s, b) =>
-        {
-            GameEvent e = new GameEvent { eventtype = GameEventType.ServerToClient_ProtectedRevengePlunder };
-            e.intparam.Add(0);
-            s.Send(ProtocolType.SC_GAME_EVENT, e);
-            OnPlunderFind(s, s.Read<CSPvPFindTarget>(b).targetid);
-        });
+        Register(ProtocolType.CS_PVP_FIND_BATTLE_TARGET, OnRevengeFind);
         Register(ProtocolType.CS_RES_PRODUCE_DO_PLUNDER, (s, b) =>
         {
             CSStartPvP r = s.Read<CSStartPvP>(b);
@@ -336,15 +331,24 @@ public partial class GameServer
             SCResourceProduceAsset m = p.m_kRes;
             m.successcount++;
             m.lastplundertime = Now();
-            Reserved(p, k.m_kPlunder.resourcevalue);
+            int nTaken = Math.Min(k.m_kPlunder.resourcevalue, o != null ? o.m_kAssets.cardsoul : kOpp != null ? kOpp.m_nCardSoul : 0);
+            p.m_kAssets.cardsoul += nTaken;
             if (o != null)
             {
-                Arena(o).m_kEnemies.kEnemies.Add(new EnemyAsset.Enemy { iPlayerID = p.m_nUid, strName = p.m_kUser.playername ?? "", iZhanli = Zhanli(p), iLostRes = k.m_kPlunder.resourcevalue });
+                o.m_kAssets.cardsoul -= nTaken;
+                Arena(o).m_kEnemies.kEnemies.Add(new EnemyAsset.Enemy { iPlayerID = p.m_nUid, strName = p.m_kUser.playername ?? "", iZhanli = Zhanli(p), iLostRes = nTaken });
                 o.m_kRes.lastlosttime = Now();
+                SendTo(o, ProtocolType.SC_DATA_MYASSETS, o.m_kAssets);
+                SendTo(o, ProtocolType.SC_RES_PRODUCE_SYNC_STAT, o.m_kRes);
+                SendTo(o, ProtocolType.SC_ENEMY_ASSET, Arena(o).m_kEnemies);
+            }
+            else if (kOpp != null)
+            {
+                kOpp.m_nCardSoul -= nTaken;
             }
             k.m_kPlunder = null;
             s.Send(ProtocolType.SC_RES_PRODUCE_SYNC_STAT, m);
-            s.Send(ProtocolType.SC_RESERVED_ASSET, Reserve(p));
+            s.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
     }
 
@@ -494,7 +498,7 @@ public partial class GameServer
         s.Send(ProtocolType.SC_RES_PRODUCE_SYNC_STAT, m);
     }
 
-    /// <summary>A plot gives its level times the config rate per minute since its last harvest, up to 8 hours of it, into the player's resource.</summary>
+    /// <summary>A plot gives its level times the config rate per minute since its last harvest, up to 8 hours of it, as card soul (the manor's resource).</summary>
     void OnHarvest(Session s, MemoryStream b)
     {
         GameEvent e = s.Read<GameEvent>(b);
@@ -514,15 +518,15 @@ public partial class GameServer
             return;
         }
         m.arrUnit[i].lastgettime = nNow;
-        Reserved(p, nGot);
+        p.m_kAssets.cardsoul += nGot;
         GameEvent kDone = new GameEvent { eventtype = (int)ProtocolType.CS_RES_PRODUCE_GET_RES };
         kDone.intparam.AddRange(new[] { i, nGot, 0, 0 });
         s.Send(ProtocolType.SC_RES_PRODUCE_SYNC_STAT, m);
-        s.Send(ProtocolType.SC_RESERVED_ASSET, Reserve(p));
+        s.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         s.Send(ProtocolType.SC_GAME_EVENT, kDone);
     }
 
-    /// <summary>The player's reserved values, kept with the town state.</summary>
+    /// <summary>The player's reserved values (value 0 the highest power), kept with the town state.</summary>
     ReservedDataAsset Reserve(PlayerState p)
     {
         ReservedDataAsset k = Town(p).m_kReserved;
@@ -533,24 +537,39 @@ public partial class GameServer
         return k;
     }
 
-    /// <summary>The manor resource is the player's reserved value 0.</summary>
-    void Reserved(PlayerState p, int nAdd)
+    /// <summary>Protected from plunder: lost within the last 8 hours and has not plundered since (as the manor screen's protection time shows).</summary>
+    static bool IsProtected(PlayerState o)
     {
-        Reserve(p).Int32Data[0] += nAdd;
+        return o.m_kRes.lastlosttime > 0 && Now() - o.m_kRes.lastlosttime <= PROTECT_SECONDS && o.m_kRes.lastplundertime < o.m_kRes.lastlosttime;
     }
 
-    /// <summary>A plunder target (the given player, else another player, else a kept opponent) with a tenth of its resource to take.</summary>
+    /// <summary>Revenge on an enemy: answered with whether the enemy is protected (1) or not (0); an unprotected one is the plunder target.</summary>
+    void OnRevengeFind(Session s, MemoryStream b)
+    {
+        PlayerState o;
+        m_kPlayers.TryGetValue(s.Read<CSPvPFindTarget>(b).targetid, out o);
+        bool bProtected = o != null && IsProtected(o);
+        GameEvent e = new GameEvent { eventtype = GameEventType.ServerToClient_ProtectedRevengePlunder };
+        e.intparam.Add(bProtected ? 1 : 0);
+        s.Send(ProtocolType.SC_GAME_EVENT, e);
+        if (!bProtected)
+        {
+            OnPlunderFind(s, o != null ? o.m_nUid : 0);
+        }
+    }
+
+    /// <summary>A plunder target (the given player, else another unprotected player with card soul, else a kept opponent) with a tenth of its card soul to take.</summary>
     void OnPlunderFind(Session s, int nTarget)
     {
         PlayerState p = s.m_kPlayer, o;
         if (!m_kPlayers.TryGetValue(nTarget, out o) || o == p)
         {
-            o = m_kPlayers.Values.FirstOrDefault(x => x != p && x.m_kCards.cards.Count > 0);
+            o = m_kPlayers.Values.FirstOrDefault(x => x != p && x.m_kCards.cards.Count > 0 && x.m_kAssets.cardsoul > 0 && !IsProtected(x));
         }
         Opponent kOpp = o == null ? m_kOpponents[m_nNextBattleID % m_kOpponents.Count] : null;
         BattleTroop t = o != null ? PlayerTroop(o) : OppTroop(kOpp);
         SCPvPInfo k = new SCPvPInfo { pvptype = (int)EPVPType.EPVPT_RES_PLUNDER, nid = m_nNextBattleID++, ntargetplayerid = o != null ? o.m_nUid : kOpp.m_nUid,
-            resourcevalue = o != null ? Reserve(o).Int32Data[0] / 10 + 10 : 100, strName = o != null ? o.m_kUser.playername ?? "" : kOpp.m_strName };
+            resourcevalue = (o != null ? o.m_kAssets.cardsoul : kOpp.m_nCardSoul) / 10, strName = o != null ? o.m_kUser.playername ?? "" : kOpp.m_strName };
         foreach (sanguoprotocol.WarriorDesc w in t.warriors)
         {
             k.force += w.nForce;

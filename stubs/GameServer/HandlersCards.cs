@@ -50,6 +50,40 @@ public partial class GameServer
             || t.fujiangcardguid == nGuid || t.shinvcardguid == nGuid) && r.giud1 != nGuid && r.giud2 != nGuid && r.giud3 != nGuid;
     }
 
+    /// <summary>
+    /// The player's power, as the client counts it (SYSBuduiSystem.GetTotalBattleWarriorZhanli): per troop leader, force, intelligence
+    /// and troops, each its base and level growth (CSVCardStyleBonus), the advance and stone percents (CSVCardAdvanced) of that, and the
+    /// share (CSVCommanderSuicongBonus) of the retinue card in that stat's role.
+    /// </summary>
+    public int Power(PlayerState p)
+    {
+        int nPower = 0;
+        foreach (SCDataTroops.OneTroop t in p.m_kTroops.troops)
+        {
+            SCDataCards.OneCard c = t.commandercardguid == 0 ? null : Card(p, t.commandercardguid);
+            int[] kRetinue = { t.xianfengcardguid, t.junshicardguid, t.fujiangcardguid };
+            for (int e = 0; c != null && e < 3; ++e)
+            {
+                SCDataCards.OneCard r = kRetinue[e] == 0 ? null : Card(p, kRetinue[e]);
+                nPower += OwnStat(c, e) + (r == null ? 0 : (int)(OwnStat(r, e) * F(Row("CSVCommanderSuicongBonus", Col("CSVCard", r.cardID, 2)) ?? new string[0], 1)));
+            }
+        }
+        return nPower;
+    }
+
+    /// <summary>A card's force (0), intelligence (1) or troops (2) with its level, advance and stones (the red one in each).</summary>
+    static int OwnStat(SCDataCards.OneCard c, int e)
+    {
+        int nOwn = Col("CSVCard", c.cardID, 9 + e) + Col("CSVCardStyleBonus", Col("CSVCard", c.cardID, 6), 2 + e) * (c.cardLevel - 1);
+        float fStone = 0;
+        for (int g = 0; g < c.stones.Count && g < 4; ++g)
+        {
+            string[] a = c.stones[g] > 0 && (g == (int)EGemType.EGT_Red || g == e) ? Row("CSVCardAdvanced", c.stones[g]) : null;
+            fStone += a == null ? 0 : nOwn * F(a, new[] { 10, 8, 6, 4 }[g]) / 100;
+        }
+        return nOwn + nOwn * Col("CSVCardAdvanced", c.cardAdvLevel, 1) / 100 + (int)fStone;
+    }
+
     void SendCards(Session s)
     {
         s.Send(ProtocolType.SC_MYCARDS, s.m_kPlayer.m_kCards);

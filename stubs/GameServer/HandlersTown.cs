@@ -7,10 +7,11 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's town state: where the hero is and goes, adventures played, invited friends, reserved values.</summary>
+    /// <summary>One player's town state: where the hero is and goes, when the player left, adventures played, invited friends, reserved values.</summary>
     public class TownState
     {
         public CSMove m_kMove;
+        public long m_nLeftAt;
         public int m_nAdventures;
         public List<string> m_kInvited = new List<string>();
         public ReservedDataAsset m_kReserved = new ReservedDataAsset();
@@ -18,6 +19,8 @@ public partial class GameServer
 
     // The rating event (PlayerData.EventType.ET_Evaluate) and its reserved slot, which holds 10000 once claimed (SYSInfoSystem.SetEvaluateFlag).
     const int EVT_EVALUATE = 30, ms_nReservedEvaluate = 2, ms_nEvaluateClaimed = 10000;
+    // A player away this long or more finds an offline exploration at the return: small, from an hour medium, from 8 hours big.
+    const int ms_nAwayMin = 60, ms_nAwayMedium = 3600, ms_nAwayBig = 8 * 3600;
 
     public readonly Dictionary<int, TownState> m_kTownStates = new Dictionary<int, TownState>();
 
@@ -28,14 +31,20 @@ public partial class GameServer
         {
             if (s.m_kPlayer != null)
             {
-                s.Send(ProtocolType.SC_RESERVED_ASSET, Town(s.m_kPlayer).m_kReserved);
+                TownState k = Town(s.m_kPlayer);
+                s.Send(ProtocolType.SC_RESERVED_ASSET, k.m_kReserved);
+                if (k.m_nLeftAt > 0 && Now() - k.m_nLeftAt >= ms_nAwayMin)
+                {
+                    SendAdventure(s, s.m_kPlayer, Now() - k.m_nLeftAt);
+                }
+                k.m_nLeftAt = 0;
             }
         });
         Register(ProtocolType.CS_MOVE, (s, b) => Mine(s, p => Town(p).m_kMove = s.Read<CSMove>(b)));
         Register(ProtocolType.CS_TASK_FINISHED, OnTaskFinished);
         Register(ProtocolType.CS_FINISH_GUIDE, OnFinishGuide);
-        Register(ProtocolType.CS_ADVENTURE_REQUEST, (s, b) => Mine(s, p => SendAdventure(s, p)));
         Register(ProtocolType.CS_FACEBOOK_INVITED_IDS, OnInvited);
+        Register(ProtocolType.CS_ZHANLI_CHANGE, OnZhanliChange);
         RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnEvaluate);
     }
 
@@ -83,10 +92,24 @@ public partial class GameServer
         });
     }
 
-    /// <summary>Plays the next CSVAdventure row in turn: per step of the row's size (small 3: one, medium 2: two, big 1: three) a result 1-3 from the player's and the count's seed.</summary>
-    public void SendAdventure(Session s, PlayerState p)
+    /// <summary>The player's session ended: the time is kept for the offline exploration at the return.</summary>
+    public void OnLeft(PlayerState p)
     {
-        List<string[]> kRows = Table("CSVAdventure");
+        lock (m_kLock)
+        {
+            Town(p).m_nLeftAt = Now();
+        }
+    }
+
+    /// <summary>
+    /// The offline exploration of a returning player: the next CSVAdventure row in turn of the size the time away gives (small 3, medium 2, big 1),
+    /// and per step of that size (small: one, medium: two, big: three) a result 1-3 from the player's and the count's seed.
+    /// </summary>
+    void SendAdventure(Session s, PlayerState p, long nAway)
+    {
+        int nSize = nAway >= ms_nAwayBig ? 1 : nAway >= ms_nAwayMedium ? 2 : 3;
+        List<string[]> kRows = Table("CSVAdventure").Where(x => N(x, 2) == nSize).ToList();
+        kRows = kRows.Count > 0 ? kRows : Table("CSVAdventure");
         if (kRows.Count == 0)
         {
             return;
@@ -100,6 +123,21 @@ public partial class GameServer
             kResult.nAdventureResultList.Add(kRand.Next(1, 4));
         }
         s.Send(ProtocolType.SC_ADVENTURE_RESULT, kResult);
+    }
+
+    /// <summary>The client's power passed the stored highest: the player's power, counted here, becomes the highest (reserved value 0) when above it.</summary>
+    void OnZhanliChange(Session s, MemoryStream b)
+    {
+        Mine(s, p =>
+        {
+            ReservedDataAsset kReserved = Reserve(p);
+            int nPower = Power(p);
+            if (nPower > kReserved.Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max])
+            {
+                kReserved.Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max] = nPower;
+                s.Send(ProtocolType.SC_RESERVED_ASSET, kReserved);
+            }
+        });
     }
 
     /// <summary>Keeps the friends invited (once each) and tells the client the whole list (EID_FacebookInviteEvent).</summary>

@@ -110,13 +110,16 @@ public class ActivityTests
         bool bFinished = false;
         MessageHandler kFinish = () => bFinished = true;
         MessageHelper.AddListener(MessageName.MN_ActivityPromptFinish, kFinish);
-        // Activity 107 opens at 1000 power: the player's maximum reaches it.
+        // Activity 107 opens at 1000 power: troops led by a Diamond Lord and a Gold General (650 + 520) reach it.
+        int[] kGuids;
         lock (m_kCity.m_kServer.m_kLock)
         {
-            ReservedDataAsset k = m_kCity.m_kServer.Town(m_kCity.State).m_kReserved;
-            k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli] = Math.Max(k.Int32Data[(int)EReservedInt.EReservedInt_Zhanli], 1000);
-            m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_RESERVED_ASSET, k);
+            kGuids = new[] { 5, 4 }.Select(n => m_kCity.State.AddCard(n).guid).ToArray();
         }
+        Game.Instance().GetNetMsgSender().Send(new CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        Assert.True(m_kCity.Until(() => Singleton<SYSCardSystem>.Instance().FindOneCard(kGuids[1]) != null));
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(0, ETroopRoles.TR_Chief, kGuids[0]);
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(1, ETroopRoles.TR_Chief, kGuids[1]);
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strPrompt + "m_kMsgBoxText \"The veterans' news is open.\"")));
         Assert.True(m_kCity.Click(strPrompt + "m_kBtnBG"));
         Assert.True(m_kCity.Until(() => m_kCity.Click(strPrompt + "m_kBtnBG") && m_kCity.Find(strPrompt + "m_kBtnBG") == null));

@@ -163,6 +163,34 @@ public class ArenaTests
     }
 
     /// <summary>Sets the player's diamonds on the server and tells the client.</summary>
+    /// <summary>The player's troops led by new cards of these ids (the other troops emptied).</summary>
+    void Lead(params int[] kCards)
+    {
+        int[] kGuids;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            kGuids = kCards.Select(n => m_kCity.State.AddCard(n).guid).ToArray();
+        }
+        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
+        for (int i = 0; i < 5; ++i)
+        {
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, 0);
+            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, i < kGuids.Length ? kGuids[i] : 0);
+        }
+        Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetChiefGUID(0) == kGuids[0]));
+    }
+
+    /// <summary>The player's card soul, the manor's resource, set on the server and sent.</summary>
+    void Soul(int nSoul)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.State.m_kAssets.cardsoul = nSoul;
+            m_kCity.m_kServer.SendTo(m_kCity.State, ProtocolType.SC_DATA_MYASSETS, m_kCity.State.m_kAssets);
+        }
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == nSoul));
+    }
+
     void Money(int nMoney)
     {
         PlayerState p = m_kCity.State;
@@ -220,13 +248,14 @@ public class ArenaTests
             m.giud2 = 0;
         }
         Money(0);
-        int nRes = PlayerData.Instance().GetReservedInt32Value(0);
+        int nSoul = SYSInfoSystem.Instance().GetCardSoul(), nPower = PlayerData.Instance().GetReservedInt32Value(0);
         string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
         Assert.True(m_kCity.Until(() => Label(strRes + "m_kBaseItem(Clone)/m_kLabRes") == "60"));
         m_kCity.Wait(0.3f);
         Assert.True(m_kCity.Click(strRes + "m_kBaseItem(Clone)"));
-        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(0) == nRes + 60 && Label(strRes + "m_kBaseItem(Clone)/m_kLabRes") == "0"));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == nSoul + 60 && Label(strRes + "m_kBaseItem(Clone)/m_kLabRes") == "0"));
+        Assert.Equal(nPower, PlayerData.Instance().GetReservedInt32Value(0));
         Assert.Equal(ConstString.ResourceProduce + " +60", Singleton<SysResProduce>.Instance().m_ResMsgList.Last());
 
         Assert.True(m_kCity.Click(strRes + "m_kBtnWuJiangSet2"));
@@ -265,30 +294,108 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
+    /// <summary>Opens the manor with card soul for one raid (its price the highest power, doubled per win in a row) and finds a target.</summary>
+    GameServer.ArenaState FindPlunderTarget(string strRes)
+    {
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetReservedInt32Value(0) >= SYSBuduiSystem.GetTotalBattleWarriorZhanli()));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBtnFindPlunderTarget") != null));
+        m_kCity.Wait(0.3f);
+        Soul(int.Parse(Label(strRes + "m_kLabPlunderPay")));
+        return m_kCity.m_kServer.Arena(m_kCity.State);
+    }
+
+    /// <summary>The card soul of a plunder target, another player or a kept opponent.</summary>
+    int TargetSoul(int nUid)
+    {
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            PlayerState o;
+            return m_kCity.m_kServer.m_kPlayers.TryGetValue(nUid, out o) ? o.m_kAssets.cardsoul : m_kCity.m_kServer.m_kOpponents.First(x => x.m_nUid == nUid).m_nCardSoul;
+        }
+    }
+
+    /// <summary>A raid offers a tenth of the target's card soul; the won fight moves that from the target to the player's card soul.</summary>
     [Fact]
     public void APlunderFightIsReportedAndAWinTakesTheResource()
     {
         InCity();
+        Lead(5, 5, 5, 4, 4);
         PlayerState p = m_kCity.State;
         int nWins = p.m_kRes.successcount;
         string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBtnFindPlunderTarget") != null));
-        m_kCity.Wait(0.3f);
+        GameServer.ArenaState k = FindPlunderTarget(strRes);
+        int nSoul = SYSInfoSystem.Instance().GetCardSoul();
         Assert.True(m_kCity.Click(strRes + "m_kBtnFindPlunderTarget"));
-        GameServer.ArenaState k = m_kCity.m_kServer.m_kArenaStates[p.m_nUid];
         Assert.True(m_kCity.Until(() => k.m_kPlunder != null && m_kCity.Find(strRes + "m_kPanelPlunder/m_kBtnDoPlunder") != null));
+        int nTarget = k.m_kPlunder.ntargetplayerid, nOppSoul = TargetSoul(nTarget);
+        Assert.True(nOppSoul / 10 > 0);
+        Assert.True(m_kCity.Until(() => Label(strRes + "m_kPanelPlunder/m_kLabRes") == (nOppSoul / 10).ToString()));
         m_kCity.Wait(0.3f);
         Assert.True(m_kCity.Click(strRes + "m_kPanelPlunder/m_kBtnDoPlunder"));
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null));
         m_kCity.Wait(0.3f);
         m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
-        bool bPvp = false, bWin = false;
+        bool bPvp = false;
         Assert.True(m_kCity.Until(() => (bPvp |= k.m_nBattleType == (int)EBattleType.EBT_PVP) && m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
-        bWin = m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kPanelLose") == null;
+        Assert.Null(m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kPanelLose"));
         Result();
         Assert.Equal(0, k.m_nBattleType);
-        Assert.Equal(nWins + (bWin ? 1 : 0), p.m_kRes.successcount);
+        Assert.Equal(nWins + 1, p.m_kRes.successcount);
+        Assert.Equal(nOppSoul - nOppSoul / 10, TargetSoul(nTarget));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == nSoul + nOppSoul / 10));
+    }
+
+    /// <summary>
+    /// A player who raided the manor takes a tenth of its card soul and shows in its enemies; revenge on him is fought and, won, takes
+    /// from him; a second revenge within his 8 hours of protection is refused with the notice.
+    /// </summary>
+    [Fact]
+    public void APlayerWhoPlunderedIsAnEnemyWhoseRevengeIsRefusedWhileHeIsProtected()
+    {
+        InCity();
+        Lead(5, 5, 5, 4, 4);
+        Soul(1000);
+        System.Net.Sockets.TcpClient kRaider = new System.Net.Sockets.TcpClient("127.0.0.1", m_kCity.m_kServer.Port);
+        Send(kRaider.GetStream(), ProtocolType.N_CS_LOGIN, new sanguoprotocol.NCSLogin { strAID = "raider" });
+        Send(kRaider.GetStream(), ProtocolType.CS_CREATE_CHAR, new sanguoprotocol.CSCreateChar { name = "Raider" });
+        PlayerState r = null;
+        Assert.True(m_kCity.Until(() => (r = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_kUser.playername == "Raider")) != null));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            r.m_kTroops.troops[0].commandercardguid = r.AddCard(1).guid;
+            r.m_kAssets.cardsoul = 500;
+        }
+        GameServer.ArenaState kRaid = m_kCity.m_kServer.Arena(r);
+        Send(kRaider.GetStream(), ProtocolType.CS_PVP_FIND_RES_TARGET, new sanguoprotocol.CSPvPFindTarget { targetid = m_kCity.State.m_nUid });
+        Assert.True(m_kCity.Until(() => kRaid.m_kPlunder != null));
+        Send(kRaider.GetStream(), ProtocolType.CS_RES_PRODUCE_DO_PLUNDER, new sanguoprotocol.CSStartPvP { nid = kRaid.m_kPlunder.nid });
+        Assert.True(m_kCity.Until(() => kRaid.m_nBattleType == (int)EBattleType.EBT_PVP));
+        sanguoprotocol.BattleInfo kReport = new sanguoprotocol.BattleInfo { bWin = true };
+        kReport.iparam.Add(kRaid.m_nBattleID);
+        Send(kRaider.GetStream(), ProtocolType.CS_REAL_BATTLE_INFO, kReport);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 900));
+        Assert.Equal(600, r.m_kAssets.cardsoul);
+
+        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/", strEnemy = strRes + "m_kGrid/m_kItemSeed(Clone)/";
+        GameServer.ArenaState k = FindPlunderTarget(strRes);
+        Soul(1000);
+        Assert.True(m_kCity.Click(strRes + "m_kBtnEnemy"));
+        Assert.True(m_kCity.Until(() => Label(strEnemy + "m_kLabName") == "Raider" && Label(strEnemy + "m_kLabRes") == "100"));
+        Assert.True(m_kCity.Click(strEnemy + "m_kBtnRevenge"));
+        Assert.True(m_kCity.Until(() => k.m_kPlunder != null && k.m_kPlunder.ntargetplayerid == r.m_nUid && m_kCity.Find(strRes + "m_kPanelPlunder/m_kBtnDoPlunder") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strRes + "m_kPanelPlunder/m_kBtnDoPlunder"));
+        Fight();
+        Assert.Equal(600 - 60, r.m_kAssets.cardsoul);
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 1060));
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strEnemy + "m_kBtnRevenge") != null));
+        m_kCity.Wait(0.3f);
+        Assert.True(m_kCity.Click(strEnemy + "m_kBtnRevenge"));
+        TroopTests.CloseMessage(m_kCity, ConstString.ProtectedCanNotRevenge);
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
+        kRaider.Close();
     }
 
     static void Send(System.Net.Sockets.NetworkStream kStream, ProtocolType eType, object kBody)
@@ -337,19 +444,12 @@ public class ArenaTests
     {
         InCity();
         GameServer.YellowState y;
-        int[] kGuids;
         lock (m_kCity.m_kServer.m_kLock)
         {
             y = m_kCity.m_kServer.Yellow(m_kCity.State);
             y.m_nFatigue = 1;
-            kGuids = new[] { 5, 4, 3 }.Select(n => m_kCity.State.AddCard(n).guid).ToArray();
         }
-        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSCardDecompose(), ProtocolType.CS_CARD_DECOMPOSE);
-        for (int i = 0; i < 5; ++i)
-        {
-            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, 0);
-            SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(i, ETroopRoles.TR_Chief, i < 3 ? kGuids[i] : 0);
-        }
+        Lead(5, 4, 3);
         int nKills = y.m_nKills;
         Money(10);
         string strYB = "UI_Activity_YellowBattle_Prefab(Clone)/";

@@ -27,6 +27,12 @@ public class TownTests
         get { return Singleton<SYSTaskSystem>.Instance().GetCurrentTaskIndex(); }
     }
 
+    string Label(string strPath)
+    {
+        GameObject kGo = m_kCity.Find(strPath);
+        return kGo == null ? null : kGo.GetComponent<UILabel>().text;
+    }
+
     int Sends(ProtocolType eType)
     {
         lock (m_kCity.m_kServer.m_kLock)
@@ -98,21 +104,27 @@ public class TownTests
         Assert.Equal(4, Task);
     }
 
-    string Label(string strPath)
-    {
-        GameObject kGo = m_kCity.Find(strPath);
-        return kGo == null ? null : kGo.GetComponent<UILabel>().text;
-    }
-
+    /// <summary>
+    /// A player back after a time away (the connection lost, then logged in again) sees the offline exploration of the time away
+    /// (small under an hour, medium, big from 8 hours), played back message by message with its rewards, closed at its end.
+    /// </summary>
     [Fact]
-    public void EachAdventureIsPlayedBackMessageByMessageWithItsRewardsAndClosesAtItsEnd()
+    public void AReturningPlayerSeesTheOfflineExplorationOfTheTimeAwayPlayedBackWithItsRewards()
     {
         Home();
         const string A = "UI_ADVENTURE_Prefab(Clone)/m_kRoot/";
         string[] kLabels = { "m_kMsg/m_kMsgText", "m_kSmall/m_kStageText", "m_kMedium/m_kStageText", "m_kBig/m_kBottomText", "m_kReward/m_kRewardText" };
-        for (int n = 0; n < CSVAdventure.Instance().m_kItems.Count; n++)
+        GameServer.TownState k = m_kCity.m_kServer.Town(m_kCity.State);
+        for (int nSize = 3; nSize >= 1; nSize--)
         {
-            Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_ADVENTURE_REQUEST);
+            m_kCity.m_kServer.CloseSessions();
+            Assert.True(m_kCity.Until(() => k.m_nLeftAt > 0));
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                k.m_nLeftAt -= new[] { 0, 9 * 3600, 2 * 3600, 600 }[nSize];
+            }
+            Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn") != null));
+            Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));
             Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE)));
             List<string> kSeen = new List<string>();
             Assert.True(m_kCity.Until(() =>
@@ -123,19 +135,29 @@ public class TownTests
                 return !UI.IsUIOpen(FULLSCREENUI.UI_ADVENTURE);
             }, 10));
             CSVAdventure.Item kAdv = CSVAdventure.Instance().m_kItems.Values.First(a => a.strTitle == kSeen[0]);
+            Assert.Equal(nSize, kAdv.nSize);
             string[] kMsgs = Enumerable.Range(1, 4 - kAdv.nSize).Select(i => SYSAdventureSystem.GetMsgText(kAdv.id, i)).ToArray();
             Assert.Equal(kMsgs, kSeen.Where(kMsgs.Contains));
             Assert.Contains(kSeen, t => t.Contains(SYSAdventureSystem.GetRewardName(kAdv.id, 1)) || t == ConstString.Regret);
             Assert.Equal(ConstString.CongratulationsToGet, kSeen.Last());
         }
+        Home();
     }
 
+    /// <summary>
+    /// The main screen shows the power of the first card (its force, intelligence and troops), which the server keeps as the highest;
+    /// from 100 power its rating button shows, whose reward is claimed once through its game event.
+    /// </summary>
     [Fact]
-    public void TheRatingRewardIsClaimedOnceThroughItsGameEvent()
+    public void TheFirstCardsPowerShowsAndItsRatingButtonsRewardIsClaimedOnce()
     {
         Home();
+        CSVCard.Item kCard = CSVCard.Instance().GetItem(1);
+        Assert.True(m_kCity.Until(() => Label(ms_strMain + "m_kZhanliLabel") == ConstString.FightingCapacity + (kCard.fForce + kCard.fIntelligence + kCard.fTroops)));
+        Assert.Equal(kCard.fForce + kCard.fIntelligence + kCard.fTroops, m_kCity.m_kServer.Town(m_kCity.State).m_kReserved.Int32Data[(int)EReservedInt.EReservedInt_Zhanli]);
         const string E = "UI_Evaluate_Prefab(Clone)/";
-        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnEvaluate"));
+        Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_Evaluate)));
         m_kCity.Wait(0.1f);
         int nMoney = m_kCity.State.m_kAssets.money, nGold = m_kCity.State.m_kAssets.nGoldCoin;
         Assert.True(m_kCity.Click(E + "m_kBtnOK"));
@@ -145,11 +167,7 @@ public class TownTests
         Assert.Equal(nMoney + 50, SYSInfoSystem.Instance().GetMoney());
         Assert.Equal(nGold + 1000, m_kCity.State.m_kAssets.nGoldCoin);
         Assert.False(UI.IsUIOpen(FULLSCREENUI.UI_Evaluate) || SYSInfoSystem.Instance().IsShowEvaluteUI());
-        UI.ShowUI(FULLSCREENUI.UI_Evaluate);
-        m_kCity.Wait(0.1f);
-        Assert.True(m_kCity.Click(E + "m_kBtnOK") && m_kCity.Click(E + "m_kBtnOK"));
-        m_kCity.Wait(0.5f);
-        Assert.Equal(nMoney + 50, m_kCity.State.m_kAssets.money);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnEvaluate") == null));
     }
 
     [Fact]
@@ -173,7 +191,8 @@ public class TownTests
     {
         Home();
         const string F = "UI_USA_facebook_Prefab(Clone)/";
-        UI.ShowUI(FULLSCREENUI.UI_USA_facebook);
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnFacebook"));
+        Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_USA_facebook)));
         m_kCity.Wait(0.1f);
         Assert.True(m_kCity.Click(F + "m_kPanelBase/m_kBtnTuiGuang"));
         Assert.True(m_kCity.Click(F + "m_kPanelTuiGuang/m_kBtnTuiGuangShare"));
