@@ -88,8 +88,9 @@ public partial class GameServer
                 continue;
             }
             int i = d.attack.warriors.Count;
+            bool bSaved = t.fx != 0 || t.fy != 0;
             d.attack.warriors.Add(Warrior(kCard.cardID, N(r, 9), N(r, 10), N(r, 11), N(r, 12), N(r, 5), N(r, 3), N(r, 4), kCard.cardLevel, t.zhanfa,
-                t.fx != 0 || t.fy != 0 ? (int)t.fx : -ms_nPosX[i], t.fx != 0 || t.fy != 0 ? (int)t.fy : -ms_nPosY[i], N(r, 13), N(r, 14), N(r, 15)));
+                bSaved ? GridX(t.fx) : -ms_nPosX[i], bSaved ? GridY(t.fy) : -ms_nPosY[i], N(r, 13), N(r, 14), N(r, 15)));
             d.attack.warriors[i].nSkillPriority = t.SkillPriority;
         }
         for (int i = 0; i < 5; ++i)
@@ -109,6 +110,18 @@ public partial class GameServer
         kInfo.iparam.Add(kReq.battleValue);
         k.m_kLast = kInfo;
         kSession.Send(ProtocolType.SC_PRO_BATTLE_INFO, kInfo);
+    }
+
+    /// <summary>A saved grid fraction (0..1, the formation's 11 columns and 7 rows) as the attacker's start column, from the back (-76) to the front (-36).</summary>
+    static int GridX(float fx)
+    {
+        return (int)Math.Round(-76 + 40 * fx);
+    }
+
+    /// <summary>A saved grid fraction as the start row, -24 to 24 across the grid.</summary>
+    static int GridY(float fy)
+    {
+        return (int)Math.Round(-24 + 48 * fy);
     }
 
     static BattleTroop Troop(uint nPid)
@@ -155,8 +168,12 @@ public partial class GameServer
         }
         if (nType == (int)EBattleType.EBT_PVE)
         {
-            int nSection = N(kLevel, 2), nGroup = N(kLevel, 5);
+            int nSection = N(kLevel, 2), nGroup = N(kLevel, 5), nLimits = LimitBits(p);
             List<int> kStars = nGroup == 0 ? p.m_kLevels.normalstars : p.m_kLevels.hellstars;
+            if (nSection < kStars.Count && kStars[nSection] == 0 && kReport.iGetStar > 0)
+            {
+                FirstClearReward(kSession, p, nSection);
+            }
             if (nSection < kStars.Count)
             {
                 kStars[nSection] = Math.Max(kStars[nSection], Math.Min(5, kReport.iGetStar));
@@ -169,6 +186,10 @@ public partial class GameServer
             p.m_kAssets.nMilitaryOrder = Math.Max(0, p.m_kAssets.nMilitaryOrder - N(kLevel, 13));
             kSession.Send(ProtocolType.SC_DATALEVELS, p.m_kLevels);
             kSession.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
+            if (LimitBits(p) != nLimits)
+            {
+                SendLimits(kSession, p);
+            }
         }
         else if (nType == (int)EBattleType.EBT_Challenge)
         {
@@ -181,6 +202,28 @@ public partial class GameServer
                 c.iLevelIndex = 1;
             }
             kSession.Send(ProtocolType.SC_CHALLENGE_ASSET, c);
+        }
+    }
+
+    /// <summary>
+    /// A level's first win gives 10 jade per section and one stone of the four kinds (EGemType) in turn by section (section 3 a red one),
+    /// each told as an added asset (EID_AddAsset, a bonus reward) that the main screen shows.
+    /// </summary>
+    void FirstClearReward(Session kSession, PlayerState p, int nSection)
+    {
+        int nGem = nSection % 4;
+        while (p.m_kCards.stones.Count <= nGem)
+        {
+            p.m_kCards.stones.Add(0);
+        }
+        p.m_kCards.stones[nGem]++;
+        p.m_kAssets.nJade += 10 * nSection;
+        kSession.Send(ProtocolType.SC_MYCARDS, p.m_kCards);
+        foreach (int[] r in new[] { new[] { (int)ERewardType.RT_Jade, 10 * nSection }, new[] { (int)ERewardType.RT_DragonStone + nGem, 1 } })
+        {
+            GameEvent e = new GameEvent { eventtype = GameEvent.EID_AddAsset };
+            e.intparam.AddRange(new[] { r[0], r[1], (int)ERewardSrcType.RST_Reward });
+            kSession.Send(ProtocolType.SC_GAME_EVENT, e);
         }
     }
 

@@ -38,10 +38,7 @@ public partial class GameServer
             kEnter?.Invoke(s, b);
             if (s.m_kPlayer != null)
             {
-                LimitAsset kLimit = new LimitAsset();
-                kLimit.IntFlag.Add(PlayerState.ms_nTroops);
-                kLimit.bitFlag = (1 << 14) | (1 << 19) | (1 << 1) | (1 << 4) | (1 << 6) | (1 << 7) | (1 << 8) | (1 << 13) | (1 << 17) | (1 << 20) | (1 << 23) | (1 << 22) | (1 << 16) | (1 << 3) | (1 << 5);
-                s.Send(ProtocolType.SC_LIMIT_ASSET, kLimit);
+                SendLimits(s, s.m_kPlayer);
             }
         });
         Register(ProtocolType.CS_TROOPS_ROLE_CHANGED, OnRoleChanged);
@@ -51,6 +48,34 @@ public partial class GameServer
         Register(ProtocolType.CS_REQ_SET_SKILL_PRIORITY, OnSetSkillPriority);
         Register(ProtocolType.CS_REQBATTLE_SETTING, OnBattleSetting);
         Register(ProtocolType.CS_SOLDIRETECH_UPGRADE, OnTechUpgrade);
+    }
+
+    // The functions (ELimitIndex) a new player has, and those that open as levels are cleared: { function, levels cleared }.
+    static readonly int[] ms_kOpenAtStart = { 1, 3, 4, 5, 6, 7, 8, 13, 14, 16, 19, 20, 22, 23 };
+    static readonly int[,] ms_kOpenAtLevels = { { 2, 1 }, { 9, 2 }, { 12, 3 }, { 17, 3 }, { 21, 3 }, { 18, 4 } };
+
+    /// <summary>The levels (story and hero) the player has won at least once.</summary>
+    static int LevelsCleared(PlayerState p)
+    {
+        return p.m_kLevels.normalstars.Count(n => n > 0) + p.m_kLevels.hellstars.Count(n => n > 0);
+    }
+
+    /// <summary>The opened functions' bits: those of a new player, and those whose number of cleared levels the player has reached.</summary>
+    static int LimitBits(PlayerState p)
+    {
+        int nBits = ms_kOpenAtStart.Sum(n => 1 << n), nCleared = LevelsCleared(p);
+        for (int i = 0; i < ms_kOpenAtLevels.GetLength(0); ++i)
+        {
+            nBits |= nCleared >= ms_kOpenAtLevels[i, 1] ? 1 << ms_kOpenAtLevels[i, 0] : 0;
+        }
+        return nBits;
+    }
+
+    void SendLimits(Session s, PlayerState p)
+    {
+        LimitAsset kLimit = new LimitAsset { bitFlag = LimitBits(p) };
+        kLimit.IntFlag.Add(PlayerState.ms_nTroops);
+        s.Send(ProtocolType.SC_LIMIT_ASSET, kLimit);
     }
 
     public BuduiState Budui(PlayerState p)

@@ -79,6 +79,44 @@ public class BattleTests
         m_kCity.Click(ms_strTuitu + "m_kGrid/Level_1");
     }
 
+    static int Cleared()
+    {
+        return CSVLevel.Instance().m_kItems.Values.Count(l => l.nTaskGroupID < 2 && PlayerData.Instance().GetLevelStar(l.nSectionID, l.nTaskGroupID) > 0);
+    }
+
+    /// <summary>Wins levels, the story ones from the city's level gate, the hero ones from the main screen's hero button, until this many are cleared.</summary>
+    public static void ClearLevels(City kCity, int nLevels)
+    {
+        BattleTests k = new BattleTests(kCity);
+        if (Cleared() < nLevels && Singleton<SYSCardSystem>.Instance().FindOneCard(SYSBuduiSystem.GetChiefGUID(4)) == null)
+        {
+            k.Arrange(5, 5, 5, 4, 4);
+        }
+        foreach (CSVLevel.Item l in CSVLevel.Instance().m_kItems.Values.Where(l => l.nTaskGroupID < 2).OrderBy(l => l.nTaskGroupID).ThenBy(l => l.nSectionID).ToList())
+        {
+            if (Cleared() >= nLevels || PlayerData.Instance().GetLevelStar(l.nSectionID, l.nTaskGroupID) > 0)
+            {
+                continue;
+            }
+            if (l.nTaskGroupID == 0)
+            {
+                k.OpenLevelScreen();
+            }
+            else
+            {
+                k.ClearScreens();
+                Assert.True(kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnHero"));
+            }
+            Assert.True(kCity.Until(() => kCity.Click(ms_strTuitu + "m_kGrid/Level_" + l.id), 5));
+            kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+            Assert.True(k.Fight());
+            Assert.True(SYSBattleSystem.Instance().m_bWin, "level " + l.id);
+            k.Leave();
+        }
+        Assert.True(kCity.Until(() => Cleared() >= nLevels, 5));
+        k.ClearScreens();
+    }
+
     [Fact]
     public void StoryLevelIsFoughtFromTheLevelScreenAndItsStarsStored()
     {
@@ -182,15 +220,15 @@ public class BattleTests
         ClearScreens();
     }
 
-    /// <summary>The boss challenge's fight is a challenge battle (type 7); a won one moves the boss to its next level and uses a try.</summary>
+    /// <summary>The boss challenge, from the main screen's button that two cleared levels open, is a challenge battle (type 7); a won one moves the boss to its next level and uses a try.</summary>
     [Fact]
     public void WonBossChallengeAdvancesItsProgress()
     {
+        ClearLevels(m_kCity, 2);
         Arrange(5, 4, 3);
         ClearScreens();
         int nIndex = SYSChallengeSystem.Instance().GetData().iLevelIndex, nCount = SYSChallengeSystem.Instance().GetChallengeCount();
-        // As the main screen's challenge button does (it is hidden while the server keeps the boss battle locked).
-        UIManager.Instance().ShowUI(FULLSCREENUI.UI_BOSS_CHALLENGE);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnChallenge") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_BOSS_CHALLENGE), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BOSS_CHALLENGE_Prefab(Clone)/m_btnFight") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_BUZHEN), 5));
         Assert.True(Fight());
         Assert.Equal((int)EBattleType.EBT_Challenge, SYSBattleSystem.Instance().GetBattleType());

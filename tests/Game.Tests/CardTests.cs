@@ -16,6 +16,10 @@ public class CardTests
     {
         m_kCity = kCity;
         kCity.Home();
+        if (!SYSInfoSystem.Instance().IsOpened(EModules.EM_Card_Stone))
+        {
+            BattleTests.ClearLevels(kCity, 3);
+        }
     }
 
     /// <summary>The player's cards are these csv ids (guids in this order), with a purse; the client gets them through the cards reply.</summary>

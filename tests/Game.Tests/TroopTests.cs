@@ -110,6 +110,7 @@ public class TroopTests
             t0.fx = 1.5f / 11;
             t1.fx = 3.5f / 11;
             t0.fy = t1.fy = 1.5f / 7;
+            p.m_kTroops.troops.Skip(2).ToList().ForEach(t => t.commandercardguid = 0);
             p.m_kTech.soldires.ForEach(k => k.level = 2);
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MYCARDS, p.m_kCards);
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_SOLDIRES, p.m_kTech);
@@ -202,9 +203,11 @@ public class TroopTests
         CloseFormation();
     }
 
+    /// <summary>The tech screen, from the main screen's tech button that the first cleared level opens.</summary>
     [Fact]
     public void TechUpgradeChangesLevelAndCostAfterTheReplyAndOneUnpaidIsRefusedWithTheMessage()
     {
+        BattleTests.ClearLevels(m_kCity, 1);
         PlayerState p = m_kCity.State;
         lock (m_kCity.m_kServer.m_kLock)
         {
@@ -214,7 +217,7 @@ public class TroopTests
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
         Assert.True(m_kCity.Until(() => TechSystem.GetSoldierLevel(EMiliType.MT_QiangBing) == 1 && SYSInfoSystem.Instance().GetTechPower() == 100));
-        Singleton<UIManager>.Instance().ShowSoldierTechUI();
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnTech") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_TECH), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kOverview/m_kItem(Clone)/m_kEnterBtn")));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.0 100\"")));
         Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));

@@ -10,11 +10,19 @@ public class WeaponTests
     const string ms_strWeapon = "UI_Weapon_Prefab(Clone)/";
     readonly City m_kCity;
 
+    /// <summary>The weapon and smriti buttons open once three and four levels are cleared.</summary>
     public WeaponTests(City kCity)
     {
         m_kCity = kCity;
         kCity.Home();
         Assert.True(kCity.Until(() => kCity.Find("UI_Loading_Prefab(Clone)") == null));
+        BattleTests.ClearLevels(kCity, 4);
+    }
+
+    /// <summary>A main screen's button, clicked until its screen opens.</summary>
+    void Open(string strButton, FULLSCREENUI eScreen)
+    {
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/" + strButton) && UIManager.Instance().IsUIOpen(eScreen), 10));
     }
 
     bool Server(System.Func<PlayerState, bool> kCondition)
@@ -49,7 +57,7 @@ public class WeaponTests
     public void TheWeaponListShowsEachWeaponAndThePickedOnesAttributes()
     {
         OneMagicWeapon w = NewSpear(0, 0);
-        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Open("m_kBtnWeapon", FULLSCREENUI.UI_Weapon);
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strWeapon + "m_kGrid/Weapon" + w.guid) != null));
         lock (m_kCity.m_kServer.m_kLock)
         {
@@ -70,7 +78,7 @@ public class WeaponTests
     public void AnUpgradeRaisesLevelAndForceAndOneWithoutCardSoulIsRefusedWithTheMessage()
     {
         OneMagicWeapon w = NewSpear(10, 5);
-        Singleton<UIManager>.Instance().ShowWeaponUI();
+        Open("m_kBtnWeapon", FULLSCREENUI.UI_Weapon);
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
         Assert.True(Server(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
@@ -106,7 +114,7 @@ public class WeaponTests
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
         Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null && SYSInfoSystem.Instance().GetSmritiReel() == 100));
-        Singleton<UIManager>.Instance().ShowSmritiUI();
+        Open("m_kBtnSmriti", FULLSCREENUI.UI_CARD_SMRITI);
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kBtnSmritiWeapon")));
         PickWeapon("m_kBtnAddWeaponR", "Feather Fan +0");
         PickWeapon("m_kBtnAddWeaponL", "Iron Knife +3");
