@@ -59,8 +59,32 @@ public partial class GameServer
             b.Position = 0;
             kReport?.Invoke(s, b);
         });
-        Register(ProtocolType.CS_REQ_GUILD_HUANGJIN_RANKING, (s, b) =>
-            s.Send(ProtocolType.SC_GUILD_HUANGJIN_RANKING, new SCGuildHuangjinRankingInfo { self_guild_info = new SCGuildHuangjinRankingInfo.Guild() }));
+        Register(ProtocolType.CS_REQ_GUILD_HUANGJIN_RANKING, (s, b) => Mine(s, p => s.Send(ProtocolType.SC_GUILD_HUANGJIN_RANKING, GuildYellowRanking(p))));
+    }
+
+    /// <summary>The guilds by their members' yellow-battle kills, most first (the members who fought counted), and the player's guild among them.</summary>
+    SCGuildHuangjinRankingInfo GuildYellowRanking(PlayerState p)
+    {
+        SCGuildHuangjinRankingInfo k = new SCGuildHuangjinRankingInfo { self_guild_info = new SCGuildHuangjinRankingInfo.Guild() };
+        Guild kOwn = GuildOf(p.m_nUid);
+        foreach (Guild g in m_kGuilds.OrderByDescending(g => g.m_kMembers.Sum(m => YellowKills((int)m.uid))))
+        {
+            List<int> kKills = g.m_kMembers.Select(m => YellowKills((int)m.uid)).Where(n => n > 0).ToList();
+            SCGuildHuangjinRankingInfo.Guild r = new SCGuildHuangjinRankingInfo.Guild { ranking = (uint)k.rankings.Count + 1, name = g.m_kInfo.name ?? "",
+                huangjin_total_killed = (uint)kKills.Sum(), huangjin_member_count = (uint)kKills.Count };
+            k.rankings.Add(r);
+            if (g == kOwn)
+            {
+                k.self_guild_info = r;
+            }
+        }
+        return k;
+    }
+
+    int YellowKills(int nUid)
+    {
+        YellowState y;
+        return m_kYellowStates.TryGetValue(nUid, out y) ? y.m_nKills : 0;
     }
 
     public YellowState Yellow(PlayerState p)

@@ -118,6 +118,45 @@ public class GuildTests
         m_kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button");
     }
 
+    /// <summary>The yellow battle's guild ranking (its second title) lists the guilds by their members' kills: the player's new guild, once its member won a fight, above a guild that fought none.</summary>
+    [Fact]
+    public void TheYellowBattlesGuildRankingListsTheGuildsByTheirMembersKills()
+    {
+        NoGuild(SYSGuild.CREATE_GUILD_DIAMOND);
+        GameServer.Guild kOther;
+        Officer("Lynxes", out kOther);
+        kOther.m_kInfo.level = 1;
+        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnGuild"));
+        Assert.True(m_kCity.Click(ms_strList + "m_kUseDiamond"));
+        m_kCity.Type(ms_strList + "m_kCreatePanel/m_kGuildName", "Hawks");
+        m_kCity.Click(ms_strList + "m_kCreateGuild");
+        Assert.True(m_kCity.Click(ms_strConfirm));
+        Assert.True(m_kCity.Until(() => Label(ms_strMessage) == ConstString.UI_Guild_Msg_EnterConfirm));
+        m_kCity.Wait(0.5f);
+        m_kCity.Click(ms_strConfirm);
+        Assert.True(m_kCity.Until(InGuildScene));
+        Game.Instance().LoadScene(ELevel.LVL_Jinzhou, false, false, 0);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strMain + "m_kBtnArena") != null));
+        BattleTests.ClearLevels(m_kCity, 1);
+
+        const string Y = "UI_Activity_YellowBattle_Prefab(Clone)/";
+        Singleton<SYSActivitySystem>.Instance().JoinActivity(108);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(Y + "m_kBtnNpc0") && m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") != null, 15));
+        m_kCity.Wait(0.3f);
+        m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") || m_kCity.Find(Y + "m_kBtnBuy") != null));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(Y + "m_kBtnBuy") != null, 15));
+        int nKills = m_kCity.m_kServer.Yellow(m_kCity.State).m_nKills;
+        Assert.True(nKills > 0);
+        Assert.True(m_kCity.Click(Y + "m_kTitleGrid/Button_Item2"));
+        Assert.True(m_kCity.Until(() => Label(Y + "m_arrRankFiller0/m_kLabels0") == "Hawks" && Label(Y + "m_arrRankFiller1/m_kLabels0") == "Lynxes", 40));
+        Assert.Equal(nKills.ToString(), Label(Y + "m_arrRankFiller0/m_kLabels1"));
+        Assert.Equal("0", Label(Y + "m_arrRankFiller1/m_kLabels1"));
+        Assert.Equal(ConstString.YellowBattleTotalKill + nKills, Label(Y + "m_kLabPlayerKillNum"));
+        Assert.True(m_kCity.Click(Y + "m_kPanelRoot/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+    }
+
     [Fact]
     public void ApplyWithdrawApplyAgainAndTheOfficersAcceptLetsAMemberInWhoCannotPromote()
     {
