@@ -182,6 +182,27 @@ public class BattleTests
         ClearScreens();
     }
 
+    /// <summary>A troop moved on the formation screen to a cell further on and lower keeps that place: the battle starts it further forward and aside of the others.</summary>
+    [Fact]
+    public void ATroopMovedOnTheFormationStartsTheBattleAtItsPlace()
+    {
+        Arrange(5, 4, 3);
+        OpenLevel();
+        m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kWarriorItem(Clone)") != null));
+        m_kCity.Wait(0.2f);
+        UIBuzhenWarriorItem w = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponentsInChildren<UIBuzhenWarriorItem>().First(x => x.m_kName.text == "Diamond Lord");
+        w.m_kDragBtnObj.SendMessage("OnClick");
+        w.m_kDragBtnObj.transform.localPosition = w.m_kMatCell2UI.MultiplyPoint(new Vector3(9.5f, 5.5f, 0));
+        m_kCity.Wait(0.2f);
+        Assert.True(Fight());
+        System.Collections.Generic.List<sanguoprotocol.WarriorDesc> kAttack = SYSBattleSystem.Instance().m_kBattleData.attack.warriors;
+        sanguoprotocol.WarriorDesc d = kAttack.First(x => x.csvid == 5);
+        Assert.All(kAttack, x => Assert.True(x.fStartPosX < 0));
+        Assert.All(kAttack.Where(x => x != d), x => Assert.True(d.fStartPosX > x.fStartPosX && d.fStartPosY != x.fStartPosY));
+        Leave();
+    }
+
     /// <summary>In a battle: the drum beaten in the duel the module starts counts for red, and a warrior's skill asked with its button and the cast button is cast.</summary>
     [Fact]
     public void DuelDrumAndSkillButtonsReachTheBattleModule()
