@@ -1,4 +1,4 @@
-// Stands in for the game's server: battles (a level's BattleInfo, the client's report, stars and progress), repeat battles and the boss challenge.
+// Stands in for the game's server: battles (a level's BattleInfo, the client's report, stars, progress and first-win rewards), repeat battles and the boss challenge.
 using System;
 using System.Collections.Generic;
 using System.IO;

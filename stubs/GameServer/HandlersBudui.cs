@@ -1,4 +1,4 @@
-// Stands in for the game's server: the troops (roles, plans, positions, tactics, skill order), the battle settings and the soldier tech.
+// Stands in for the game's server: the troops (roles, plans, positions, tactics, skill order), the battle settings, the soldier tech and the functions opened by progress.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for the game's server: the card requests (level up, advance, stones, star advance, decompose) from the card tables shipped in Bundles/.
+// Stands in for the game's server: the card requests (level up, advance, stones, star advance, decompose) and the troops' power, from the card tables shipped in Bundles/.
 using System;
 using System.Collections.Generic;
 using System.IO;

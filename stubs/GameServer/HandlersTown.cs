@@ -1,4 +1,4 @@
-// Stands in for the game's server: the town (the hero's position), story tasks, guide steps, adventures, the rating reward and Facebook invites.
+// Stands in for the game's server: the town (the hero's position), story tasks, guide steps, the highest power, offline explorations, the rating reward and Facebook invites.
 using System;
 using System.Collections.Generic;
 using System.IO;
