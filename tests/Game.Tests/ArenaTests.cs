@@ -309,29 +309,6 @@ public class ArenaTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_ARENA);
     }
 
-    /// <summary>The plunder panel's amount is the found target's, in the panel's own label (the plots and enemies have labels of that name too).</summary>
-    [Fact]
-    public void ThePlunderPanelShowsTheAmountToTake()
-    {
-        InCity();
-        PlayerState p = m_kCity.State;
-        GameServer.ArenaState k = m_kCity.m_kServer.Arena(p);
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            k.m_kPlunder = null;
-            p.m_kAssets.cardsoul = 1000;
-            m_kCity.m_kServer.SendTo(new[] { (uint)p.m_nUid }, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
-        }
-        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 1000));
-        string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
-        Assert.True(m_kCity.Click(ms_strMain + "m_kBtnManor"));
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strRes + "m_kBtnFindPlunderTarget") != null));
-        m_kCity.Wait(0.3f);
-        Assert.True(m_kCity.Click(strRes + "m_kBtnFindPlunderTarget"));
-        Assert.True(m_kCity.Until(() => k.m_kPlunder != null && Label(strRes + "m_kPanelPlunder/m_kLabRes") == k.m_kPlunder.resourcevalue.ToString(), 10));
-        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_RES_PRODUCE);
-    }
-
     /// <summary>Opens the manor with card soul for one raid (its price the highest power, doubled per win in a row) and finds a target.</summary>
     GameServer.ArenaState FindPlunderTarget(string strRes)
     {

@@ -46,17 +46,23 @@ public class GuideTests
     }
 
     /// <summary>Clicks the guide's overlays in turn, each once it shows and while the later ones are hidden; the guide is gone after the last and the server counts it finished.</summary>
-    void Steps(string strGuide, GUIDE_TYPE eGuide, int nSteps)
+    public static void Steps(City kCity, string strGuide, GUIDE_TYPE eGuide, int nSteps)
     {
         for (int i = 0; i < nSteps; ++i)
         {
-            Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide + "m_kGoList" + i) != null, 10), "step " + i + "\n" + m_kCity.Show());
-            Assert.All(Enumerable.Range(i + 1, nSteps - i - 1), n => Assert.Null(m_kCity.Find(strGuide + "m_kGoList" + n)));
-            m_kCity.Wait(0.2f);
-            Assert.True(m_kCity.Click(strGuide + "m_kGoList" + i));
+            Assert.True(kCity.Until(() => kCity.Find(strGuide + "m_kGoList" + i) != null, 10), "step " + i + "\n" + kCity.Show());
+            Assert.All(Enumerable.Range(i + 1, nSteps - i - 1), n => Assert.Null(kCity.Find(strGuide + "m_kGoList" + n)));
+            kCity.Wait(0.2f);
+            Assert.True(kCity.Click(strGuide + "m_kGoList" + i));
         }
-        Assert.True(Server(p => (p.m_kGuide.nGuideData & 1L << (int)eGuide) != 0));
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide.TrimEnd('/')) == null));
+        Assert.True(kCity.Until(() =>
+        {
+            lock (kCity.m_kServer.m_kLock)
+            {
+                return (kCity.State.m_kGuide.nGuideData & 1L << (int)eGuide) != 0;
+            }
+        }));
+        Assert.True(kCity.Until(() => kCity.Find(strGuide.TrimEnd('/')) == null));
     }
 
     bool Server(System.Func<PlayerState, bool> kCondition)
@@ -82,7 +88,7 @@ public class GuideTests
         }
         FirstCard((p, c) => { });
         Done();
-        Steps("UI_GuideBudui_Prefab(Clone)/", GUIDE_TYPE.GT_BUDUI, 4);
+        Steps(m_kCity, "UI_GuideBudui_Prefab(Clone)/", GUIDE_TYPE.GT_BUDUI, 4);
         Assert.True(Server(p => p.m_kTroops.troops[1].commandercardguid == kNew.guid));
         Assert.Null(m_kCity.Find("UI_SelectCard_Prefab(Clone)"));
         Assert.NotNull(m_kCity.Find("UI_BUDUI_Prefab(Clone)/m_kGuide_Drag"));
@@ -93,25 +99,8 @@ public class GuideTests
     {
         FirstCard((p, c) => c.cardAdvLevel = 0);
         Done(GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON);
-        Steps("UI_GuideAdvance_Prefab(Clone)/", GUIDE_TYPE.GT_ADVANCE, 6);
+        Steps(m_kCity, "UI_GuideAdvance_Prefab(Clone)/", GUIDE_TYPE.GT_ADVANCE, 6);
         Assert.NotNull(m_kCity.Find(ms_strOp + "m_kPanel2/m_kBtnAdvance"));
-    }
-
-    /// <summary>The stones' lesson needs an advanced first card and a stone to set (issue 26 brings the jade and stones).</summary>
-    [Fact]
-    public void TheFourSaintsGuideRaisesTheFirstCardsFourthStone()
-    {
-        FirstCard((p, c) =>
-        {
-            c.cardAdvLevel = 1;
-            c.stones.Clear();
-            p.m_kCards.stones.Clear();
-            p.m_kCards.stones.AddRange(new[] { 0, 0, 0, 1 });
-            p.m_kAssets.cardsoul = 10000;
-        });
-        Done(GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE);
-        Steps("UI_GuideSiShengShi_Prefab(Clone)/", GUIDE_TYPE.GT_SiShengShi, 4);
-        Assert.True(Server(p => p.m_kCards.cards.First(c => c.guid == p.m_kTroops.troops[0].commandercardguid).stones.ElementAtOrDefault(3) == 1));
     }
 
     [Fact]
@@ -123,7 +112,7 @@ public class GuideTests
             p.m_kAssets.cardsoul = 10000;
         });
         Done(GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE, GUIDE_TYPE.GT_SiShengShi);
-        Steps("UI_GuideUpgrade_Prefab(Clone)/", GUIDE_TYPE.GT_UPGRADE, 5);
+        Steps(m_kCity, "UI_GuideUpgrade_Prefab(Clone)/", GUIDE_TYPE.GT_UPGRADE, 5);
         Assert.True(Server(p => kCard.cardLevel == 2));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strOp + "m_kPanel1/m_kLabLevel \"2\"")));
     }

@@ -7,7 +7,7 @@ using Xunit;
 [Collection("City")]
 public class ProgressTests
 {
-    const string ms_strMain = "UI_MAIN_Prefab(Clone)/", ms_strOp = "UI_Card_Operation_Prefab(Clone)/";
+    const string ms_strMain = "UI_MAIN_Prefab(Clone)/", ms_strOp = "UI_Card_Operation_Prefab(Clone)/", ms_strGrid = "UI_CARD_BROWSE_Prefab(Clone)/Camera/Anchor/Window Root/Panel_Drag/UIGrid";
     readonly City m_kCity;
 
     public ProgressTests(City kCity)
@@ -19,7 +19,7 @@ public class ProgressTests
     /// <summary>
     /// The stones (ELimitIndex 17) are shut to a new player; each cleared level opens the next of the tech, boss, weapon and smriti
     /// buttons, whose screen it opens, and its first win brings 10 jade a section and a stone of the kind its section gives; with them
-    /// the first card is advanced and its red stone set (the card soul that costs given).
+    /// the first card is advanced and the four-saints lesson sets its red stone (the card soul that costs given).
     /// </summary>
     [Fact]
     public void ClearedLevelsOpenTheTechBossWeaponAndSmritiButtonsInTurnAndTheirJadeAndStonesAdvanceACard()
@@ -52,13 +52,13 @@ public class ProgressTests
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 700));
         int nJadeLeft = SYSInfoSystem.Instance().GetJade() - 10;
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strMain + "m_kBtnCard") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_CARD_BROWSE), 5));
-        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_CARD_BROWSE_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().Any(l => l.text == "Spear Captain")));
-        Transform kItem = m_kCity.Find("UI_CARD_BROWSE_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Spear Captain").transform;
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strGrid).GetComponentsInChildren<UILabel>().Any(l => l.text == "Spear Captain")));
+        Transform kItem = m_kCity.Find(ms_strGrid).GetComponentsInChildren<UILabel>().First(l => l.text == "Spear Captain").transform;
         while (!kItem.name.StartsWith("m_kItems"))
         {
             kItem = kItem.parent;
         }
-        Assert.True(m_kCity.Click("UI_CARD_BROWSE_Prefab(Clone)/m_kGrid/" + kItem.parent.name + "/" + kItem.name));
+        Assert.True(m_kCity.Click(ms_strGrid + "/" + kItem.parent.name + "/" + kItem.name));
         Assert.True(m_kCity.Until(() => UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Click(ms_strOp + "m_kButton1");
         for (int nLevel = 2; nLevel <= 3; nLevel++)
@@ -69,9 +69,16 @@ public class ProgressTests
         m_kCity.Click(ms_strOp + "m_kButton2");
         m_kCity.Click(ms_strOp + "m_kPanel2/m_kBtnAdvance");
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel2/m_kLabAdvLevel").GetComponent<UILabel>().text == "1"));
-        m_kCity.Click(ms_strOp + "m_kButton3");
-        m_kCity.Click(ms_strOp + "m_kPanel3/m_kStoneBtn3/m_kUpgradeBtn");
-        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel3/m_kStoneBtn3/m_kLabLevel").GetComponent<UILabel>().text == "1"));
+        // The advanced card, leading the first troop, has its stone set by the main screen's four-saints lesson, step by step (the lessons
+        // before it ended as their last steps end them).
+        SYSBuduiSystem.SaveAndSend_TroopsRoleChanged(0, ETroopRoles.TR_Chief, nGuid);
+        foreach (GUIDE_TYPE e in new[] { GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE })
+        {
+            m_kCity.FinishGuide(e);
+        }
+        m_kCity.Home();
+        GuideTests.Steps(m_kCity, "UI_GuideSiShengShi_Prefab(Clone)/", GUIDE_TYPE.GT_SiShengShi, 4);
+        Assert.Equal("1", m_kCity.Find(ms_strOp + "m_kPanel3/m_kStoneBtn3/m_kLabLevel").GetComponent<UILabel>().text);
         lock (m_kCity.m_kServer.m_kLock)
         {
             SCDataCards.OneCard c = m_kCity.State.m_kCards.cards.First(x => x.guid == nGuid);
