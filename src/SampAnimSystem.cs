@@ -44,13 +44,13 @@ public class SampAnimSystem : Singleton<SampAnimSystem>
         Animation kAnim = kGo != null ? kGo.GetComponentInChildren<Animation>() : null;
         MeshFilter kFilter = kGo != null ? kGo.GetComponentInChildren<MeshFilter>() : null;
         Mesh kMesh = kFilter != null ? kFilter.mesh : new Mesh();
-        Vector3[] kPose = kMesh.vertices ?? new Vector3[0];
+        Vector3[] kPose = kMesh.vertices;
 
         PrefabAnimInfo kInfo = new PrefabAnimInfo();
         kInfo.m_strPrefab = strPrefab;
         kInfo.m_fFrequency = fSample;
-        kInfo.m_kUV = kMesh.uv ?? new Vector2[0];
-        kInfo.m_kTriangles = kMesh.triangles ?? new int[0];
+        kInfo.m_kUV = kMesh.uv;
+        kInfo.m_kTriangles = kMesh.triangles;
         foreach (string strName in kAnims)
         {
             float fLength = kAnim != null ? kAnim.GetClip(strName).length : 0f;

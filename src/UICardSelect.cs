@@ -50,7 +50,7 @@ public class UICardSelect : MonoBehaviour
         {
             m_kGuids.Insert(0, SYSCardSystem.INVALID_GUID);
         }
-        m_kLabDesc.text = strDesc ?? string.Empty;
+        m_kLabDesc.text = strDesc;
         m_kBtnOK.SetActive(eMode == ESelectMode.SM_Multi);
         for (int i = 0; i < m_kGuids.Count; i++)
         {

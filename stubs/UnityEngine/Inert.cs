@@ -127,9 +127,10 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; }
-        public Vector2[] uv { get; set; }
-        public int[] triangles { get; set; }
+        // As the engine's, a new mesh's arrays are empty, not null.
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
 
         public void MarkDynamic()
