@@ -78,7 +78,7 @@ public class ProgressTests
         }
         m_kCity.Home();
         GuideTests.Steps(m_kCity, "UI_GuideSiShengShi_Prefab(Clone)/", GUIDE_TYPE.GT_SiShengShi, 4);
-        Assert.Equal("1", m_kCity.Find(ms_strOp + "m_kPanel3/m_kStoneBtn3/m_kLabLevel").GetComponent<UILabel>().text);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel3/m_kStoneBtn3/m_kLabLevel").GetComponent<UILabel>().text == "1"));
         lock (m_kCity.m_kServer.m_kLock)
         {
             SCDataCards.OneCard c = m_kCity.State.m_kCards.cards.First(x => x.guid == nGuid);
