@@ -160,8 +160,9 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, FieldInfo[]> s_kFields = new Dictionary<Type, FieldInfo[]>();
 
-        // The fields that Instantiate copies: all of the engine and NGUI stand-ins' own fields, and the
-        // serialized ones (public or [SerializeField], of a type Unity serializes) of the game's classes.
+        // The fields that Instantiate copies: all of the engine and NGUI stand-ins' own fields (but the listeners' delegates,
+        // which Unity does not serialize), and the serialized ones (public or [SerializeField], of a type Unity serializes)
+        // of the game's classes.
         internal static FieldInfo[] Fields(Type t)
         {
             FieldInfo[] kFields;
@@ -177,7 +178,7 @@ namespace UnityEngine
                     string strAsm = b.Assembly.GetName().Name;
                     foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (strAsm == "UnityEngine" || strAsm == "NGUI" || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true))
+                        if (strAsm == "UnityEngine" || (strAsm == "NGUI" && !typeof(Delegate).IsAssignableFrom(f.FieldType)) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), true))
                             && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && Serialized(f.FieldType)))
                         {
                             kList.Add(f);
