@@ -316,6 +316,15 @@ namespace UnityEngine
             {
                 return kOwner.GetComponent(t);
             }
+            // A view of the game's own that holds a view of the kind around it refers back to that one.
+            string strAsm = t.Assembly.GetName().Name;
+            for (Transform p = kOwner.transform.m_kParent; g == null && strAsm != "UnityEngine" && strAsm != "NGUI" && p != null; p = p.m_kParent)
+            {
+                if (p.gameObject.GetComponent(t) != null)
+                {
+                    return p.gameObject.GetComponent(t);
+                }
+            }
             g = g ?? Child(kOwner, strName);
             if (t == typeof(GameObject))
             {
