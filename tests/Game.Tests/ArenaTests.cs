@@ -375,7 +375,13 @@ public class ArenaTests
         Send(kRaider.GetStream(), ProtocolType.N_CS_LOGIN, new sanguoprotocol.NCSLogin { strAID = "raider" });
         Send(kRaider.GetStream(), ProtocolType.CS_CREATE_CHAR, new sanguoprotocol.CSCreateChar { name = "Raider" });
         PlayerState r = null;
-        Assert.True(m_kCity.Until(() => (r = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_kUser.playername == "Raider")) != null));
+        Assert.True(m_kCity.Until(() =>
+        {
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                return (r = m_kCity.m_kServer.m_kPlayers.Values.FirstOrDefault(x => x.m_kUser.playername == "Raider")) != null;
+            }
+        }));
         lock (m_kCity.m_kServer.m_kLock)
         {
             r.m_kTroops.troops[0].commandercardguid = r.AddCard(1).guid;
