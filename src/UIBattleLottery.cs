@@ -36,21 +36,28 @@ public class UIBattleLottery : MonoBehaviour
         MessageHelper.RemoveListener<Card, List<Card>>(MessageName.MN_LotteryCardRsp, OnLotteryCardRsp);
     }
 
-    /// <summary>
-    /// A level's draw goes by the stars past the win's first (1 to 4). A challenge's goes by the level won, the one
-    /// before the index the server has moved on to: its stage of five, the fifth being the stage's boss.
-    /// </summary>
+    /// <summary>The level won in the boss challenge: the one before the index the server has moved on to.</summary>
     int GetLotteryType()
     {
         SYSBattleSystem kBattle = Singleton<SYSBattleSystem>.Instance();
         ChallengeDataAsset kData = Singleton<SYSChallengeSystem>.Instance().GetData();
-        if (kBattle.GetBattleType() == (int)EBattleType.EBT_Challenge && kData != null)
+        bool bChallenge = kBattle.GetBattleType() == (int)EBattleType.EBT_Challenge && kData != null;
+        int nWon = bChallenge ? (kData.iLevelIndex + SYSChallengeSystem.LEVEL_COUNT - 2) % SYSChallengeSystem.LEVEL_COUNT : 0;
+        return GetLotteryType(bChallenge, kBattle.m_iGetStars, nWon);
+    }
+
+    /// <summary>
+    /// A won level's draw: a level's goes by the stars past the win's first (1 to 4); a challenge's by the level won (nWon,
+    /// from 0), its stage of five, the fifth being the stage's boss.
+    /// </summary>
+    public static int GetLotteryType(bool bChallenge, int nStars, int nWon)
+    {
+        if (bChallenge)
         {
-            int nWon = (kData.iLevelIndex + SYSChallengeSystem.LEVEL_COUNT - 2) % SYSChallengeSystem.LEVEL_COUNT;
             int nBoss = nWon % CHALLENGE_STAGE_LEVELS == CHALLENGE_STAGE_LEVELS - 1 ? 1 : 0;
             return (int)ECardLotteryType.CLT_Chalge_Battle_Base + nWon / CHALLENGE_STAGE_LEVELS * 2 + nBoss;
         }
-        return (int)ECardLotteryType.CLT_Normal_Battle_Base + Mathf.Clamp(kBattle.m_iGetStars - 1, 1, 4) - 1;
+        return (int)ECardLotteryType.CLT_Normal_Battle_Base + Mathf.Clamp(nStars - 1, 1, 4) - 1;
     }
 
     void OnLotteryCardRsp(Card kCard, List<Card> kLieCards)

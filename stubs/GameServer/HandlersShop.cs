@@ -201,7 +201,8 @@ public partial class GameServer
     /// <summary>
     /// The report of the level battle handed out: a won level (battle type 2) gives the battle draw of its stars past the
     /// win's first (1 to 4: CLT_Normal_Battle1..4), a won boss-challenge level (7) that of its stage of five levels, the
-    /// fifth the stage's boss (CLT_Chalge_Battle/Boss1..3); a lost one none. Runs before the battle's own handler.
+    /// fifth the stage's boss (CLT_Chalge_Battle/Boss1..3), as the client's panel counts it (UIBattleLottery.GetLotteryType); a lost one
+    /// none. Runs before the battle's own handler.
     /// </summary>
     void OnBattleLotteryReport(Session s, BattleInfo r)
     {
@@ -210,16 +211,9 @@ public partial class GameServer
         {
             return;
         }
-        int nType = k.m_kLast.battledata.type, nDraw = 0, nWon = k.m_kChallenge.iLevelIndex - 1;
-        if (r.bWin && nType == (int)EBattleType.EBT_PVE)
-        {
-            nDraw = (int)ECardLotteryType.CLT_Normal_Battle_Base + Math.Min(Math.Max(r.iGetStar - 1, 1), 4) - 1;
-        }
-        else if (r.bWin && nType == (int)EBattleType.EBT_Challenge)
-        {
-            nDraw = (int)ECardLotteryType.CLT_Chalge_Battle_Base + nWon / 5 * 2 + (nWon % 5 == 4 ? 1 : 0);
-        }
-        Shop(s.m_kPlayer).m_nBattleLottery = nDraw;
+        int nType = k.m_kLast.battledata.type;
+        bool bDraws = r.bWin && (nType == (int)EBattleType.EBT_PVE || nType == (int)EBattleType.EBT_Challenge);
+        Shop(s.m_kPlayer).m_nBattleLottery = bDraws ? UIBattleLottery.GetLotteryType(nType == (int)EBattleType.EBT_Challenge, r.iGetStar, k.m_kChallenge.iLevelIndex - 1) : 0;
     }
 
     /// <summary>
