@@ -102,6 +102,18 @@ public sealed class City : IDisposable
         return false;
     }
 
+    /// <summary>Runs frames until the condition holds of this player's state on the server, read under the server's lock.</summary>
+    public bool UntilServer(Func<PlayerState, bool> kCondition)
+    {
+        return Until(() =>
+        {
+            lock (m_kServer.m_kLock)
+            {
+                return kCondition(State);
+            }
+        });
+    }
+
     /// <summary>Runs frames for a while (for answers that must not come).</summary>
     public void Wait(float fSeconds)
     {

@@ -55,25 +55,8 @@ public class GuideTests
             kCity.Wait(0.2f);
             Assert.True(kCity.Click(strGuide + "m_kGoList" + i));
         }
-        Assert.True(kCity.Until(() =>
-        {
-            lock (kCity.m_kServer.m_kLock)
-            {
-                return (kCity.State.m_kGuide.nGuideData & 1L << (int)eGuide) != 0;
-            }
-        }));
+        Assert.True(kCity.UntilServer(p => (p.m_kGuide.nGuideData & 1L << (int)eGuide) != 0));
         Assert.True(kCity.Until(() => kCity.Find(strGuide.TrimEnd('/')) == null));
-    }
-
-    bool Server(System.Func<PlayerState, bool> kCondition)
-    {
-        return m_kCity.Until(() =>
-        {
-            lock (m_kCity.m_kServer.m_kLock)
-            {
-                return kCondition(m_kCity.State);
-            }
-        });
     }
 
     [Fact]
@@ -89,7 +72,7 @@ public class GuideTests
         FirstCard((p, c) => { });
         Done();
         Steps(m_kCity, "UI_GuideBudui_Prefab(Clone)/", GUIDE_TYPE.GT_BUDUI, 4);
-        Assert.True(Server(p => p.m_kTroops.troops[1].commandercardguid == kNew.guid));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[1].commandercardguid == kNew.guid));
         Assert.Null(m_kCity.Find("UI_SelectCard_Prefab(Clone)"));
         Assert.NotNull(m_kCity.Find("UI_BUDUI_Prefab(Clone)/m_kGuide_Drag"));
     }
@@ -113,7 +96,7 @@ public class GuideTests
         });
         Done(GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE, GUIDE_TYPE.GT_SiShengShi);
         Steps(m_kCity, "UI_GuideUpgrade_Prefab(Clone)/", GUIDE_TYPE.GT_UPGRADE, 5);
-        Assert.True(Server(p => kCard.cardLevel == 2));
+        Assert.True(m_kCity.UntilServer(p => kCard.cardLevel == 2));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strOp + "m_kPanel1/m_kLabLevel \"2\"")));
     }
 
@@ -132,7 +115,7 @@ public class GuideTests
         Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide + "m_kGoList3") != null));
         Assert.True(m_kCity.Click(strGuide + "m_kGoList2/m_kFullScreenBtn2"));
         Assert.True(m_kCity.Click(strGuide + "m_kGoList2/m_kFullScreenBtn2"));
-        Assert.True(Server(p => (p.m_kGuide.nGuideData & 1L << (int)GUIDE_TYPE.GT_RES_PROD) != 0));
+        Assert.True(m_kCity.UntilServer(p => (p.m_kGuide.nGuideData & 1L << (int)GUIDE_TYPE.GT_RES_PROD) != 0));
         Assert.True(m_kCity.Until(() => m_kCity.Find(strGuide.TrimEnd('/')) == null));
     }
 

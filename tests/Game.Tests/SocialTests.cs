@@ -118,13 +118,7 @@ public class SocialTests
         Open("m_kBtnFriend", FULLSCREENUI.UI_FRIEND);
         m_kCity.Type(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendInput", kDee.m_nUid.ToString());
         Assert.True(m_kCity.Click(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendConfirm"));
-        Assert.True(m_kCity.Until(() =>
-        {
-            lock (m_kCity.m_kServer.m_kLock)
-            {
-                return Social(kDee).m_kRequests.SequenceEqual(new[] { m_kCity.State.m_nUid });
-            }
-        }));
+        Assert.True(m_kCity.UntilServer(p => Social(kDee).m_kRequests.SequenceEqual(new[] { p.m_nUid })));
 
         Assert.True(m_kCity.Click(ms_strFriend + "m_kBtnAddFriend"));
         m_kCity.Type(ms_strFriend + "m_kPanelAddFriend/m_kBtnAddFriendInput", "89999");

@@ -47,17 +47,6 @@ public class TroopTests
         Assert.True(kCity.Click("UI_MessageBox_Prefab(Clone)/m_Button"));
     }
 
-    bool Server(System.Func<PlayerState, bool> kCondition)
-    {
-        return m_kCity.Until(() =>
-        {
-            lock (m_kCity.m_kServer.m_kLock)
-            {
-                return kCondition(m_kCity.State);
-            }
-        });
-    }
-
     [Fact]
     public void TroopCommanderRetinuePlanAndWeaponChangeOnTheServerAndTheScreen()
     {
@@ -68,13 +57,13 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
         Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetChiefGUID(0) != nOld));
         int nChief = SYSBuduiSystem.GetChiefGUID(0);
-        Assert.True(Server(p => p.m_kTroops.troops[0].commandercardguid == nChief));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].commandercardguid == nChief));
         Assert.Contains(ms_strBudui + "m_kGrid/UIBigCard_Prefab(Clone)/m_kLabName \"" + SYSBuduiSystem.GetTroopName_UTF_8(0) + "\"", m_kCity.Show());
 
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnSuiCong"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kPanelSuiCong/m_kAddCardBtn0"));
         Assert.True(m_kCity.Click("UI_SelectCard_Prefab(Clone)/m_kGrid/Card1"));
-        Assert.True(Server(p => p.m_kTroops.troops[0].xianfengcardguid != 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].xianfengcardguid != 0));
 
         // Plan 2 opens at the second power tier: the most power the server keeps for the player (reserved 0) reaches it.
         lock (m_kCity.m_kServer.m_kLock)
@@ -87,7 +76,7 @@ public class TroopTests
         Assert.True(m_kCity.Click(ms_strBudui + "m_kChangeTroopList1"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
-        Assert.True(Server(p => p.m_kTroops.troops[0].commandercardguid == 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].commandercardguid == 0));
         Assert.True(m_kCity.Until(() => Singleton<SYSBuduiSystem>.Instance().GetUsingPlan() == 1 && SYSBuduiSystem.GetChiefGUID(0) == 0));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kChangeTroopList0"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
@@ -96,12 +85,12 @@ public class TroopTests
 
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
-        Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid != 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid != 0));
         string strWeapon = Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(m_kCity.State.m_kTroops.troops[0].magicweaponguid).GetName();
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeaponDetail/m_kLabName \"" + strWeapon + "\"")));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
-        Assert.True(Server(p => p.m_kTroops.troops[0].magicweaponguid == 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid == 0));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
     }
 
@@ -153,7 +142,7 @@ public class TroopTests
         Assert.Contains("m_kZhanfaBtns1/Label \"Charge\"", m_kCity.Show());
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kZhanfaBtns1"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
-        Assert.True(Server(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].zhanfa == (int)EZhanfa.ZF_Qi_Min + 1 && p.m_kTroops.troops[0].fx == 5.5f / 11 && p.m_kTroops.troops[0].fy == 4.5f / 7));
         CloseMessage(m_kCity, ConstString.SaveSuccess);
         CloseFormation();
         Singleton<UIManager>.Instance().ShowBuzhenUI(2);
@@ -185,7 +174,7 @@ public class TroopTests
         Assert.True(PickForSlot(5, "Horse Lady"));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnInSave"));
         CloseMessage(m_kCity, ConstString.SaveSuccess);
-        Assert.True(Server(p => m_kCity.m_kServer.Budui(p).m_kSkillConfigs.GetValueOrDefault((int)EBattleType.EBT_PVP)?.SequenceEqual(new[] { 8 | 16 | 32, 1 | 2, 0, 0, 0 }) == true));
+        Assert.True(m_kCity.UntilServer(p => m_kCity.m_kServer.Budui(p).m_kSkillConfigs.GetValueOrDefault((int)EBattleType.EBT_PVP)?.SequenceEqual(new[] { 8 | 16 | 32, 1 | 2, 0, 0, 0 }) == true));
         CloseFormation();
         OpenFormation();
         string strShow = m_kCity.Show();
@@ -204,9 +193,9 @@ public class TroopTests
         bool bAuto = k.autoBattle;
         int nSpeed = k.battleSpeed == 1 ? 2 : 1;
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kAutoBtn"));
-        Assert.True(Server(p => p.m_kTroops.autoBattle == !bAuto));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.autoBattle == !bAuto));
         Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kSpeedBtn"));
-        Assert.True(Server(p => p.m_kTroops.battleSpeed == nSpeed && p.m_kTroops.autoBattle == !bAuto));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.battleSpeed == nSpeed && p.m_kTroops.autoBattle == !bAuto));
         Assert.True(m_kCity.Until(() => PlayerData.Instance().m_fBattleSpeed == PlayerData.Instance().m_fBattleSpeedArray[nSpeed]));
         CloseFormation();
     }
@@ -230,7 +219,7 @@ public class TroopTests
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.0 100\"")));
         Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kRoot/m_kItemLabels0 \"Lv.1 200\"") && m_kCity.Show().Contains("m_kRoot/m_kLabTechPower \"0\"")));
-        Assert.True(Server(s => s.m_kTech.soldires[0].itemsLevel[0] == 1 && s.m_kAssets.nTechPower == 0));
+        Assert.True(m_kCity.UntilServer(s => s.m_kTech.soldires[0].itemsLevel[0] == 1 && s.m_kAssets.nTechPower == 0));
         Assert.True(m_kCity.Click("UI_TECH_Prefab(Clone)/m_kRoot/m_kBtnUpgrade0"));
         CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
         Assert.Equal(1, m_kCity.State.m_kTech.soldires[0].itemsLevel[0]);

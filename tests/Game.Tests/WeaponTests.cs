@@ -25,17 +25,6 @@ public class WeaponTests
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/" + strButton) && UIManager.Instance().IsUIOpen(eScreen), 10));
     }
 
-    bool Server(System.Func<PlayerState, bool> kCondition)
-    {
-        return m_kCity.Until(() =>
-        {
-            lock (m_kCity.m_kServer.m_kLock)
-            {
-                return kCondition(m_kCity.State);
-            }
-        });
-    }
-
     /// <summary>A new Dragon Spear (spear: +2 force per enhance level) on the server, with the given card soul and blood, sent to the game.</summary>
     OneMagicWeapon NewSpear(int nCardSoul, int nBlood)
     {
@@ -81,7 +70,7 @@ public class WeaponTests
         Open("m_kBtnWeapon", FULLSCREENUI.UI_Weapon);
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kPanelUpgrade/m_kBtnConfirm"));
-        Assert.True(Server(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
+        Assert.True(m_kCity.UntilServer(p => w.enhanceLev == 1 && p.m_kAssets.cardsoul == 0 && p.m_kAssets.nBlood == 0));
         Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(w.guid).GetEnhanceLev() == 1));
         Assert.True(m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid));
         Assert.Contains(ms_strWeapon + "m_kPanelUpgrade/m_kLabCurWuli \"[ffd700]" + ConstString.ForceWithColon + "[-]" + (w.baseAttr[0] + 2) + "\"", m_kCity.Show());
@@ -123,7 +112,7 @@ public class WeaponTests
         Assert.Contains("m_kPanelSmritiWeapon/m_kLabDiamondNum \"[FFFFFF]30\"", strShow);
         Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/m_kBtnConfirm"));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
-        Assert.True(Server(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
+        Assert.True(m_kCity.UntilServer(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
         Singleton<UIManager>.Instance().CloseSmritiUI();
     }
@@ -185,7 +174,7 @@ public class WeaponTests
         m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn");
         m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strResult + "m_kWeapons/m_kBtns0/UIWeaponIconPrefab(Clone)/m_kLabName \"Steel Sword\""), 60));
-        Assert.True(Server(p => m_kCity.m_kServer.Weapons(p).Count == nWeapons + 1 && m_kCity.m_kServer.Weapons(p).Last().csvid == 2));
+        Assert.True(m_kCity.UntilServer(p => m_kCity.m_kServer.Weapons(p).Count == nWeapons + 1 && m_kCity.m_kServer.Weapons(p).Last().csvid == 2));
         Assert.True(m_kCity.Until(() => !m_kCity.Click(strResult + "m_kBtnOKWin"), 10));
         m_kCity.Until(() => m_kCity.Click("UI_BATTLE_CARD_LOTTERY_Prefab(Clone)/m_btnOK"), 2);
         Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
