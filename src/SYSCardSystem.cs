@@ -163,8 +163,8 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
     }
 
     /// <summary>
-    /// A card's force, intelligence, troops or combat strength (their sum), by guid or from kCard; kTypes
-    /// (null for all) names the bonuses counted, and kDetail gets each counted bonus.
+    /// A card's force, intelligence, troops or combat strength (twice their sum, as the level, raid and formation screens count
+    /// it), by guid or from kCard; kTypes (null for all) names the bonuses counted, and kDetail gets each counted bonus.
     /// </summary>
     public void GetCardAbility(int nGuid, Card kCard, ECardAbility eAbility, out int nValue, List<ECardBonusType> kTypes, ref Dictionary<ECardBonusType, int> kDetail)
     {
@@ -185,7 +185,7 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
         {
             if (eAbility == e || eAbility == ECardAbility.CA_Zhanli)
             {
-                nValue += Stat(nGuid, kCard, e, kTypes, kDetail);
+                nValue += (eAbility == ECardAbility.CA_Zhanli ? 2 : 1) * Stat(nGuid, kCard, e, kTypes, kDetail);
             }
         }
     }

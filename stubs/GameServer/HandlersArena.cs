@@ -131,7 +131,7 @@ public partial class GameServer
     ArenaTotalRank Ranking(Func<PlayerState, int> kPlayerPoint, Func<Opponent, int> kOppPoint)
     {
         ArenaTotalRank k = new ArenaTotalRank();
-        k.kTotalRank.AddRange(m_kPlayers.Values.Select(p => new ArenaTotalRankData { uiPlayerID = (uint)p.m_nUid, strName = p.m_kUser.playername ?? "", iTotalValue = kPlayerPoint(p), iZhanli = Zhanli(p), iArenaLevel = Arena(p).m_kAesst.iArenaLevel })
+        k.kTotalRank.AddRange(m_kPlayers.Values.Select(p => new ArenaTotalRankData { uiPlayerID = (uint)p.m_nUid, strName = p.m_kUser.playername ?? "", iTotalValue = kPlayerPoint(p), iZhanli = Power(p), iArenaLevel = Arena(p).m_kAesst.iArenaLevel })
             .Concat(m_kOpponents.Select(o => new ArenaTotalRankData { uiPlayerID = (uint)o.m_nUid, strName = o.m_strName, iTotalValue = kOppPoint(o), iZhanli = OppTroop(o).warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops)), iArenaLevel = o.m_nLevel }))
             .OrderByDescending(d => d.iTotalValue));
         return k;
@@ -200,18 +200,13 @@ public partial class GameServer
         Opponent o = m_kOpponents.FirstOrDefault(x => x.m_nUid == nUid);
         BattleTroop t = p != null ? PlayerTroop(p) : OppTroop(o);
         ArenaBattleInfo k = new ArenaBattleInfo { strName = p != null ? p.m_kUser.playername ?? "" : o.m_strName, iArenaLevel = p != null ? Arena(p).m_kAesst.iArenaLevel : o.m_nLevel };
-        k.iZhanli = t.warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops));
+        k.iZhanli = p != null ? Power(p) : t.zhanli;
         foreach (sanguoprotocol.WarriorDesc w in t.warriors)
         {
             k.iCardID.Add(w.csvid);
             k.iCardAdvLevel.Add(0);
         }
         return k;
-    }
-
-    int Zhanli(PlayerState p)
-    {
-        return PlayerTroop(p).warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops));
     }
 
     /// <summary>A player's troop leaders as battle warriors, as the level battle places them.</summary>
@@ -336,7 +331,7 @@ public partial class GameServer
             if (o != null)
             {
                 o.m_kAssets.cardsoul -= nTaken;
-                Arena(o).m_kEnemies.kEnemies.Add(new EnemyAsset.Enemy { iPlayerID = p.m_nUid, strName = p.m_kUser.playername ?? "", iZhanli = Zhanli(p), iLostRes = nTaken });
+                Arena(o).m_kEnemies.kEnemies.Add(new EnemyAsset.Enemy { iPlayerID = p.m_nUid, strName = p.m_kUser.playername ?? "", iZhanli = Power(p), iLostRes = nTaken });
                 o.m_kRes.lastlosttime = Now();
                 SendTo(o, ProtocolType.SC_DATA_MYASSETS, o.m_kAssets);
                 SendTo(o, ProtocolType.SC_RES_PRODUCE_SYNC_STAT, o.m_kRes);

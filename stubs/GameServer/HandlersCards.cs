@@ -51,9 +51,9 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// The player's power, as the client counts it (SYSBuduiSystem.GetTotalBattleWarriorZhanli): per troop leader, force, intelligence
-    /// and troops, each its base and level growth (CSVCardStyleBonus), the advance and stone percents (CSVCardAdvanced) of that, and the
-    /// share (CSVCommanderSuicongBonus) of the retinue card in that stat's role.
+    /// The player's power, as the client counts it (SYSBuduiSystem.GetTotalBattleWarriorZhanli): per troop leader, twice its force,
+    /// intelligence and troops, each its base and level growth (CSVCardStyleBonus), the advance and stone percents (CSVCardAdvanced) of
+    /// that, and the share (CSVCommanderSuicongBonus) of the retinue card in that stat's role.
     /// </summary>
     public int Power(PlayerState p)
     {
@@ -68,7 +68,7 @@ public partial class GameServer
                 nPower += OwnStat(c, e) + (r == null ? 0 : (int)(OwnStat(r, e) * F(Row("CSVCommanderSuicongBonus", Col("CSVCard", r.cardID, 2)) ?? new string[0], 1)));
             }
         }
-        return nPower;
+        return 2 * nPower;
     }
 
     /// <summary>A card's force (0), intelligence (1) or troops (2) with its level, advance and stones (the red one in each).</summary>

@@ -99,7 +99,7 @@ public partial class GameServer
     {
         SCDataCards.OneCard c = LeadCard(p);
         return new FriendData { iPlayerID = p.m_nUid, strName = p.m_kUser.playername, iCardID = c != null ? c.cardID : 0, iCharType = p.m_kUser.avatarmodel,
-            iZhanli = Zhanli(p), iReciveGiftCount = Social(p).m_nGifts, bOnLine = SessionOf(p.m_nUid) != null ? 1 : 0, iRankType = -1 };
+            iZhanli = Power(p), iReciveGiftCount = Social(p).m_nGifts, bOnLine = SessionOf(p.m_nUid) != null ? 1 : 0, iRankType = -1 };
     }
 
     /// <summary>The player's friends and requests, to the player if online.</summary>
@@ -192,7 +192,7 @@ public partial class GameServer
         m.iSrcID = (uint)p.m_nUid;
         m.strSrcName = p.m_kUser.playername ?? "";
         m.iHeadCardID = c != null ? c.cardID : 0;
-        m.iZhanliLevel = Zhanli(p);
+        m.iZhanliLevel = Power(p);
         m.iRankType = -1;
         IEnumerable<Session> kTo = OnlineSessions();
         if (m.iChatType == (int)EChatMsgType.CMT_Group)
@@ -224,7 +224,7 @@ public partial class GameServer
         {
             return new SCGetPlayerBasicInfo { err = 1, plid = nUid };
         }
-        SCGetPlayerBasicInfo k = new SCGetPlayerBasicInfo { plid = nUid, name = o.m_kUser.playername, zhanli = Zhanli(o), arena_lv = Arena(o).m_kAesst.iArenaLevel };
+        SCGetPlayerBasicInfo k = new SCGetPlayerBasicInfo { plid = nUid, name = o.m_kUser.playername, zhanli = Power(o), arena_lv = Arena(o).m_kAesst.iArenaLevel };
         k.tech_lv.AddRange(TechLevels(o));
         k.warr_card_id.AddRange(Leaders(o).Select(c => c.cardID));
         return k;
@@ -243,7 +243,7 @@ public partial class GameServer
             return;
         }
         List<int> kReserved = Town(o).m_kReserved.Int32Data;
-        SCRemotePlayerDetailedInfo k = new SCRemotePlayerDetailedInfo { plid = (uint)nUid, name = o.m_kUser.playername, zhanli = Zhanli(o), arena_lv = Arena(o).m_kAesst.iArenaLevel,
+        SCRemotePlayerDetailedInfo k = new SCRemotePlayerDetailedInfo { plid = (uint)nUid, name = o.m_kUser.playername, zhanli = Power(o), arena_lv = Arena(o).m_kAesst.iArenaLevel,
             challenge_disable = kReserved.Count > ms_nReservedChallenge ? kReserved[ms_nReservedChallenge] : 0 };
         k.tech_lv.AddRange(TechLevels(o));
         k.cards.AddRange(Leaders(o).Select(c => new SingleCard { guid = c.guid, cardID = c.cardID, caredLevel = c.cardLevel, cardAdvLevel = c.cardAdvLevel }));
@@ -296,12 +296,12 @@ public partial class GameServer
     /// <summary>Rank list 2 ranks by cards held, any other by power; made now, reset at the next midnight (UTC).</summary>
     SCTopList TopList(PlayerState p, int nType)
     {
-        Func<PlayerState, int> kValue = o => nType == 2 ? o.m_kCards.cards.Count : Zhanli(o);
+        Func<PlayerState, int> kValue = o => nType == 2 ? o.m_kCards.cards.Count : Power(o);
         List<PlayerState> kAll = m_kPlayers.Values.Where(o => !string.IsNullOrEmpty(o.m_kUser.playername)).OrderByDescending(kValue).ToList();
         long nNow = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         int nRank = kAll.IndexOf(p);
         SCTopList k = new SCTopList { type = nType, updateTime = (int)nNow, resetTime = (int)(nNow - nNow % 86400 + 86400), myRank = nRank >= 0 && nRank < ms_nTopListRows ? nRank + 1 : -1 };
-        k.rows.AddRange(kAll.Take(ms_nTopListRows).Select(o => new SCTopList.Row { playerID = o.m_nUid, name = o.m_kUser.playername, zhanli = Zhanli(o), value = kValue(o) }));
+        k.rows.AddRange(kAll.Take(ms_nTopListRows).Select(o => new SCTopList.Row { playerID = o.m_nUid, name = o.m_kUser.playername, zhanli = Power(o), value = kValue(o) }));
         return k;
     }
 

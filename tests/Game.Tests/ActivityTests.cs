@@ -91,7 +91,7 @@ public class ActivityTests
         bool bFinished = false;
         MessageHandler kFinish = () => bFinished = true;
         MessageHelper.AddListener(MessageName.MN_ActivityPromptFinish, kFinish);
-        // Activity 107 opens at 1000 power: troops led by a Diamond Lord and a Gold General (650 + 520) reach it.
+        // Activity 107 opens at 2000 power: troops led by a Diamond Lord and a Gold General (1300 + 1040) reach it.
         int[] kGuids;
         lock (m_kCity.m_kServer.m_kLock)
         {

@@ -145,7 +145,7 @@ public class TownTests
     }
 
     /// <summary>
-    /// The main screen shows the power of the first card (its force, intelligence and troops), which the server keeps as the highest;
+    /// The main screen shows the power of the first card (twice its force, intelligence and troops), which the server keeps as the highest;
     /// from 100 power its rating button shows, whose reward is claimed once through its game event.
     /// </summary>
     [Fact]
@@ -153,8 +153,8 @@ public class TownTests
     {
         Home();
         CSVCard.Item kCard = CSVCard.Instance().GetItem(1);
-        Assert.True(m_kCity.Until(() => Label(ms_strMain + "m_kZhanliLabel") == ConstString.FightingCapacity + (kCard.fForce + kCard.fIntelligence + kCard.fTroops)));
-        Assert.Equal(kCard.fForce + kCard.fIntelligence + kCard.fTroops, m_kCity.m_kServer.Town(m_kCity.State).m_kReserved.Int32Data[(int)EReservedInt.EReservedInt_Zhanli]);
+        Assert.True(m_kCity.Until(() => Label(ms_strMain + "m_kZhanliLabel") == ConstString.FightingCapacity + 2 * (kCard.fForce + kCard.fIntelligence + kCard.fTroops)));
+        Assert.Equal(2 * (kCard.fForce + kCard.fIntelligence + kCard.fTroops), m_kCity.m_kServer.Town(m_kCity.State).m_kReserved.Int32Data[(int)EReservedInt.EReservedInt_Zhanli]);
         const string E = "UI_Evaluate_Prefab(Clone)/";
         Assert.True(m_kCity.Click(ms_strMain + "m_kBtnEvaluate"));
         Assert.True(m_kCity.Until(() => UI.IsUIOpen(FULLSCREENUI.UI_Evaluate)));
