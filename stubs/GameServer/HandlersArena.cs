@@ -109,7 +109,16 @@ public partial class GameServer
         Register(ProtocolType.CS_RES_PRODUCE_OPEN_UNIT, OnOpenUnit);
         Register(ProtocolType.CS_RES_PRODUCE_SET_ATTR_INDEX, OnSetGuard);
         Register(ProtocolType.CS_RES_PRODUCE_GET_RES, OnHarvest);
-        Register(ProtocolType.CS_PVP_FIND_RES_TARGET, (s, b) => OnPlunderFind(s, s.Read<CSPvPFindTarget>(b).targetid));
+        Register(ProtocolType.CS_PVP_FIND_RES_TARGET, (s, b) =>
+        {
+            int nPrice = PlunderPrice(s.m_kPlayer);
+            if (s.m_kPlayer.m_kAssets.cardsoul >= nPrice)
+            {
+                s.m_kPlayer.m_kAssets.cardsoul -= nPrice;
+                s.Send(ProtocolType.SC_DATA_MYASSETS, s.m_kPlayer.m_kAssets);
+                OnPlunderFind(s, s.Read<CSPvPFindTarget>(b).targetid);
+            }
+        });
         Register(ProtocolType.CS_PVP_FIND_BATTLE_TARGET, OnRevengeFind);
         Register(ProtocolType.CS_RES_PRODUCE_DO_PLUNDER, (s, b) =>
         {
@@ -530,6 +539,18 @@ public partial class GameServer
             k.Int32Data.Add(0);
         }
         return k;
+    }
+
+    /// <summary>
+    /// A raid's price in card soul, as the manor screen shows it: the highest power (reserved value 0) times CSVResProductConfig's cost
+    /// factor and its streak factor once per raid won in a row, less the plunder percent of the player's guild's tech.
+    /// </summary>
+    int PlunderPrice(PlayerState p)
+    {
+        string[] c = Row("CSVResProductConfig", 0);
+        int nPrice = (int)(Reserve(p).Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max] * F(c, 1) * Math.Pow(F(c, 2), p.m_kRes.successcount));
+        Guild g = GuildOf(p.m_nUid);
+        return nPrice - (g == null ? 0 : nPrice * Col("CSVGuildTech", (int)g.m_kInfo.level, 2) / 100);
     }
 
     /// <summary>Protected from plunder: lost within the last 8 hours and has not plundered since (as the manor screen's protection time shows).</summary>

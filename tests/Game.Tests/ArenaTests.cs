@@ -330,7 +330,7 @@ public class ArenaTests
         }
     }
 
-    /// <summary>A raid offers a tenth of the target's card soul; the won fight moves that from the target to the player's card soul.</summary>
+    /// <summary>A raid takes the price the manor shows and offers a tenth of the target's card soul; the won fight moves that from the target to the player's card soul.</summary>
     [Fact]
     public void APlunderFightIsReportedAndAWinTakesTheResource()
     {
@@ -340,9 +340,10 @@ public class ArenaTests
         int nWins = p.m_kRes.successcount;
         string strRes = "UI_RES_PRODUCE_Prefab(Clone)/";
         GameServer.ArenaState k = FindPlunderTarget(strRes);
-        int nSoul = SYSInfoSystem.Instance().GetCardSoul();
+        Assert.True(SYSInfoSystem.Instance().GetCardSoul() > 0);
         Assert.True(m_kCity.Click(strRes + "m_kBtnFindPlunderTarget"));
         Assert.True(m_kCity.Until(() => k.m_kPlunder != null && m_kCity.Find(strRes + "m_kPanelPlunder/m_kBtnDoPlunder") != null));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == 0));
         int nTarget = k.m_kPlunder.ntargetplayerid, nOppSoul = TargetSoul(nTarget);
         Assert.True(nOppSoul / 10 > 0);
         Assert.True(m_kCity.Until(() => Label(strRes + "m_kPanelPlunder/m_kLabRes") == (nOppSoul / 10).ToString()));
@@ -358,7 +359,7 @@ public class ArenaTests
         Assert.Equal(0, k.m_nBattleType);
         Assert.Equal(nWins + 1, p.m_kRes.successcount);
         Assert.Equal(nOppSoul - nOppSoul / 10, TargetSoul(nTarget));
-        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == nSoul + nOppSoul / 10));
+        Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetCardSoul() == nOppSoul / 10));
     }
 
     /// <summary>
