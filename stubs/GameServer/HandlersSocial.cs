@@ -290,7 +290,13 @@ public partial class GameServer
     SCPlayerView.Player ViewPlayer(PlayerState p)
     {
         SCDataCards.OneCard c = LeadCard(p);
-        return new SCPlayerView.Player { playerid = (uint)p.m_nUid, playername = p.m_kUser.playername ?? "", zhanLevel = 0, coreWarriorCardId = c != null ? c.cardID : 0 };
+        return new SCPlayerView.Player { playerid = (uint)p.m_nUid, playername = p.m_kUser.playername ?? "", zhanLevel = ZhanliLevel(p), coreWarriorCardId = c != null ? c.cardID : 0 };
+    }
+
+    /// <summary>The player's power tier: the last CSVZhanliLevel row whose lowest power its highest power (reserved value 0) reaches.</summary>
+    int ZhanliLevel(PlayerState p)
+    {
+        return Table("CSVZhanliLevel").Where(r => N(r, 1) <= Reserve(p).Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max]).Select(r => N(r, 0)).LastOrDefault();
     }
 
     /// <summary>Rank list 2 ranks by cards held, any other by power; made now, reset at the next midnight (UTC).</summary>

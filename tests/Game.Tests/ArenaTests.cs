@@ -445,8 +445,8 @@ public class ArenaTests
             PlayerState r = System.Linq.Enumerable.First(m_kCity.m_kServer.m_kPlayers.Values, x => x.m_strAccount == "rival");
             r.m_kTroops.troops[0].commandercardguid = r.AddCard(1).guid;
         }
-        Singleton<UIManager>.Instance().ShowRemotePlayerUI();
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick") != null));
+        m_kCity.PastStep70();
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strMain + "m_kBtnRemotePlayers") && m_kCity.Find(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick") != null, 10));
         m_kCity.Wait(0.3f);
         Assert.True(m_kCity.Click(strView + "m_kGridBase/m_kRemotePlayerBaseItem(Clone)/m_kBtnChick"));
         m_kCity.Wait(0.5f);

@@ -68,6 +68,21 @@ public sealed class City : IDisposable
         Assert.True(Until(() => PlayerData.Instance().IsGuideFinish((int)eGuide)));
     }
 
+    /// <summary>Takes the player past story step 70, the main screen's lessons done, where the shop and nearby-players buttons show.</summary>
+    public void PastStep70()
+    {
+        lock (m_kServer.m_kLock)
+        {
+            State.m_kTasks.finishedtaskid = Math.Max(State.m_kTasks.finishedtaskid, 80);
+            foreach (GUIDE_TYPE e in new[] { GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE, GUIDE_TYPE.GT_SiShengShi, GUIDE_TYPE.GT_UPGRADE })
+            {
+                State.m_kGuide.nGuideData |= 1L << (int)e;
+            }
+        }
+        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSFinishGuide { prototype = 301, eGuideType = (int)GUIDE_TYPE.GT_BUDUI }, ProtocolType.CS_FINISH_GUIDE);
+        Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
+    }
+
     /// <summary>The server's state of this player.</summary>
     public PlayerState State
     {

@@ -236,23 +236,33 @@ public class SocialTests
         Assert.Equal("Spear Captain", m_kCity.Find(strInfo + "m_kWarriorName0").GetComponent<UILabel>().text);
     }
 
+    /// <summary>
+    /// The nearby-players button (past story step 70) lists a player in view with his power tier; his details show the power that his
+    /// own main screen shows.
+    /// </summary>
     [Fact]
     public void TheNearbyPlayersListAndAPlayersDetails()
     {
         using (PlayerProcess kOther = new PlayerProcess(m_kCity.m_kServer, strUser: "walker"))
         {
+            CSVCard.Item kCard = CSVCard.Instance().GetItem(1);
+            int nPower = 2 * (kCard.fForce + kCard.fIntelligence + kCard.fTroops);
             Assert.True(kOther.CreateCharacter("Walker"));
+            Assert.True(kOther.PickFirstCard("m_kZhanliLabel \"" + ConstString.FightingCapacity + nPower + "\""));
             Assert.True(m_kCity.Until(() => Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.Any(r => r.playername == "Walker"), 60));
 
             UIManager.Instance().CloseRemotePlayerUI();
-            UIManager.Instance().ShowRemotePlayerUI();
+            m_kCity.PastStep70();
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnRemotePlayers") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_REMOTE_PLAYER), 10));
             string strList = "UI_REMOTE_PLAYER_Prefab(Clone)/m_kGridBase";
             Assert.True(m_kCity.Until(() => Rows(strList, "m_kLabPlayerName").ContainsKey("Walker")));
+            Assert.Equal("Recruit", Rows(strList, "m_kLabPlayerName")["Walker"].transform.Find("m_kLabZhanliLevel").GetComponent<UILabel>().text);
             m_kCity.Wait(0.2f);
             Assert.Null(m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo"));
             Press(Rows(strList, "m_kLabPlayerName")["Walker"], "m_kBtnChick");
             uint nUid = Singleton<SYSRemotePlayerSystem>.Instance().GetRemotePlayerInfo().Values.First(r => r.playername == "Walker").playerid;
             Assert.True(m_kCity.Until(() => m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_labPlayerName").GetComponent<UILabel>().text == "Walker(" + nUid + ")"));
+            Assert.Equal(ConstString.CharInfContent15 + nPower, m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_labZhanValue").GetComponent<UILabel>().text);
             Assert.Null(m_kCity.Find(strList));
             Assert.True(m_kCity.Click("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo/m_btnReturn"));
             Assert.True(m_kCity.Until(() => m_kCity.Find(strList) != null && m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo") == null, 5));

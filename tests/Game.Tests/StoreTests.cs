@@ -30,20 +30,11 @@ public class StoreTests
         Assert.True(m_kCity.Until(() => SYSInfoSystem.Instance().GetMoney() == nMoney && Notice(ConstString.ExchangeSuccess)));
     }
 
-    /// <summary>Sets the money, then opens the store from the main screen (its button shows past story step 70, the main screen's lessons done) on a tab.</summary>
+    /// <summary>Sets the money, then opens the store from the main screen (its button shows past story step 70) on a tab.</summary>
     void OpenStore(int nMoney, string strTab)
     {
         Money(nMoney);
-        lock (m_kCity.m_kServer.m_kLock)
-        {
-            m_kCity.State.m_kTasks.finishedtaskid = Math.Max(m_kCity.State.m_kTasks.finishedtaskid, 80);
-            foreach (GUIDE_TYPE e in new[] { GUIDE_TYPE.GT_BUDUI, GUIDE_TYPE.GT_WEAPON, GUIDE_TYPE.GT_ADVANCE, GUIDE_TYPE.GT_SiShengShi, GUIDE_TYPE.GT_UPGRADE })
-            {
-                m_kCity.State.m_kGuide.nGuideData |= 1L << (int)e;
-            }
-        }
-        Game.Instance().GetNetMsgSender().Send(new CSFinishGuide { prototype = 301, eGuideType = (int)GUIDE_TYPE.GT_BUDUI }, ProtocolType.CS_FINISH_GUIDE);
-        Game.Instance().GetNetMsgSender().Send(new CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
+        m_kCity.PastStep70();
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strShop + "m_kRootPanel") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnShop") && m_kCity.Find(ms_strShop + "m_kRootPanel") != null), 10));
         Assert.True(m_kCity.Click(ms_strShop + strTab));
     }
