@@ -1,4 +1,4 @@
-/// <summary>After an activity battle is won: shows the gold card's screen (the yellow battle goes back to the city) and waits for MN_BattleActivityFinish, then exits.</summary>
+/// <summary>After an activity battle is won: shows the gold card's screen waiting for the battle's result (the yellow battle goes back to the city) and waits for MN_BattleActivityFinish, then exits.</summary>
 public class BattleStateActivity : FSMState
 {
     private bool m_bFinished;
@@ -17,10 +17,13 @@ public class BattleStateActivity : FSMState
         m_bFinished = false;
         MessageHelper.AddListener(MessageName.MN_BattleActivityFinish, OnActivityFinish);
         // The yellow battle's screen comes back by itself in the city.
-        m_bFinished = Singleton<SYSActivitySystem>.Instance().GetAcivity(Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID()) is SYSActivityYellowBattle;
-        if (!m_bFinished)
+        int nActivityID = Singleton<SYSActivitySystem>.Instance().GetCurrentActivityID();
+        m_bFinished = Singleton<SYSActivitySystem>.Instance().GetAcivity(nActivityID) is SYSActivityYellowBattle;
+        UnityEngine.GameObject go = m_bFinished ? null : Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_ACTIVITY_GOLD_CARD);
+        if (go != null)
         {
-            Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_ACTIVITY_GOLD_CARD);
+            go.SendMessage("SetActivityID", nActivityID);
+            go.SendMessage("SetResult");
         }
     }
 

@@ -32,6 +32,7 @@ public partial class GameServer
         RegisterSocialHandlers();
         RegisterPlatformHandlers();
         RegisterYellowBattleHandlers();
+        RegisterGoldCardHandlers();
     }
 
     /// <summary>Finds the player by SDK account, else by the MAC string issued at an earlier login, else by uid; makes a new one.</summary>

@@ -9,13 +9,14 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's activity state: per-activity data, counts, monthly cards and invite steps.</summary>
+    /// <summary>One player's activity state: per-activity data, counts, monthly cards, invite steps, the gold card picked (card, mode) and in battle (its level).</summary>
     public class ActivityState
     {
         public ActivityAsset m_kAsset = new ActivityAsset();
         public AccumulationActivityAsset m_kCounts = new AccumulationActivityAsset();
         public SCLunaCardAsset m_kLunaCards = new SCLunaCardAsset();
         public InviteAesst m_kInvite = new InviteAesst();
+        public int m_nGoldCard, m_nGoldMode = -1, m_nGoldFight;
     }
 
     // An invite step at or above this has been claimed (UIActivityInviteFriend.MAX_INVITE_COUNT).
@@ -100,7 +101,8 @@ public partial class GameServer
     /// An activity event [id, ...]. Claims answer [id, 0] (granted) or [id, 1] (refused): the login reward once a
     /// day (money, gold, silver: nParam1..3); the accumulation and recharge-back reward (nParam2 money) once the
     /// count reaches nParam1; the paid monthly card's nParam2 money once a day. A gold-card pick [id, GMT_Select,
-    /// card, mode] answers [id, GMT_Buzhen, level] with the level nParam5 + mode.
+    /// card, mode] answers [id, GMT_Buzhen, level] with the level nParam5 + mode; its fight [id, GMT_Fight] starts
+    /// that level's battle (EBT_Activity).
     /// </summary>
     void OnActivityEvent(Session s, MemoryStream b)
     {
@@ -150,9 +152,20 @@ public partial class GameServer
                 }
                 break;
             case EActivityType.EAT_GoldCard:
-                if (e.intparam.Count > 3 && e.intparam[1] == (int)EActivityGoldCardMsgType.GMT_Select)
+                if (e.intparam.Count > 3 && e.intparam[1] == (int)EActivityGoldCardMsgType.GMT_Select && e.intparam[2] >= 0 && e.intparam[2] < d.iParam.Count
+                    && e.intparam[3] >= (int)EActivityGoldCardBattleMode.BM_Easy && e.intparam[3] <= (int)EActivityGoldCardBattleMode.BM_Hard)
                 {
-                    s.Send(ProtocolType.SC_GAME_EVENT, ActivityEvent(nID, (int)EActivityGoldCardMsgType.GMT_Buzhen, N(r, 21) + e.intparam[3]));
+                    k.m_nGoldCard = e.intparam[2];
+                    k.m_nGoldMode = e.intparam[3];
+                    s.Send(ProtocolType.SC_GAME_EVENT, ActivityEvent(nID, (int)EActivityGoldCardMsgType.GMT_Buzhen, N(r, 21) + k.m_nGoldMode));
+                }
+                else if (e.intparam.Count > 1 && e.intparam[1] == (int)EActivityGoldCardMsgType.GMT_Fight && k.m_nGoldMode >= 0)
+                {
+                    k.m_nGoldFight = N(r, 21) + k.m_nGoldMode;
+                    MemoryStream m = new MemoryStream();
+                    m_kSerializer.Serialize(m, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = k.m_nGoldFight });
+                    m.Position = 0;
+                    OnBattle(s, m);
                 }
                 return;
             default:
@@ -164,6 +177,32 @@ public partial class GameServer
             s.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
         s.Send(ProtocolType.SC_GAME_EVENT, ActivityEvent(nID, bOk ? 0 : 1));
+    }
+
+    /// <summary>
+    /// The report of a gold-card battle (called at the end of RegisterHandlers, before the other reports' handlers): a win adds the
+    /// mode's percent (nParam6..8 for easy..hard) to the card's progress, up to 100, and answers [id, GMT_Result, card, before, after].
+    /// </summary>
+    void RegisterGoldCardHandlers()
+    {
+        RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, (s, kReport) =>
+        {
+            string[] r = Table("CSVActivity").FirstOrDefault(x => N(x, 1) == (int)EActivityType.EAT_GoldCard);
+            ActivityState k = s.m_kPlayer == null || r == null ? null : Activities(s.m_kPlayer);
+            if (k != null && k.m_nGoldFight != 0 && kReport.iparam.Count > 0 && kReport.iparam[0] == k.m_nGoldFight)
+            {
+                k.m_nGoldFight = 0;
+                List<int> kPercents = Data(k, N(r, 0)).iParam;
+                int nBefore = kPercents[k.m_nGoldCard];
+                if (kReport.bWin)
+                {
+                    kPercents[k.m_nGoldCard] = Math.Min(100, nBefore + N(r, 22 + k.m_nGoldMode));
+                    s.Send(ProtocolType.SC_PLAYER_ACTIVITY_ASSET, k.m_kAsset);
+                    s.Send(ProtocolType.SC_GAME_EVENT, ActivityEvent(N(r, 0), (int)EActivityGoldCardMsgType.GMT_Result, k.m_nGoldCard, nBefore, kPercents[k.m_nGoldCard]));
+                }
+            }
+            return false;
+        });
     }
 
     /// <summary>A paid monthly card (the payment of its goods, or a test): nParam3 days from now, sent to the player.</summary>

@@ -127,10 +127,14 @@ public class ActivityTests
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
     }
 
+    /// <summary>A card and a difficulty open the formation of that level; its Fight plays the battle, and the won battle's result adds the difficulty's percent to the card.</summary>
     [Fact]
-    public void JoiningTheGoldCardActivityWithADifficultyOpensItsFormation()
+    public void TheGoldCardChasesFightPlaysTheDifficultysLevelAndItsWinShowsTheCardsNewPercent()
     {
         const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        new BattleTests(m_kCity).Arrange(5, 5, 5, 4, 4);
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_BUZHEN);
+        int nBefore = SYSActivitySystem.Instance().GetPlayerDataById(105).iParam[0];
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
         Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
@@ -139,9 +143,15 @@ public class ActivityTests
         UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
         Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
         Assert.Equal(1 + (int)EActivityGoldCardBattleMode.BM_Medium, kBuzhen.m_nLevel);
-        UIManager.Instance().CloseBuzhenUI();
-        UIManager.Instance().CloseGoldCardUI();
-        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") && m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK")));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(SYSBattleSystem.Instance().m_bWin);
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin"), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGold + "m_kPanelResult/m_kChangeBtn") != null, 60));
+        Assert.Contains(strGold + "m_kPanelResult/m_lblGotPercent \"" + UTF8String.ActivityGoldCardPercentDesc(nBefore + 35) + "\"", m_kCity.Show());
+        Assert.True(m_kCity.Click(strGold + "m_kPanelResult/m_kChangeBtn"));
+        Assert.True(m_kCity.Click(strGold + "m_kAnchor/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class BattleTests
     }
 
     /// <summary>The player's troops led by new cards of these ids (the other troops emptied), orders to spare, the battle's skill guide done.</summary>
-    void Arrange(params int[] kCards)
+    public void Arrange(params int[] kCards)
     {
         int[] kGuids;
         lock (m_kCity.m_kServer.m_kLock)
