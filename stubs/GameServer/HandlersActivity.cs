@@ -9,13 +9,14 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's activity state: per-activity data, counts, monthly cards, invite steps, the gold card picked (card, mode) and in battle (its level).</summary>
+    /// <summary>One player's activity state: per-activity data, counts, monthly cards, invite steps (and whether its own invite code has counted), the gold card picked (card, mode) and in battle (its level).</summary>
     public class ActivityState
     {
         public ActivityAsset m_kAsset = new ActivityAsset();
         public AccumulationActivityAsset m_kCounts = new AccumulationActivityAsset();
         public SCLunaCardAsset m_kLunaCards = new SCLunaCardAsset();
         public InviteAesst m_kInvite = new InviteAesst();
+        public bool m_bInvited;
         public int m_nGoldCard, m_nGoldMode = -1, m_nGoldFight;
     }
 
@@ -36,6 +37,7 @@ public partial class GameServer
         });
         Register(ProtocolType.CS_ACTIVITY_EVENT, OnActivityEvent);
         RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnInviteReward);
+        RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnInviteCode);
     }
 
     /// <summary>The player's activity state, made on first use with an entry per CSVActivity row and invite step.</summary>
@@ -224,7 +226,32 @@ public partial class GameServer
         }
     }
 
-    /// <summary>The invite reward event [step]: claimed once the step's count reaches its CSVInviteConfig nNeedCount.</summary>
+    /// <summary>
+    /// A new character's invite code [code] (GMET_INVITECODE_VALID): the inviter's player id plus its avatar times 100000000, as the
+    /// invite page shows it. It counts once, for another player, in each invite step not yet claimed, sent to the inviter.
+    /// </summary>
+    bool OnInviteCode(Session s, GameEvent e)
+    {
+        PlayerState p = s.m_kPlayer;
+        if (p == null || e.eventtype != GameEventType.GMET_INVITECODE_VALID || e.intparam.Count == 0)
+        {
+            return false;
+        }
+        PlayerState o = m_kPlayers.Values.FirstOrDefault(x => x != p && (int)((uint)x.m_nUid + (uint)(x.m_kUser.avatarmodel * 100000000)) == e.intparam[0]);
+        if (o != null && !string.IsNullOrEmpty(p.m_kUser.playername) && !Activities(p).m_bInvited)
+        {
+            Activities(p).m_bInvited = true;
+            List<int> kState = Activities(o).m_kInvite.iInviteState;
+            for (int i = 0; i < kState.Count; ++i)
+            {
+                kState[i] += kState[i] < ms_nInviteClaimed ? 1 : 0;
+            }
+            SendTo(o, ProtocolType.SC_INVITE_ASSET_INFO, Activities(o).m_kInvite);
+        }
+        return true;
+    }
+
+    /// <summary>The invite reward event [step]: claimed once the step's count reaches its CSVInviteConfig nNeedCount, giving its reward (type count card).</summary>
     bool OnInviteReward(Session s, GameEvent e)
     {
         if (s.m_kPlayer == null || e.eventtype != (int)EGameEvent.EGE_InviteClickReward || e.intparam.Count == 0)
@@ -237,7 +264,11 @@ public partial class GameServer
         if (i >= 0 && i < kState.Count && i < kSteps.Count && kState[i] < ms_nInviteClaimed && kState[i] >= N(kSteps[i], 1))
         {
             kState[i] += ms_nInviteClaimed;
+            string[] kReward = kSteps[i].Length > 2 ? kSteps[i][2].Trim().Split(' ') : new string[0];
+            Give(s.m_kPlayer, N(kReward, 0), N(kReward, 1), N(kReward, 2));
             s.Send(ProtocolType.SC_INVITE_ASSET_INFO, Activities(s.m_kPlayer).m_kInvite);
+            s.Send(ProtocolType.SC_DATA_MYASSETS, s.m_kPlayer.m_kAssets);
+            s.Send(ProtocolType.SC_MYCARDS, s.m_kPlayer.m_kCards);
         }
         return true;
     }

@@ -179,23 +179,31 @@ public class ActivityTests
         Close();
     }
 
+    /// <summary>The accumulation reward at its count; a new player who enters the player's invite code at character creation counts for the player, whose first invite step pays its reward.</summary>
     [Fact]
-    public void TheAccumulationRewardIsClaimedAtItsCountAndAnInviteStepsRewardThroughItsGameEvent()
+    public void TheAccumulationRewardIsClaimedAtItsCountAndANewPlayersInviteCodeCountsForTheInvitersReward()
     {
         const string strInvite = ms_strBase + "m_kPageInvite/";
         int nMoney = Money();
         lock (m_kCity.m_kServer.m_kLock)
         {
             Count(103).iCount = 100;
-            m_kCity.m_kServer.Activities(m_kCity.State).m_kInvite.iInviteState[0] = 1;
         }
         Join(103);
         Assert.True(m_kCity.Until(() => Money() == nMoney + 200));
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_Rebate);
         Select(106);
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strInvite + "m_kOBJGetReward0") != null));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strInvite + "m_kLabState0 \"" + string.Format(ConstString.UI_INVITE_STETE, 0, 1))));
+        Assert.Null(m_kCity.Find(strInvite + "m_kOBJGetReward0"));
+        using (PlayerProcess o = new PlayerProcess(m_kCity.m_kServer, strUser: "invitee"))
+        {
+            Assert.True(o.CreateCharacter("Invitee", m_kCity.Find(strInvite + "m_kLabMyID").GetComponent<UILabel>().text.Split(' ').Last()));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strInvite + "m_kOBJGetReward0") != null, 60));
+        }
+        Assert.Contains(strInvite + "m_kLabState2 \"" + string.Format(ConstString.UI_INVITE_STETE, 1, 5), m_kCity.Show());
         Assert.Null(m_kCity.Find(strInvite + "m_kOBJGetReward1"));
         Assert.True(m_kCity.Until(() => !m_kCity.Click(strInvite + "m_kOBJGetReward0") && m_kCity.Find(strInvite + "m_kTexSuccess0") != null, 10));
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 220));
         Close();
     }
 }

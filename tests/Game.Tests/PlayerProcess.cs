@@ -70,8 +70,8 @@ public sealed class PlayerProcess : IDisposable
         return false;
     }
 
-    /// <summary>Logs in as a new player and sends the character's name; false when a screen on the way did not come.</summary>
-    public bool CreateCharacter(string strName)
+    /// <summary>Logs in as a new player and sends the character's name (and an invite code); false when a screen on the way did not come.</summary>
+    public bool CreateCharacter(string strName, string strInvite = null)
     {
         if (!WaitFor("UILoginReceiver.cs") || !ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "LVL_CharCreate/m_kBtnChar0")
             || !ClickUntil("LVL_CharCreate/m_kBtnChar0", "LVL_CharCreate/m_kCharName"))
@@ -79,6 +79,10 @@ public sealed class PlayerProcess : IDisposable
             return false;
         }
         Type("type LVL_CharCreate/m_kCharName " + strName);
+        if (strInvite != null)
+        {
+            Type("type LVL_CharCreate/m_kOBJInvite/m_kInvite " + strInvite);
+        }
         Type("click LVL_CharCreate/m_kBtnNameInputOK");
         return true;
     }
