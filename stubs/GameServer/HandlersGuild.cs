@@ -35,8 +35,9 @@ public partial class GameServer
     public const int ms_nBattleSeconds = 1800;
     public readonly List<Guild> m_kGuilds = new List<Guild>();
     uint m_nNextGuild = 1;
+    System.Threading.Timer m_kWarClock;
 
-    /// <summary>Called at the end of RegisterHandlers; the game-event and battle-report handlers already there still run.</summary>
+    /// <summary>Called at the end of RegisterHandlers; the game-event and battle-report handlers already there still run. Starts the wars' clock.</summary>
     void RegisterGuildHandlers()
     {
         Register(ProtocolType.CS_REQ_GUILD_BASE_INIFO, (s, b) => Mine(s, (p, g) => SendBase(s, g)));
@@ -60,6 +61,14 @@ public partial class GameServer
             s.Send(ProtocolType.SC_GUILD_WAR_ROUND_BATTLE_FEED, new SCGuildWarBattleFeed { feeds = g == null || g.m_kWar == null ? new List<GuildWarBattleFeed>() : g.m_kWar.m_kFeeds })));
         RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnBuyWarBattle);
         RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, OnWarBattleReport);
+        // Each second the wars whose stage has run out move on, told to their players.
+        m_kWarClock = new System.Threading.Timer(o =>
+        {
+            lock (m_kLock)
+            {
+                m_kGuilds.Select(g => g.m_kWar).Where(w => w != null).Distinct().ToList().ForEach(w => Tick(w));
+            }
+        }, null, 1000, 1000);
     }
 
     /// <summary>The guild a player belongs to, or null.</summary>

@@ -292,6 +292,7 @@ public class GuildTests
         EndWar(w);
     }
 
+    /// <summary>The battle stage starts by itself when the deploying stage's time has run out (the clock moved on to its end).</summary>
     [Fact]
     public void AWarMoveIsNotOfferedWhileDeployingThenTakesAFreeBuildingAndFightsForAHeldOne()
     {
@@ -302,9 +303,10 @@ public class GuildTests
         Assert.False(m_kCity.Click(strNormal + "m_kBtnMove"));
         lock (m_kCity.m_kServer.m_kLock)
         {
-            m_kCity.m_kServer.SetWarStage(w, (uint)EGuildWarStage.EGWS_BATTLE);
+            w.m_kStage.stage_end_time = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
-        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_iMyState == (int)EGuildWarStage.EGWS_BATTLE));
+        Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().m_iMyState == (int)EGuildWarStage.EGWS_BATTLE
+            && System.Text.RegularExpressions.Regex.IsMatch(Label(strNormal + "m_kLabTime") ?? "", "^(29:5[0-9]|30:00)$"), 5));
         Assert.True(m_kCity.Until(() => m_kCity.Click(strWar + "m_kBuildings1") && m_kCity.Click(strNormal + "m_kBtnFight")));
         Assert.True(m_kCity.Until(() => Singleton<SYSGuildBattleSystem>.Instance().GetBuildingData(2).m_iOwnerID == 801));
         Assert.Equal(801, w.m_kOwner[2]);
