@@ -127,10 +127,14 @@ public class ActivityTests
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
     }
 
+    /// <summary>A card and a difficulty open the formation of that level; its Fight plays the battle, and the won battle's result adds the difficulty's percent to the card.</summary>
     [Fact]
-    public void JoiningTheGoldCardActivityWithADifficultyOpensItsFormation()
+    public void TheGoldCardChasesFightPlaysTheDifficultysLevelAndItsWinShowsTheCardsNewPercent()
     {
         const string strGold = "UI_ACTIVITY_GOLD_CARD_Prefab(Clone)/";
+        new BattleTests(m_kCity).Arrange(5, 5, 5, 4, 4);
+        m_kCity.FinishGuide(GUIDE_TYPE.GT_BUZHEN);
+        int nBefore = SYSActivitySystem.Instance().GetPlayerDataById(105).iParam[0];
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_ACTIVITY_GAME_Prefab(Clone)") != null || (m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kActivityBtn2") && false), 10));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_ACTIVITY_GAME_Prefab(Clone)/m_kDragPanl/m_kGrid/m_kItemSeed(Clone)/m_kBtnJoin") && m_kCity.Find(strGold + "m_kAnchor") != null, 5));
         Assert.True(m_kCity.Click(strGold + "m_kPanelSelectCard/UIBigCard_Prefab(Clone)"));
@@ -139,9 +143,15 @@ public class ActivityTests
         UIBuzhenMain kBuzhen = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponent<UIBuzhenMain>();
         Assert.Equal(EBattleType.EBT_Activity, kBuzhen.m_eBattleType);
         Assert.Equal(1 + (int)EActivityGoldCardBattleMode.BM_Medium, kBuzhen.m_nLevel);
-        UIManager.Instance().CloseBuzhenUI();
-        UIManager.Instance().CloseGoldCardUI();
-        UIManager.Instance().CloseUI(FULLSCREENUI.UI_ACTIVITY_GAME);
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") && m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK")));
+        Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin") != null, 60));
+        Assert.True(SYSBattleSystem.Instance().m_bWin);
+        Assert.True(m_kCity.Until(() => !m_kCity.Click("UI_BATTLE_RESULT_Prefab(Clone)/m_kBtnOKWin"), 10));
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strGold + "m_kPanelResult/m_kChangeBtn") != null, 60));
+        Assert.Contains(strGold + "m_kPanelResult/m_lblGotPercent \"" + UTF8String.ActivityGoldCardPercentDesc(nBefore + 35) + "\"", m_kCity.Show());
+        Assert.True(m_kCity.Click(strGold + "m_kPanelResult/m_kChangeBtn"));
+        Assert.True(m_kCity.Click(strGold + "m_kAnchor/UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
     }
 
     [Fact]
@@ -169,23 +179,31 @@ public class ActivityTests
         Close();
     }
 
+    /// <summary>The accumulation reward at its count; a new player who enters the player's invite code at character creation counts for the player, whose first invite step pays its reward.</summary>
     [Fact]
-    public void TheAccumulationRewardIsClaimedAtItsCountAndAnInviteStepsRewardThroughItsGameEvent()
+    public void TheAccumulationRewardIsClaimedAtItsCountAndANewPlayersInviteCodeCountsForTheInvitersReward()
     {
         const string strInvite = ms_strBase + "m_kPageInvite/";
         int nMoney = Money();
         lock (m_kCity.m_kServer.m_kLock)
         {
             Count(103).iCount = 100;
-            m_kCity.m_kServer.Activities(m_kCity.State).m_kInvite.iInviteState[0] = 1;
         }
         Join(103);
         Assert.True(m_kCity.Until(() => Money() == nMoney + 200));
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_Rebate);
         Select(106);
-        Assert.True(m_kCity.Until(() => m_kCity.Find(strInvite + "m_kOBJGetReward0") != null));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strInvite + "m_kLabState0 \"" + string.Format(ConstString.UI_INVITE_STETE, 0, 1))));
+        Assert.Null(m_kCity.Find(strInvite + "m_kOBJGetReward0"));
+        using (PlayerProcess o = new PlayerProcess(m_kCity.m_kServer, strUser: "invitee"))
+        {
+            Assert.True(o.CreateCharacter("Invitee", m_kCity.Find(strInvite + "m_kLabMyID").GetComponent<UILabel>().text.Split(' ').Last()));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strInvite + "m_kOBJGetReward0") != null, 60));
+        }
+        Assert.Contains(strInvite + "m_kLabState2 \"" + string.Format(ConstString.UI_INVITE_STETE, 1, 5), m_kCity.Show());
         Assert.Null(m_kCity.Find(strInvite + "m_kOBJGetReward1"));
         Assert.True(m_kCity.Until(() => !m_kCity.Click(strInvite + "m_kOBJGetReward0") && m_kCity.Find(strInvite + "m_kTexSuccess0") != null, 10));
+        Assert.True(m_kCity.Until(() => Money() == nMoney + 220));
         Close();
     }
 }
