@@ -407,6 +407,32 @@ public class GuildTests
         NoGuild(0);
     }
 
+    /// <summary>A member's profile, from the member view's detail button: the member's name and the card that leads its troop.</summary>
+    [Fact]
+    public void AMembersProfileOpensFromTheMemberViewWithItsCards()
+    {
+        GameServer.Guild g = Lead(704, 1);
+        PlayerState o = new PlayerState(1, "owl", "owl");
+        o.m_kUser.playername = "Owl";
+        o.m_kTroops.troops[0].commandercardguid = o.AddCard(1).guid;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kPlayers[1] = o;
+            g.m_kMembers.Insert(0, new GuildMemberInfo { uid = 1, name = "Owl" });
+        }
+        Assert.True(m_kCity.Click(EngineHost.SceneName + "/m_kBtnMember"));
+        string strPanel = "UI_Guild_Member_Prefab(Clone)/m_kMemberPanel/", strInfo = strPanel + "m_kAddFriend_Detail/m_kUIGlobalPlayerInfo/";
+        Assert.True(m_kCity.Until(() => m_kCity.Click(strPanel + "m_kGrid/m_kItem(Clone)")));
+        Assert.True(m_kCity.Click(strPanel + "m_kAddFriend_Detail/m_kBtnDetail"));
+        Assert.True(m_kCity.Until(() => Label(strInfo + "m_labPlayerName") == "Owl(1)"));
+        Assert.Equal(CSVCard.Instance().GetItem(1).strName, Label(strInfo + "m_kWarriorName0"));
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            m_kCity.m_kServer.m_kPlayers.Remove(1);
+        }
+        NoGuild(0);
+    }
+
     /// <summary>The player, master of a guild of this id and level (bEnter: in the guild scene); the client told.</summary>
     GameServer.Guild Lead(uint nId, uint nLevel, string strDesc = "", bool bEnter = true)
     {
