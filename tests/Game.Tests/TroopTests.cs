@@ -50,6 +50,8 @@ public class TroopTests
     [Fact]
     public void TroopCommanderRetinuePlanAndWeaponChangeOnTheServerAndTheScreen()
     {
+        // The weapon tab opens with the weapon function, at three cleared levels.
+        BattleTests.ClearLevels(m_kCity, 3);
         AddCards(m_kCity, 2, 3, 4);
         int nOld = SYSBuduiSystem.GetChiefGUID(0);
         Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
@@ -83,12 +85,13 @@ public class TroopTests
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
         Assert.True(m_kCity.Until(() => Singleton<SYSBuduiSystem>.Instance().GetUsingPlan() == 0 && SYSBuduiSystem.GetChiefGUID(0) == nChief));
 
-        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnWeapon"));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kPanelWeapon/m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid != 0));
         string strWeapon = Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(m_kCity.State.m_kTroops.troops[0].magicweaponguid).GetName();
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeaponDetail/m_kLabName \"" + strWeapon + "\"")));
-        Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnChangeWeapon"));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeapon/m_kPanelWeaponDetail/m_kLabName \"" + strWeapon + "\"")));
+        Assert.True(m_kCity.Click(ms_strBudui + "m_kPanelWeapon/m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid == 0));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);

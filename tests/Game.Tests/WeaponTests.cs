@@ -135,7 +135,7 @@ public class WeaponTests
         }
         Assert.True(m_kCity.Until(() => SYSBuduiSystem.GetTroopName_UTF_8(1) == "Diamond Lord"));
         Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
-        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnChangeWeapon")));
+        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnWeapon") && m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kPanelWeapon/m_kBtnChangeWeapon")));
         string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Eagle Bow +7").name;
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
         TroopTests.CloseMessage(m_kCity, ConstString.UI_Weapon_IsEquip);
