@@ -125,7 +125,10 @@ public partial class GameServer
         s.Send(ProtocolType.SC_ADVENTURE_RESULT, kResult);
     }
 
-    /// <summary>The client's power passed the stored highest: the player's power, counted here, becomes the highest (reserved value 0) when above it.</summary>
+    /// <summary>
+    /// The client's power passed the stored highest: the player's power, counted here, becomes the highest (reserved value 0) when above
+    /// it, and the players in view see him again with his power tier and lead card.
+    /// </summary>
     void OnZhanliChange(Session s, MemoryStream b)
     {
         Mine(s, p =>
@@ -136,6 +139,7 @@ public partial class GameServer
             {
                 kReserved.Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max] = nPower;
                 s.Send(ProtocolType.SC_RESERVED_ASSET, kReserved);
+                ShowInView(s);
             }
         });
     }

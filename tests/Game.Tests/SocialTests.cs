@@ -237,8 +237,8 @@ public class SocialTests
     }
 
     /// <summary>
-    /// The nearby-players button (past story step 70) lists a player in view with his power tier; his details show the power that his
-    /// own main screen shows.
+    /// The nearby-players button (past story step 70) lists a player in view with his power tier and the lead card he picked once in
+    /// view; his details show the power that his own main screen shows.
     /// </summary>
     [Fact]
     public void TheNearbyPlayersListAndAPlayersDetails()
@@ -256,7 +256,8 @@ public class SocialTests
             Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnRemotePlayers") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_REMOTE_PLAYER), 10));
             string strList = "UI_REMOTE_PLAYER_Prefab(Clone)/m_kGridBase";
             Assert.True(m_kCity.Until(() => Rows(strList, "m_kLabPlayerName").ContainsKey("Walker")));
-            Assert.Equal("Recruit", Rows(strList, "m_kLabPlayerName")["Walker"].transform.Find("m_kLabZhanliLevel").GetComponent<UILabel>().text);
+            Transform kRow = Rows(strList, "m_kLabPlayerName")["Walker"].transform;
+            Assert.Equal(new[] { "Recruit", ConstString.CharInfContent24 + kCard.strName }, new[] { "m_kLabZhanliLevel", "m_kLabCardName" }.Select(n => kRow.Find(n).GetComponent<UILabel>().text));
             m_kCity.Wait(0.2f);
             Assert.Null(m_kCity.Find("UI_REMOTE_PLAYER_Prefab(Clone)/m_kRemotePlayerDetailedInfo"));
             Press(Rows(strList, "m_kLabPlayerName")["Walker"], "m_kBtnChick");
