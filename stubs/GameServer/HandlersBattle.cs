@@ -206,8 +206,9 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// A level's first win gives 10 jade per section and one stone of the four kinds (EGemType) in turn by section (section 3 a red one),
-    /// each told as an added asset (EID_AddAsset, a bonus reward) that the main screen shows.
+    /// A level's first win gives, per section, 10 jade, 1000 tech power (a tech item from level 0 to its top) and a smriti scroll, and one
+    /// stone of the four kinds (EGemType) in turn by section (section 3 a red one), each told as an added asset (EID_AddAsset, a bonus
+    /// reward) that the main screen shows.
     /// </summary>
     void FirstClearReward(Session kSession, PlayerState p, int nSection)
     {
@@ -218,8 +219,11 @@ public partial class GameServer
         }
         p.m_kCards.stones[nGem]++;
         p.m_kAssets.nJade += 10 * nSection;
+        p.m_kAssets.nTechPower += 1000 * nSection;
+        p.m_kAssets.nSmritiReel += nSection;
         kSession.Send(ProtocolType.SC_MYCARDS, p.m_kCards);
-        foreach (int[] r in new[] { new[] { (int)ERewardType.RT_Jade, 10 * nSection }, new[] { (int)ERewardType.RT_DragonStone + nGem, 1 } })
+        foreach (int[] r in new[] { new[] { (int)ERewardType.RT_Jade, 10 * nSection }, new[] { (int)ERewardType.RT_TechPower, 1000 * nSection },
+            new[] { (int)ERewardType.RT_SmritiReel, nSection }, new[] { (int)ERewardType.RT_DragonStone + nGem, 1 } })
         {
             GameEvent e = new GameEvent { eventtype = GameEvent.EID_AddAsset };
             e.intparam.AddRange(new[] { r[0], r[1], (int)ERewardSrcType.RST_Reward });

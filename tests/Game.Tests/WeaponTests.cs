@@ -87,22 +87,22 @@ public class WeaponTests
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
     }
 
+    /// <summary>The smriti scrolls are those of the four first wins (one a section: 7), the diamonds the new player's.</summary>
     [Fact]
     public void SmritiTakesTheCostItShowsAndItsResultArrives()
     {
         PlayerState p = m_kCity.State;
         OneMagicWeapon a, b;
+        int nReels = SYSInfoSystem.Instance().GetSmritiReel(), nMoney = SYSInfoSystem.Instance().GetMoney();
+        Assert.Equal(7, nReels);
         lock (m_kCity.m_kServer.m_kLock)
         {
             a = m_kCity.m_kServer.AddWeapon(p, 1);
             a.enhanceLev = 3;
             b = m_kCity.m_kServer.AddWeapon(p, 5);
-            p.m_kAssets.nSmritiReel = 100;
-            p.m_kAssets.money = 1000;
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
-            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
-        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null && SYSInfoSystem.Instance().GetSmritiReel() == 100));
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null));
         Open("m_kBtnSmriti", FULLSCREENUI.UI_CARD_SMRITI);
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kBtnSmritiWeapon")));
         PickWeapon("m_kBtnAddWeaponR", "Feather Fan +0");
@@ -112,7 +112,7 @@ public class WeaponTests
         Assert.Contains("m_kPanelSmritiWeapon/m_kLabDiamondNum \"[FFFFFF]30\"", strShow);
         Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/m_kBtnConfirm"));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
-        Assert.True(m_kCity.UntilServer(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
+        Assert.True(m_kCity.UntilServer(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == nReels - 3 && s.m_kAssets.money == nMoney - 30));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
         Singleton<UIManager>.Instance().CloseSmritiUI();
     }
