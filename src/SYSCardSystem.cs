@@ -399,11 +399,10 @@ public class SYSCardSystem : Singleton<SYSCardSystem>
         return kCard != null && GetAdvanceItem(kCard) != null;
     }
 
-    /// <summary>Stones inset only in advanced cards.</summary>
+    /// <summary>Stones inset in any card the player has (the four-saints lesson sets one in the first troop's card as soon as the stones open).</summary>
     public bool CanInsetStone(int nGuid)
     {
-        Card kCard = FindOneCard(nGuid);
-        return kCard != null && kCard.GetAdvancedLevel() > 0;
+        return FindOneCard(nGuid) != null;
     }
 
     /// <summary>Star-advance materials of a quality: the cards that have a parent.</summary>

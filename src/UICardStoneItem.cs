@@ -33,7 +33,7 @@ public class UICardStoneItem : MonoBehaviour
         m_kLabNeedSoul.text = kNext == null ? "-" : SYSCardSystem.StoneUpgradeSoul(kNext, nGem).ToString();
     }
 
-    /// <summary>Refused past the card's advance level, the stone's top level or the table, without a stone, or without the soul.</summary>
+    /// <summary>Refused past the stone's top level or the table, without a stone, or without the soul.</summary>
     public void OnUpgradeStone(GameObject kGo)
     {
         Card kCard = Singleton<SYSCardSystem>.Instance().FindOneCard(m_nGuid);
@@ -43,7 +43,7 @@ public class UICardStoneItem : MonoBehaviour
         }
         int nLevel = kCard.GetStone(m_nGem) + 1;
         CSVCardAdvanced.Item kNext = CSVCardAdvanced.Instance().GetItem(nLevel);
-        if (kNext == null || nLevel > kCard.GetAdvancedLevel() || nLevel > (int)EStoneDesc.SD_MaxLevel || Singleton<SYSCardSystem>.Instance().GetStoneCount(m_nGem) < 1)
+        if (kNext == null || nLevel > (int)EStoneDesc.SD_MaxLevel || Singleton<SYSCardSystem>.Instance().GetStoneCount(m_nGem) < 1)
         {
             SYSInfoSystem.Instance().AddUIMessageNotice(ConstString.UI_CARD_STONELIMIT);
             return;

@@ -130,7 +130,7 @@ public partial class GameServer
         SendCards(s);
     }
 
-    /// <summary>Raises one stone slot (intparam: guid, gem) up to the card's advance level: one stone of the kind and the CSVCardAdvanced row's soul.</summary>
+    /// <summary>Raises one stone slot (intparam: guid, gem) up to its top level: one stone of the kind and the CSVCardAdvanced row's soul.</summary>
     void OnCardStone(Session s, MemoryStream b)
     {
         GameEvent e = s.Read<GameEvent>(b);
@@ -151,7 +151,7 @@ public partial class GameServer
         }
         int nLevel = c.stones[nGem] + 1;
         int nSoul = Col("CSVCardAdvanced", nLevel, new int[] { 9, 7, 5, 2 }[nGem]);
-        if (nLevel > c.cardAdvLevel || nLevel > (int)EStoneDesc.SD_MaxLevel || !HasRow("CSVCardAdvanced", nLevel)
+        if (nLevel > (int)EStoneDesc.SD_MaxLevel || !HasRow("CSVCardAdvanced", nLevel)
             || p.m_kCards.stones[nGem] < 1 || p.m_kAssets.cardsoul < nSoul)
         {
             return;

@@ -167,17 +167,17 @@ public class CardTests
     [Fact]
     public void AdvanceStoneAndUpgradeAreRefusedWhereTheCardCannot()
     {
-        int[] g = Arrange(p => { p.m_kCards.cards[0].cardAdvLevel = 3; p.m_kAssets.cardsoul = 0; }, 1, 2);
+        int[] g = Arrange(p => { p.m_kCards.cards[0].cardAdvLevel = 3; p.m_kCards.cards[0].stones.Add((int)EStoneDesc.SD_MaxLevel); p.m_kAssets.cardsoul = 0; }, 1, 2);
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems1") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
         m_kCity.Click(ms_strOp + "m_kButton2");
         AssertNotice(ConstString.UI_Card_CanNotAdvance);
         Assert.False(m_kCity.Find(ms_strOp + "m_kPanel2"));
         m_kCity.Click(ms_strOp + "m_kButton3");
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strOp + "m_kPanel3") != null));
+        m_kCity.Click(ms_strOp + "m_kPanel3/m_kStoneBtn0/m_kUpgradeBtn");
+        AssertNotice(ConstString.UI_CARD_STONELIMIT);
         UIManager.Instance().CloseUI(FULLSCREENUI.UI_Card_Operation);
         Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strBrowse + "Camera/Anchor/Window Root/Panel_Drag/UIGrid/Item0/m_kItems0") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_Card_Operation)));
-        m_kCity.Click(ms_strOp + "m_kButton3");
-        AssertNotice(ConstString.UI_CARD_STONELIMIT);
         m_kCity.Click(ms_strOp + "m_kButton1");
         m_kCity.Click(ms_strOp + "m_kPanel1/m_kBtnUpgrade");
         AssertNotice(ConstString.CardSoulNotEnough);
