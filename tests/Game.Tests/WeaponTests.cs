@@ -117,6 +117,28 @@ public class WeaponTests
         Singleton<UIManager>.Instance().CloseSmritiUI();
     }
 
+    /// <summary>A new Dragon Spear (two ultra skills) fed a second one (quality 3: 40 experience for 40 card soul) has its skills at level 2, on the fuse panel and in its text.</summary>
+    [Fact]
+    public void AFuseRaisesTheSkillsToTheLevelItsExperienceReachesOnThePanelAndInTheWeaponsText()
+    {
+        NewSpear(0, 0);
+        OneMagicWeapon w = NewSpear(40, 0);
+        int nWeapons = Singleton<SYSMagicWeapon>.Instance().GetMagicWeaponList().Count;
+        Open("m_kBtnWeapon", FULLSCREENUI.UI_Weapon);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kBtnTabFuse"));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kWeaponFuse/m_kBtnFuseSelect"));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Dragon Spear +0").name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kWeaponFuse/m_kBtnFuse"));
+        Assert.True(m_kCity.UntilServer(p => w.ultraExp.SequenceEqual(new[] { 40, 40 }) && m_kCity.m_kServer.Weapons(p).Count == nWeapons - 1 && p.m_kAssets.cardsoul == 0));
+        string[] kSkills = w.ultraAttr.Select(n => CSVPassiveSkill.Instance().GetItem(n).strName + " Lv 2").ToArray();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strWeapon + "m_kLabAttr").GetComponent<UILabel>().text.EndsWith(string.Join("\n", kSkills))));
+        string strRow = ms_strWeapon + "m_kWeaponFuse/m_kFuseRows/UIWeaponUltarArrItemPrefab(Clone)/";
+        Assert.Contains(strRow + "m_kLevel \"[FFFFFF]2[-]\"\n" + strRow + "m_kCurExp \"10\"\n" + strRow + "m_kMaxExp \"/ 50\"", m_kCity.Show().Replace("\r", ""));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
+    }
+
     [Fact]
     public void AWeaponAnotherTroopHasIsRefusedWithTheMessage()
     {
