@@ -87,22 +87,22 @@ public class WeaponTests
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
     }
 
+    /// <summary>The smriti scrolls are those of the four first wins (one a section: 7), the diamonds the new player's.</summary>
     [Fact]
     public void SmritiTakesTheCostItShowsAndItsResultArrives()
     {
         PlayerState p = m_kCity.State;
         OneMagicWeapon a, b;
+        int nReels = SYSInfoSystem.Instance().GetSmritiReel(), nMoney = SYSInfoSystem.Instance().GetMoney();
+        Assert.Equal(7, nReels);
         lock (m_kCity.m_kServer.m_kLock)
         {
             a = m_kCity.m_kServer.AddWeapon(p, 1);
             a.enhanceLev = 3;
             b = m_kCity.m_kServer.AddWeapon(p, 5);
-            p.m_kAssets.nSmritiReel = 100;
-            p.m_kAssets.money = 1000;
             m_kCity.m_kServer.SendTo(p, ProtocolType.SC_MWEAPON_SYNC_WEAPON, new SCMagicWeapons { weapons = m_kCity.m_kServer.Weapons(p) });
-            m_kCity.m_kServer.SendTo(p, ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         }
-        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null && SYSInfoSystem.Instance().GetSmritiReel() == 100));
+        Assert.True(m_kCity.Until(() => Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(b.guid) != null));
         Open("m_kBtnSmriti", FULLSCREENUI.UI_CARD_SMRITI);
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kBtnSmritiWeapon")));
         PickWeapon("m_kBtnAddWeaponR", "Feather Fan +0");
@@ -112,9 +112,31 @@ public class WeaponTests
         Assert.Contains("m_kPanelSmritiWeapon/m_kLabDiamondNum \"[FFFFFF]30\"", strShow);
         Assert.True(m_kCity.Click("UI_CARD_SMRITI_Prefab(Clone)/m_kPanelSmritiWeapon/m_kBtnConfirm"));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
-        Assert.True(m_kCity.UntilServer(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == 97 && s.m_kAssets.money == 970));
+        Assert.True(m_kCity.UntilServer(s => a.enhanceLev == 0 && b.enhanceLev == 3 && s.m_kAssets.nSmritiReel == nReels - 3 && s.m_kAssets.money == nMoney - 30));
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kPanelSmritiWeapon/m_kLabWeaponNameR \"Feather Fan + 3\"")));
         Singleton<UIManager>.Instance().CloseSmritiUI();
+    }
+
+    /// <summary>A new Dragon Spear (two ultra skills) fed a second one (quality 3: 40 experience for 40 card soul) has its skills at level 2, on the fuse panel and in its text.</summary>
+    [Fact]
+    public void AFuseRaisesTheSkillsToTheLevelItsExperienceReachesOnThePanelAndInTheWeaponsText()
+    {
+        NewSpear(0, 0);
+        OneMagicWeapon w = NewSpear(40, 0);
+        int nWeapons = Singleton<SYSMagicWeapon>.Instance().GetMagicWeaponList().Count;
+        Open("m_kBtnWeapon", FULLSCREENUI.UI_Weapon);
+        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strWeapon + "m_kGrid/Weapon" + w.guid)));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kBtnTabFuse"));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kWeaponFuse/m_kBtnFuseSelect"));
+        string strItem = m_kCity.Find("UI_SelectWeapon_Prefab(Clone)/m_kGrid").GetComponentsInChildren<UILabel>().First(l => l.text == "Dragon Spear +0").name;
+        Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/" + strItem));
+        Assert.True(m_kCity.Click(ms_strWeapon + "m_kWeaponFuse/m_kBtnFuse"));
+        Assert.True(m_kCity.UntilServer(p => w.ultraExp.SequenceEqual(new[] { 40, 40 }) && m_kCity.m_kServer.Weapons(p).Count == nWeapons - 1 && p.m_kAssets.cardsoul == 0));
+        string[] kSkills = w.ultraAttr.Select(n => CSVPassiveSkill.Instance().GetItem(n).strName + " Lv 2").ToArray();
+        Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strWeapon + "m_kLabAttr").GetComponent<UILabel>().text.EndsWith(string.Join("\n", kSkills))));
+        string strRow = ms_strWeapon + "m_kWeaponFuse/m_kFuseRows/UIWeaponUltarArrItemPrefab(Clone)/";
+        Assert.Contains(strRow + "m_kLevel \"[FFFFFF]2[-]\"\n" + strRow + "m_kCurExp \"10\"\n" + strRow + "m_kMaxExp \"/ 50\"", m_kCity.Show().Replace("\r", ""));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_Weapon);
     }
 
     [Fact]
