@@ -164,10 +164,7 @@ public partial class GameServer
                 else if (e.intparam.Count > 1 && e.intparam[1] == (int)EActivityGoldCardMsgType.GMT_Fight && k.m_nGoldMode >= 0)
                 {
                     k.m_nGoldFight = N(r, 21) + k.m_nGoldMode;
-                    MemoryStream m = new MemoryStream();
-                    m_kSerializer.Serialize(m, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = k.m_nGoldFight });
-                    m.Position = 0;
-                    OnBattle(s, m);
+                    ActivityBattle(s, k.m_nGoldFight);
                 }
                 return;
             default:

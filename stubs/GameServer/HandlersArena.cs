@@ -141,7 +141,7 @@ public partial class GameServer
     {
         ArenaTotalRank k = new ArenaTotalRank();
         k.kTotalRank.AddRange(m_kPlayers.Values.Select(p => new ArenaTotalRankData { uiPlayerID = (uint)p.m_nUid, strName = p.m_kUser.playername ?? "", iTotalValue = kPlayerPoint(p), iZhanli = Power(p), iArenaLevel = Arena(p).m_kAesst.iArenaLevel })
-            .Concat(m_kOpponents.Select(o => new ArenaTotalRankData { uiPlayerID = (uint)o.m_nUid, strName = o.m_strName, iTotalValue = kOppPoint(o), iZhanli = OppTroop(o).warriors.Sum(w => 2 * (w.nForce + w.nIntelligence + w.nTroops)), iArenaLevel = o.m_nLevel }))
+            .Concat(m_kOpponents.Select(o => new ArenaTotalRankData { uiPlayerID = (uint)o.m_nUid, strName = o.m_strName, iTotalValue = kOppPoint(o), iZhanli = OppTroop(o).zhanli, iArenaLevel = o.m_nLevel }))
             .OrderByDescending(d => d.iTotalValue));
         return k;
     }

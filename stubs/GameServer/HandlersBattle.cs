@@ -112,6 +112,15 @@ public partial class GameServer
         kSession.Send(ProtocolType.SC_PRO_BATTLE_INFO, kInfo);
     }
 
+    /// <summary>An activity's battle (EBT_Activity) of this level, handed out as the level battle's request is.</summary>
+    void ActivityBattle(Session s, int nLevel)
+    {
+        MemoryStream m = new MemoryStream();
+        m_kSerializer.Serialize(m, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = nLevel });
+        m.Position = 0;
+        OnBattle(s, m);
+    }
+
     /// <summary>A saved grid fraction (0..1, the formation's 11 columns and 7 rows) as the attacker's start column, from the back (-76) to the front (-36).</summary>
     static int GridX(float fx)
     {

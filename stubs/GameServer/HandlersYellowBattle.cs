@@ -1,6 +1,5 @@
 // Stands in for the game's server: the yellow battle (areas, level battles against the rebels, fatigue and its purchase, kill rankings, notices).
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using sanguoprotocol;
 
@@ -138,10 +137,7 @@ public partial class GameServer
                 y.m_nFatigue--;
                 y.m_nFight = y.m_nLevel;
                 y.m_nLevel = 0;
-                MemoryStream m = new MemoryStream();
-                m_kSerializer.Serialize(m, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = y.m_nFight });
-                m.Position = 0;
-                OnBattle(s, m);
+                ActivityBattle(s, y.m_nFight);
                 SendYellowPlayer(s, y);
                 break;
             case EActivityYellowBattleMsgType.YBMT_Buy:
