@@ -123,7 +123,8 @@ public static class LogicDllInterface
                 w.fY = w.fY0;
                 w.bDead = !(w.fHP > 0);
                 w.bMoving = w.bCharged = false;
-                w.bOn = w.nIndex < ms_nOpened[s];
+                // The neutral side (a friend's warrior, a hidden commander in the client) stays off the field and only casts when asked.
+                w.bOn = s < 2 && w.nIndex < ms_nOpened[s];
                 ms_fMorale[s] = Math.Min(12f, ms_fMorale[s] + w.fMorale);
             }
         }
@@ -262,7 +263,7 @@ public static class LogicDllInterface
     private static void Cast(W w)
     {
         float fNeed = w == null || w.nSide == 2 ? 0f : Need(w.nSkill);
-        W kCenter = w == null || w.bDead || !w.bOn || w.nSkill == 0 || ms_fMorale[w.nSide] < fNeed ? null : Nearest(w);
+        W kCenter = w == null || w.bDead || (!w.bOn && w.nSide != 2) || w.nSkill == 0 || ms_fMorale[w.nSide] < fNeed ? null : Nearest(w);
         if (kCenter == null)
         {
             return;
