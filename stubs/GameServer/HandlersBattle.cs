@@ -1,4 +1,4 @@
-// Stands in for the game's server: battles (a level's BattleInfo, the client's report, stars, progress and first-win rewards), repeat battles and the boss challenge.
+// Stands in for the game's server: battles (a level's BattleInfo with the skill a player lends, the client's report, stars, progress and first-win rewards), repeat battles and the boss challenge.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,10 +7,11 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's battle state: the battle handed out, repeat-battle counts and the boss challenge.</summary>
+    /// <summary>One player's battle state: the battle handed out, the player picked to lend a skill to the next one, repeat-battle counts and the boss challenge.</summary>
     public class BattleState
     {
         public BattleInfo m_kLast;
+        public int m_nFriend;
         public int m_nBattles;
         public int m_nRepeatCount = 10;
         public int m_nRepeatBuy;
@@ -61,7 +62,10 @@ public partial class GameServer
         return Table(strTable).FirstOrDefault(r => N(r, 0) == nID);
     }
 
-    /// <summary>A level battle (types 2 and 7): the player's troops against the level's warriors, seeded per battle; refused (no reply) for an unknown level.</summary>
+    /// <summary>
+    /// A level battle (types 2 and 7): the player's troops against the level's warriors, seeded per battle, with the lead card of the player
+    /// picked to lend a skill (CS_FRIEND_REQ_SKILL) as the neutral side, once; refused (no reply) for an unknown level.
+    /// </summary>
     void OnBattle(Session kSession, MemoryStream kBody)
     {
         CSBattle kReq = kSession.Read<CSBattle>(kBody);
@@ -82,16 +86,25 @@ public partial class GameServer
         foreach (SCDataTroops.OneTroop t in p.m_kTroops.troops)
         {
             SCDataCards.OneCard kCard = p.m_kCards.cards.FirstOrDefault(c => t.commandercardguid != 0 && c.guid == t.commandercardguid);
-            string[] r = kCard == null ? null : Row("CSVCard", kCard.cardID);
-            if (r == null)
+            int i = d.attack.warriors.Count;
+            bool bSaved = t.fx != 0 || t.fy != 0;
+            sanguoprotocol.WarriorDesc w = kCard == null ? null : CardWarrior(kCard, t.zhanfa, bSaved ? GridX(t.fx) : -ms_nPosX[i], bSaved ? GridY(t.fy) : -ms_nPosY[i]);
+            if (w == null)
             {
                 continue;
             }
-            int i = d.attack.warriors.Count;
-            bool bSaved = t.fx != 0 || t.fy != 0;
-            d.attack.warriors.Add(Warrior(kCard.cardID, N(r, 9), N(r, 10), N(r, 11), N(r, 12), N(r, 5), N(r, 3), N(r, 4), kCard.cardLevel, t.zhanfa,
-                bSaved ? GridX(t.fx) : -ms_nPosX[i], bSaved ? GridY(t.fy) : -ms_nPosY[i], N(r, 13), N(r, 14), N(r, 15)));
-            d.attack.warriors[i].nSkillPriority = t.SkillPriority;
+            w.nSkillPriority = t.SkillPriority;
+            d.attack.warriors.Add(w);
+        }
+        PlayerState kFriend = k.m_nFriend != p.m_nUid ? Player(k.m_nFriend) : null;
+        SCDataCards.OneCard kLent = kFriend != null ? LeadCard(kFriend) : null;
+        // At the back of the player's side, which the neutral side belongs to.
+        sanguoprotocol.WarriorDesc kNpc = kLent != null ? CardWarrior(kLent, 0, GridX(0f), 0) : null;
+        k.m_nFriend = 0;
+        if (kNpc != null)
+        {
+            d.npc = Troop((uint)kFriend.m_nUid);
+            d.npc.warriors.Add(kNpc);
         }
         for (int i = 0; i < 5; ++i)
         {
@@ -140,6 +153,13 @@ public partial class GameServer
         t.tech = new TechRestraint { fQiangToQi = 1f, fQiToGong = 1f, fGongToQiang = 1f };
         t.skillQueue = new SkillCastQueue();
         return t;
+    }
+
+    /// <summary>A card's warrior from its CSVCard row, at its level; null for a card the table lacks.</summary>
+    static sanguoprotocol.WarriorDesc CardWarrior(SCDataCards.OneCard c, int nZhanfa, int nX, int nY)
+    {
+        string[] r = Row("CSVCard", c.cardID);
+        return r == null ? null : Warrior(c.cardID, N(r, 9), N(r, 10), N(r, 11), N(r, 12), N(r, 5), N(r, 3), N(r, 4), c.cardLevel, nZhanfa, nX, nY, N(r, 13), N(r, 14), N(r, 15));
     }
 
     static sanguoprotocol.WarriorDesc Warrior(int nCsvid, int nForce, int nIntel, int nTroops, int nSkill, int nMili, int nNation, int nGender, int nLevel, int nZhanfa, int nX, int nY, params int[] kPassives)

@@ -1,4 +1,4 @@
-// Stands in for the game's server: friends (requests, accept, refuse, delete, gifts), chat, other players' profiles, the players in view, rank lists, renaming and the challenge toggle.
+// Stands in for the game's server: friends (requests, accept, refuse, delete, gifts), the skills lent for a battle, chat, other players' profiles, the players in view, rank lists, renaming and the challenge toggle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,8 @@ public partial class GameServer
     // The rename's cost (UICharacterInfo), the longest name, and the reserved slot of the challenge toggle (UICharacterInfo).
     const int ms_nRenameCost = 50, ms_nMaxName = 10, ms_nReservedChallenge = 4;
     const int ms_nTopListRows = 50;
+    // The rows of the formation screen's friend panel (UIFriendSelectPanel).
+    const int ms_nStrangerSkillRows = 20;
     // EAddFriendEventType (success 0) and ChangeNameType, which the client keeps internal.
     const int EAFET_IsFriend = 1, EAFET_TargetFriendFull = 2, EAFET_MyFriendFull = 3, CNT_NameAlreadyExisted = 0, CNT_InvalidChangeName = 1, CNT_ChangeNameOK = 2;
 
@@ -51,6 +53,8 @@ public partial class GameServer
         }));
         Register(ProtocolType.CS_FRIEND_REMOVE, (s, b) => Mine(s, p => OnFriendRemove(p, IntParam(s, b))));
         Register(ProtocolType.CS_FRIEND_ADD_JUNLIN, (s, b) => Mine(s, p => OnFriendGift(p, IntParam(s, b))));
+        Register(ProtocolType.CS_STRANGER_SKILL, (s, b) => Mine(s, p => s.Send(ProtocolType.SC_STRANGER_SKILL, StrangerSkills(p))));
+        Register(ProtocolType.CS_FRIEND_REQ_SKILL, (s, b) => Mine(s, p => Battles(p).m_nFriend = IntParam(s, b)));
         Register(ProtocolType.CHAT_MSG, (s, b) => Mine(s, p => OnChat(p, s.Read<ChatMsg>(b))));
         Register(ProtocolType.CS_GET_PLAYER_BASIC_INFO, (s, b) => Mine(s, p => s.Send(ProtocolType.CS_GET_PLAYER_BASIC_INFO, BasicInfo(s.Read<CSGetPlayerBasicInfo>(b).plid))));
         Register(ProtocolType.CS_REQ_REMOTEPLAYER_DETAILEDINFO, (s, b) => Mine(s, p => SendDetailedInfo(s, IntParam(s, b))));
@@ -117,6 +121,21 @@ public partial class GameServer
         kReqs.kFriendReqList.AddRange(k.m_kRequests.Select(Player).Where(o => o != null).Select(Friend));
         s.Send(ProtocolType.SC_FRIEND_ASSET, kAsset);
         s.Send(ProtocolType.SC_FRIEND_REQ_LIST, kReqs);
+    }
+
+    /// <summary>The players who lend a skill for a battle: the friends, then the other named players (those online first), each with a lead card whose card and skill it lends.</summary>
+    FriendReqList StrangerSkills(PlayerState p)
+    {
+        List<int> kFriends = Social(p).m_kFriends;
+        FriendReqList k = new FriendReqList();
+        k.kFriendReqList.AddRange(kFriends.Select(Player).Concat(m_kPlayers.Keys.Where(n => n != p.m_nUid && !kFriends.Contains(n)).OrderBy(n => SessionOf(n) == null).Select(Player))
+            .Where(o => o != null && LeadCard(o) != null).Take(ms_nStrangerSkillRows).Select(Friend));
+        foreach (FriendData f in k.kFriendReqList)
+        {
+            string[] r = Row("CSVCard", f.iCardID);
+            f.iSkill = r != null ? N(r, 12) : 0;
+        }
+        return k;
     }
 
     /// <summary>Answers with GE_FriendReq: an EAddFriendEventType, or -1 when no other player has that id; the request goes to the other's list.</summary>

@@ -323,6 +323,49 @@ public class BattleTests
         Assert.Equal(nCount - 1, SYSChallengeSystem.Instance().GetChallengeCount());
     }
 
+    /// <summary>
+    /// The formation's Fight lists another player of the server with the card and skill he lends; picked, his card joins the battle on
+    /// the neutral side, its head on the friend button, which casts its skill once.
+    /// </summary>
+    [Fact]
+    public void AnotherPlayersSkillPickedOnTheFormationIsCastOnceInTheBattle()
+    {
+        const string strPanel = "UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/", strFriend = "UI_BATTLEFIELD_prefab(Clone)/m_kSkillFriendCastBtn";
+        using (PlayerProcess kLender = new PlayerProcess(m_kCity.m_kServer, strUser: "lender"))
+        {
+            Assert.True(kLender.CreateCharacter("Lender"));
+            Assert.True(kLender.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnChat"));
+            int nCard;
+            lock (m_kCity.m_kServer.m_kLock)
+            {
+                PlayerState o = m_kCity.m_kServer.m_kPlayers.Values.First(x => x.m_strAccount == "lender");
+                nCard = o.m_kCards.cards.First(c => c.guid == o.m_kTroops.troops[0].commandercardguid).cardID;
+            }
+            CSVCard.Item kCard = CSVCard.Instance().GetItem(nCard);
+            Arrange(5, 4, 3);
+            OpenLevel();
+            m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
+            Assert.True(m_kCity.Until(() => m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFightBtn") && m_kCity.Find(strPanel) != null, 5));
+            Transform kRow = null;
+            Assert.True(m_kCity.Until(() => (kRow = m_kCity.Find(strPanel + "m_kGirdBase").GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "m_kLabPlayerName" && l.text == "Lender")?.transform.parent) != null));
+            Assert.EndsWith(kCard.strName, kRow.Find("m_kLabCardName").GetComponent<UILabel>().text);
+            Assert.Contains(SYSBattleSystem.Instance().GetCSVSkill(kCard.nNormalSkill).strName, kRow.Find("m_kLabSkillDes").GetComponent<UILabel>().text);
+            m_kCity.Wait(0.2f);
+            kRow.Find("m_kBtnChick").gameObject.SendMessage("OnClick");
+            Assert.True(m_kCity.Click(strPanel + "m_kBtnOK"));
+
+            Assert.True(m_kCity.Until(() => m_kCity.Find(strFriend + "/m_kFriendHead") != null && LogicDllInterface.GetCurResolvedRound() > 0, 30));
+            Assert.Equal(new[] { nCard }, SYSBattleSystem.Instance().m_kBattleData.npc.warriors.Select(w => w.csvid));
+            Assert.Equal(nCard, Singleton<SYSFriendSystem>.Instance().GettLastBattleFriendCardID());
+            Assert.True(m_kCity.Click(strFriend));
+            Assert.Null(m_kCity.Find(strFriend));
+            Assert.True(m_kCity.Until(() => LogicDllInterface.GetSkillCastCount(2) == 1, 10));
+            Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strResult + "m_kBtnOKWin") != null, 60));
+            Assert.Equal(1, LogicDllInterface.GetSkillCastCount(2));
+            Leave();
+        }
+    }
+
     /// <summary>Each hit shows its damage number over the warrior's HP bar: a row of digit sprites cloned from the bar's number.</summary>
     [Fact]
     public void HitsShowTheirDamageNumbersOverTheHpBars()
