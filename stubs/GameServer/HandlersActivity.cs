@@ -164,7 +164,7 @@ public partial class GameServer
                 else if (e.intparam.Count > 1 && e.intparam[1] == (int)EActivityGoldCardMsgType.GMT_Fight && k.m_nGoldMode >= 0)
                 {
                     k.m_nGoldFight = N(r, 21) + k.m_nGoldMode;
-                    ActivityBattle(s, k.m_nGoldFight);
+                    ActivityBattle(s, nID, k.m_nGoldFight);
                 }
                 return;
             default:

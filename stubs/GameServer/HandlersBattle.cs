@@ -18,6 +18,8 @@ public partial class GameServer
     }
 
     const int EVT_REPEAT_BATTLE = 104, EVT_REPEAT_COUNT = 105, EVT_REPEAT_BUY = 106;
+    // A battle handed out and never reported, offered again at log-in (SYSBattleSystem.OnRestartBattle), and its activity (OnRestartBattleExtraInfo).
+    const int EVT_RESTART_BATTLE = 26, EVT_RESTART_ACTIVITY = 27;
     // Start columns (x, then y by slot) of each side, as SYSBattleSystem's local battle places them.
     static readonly int[] ms_nPosX = { 56, 56, 56, 46, 46 }, ms_nPosY = { 0, -16, 16, -16, 16 };
 
@@ -32,9 +34,14 @@ public partial class GameServer
             {
                 s.Send(ProtocolType.SC_CHALLENGE_ASSET, Battles(s.m_kPlayer).m_kChallenge);
                 SendRepeatCount(s);
+                if (Battles(s.m_kPlayer).m_kLast != null)
+                {
+                    s.Send(ProtocolType.SC_GAME_EVENT, Event(EVT_RESTART_BATTLE));
+                }
             }
         });
-        Register(ProtocolType.CS_BATTLE, OnBattle);
+        Register(ProtocolType.CS_BATTLE, (s, b) => LevelBattle(s, s.Read<CSBattle>(b)));
+        Register(ProtocolType.CS_RESTARTBATTLECONFIRM, OnRestartConfirm);
         Register(ProtocolType.CS_REAL_BATTLE_INFO, OnBattleReport);
         Register(ProtocolType.CS_Challenge_Index, (s, b) => { });
         RegisterFirst<GameEvent>(ProtocolType.SC_GAME_EVENT, OnRepeatEvent);
@@ -61,10 +68,12 @@ public partial class GameServer
         return Table(strTable).FirstOrDefault(r => N(r, 0) == nID);
     }
 
-    /// <summary>A level battle (types 2 and 7): the player's troops against the level's warriors, seeded per battle; refused (no reply) for an unknown level.</summary>
-    void OnBattle(Session kSession, MemoryStream kBody)
+    /// <summary>
+    /// A level battle (types 2 and 7): the player's troops against the level's warriors, seeded per battle; refused (no reply) for an
+    /// unknown level. Its iparam are the level and then kParams (an activity's battle: the activity, as SYSBattleSystem.GetActivityID reads it).
+    /// </summary>
+    void LevelBattle(Session kSession, CSBattle kReq, params int[] kParams)
     {
-        CSBattle kReq = kSession.Read<CSBattle>(kBody);
         PlayerState p = kSession.m_kPlayer;
         string[] kLevel = Row("CSVLevel", kReq.battleValue);
         if (p == null || kLevel == null)
@@ -108,17 +117,39 @@ public partial class GameServer
         BattleInfo kInfo = new BattleInfo();
         kInfo.battledata = d;
         kInfo.iparam.Add(kReq.battleValue);
+        kInfo.iparam.AddRange(kParams);
         k.m_kLast = kInfo;
         kSession.Send(ProtocolType.SC_PRO_BATTLE_INFO, kInfo);
     }
 
     /// <summary>An activity's battle (EBT_Activity) of this level, handed out as the level battle's request is.</summary>
-    void ActivityBattle(Session s, int nLevel)
+    void ActivityBattle(Session s, int nActivity, int nLevel)
     {
-        MemoryStream m = new MemoryStream();
-        m_kSerializer.Serialize(m, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = nLevel });
-        m.Position = 0;
-        OnBattle(s, m);
+        LevelBattle(s, new CSBattle { battleType = (int)EBattleType.EBT_Activity, battleValue = nLevel }, nActivity);
+    }
+
+    /// <summary>
+    /// The answer to the log-in's offer of the battle left unfinished [1 continue, 2 drop]: it is handed out again (an activity's
+    /// battle after event 27 [activity], so that its screen follows), or dropped.
+    /// </summary>
+    void OnRestartConfirm(Session s, MemoryStream b)
+    {
+        List<int> e = s.Read<GameEvent>(b).intparam;
+        BattleState k = s.m_kPlayer == null ? null : Battles(s.m_kPlayer);
+        if (k == null || k.m_kLast == null || e.Count == 0)
+        {
+            return;
+        }
+        if (e[0] != 1)
+        {
+            k.m_kLast = null;
+            return;
+        }
+        if (k.m_kLast.iparam.Count > 1)
+        {
+            s.Send(ProtocolType.SC_GAME_EVENT, Event(EVT_RESTART_ACTIVITY, k.m_kLast.iparam[1]));
+        }
+        s.Send(ProtocolType.SC_PRO_BATTLE_INFO, k.m_kLast);
     }
 
     /// <summary>A saved grid fraction (0..1, the formation's 11 columns and 7 rows) as the attacker's start column, from the back (-76) to the front (-36).</summary>

@@ -137,7 +137,7 @@ public partial class GameServer
                 y.m_nFatigue--;
                 y.m_nFight = y.m_nLevel;
                 y.m_nLevel = 0;
-                ActivityBattle(s, y.m_nFight);
+                ActivityBattle(s, nID, y.m_nFight);
                 SendYellowPlayer(s, y);
                 break;
             case EActivityYellowBattleMsgType.YBMT_Buy:

@@ -1,8 +1,9 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
-/// <summary>The log-in path against the game-server stand-in (issue 4).</summary>
+/// <summary>The log-in path against the game-server stand-in (issue 4), and what it tells a returning player (issue 37).</summary>
 public class LoginTests
 {
     public static GameServer Server()
@@ -70,6 +71,50 @@ public class LoginTests
         finally
         {
             Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
+        }
+    }
+
+    /// <summary>
+    /// The program quit in a story battle: the next log-in offers to continue it, and yes hands the battle out again; quit in it once
+    /// more, the log-in after offers it again and no drops it.
+    /// </summary>
+    [Fact]
+    public void ABattleLeftUnfinishedIsOfferedAtTheNextLogInAndContinuedOrDropped()
+    {
+        GameServer kServer = Server();
+        const string strBox = "UI_MessageBoxConfirm_Prefab(Clone)/";
+        string strDir;
+        using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "restart1"))
+        {
+            Assert.True(kGame.CreateCharacter("Restart"));
+            Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnTroop"));
+            // The new activities' prompts clicked away, one by one; the hero walks to the city's gate.
+            Assert.True(kGame.ClickUntil("UI_ACTIVITY_PROMPT_Prefab(Clone)/m_kBtnBG", "no object UI_ACTIVITY_PROMPT"));
+            Assert.True(kGame.ClickUntil("LVL_Jinzhou/PortalFx", "UI_TUITU_Prefab(Clone)/m_kGrid/Level_1"));
+            Assert.True(kGame.ClickUntil("UI_TUITU_Prefab(Clone)/m_kGrid/Level_1", "m_kRepeatBattle/m_btnNormalBattle"));
+            Assert.True(kGame.ClickUntil("UI_TUITU_Prefab(Clone)/m_kRepeatBattle/m_btnNormalBattle", "UI_BUZHEN_Prefab(Clone)/m_kFightBtn"));
+            Assert.True(kGame.ClickUntil("UI_BUZHEN_Prefab(Clone)/m_kFightBtn", "UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK"));
+            Assert.True(kGame.ClickUntil("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK", "UI_BATTLEFIELD_prefab(Clone)"));
+            strDir = kGame.m_strDataDir;
+        }
+        PlayerState p = Player(kServer, "restart1");
+        int nBattles = kServer.Battles(p).m_nBattles;
+        using (PlayerProcess kGame = new PlayerProcess(kServer, strDir, strUser: "restart1"))
+        {
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", strBox + "m_confirmBtn"));
+            Assert.True(kGame.ClickUntil(strBox + "m_confirmBtn", "UI_BATTLEFIELD_prefab(Clone)"));
+        }
+        lock (kServer.m_kLock)
+        {
+            Assert.Equal(nBattles, kServer.Battles(p).m_nBattles);
+            Assert.NotNull(kServer.Battles(p).m_kLast);
+        }
+        using (PlayerProcess kGame = new PlayerProcess(kServer, strDir, strUser: "restart1"))
+        {
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", strBox + "m_cancelBtn"));
+            kGame.Type("click " + strBox + "m_cancelBtn");
+            Assert.True(kGame.WaitFor("UI_MAIN_Prefab(Clone)/m_kBtnTroop", "show"));
+            Assert.True(SpinWait.SpinUntil(() => { lock (kServer.m_kLock) return kServer.Battles(p).m_kLast == null; }, 10000));
         }
     }
 }
