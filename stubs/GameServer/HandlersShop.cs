@@ -7,7 +7,7 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's shop state: one-off goods bought, reward cards claimed, recharged total, codes used, package counts, special draws.</summary>
+    /// <summary>One player's shop state: one-off goods bought, reward cards claimed, recharged total, codes used, package counts, special draws, the cards of a draw whose show has not ended.</summary>
     public class ShopState
     {
         public List<int> m_kUsedGoods = new List<int>();
@@ -18,6 +18,8 @@ public partial class GameServer
         public SCDataSpecialLotterys m_kSpecial = new SCDataSpecialLotterys();
         /// <summary>The battle draw (ECardLotteryType) the last won level gives, until drawn; 0 for none.</summary>
         public int m_nBattleLottery;
+        /// <summary>The cards of the last several-card draw until the client tells its show ended (CS_LOTTERY_COMPLETE).</summary>
+        public List<int> m_kUnshown = new List<int>();
     }
 
     /// <summary>The redeem codes held, with the money each gives.</summary>
@@ -49,10 +51,15 @@ public partial class GameServer
                 s.Send(ProtocolType.SC_GIFT_PACKAGE, k.m_kGifts);
                 s.Send(ProtocolType.SC_SPECIALLOTTERY, k.m_kSpecial);
                 s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEvent.EID_FirstRecharge, k.m_nRecharged > 0 ? 1 : 0));
+                if (k.m_kUnshown.Count > 0)
+                {
+                    s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEventType.TYPE_LOTTERY_CARD_UNFINISHED, k.m_kUnshown.ToArray()));
+                    k.m_kUnshown.Clear();
+                }
             }
         });
         Register(ProtocolType.CS_LOTTERY_CARD, OnLotteryCard);
-        Register(ProtocolType.CS_LOTTERY_COMPLETE, (s, b) => { });
+        Register(ProtocolType.CS_LOTTERY_COMPLETE, (s, b) => Mine(s, p => Shop(p).m_kUnshown.Clear()));
         RegisterFirst<BattleInfo>(ProtocolType.CS_REAL_BATTLE_INFO, (s, r) =>
         {
             OnBattleLotteryReport(s, r);
@@ -185,6 +192,7 @@ public partial class GameServer
         }
         if (nTimes > 1)
         {
+            Shop(p).m_kUnshown = kReply.lieCard.Select(c => c.cardID).ToList();
             kReply.lieCard.Insert(0, new SingleCard { cardID = kReply.lieCard[0].cardID, caredLevel = 1 });
         }
         else

@@ -158,6 +158,38 @@ public class LotteryTests
         }
     }
 
+    /// <summary>A new player's five-card draw whose show he quits: its cards are noticed at the next log-in, and then no more.</summary>
+    [Fact]
+    public void AFiveCardDrawWhoseShowWasCutOffIsNoticedAtTheNextLogIn()
+    {
+        string strDir;
+        using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strUser: "drawer"))
+        {
+            Assert.True(kGame.CreateCharacter("Drawer"));
+            Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnLottery"));
+            Assert.True(kGame.DrawFiveCards());
+            strDir = kGame.m_strDataDir;
+        }
+        PlayerState p;
+        string[] kNames;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            p = m_kCity.m_kServer.m_kPlayers.Values.First(x => x.m_strAccount == "drawer");
+            kNames = p.m_kCards.cards.Skip(1).Select(c => CSVCard.Instance().GetItem(c.cardID).strName).ToArray();
+        }
+        Assert.Equal(5, kNames.Length);
+        using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strDir, strUser: "drawer"))
+        {
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtns/m_kBtnLogin", "UI_REWARD_MSG_Prefab(Clone)/m_kLabContent"));
+            string strNotice = kGame.Lines.First(l => l.StartsWith("UI_REWARD_MSG_Prefab(Clone)/m_kLabContent"));
+            Assert.Contains(kNames, n => strNotice.EndsWith(" \"" + n + " x1\""));
+        }
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Empty(m_kCity.m_kServer.Shop(p).m_kUnshown);
+        }
+    }
+
     [Fact]
     public void ClaimTheRechargeRewardCard()
     {

@@ -94,6 +94,15 @@ public sealed class PlayerProcess : IDisposable
             && ClickUntil("UI_PICK_FIRST_CARD_Prefab(Clone)/m_kConfirmPanel/m_kBtnCharSelectOK", strThen);
     }
 
+    /// <summary>Draws five cards in the main screen's card shop (its second draw, for five); true once their show starts.</summary>
+    public bool DrawFiveCards()
+    {
+        return ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnLottery", "UI_CARD_SHOP_Prefab(Clone)/m_kRightGrid/m_kRightBtnItem(Clone)#2")
+            && ClickUntil("UI_CARD_SHOP_Prefab(Clone)/m_kRightGrid/m_kRightBtnItem(Clone)#2", "UI_Lottery_Mode_Prefab(Clone)/m_kGrid/Item5")
+            && ClickUntil("UI_Lottery_Mode_Prefab(Clone)/m_kGrid/Item5", "UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")
+            && ClickUntil("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn", "UI_FiveCards_Prefab(Clone)/m_kPanel/UI_LotteryCard_Prefab(Clone)/m_kSingleCardPanel/m_kLabelName");
+    }
+
     public void Type(string strLine)
     {
         m_kProc.StandardInput.WriteLine(strLine);
