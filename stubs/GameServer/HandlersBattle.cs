@@ -188,7 +188,8 @@ public partial class GameServer
 
     /// <summary>
     /// The client's report of the battle handed out (804): a won story level stores its stars (the best so far), opens the next
-    /// level (a normal one also its hero version) and costs its military orders; a won challenge moves to the boss's next level and uses a try.
+    /// level (a normal one also its hero version) and costs its military orders (the functions it opens are kept to tell the next main
+    /// screen); a won challenge moves to the boss's next level and uses a try.
     /// </summary>
     void OnBattleReport(Session kSession, MemoryStream kBody)
     {
@@ -229,6 +230,7 @@ public partial class GameServer
             if (LimitBits(p) != nLimits)
             {
                 SendLimits(kSession, p);
+                Budui(p).m_nUntold |= LimitBits(p) & ~nLimits;
             }
         }
         else if (nType == (int)EBattleType.EBT_Challenge)

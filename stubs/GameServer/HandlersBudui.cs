@@ -7,12 +7,14 @@ using sanguoprotocol;
 
 public partial class GameServer
 {
-    /// <summary>One player's troop plans (the troops of the plans not in use) and skill orders by battle type.</summary>
+    /// <summary>One player's troop plans (the troops of the plans not in use), skill orders by battle type, the functions opened and not yet told.</summary>
     public class BuduiState
     {
         public int m_nUsingPlan;
         public Dictionary<int, List<SCDataTroops.OneTroop>> m_kPlans = new Dictionary<int, List<SCDataTroops.OneTroop>>();
         public Dictionary<int, List<int>> m_kSkillConfigs = new Dictionary<int, List<int>>();
+        /// <summary>The bits (ELimitIndex) of the functions that levels cleared since the last main screen opened.</summary>
+        public int m_nUntold;
     }
 
     public const int ms_nPlans = 3;
@@ -48,6 +50,26 @@ public partial class GameServer
         Register(ProtocolType.CS_REQ_SET_SKILL_PRIORITY, OnSetSkillPriority);
         Register(ProtocolType.CS_REQBATTLE_SETTING, OnBattleSetting);
         Register(ProtocolType.CS_SOLDIRETECH_UPGRADE, OnTechUpgrade);
+        RegisterAfter(ProtocolType.CS_REQ_GUILD_BASE_INIFO, OnMainScreen);
+    }
+
+    /// <summary>
+    /// A main screen starts (UIMain.Start asks for the guild; the one before it went with the battle scene): each function opened
+    /// since is told (event 40 [ELimitIndex]), so that it plays the unlock of their buttons.
+    /// </summary>
+    void OnMainScreen(Session s, MemoryStream b)
+    {
+        Mine(s, p =>
+        {
+            for (int i = 0; i < 32; ++i)
+            {
+                if ((Budui(p).m_nUntold & 1 << i) != 0)
+                {
+                    s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEvent.EID_LimitOpenEvent, i));
+                }
+            }
+            Budui(p).m_nUntold = 0;
+        });
     }
 
     // The functions (ELimitIndex) a new player has, and those that open as levels are cleared: { function, levels cleared }.

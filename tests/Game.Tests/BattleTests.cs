@@ -105,7 +105,8 @@ public class BattleTests
             else
             {
                 k.ClearScreens();
-                Assert.True(kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnHero"));
+                // The hero button that level 3 opened shows once its unlock on the main screen has played.
+                Assert.True(kCity.Until(() => kCity.ClickUnlock() == null && kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnHero"), 20));
             }
             Assert.True(kCity.Until(() => kCity.Click(ms_strTuitu + "m_kGrid/Level_" + l.id), 5));
             kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");

@@ -83,6 +83,19 @@ public sealed class City : IDisposable
         Game.Instance().GetNetMsgSender().Send(new sanguoprotocol.CSTaskFinished(), ProtocolType.CS_TASK_FINISHED);
     }
 
+    /// <summary>Clicks the main screen's unlock if one plays (the new button's copy, from the middle to its place, then once more there); the copy's name, or null.</summary>
+    public string ClickUnlock()
+    {
+        GameObject kPanel = Find("UI_MAIN_Prefab(Clone)/m_kUnlockPanel");
+        if (kPanel == null || kPanel.transform.childCount == 0)
+        {
+            return null;
+        }
+        string strCopy = kPanel.transform.GetChild(0).name;
+        Click("UI_MAIN_Prefab(Clone)/m_kUnlockPanel/" + strCopy);
+        return strCopy;
+    }
+
     /// <summary>The server's state of this player.</summary>
     public PlayerState State
     {
