@@ -127,18 +127,23 @@ public partial class GameServer
 
     /// <summary>
     /// The client's power passed the stored highest: the player's power, counted here, becomes the highest (reserved value 0) when above
-    /// it, and the players in view see him again with his power tier and lead card.
+    /// it, a new power tier is told (event 42 [power, new tier, old tier]: the orders limit's notice and the title's effect), and the
+    /// players in view see him again with his power tier and lead card.
     /// </summary>
     void OnZhanliChange(Session s, MemoryStream b)
     {
         Mine(s, p =>
         {
             ReservedDataAsset kReserved = Reserve(p);
-            int nPower = Power(p);
+            int nPower = Power(p), nTier = ZhanliLevel(p);
             if (nPower > kReserved.Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max])
             {
                 kReserved.Int32Data[(int)EReservedData32Type.RDT32_Zhanli_Max] = nPower;
                 s.Send(ProtocolType.SC_RESERVED_ASSET, kReserved);
+                if (ZhanliLevel(p) != nTier)
+                {
+                    s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEvent.EID_ZhanliLevelUp, nPower, ZhanliLevel(p), nTier));
+                }
                 ShowInView(s);
             }
         });

@@ -211,6 +211,37 @@ public class TownTests
         UI.CloseUI(FULLSCREENUI.UI_USA_facebook);
     }
 
+    /// <summary>
+    /// A new player's power passes its next CSVZhanliLevel tier (the troop lesson puts the best card of a five-card draw in the second
+    /// troop): the notice of the tier's orders limit and the title's tier-up effect show.
+    /// </summary>
+    [Fact]
+    public void ANewPowerTierShowsItsOrdersLimitAndTheTitlesEffect()
+    {
+        const string strGuide = "UI_GuideBudui_Prefab(Clone)/m_kGoList", strNext = "UI_FiveCards_Prefab(Clone)/m_kPanel/UI_LotteryCard_Prefab(Clone)/m_kSingleCardPanel/m_kBtnPanelGeneral";
+        using (PlayerProcess kGame = new PlayerProcess(m_kCity.m_kServer, strUser: "tier"))
+        {
+            Assert.True(kGame.CreateCharacter("Tier"));
+            Assert.True(kGame.PickFirstCard(strGuide + "0"));
+            Assert.True(kGame.DrawFiveCards());
+            // The five cards shown one after another, then back to the main screen, where the troop lesson waits.
+            for (int i = 0; i < 20 && kGame.WaitFor(strNext, "show", 3); i++)
+            {
+                System.Threading.Thread.Sleep(1500);
+                kGame.Type("click " + strNext);
+            }
+            Assert.True(kGame.ClickUntil("UI_CARD_SHOP_Prefab(Clone)/m_kAnchor/UI_Title_Prefab(Clone)/m_kRetBtnR", ms_strMain + "m_kBtnLottery"));
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(kGame.ClickUntil(strGuide + i, strGuide + (i + 1)));
+            }
+            kGame.Type("click " + strGuide + "3");
+            string strLimit = string.Format(ConstString.UI_Junlin_Limit, CSVZhanliLevel.Instance().GetItem(2).nOrderLimit);
+            Assert.True(kGame.WaitFor("UI_REWARD_MSG_Prefab(Clone)/m_kLabContent \"" + strLimit + "\"", "show", 20));
+            Assert.Contains(kGame.Lines, l => l.EndsWith("UI_Title_Prefab(Clone)/m_kFXLevelUP"));
+        }
+    }
+
     /// <summary>A second player logging in comes into town as a remote player, named over its head and set on one of the map's walking points; it goes when that player quits.</summary>
     [Fact]
     public void ASecondPlayerInTownWalksAsARemotePlayerAndLeavesWhenItLogsOut()
