@@ -59,7 +59,10 @@ public partial class GameServer
         kSession.Send(ProtocolType.N_LC_RTL_LOGIN, kReply);
     }
 
-    /// <summary>Sends the player data; the user data goes last, as the client takes it as the end of the login.</summary>
+    /// <summary>
+    /// Sends the player data and the versions (event 47: the data's, and this server's build time); the user data goes last, as the
+    /// client takes it as the end of the login.
+    /// </summary>
     void OnEnterGame(Session kSession, MemoryStream kBody)
     {
         NEnterGame kReq = kSession.Read<NEnterGame>(kBody);
@@ -78,7 +81,17 @@ public partial class GameServer
         kSession.Send(ProtocolType.SC_ADVENTURE_ARCHIVE, p.m_kAdventure);
         kSession.Send(ProtocolType.SC_RES_PRODUCE_SYNC_STAT, p.m_kRes);
         kSession.Send(ProtocolType.SC_TUITU_REWARD_ASSET, p.m_kTuitu);
+        GameEvent kVersions = new GameEvent { eventtype = GameEvent.EID_VersionInfoEvent };
+        kVersions.strparam.AddRange(new[] { DataVersion(), File.GetLastWriteTimeUtc(typeof(GameServer).Assembly.Location).ToString("yyyyMMddHHmmss") });
+        kSession.Send(ProtocolType.SC_GAME_EVENT, kVersions);
         kSession.Send(ProtocolType.SC_USER, p.m_kUser);
+    }
+
+    /// <summary>The data's version: the latest build time (the sixth field) of the bundles that the bundle lists in Bundles/ name.</summary>
+    static string DataVersion()
+    {
+        string[] kLists = BundlesDir == null ? new string[0] : Directory.GetFiles(BundlesDir, "*.lst");
+        return kLists.SelectMany(File.ReadAllLines).Select(l => l.Split('|')).Where(f => f.Length > 5).Select(f => f[5]).DefaultIfEmpty("").Max(StringComparer.Ordinal);
     }
 
     void OnClientInfo(Session kSession, MemoryStream kBody)

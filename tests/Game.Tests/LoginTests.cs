@@ -74,6 +74,28 @@ public class LoginTests
         }
     }
 
+    /// <summary>On a LAN server the character screen's line shows the data's version and the server's, told at log-in.</summary>
+    [Fact]
+    public void OnALanServerTheCharacterScreenShowsTheDataAndServerVersions()
+    {
+        GameServer kServer = Server();
+        Environment.SetEnvironmentVariable("GAME_SERVER_LAN", "1");
+        try
+        {
+            using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "lan2"))
+            {
+                Assert.True(kGame.CreateCharacter("LanTwo"));
+                Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnHead"));
+                Assert.True(kGame.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnHead", "UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo \"DebugInfo"));
+                Assert.Matches(" SRID-[0-9]{14} SID-[0-9]{14}\"$", kGame.Lines.Last(l => l.StartsWith("UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo")));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
+        }
+    }
+
     /// <summary>
     /// The program quit in a story battle: the next log-in offers to continue it, and yes hands the battle out again; quit in it once
     /// more, the log-in after offers it again and no drops it.
