@@ -51,6 +51,7 @@ public partial class GameServer
                 s.Send(ProtocolType.SC_GIFT_PACKAGE, k.m_kGifts);
                 s.Send(ProtocolType.SC_SPECIALLOTTERY, k.m_kSpecial);
                 s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEvent.EID_FirstRecharge, k.m_nRecharged > 0 ? 1 : 0));
+                s.Send(ProtocolType.SC_RECHARGE_BACK_ASSET, RechargeBack(s.m_kPlayer));
                 if (k.m_kUnshown.Count > 0)
                 {
                     s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEventType.TYPE_LOTTERY_CARD_UNFINISHED, k.m_kUnshown.ToArray()));
@@ -386,7 +387,7 @@ public partial class GameServer
     /// <summary>
     /// A paid order [strparam: serial], once: the row's money and extra money (or its gift package) are credited,
     /// its RMB value counts as recharged (and adds to the recharge activities' counts), a monthly-card row grants
-    /// the card of the activity selling it; answered with the assets, the first-recharge and BUY_GAMEMONEY [1] events.
+    /// the card of the activity selling it; answered with the assets, the first-recharge event, the recharge marks and BUY_GAMEMONEY [1].
     /// </summary>
     void OnPayOrder(Session s, MemoryStream b)
     {
@@ -421,7 +422,16 @@ public partial class GameServer
         s.Send(ProtocolType.SC_DATA_MYASSETS, p.m_kAssets);
         s.Send(ProtocolType.SC_RECHARGE_REWARD, RewardCards(p, CS_LOTTERY_Type.CS_LOTTERY_QUERY, -1));
         s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEvent.EID_FirstRecharge, 1));
+        s.Send(ProtocolType.SC_RECHARGE_BACK_ASSET, RechargeBack(p));
         s.Send(ProtocolType.SC_GAME_EVENT, Event(GameEventType.BUY_GAMEMONEY, 1));
+    }
+
+    /// <summary>What the store's diamond packs mark: the first-recharge and recharge-back activities (CSVActivity rows of their types) and whether the player has recharged.</summary>
+    SCRechargeBackAsset RechargeBack(PlayerState p)
+    {
+        Func<EActivityType, int> kActivity = e => Table("CSVActivity").Where(x => N(x, 1) == (int)e).Select(x => N(x, 0)).FirstOrDefault();
+        return new SCRechargeBackAsset { iFirstActivityID = kActivity(EActivityType.EAT_FirstRechargeBack), bRecharged = Shop(p).m_nRecharged > 0,
+            iAcitivityID = kActivity(EActivityType.EAT_NormalRechargeBack) };
     }
 
     /// <summary>A package's rewards (CSVGiftPackage nRewardType/Count/Param 1..6) and one more bought, sent with the counts.</summary>

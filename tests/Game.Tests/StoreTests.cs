@@ -97,6 +97,13 @@ public class StoreTests
     {
         OpenStore(0, "m_kBtnDiamond");
         string strItem = ms_strShop + "m_kPanelControlDiamond/m_kUIGrid/m_kGrid/m_kBaseItem(Clone)";
+        // A pack shows the first-recharge mark until the player's first recharge, then the recharge-back activity's.
+        bool bRecharged;
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            bRecharged = m_kCity.m_kServer.Shop(m_kCity.State).m_nRecharged > 0;
+        }
+        Assert.True(m_kCity.Until(() => (m_kCity.Find(strItem + "/m_kTextureRechargeBackFirst") != null) != bRecharged, 5));
         int nOutput = m_kCity.Output.Length;
         Assert.True(m_kCity.Click(strItem));
         Assert.True(m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn"));
@@ -115,6 +122,7 @@ public class StoreTests
             PlatformSdk.ms_bPaid = false;
         }
         Assert.Equal(60, m_kCity.State.m_kAssets.money);
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strItem + "/m_kTextureRechargeBack") != null && m_kCity.Find(strItem + "/m_kTextureRechargeBackFirst") == null, 5));
         Close(ms_strShop + "m_kRootPanel/");
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_MAIN_Prefab(Clone)/m_kMoneyLabel").GetComponent<UILabel>().text == "60"));
     }
