@@ -165,7 +165,7 @@ public class WeaponTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
     }
 
-    /// <summary>A won level 1 (it drops a Steel Sword) gives the player the weapon, shown on the battle result screen.</summary>
+    /// <summary>A won level 1 (it drops a Steel Sword) gives the player the weapon, shown on the battle result screen; its icon held shows its tip, with its quality's stars and its skill.</summary>
     [Fact]
     public void AWonLevelsWeaponDropShowsOnTheResultScreen()
     {
@@ -197,6 +197,18 @@ public class WeaponTests
         m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kFriendPanel/m_kBtnOK");
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(strResult + "m_kWeapons/m_kBtns0/UIWeaponIconPrefab(Clone)/m_kLabName \"Steel Sword\""), 60));
         Assert.True(m_kCity.UntilServer(p => m_kCity.m_kServer.Weapons(p).Count == nWeapons + 1 && m_kCity.m_kServer.Weapons(p).Last().csvid == 2));
+        GameObject kIcon = m_kCity.Find(strResult + "m_kWeapons/m_kBtns0");
+        kIcon.SendMessage("OnPress", true);
+        string strTip = strResult + "m_kWeapons/m_kBtns0/UI_Tip_Prefab(Clone)/m_kPanelWeapon/", strShow = m_kCity.Show();
+        Assert.Contains(strTip + "m_kName \"Steel Sword\"", strShow);
+        Assert.Contains(strTip + "m_kStarList1\n", strShow.Replace("\r", ""));
+        Assert.DoesNotContain(strTip + "m_kStarList2", strShow);
+        lock (m_kCity.m_kServer.m_kLock)
+        {
+            Assert.Contains(strTip + "m_kSkillName0 \"" + CSVPassiveSkill.Instance().GetItem(m_kCity.m_kServer.Weapons(m_kCity.State).Last().ultraAttr[0]).strName + "\"", strShow);
+        }
+        Assert.Contains(strTip + "m_kSkillLevel0 \"Lv 1\"", strShow);
+        kIcon.SendMessage("OnPress", false);
         Assert.True(m_kCity.Until(() => !m_kCity.Click(strResult + "m_kBtnOKWin"), 10));
         m_kCity.Until(() => m_kCity.Click("UI_BATTLE_CARD_LOTTERY_Prefab(Clone)/m_btnOK"), 2);
         Assert.True(m_kCity.Until(() => EngineHost.SceneName == "LVL_Jinzhou" && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_MAIN), 20));
