@@ -1,13 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows one weapon: name, enhance level and skill lines (SetSkillDesc adds a line).
+/// Shows one weapon: name, enhance level and skill lines, which its skill rows add (SetSkillDesc).
 /// </summary>
 public class UIWeaponSelectDetail : MonoBehaviour
 {
     public UILabel m_kLabName;
     public UILabel m_kLabLevel;
     public UILabel m_kLabSkillDesc;
+    /// <summary>A row per skill slot (SYSMagicWeapon.ULTRA_COUNT), each adding its skill's current and next description here.</summary>
+    public UIWeaponUltarArrItem[] m_kSkillRows;
 
     private MagicWeapon m_kWeapon;
 
@@ -18,6 +20,10 @@ public class UIWeaponSelectDetail : MonoBehaviour
         m_kLabName.text = kWeapon.GetName();
         m_kLabLevel.text = "+" + kWeapon.GetEnhanceLev();
         m_kLabSkillDesc.text = string.Empty;
+        for (int i = 0; i < m_kSkillRows.Length; ++i)
+        {
+            m_kSkillRows[i].SetData(i < kWeapon.GetPassiveSkillCount() ? kWeapon : null, i);
+        }
     }
 
     public void SetSkillDesc(string strDesc)

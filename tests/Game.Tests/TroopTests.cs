@@ -91,6 +91,9 @@ public class TroopTests
         Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid != 0));
         string strWeapon = Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(m_kCity.State.m_kTroops.troops[0].magicweaponguid).GetName();
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strBudui + "m_kPanelWeapon/m_kPanelWeaponDetail/m_kLabName \"" + strWeapon + "\"")));
+        // The detail's skill line: its skill rows add each skill's current description.
+        CSVPassiveSkill.Item kSkill = CSVPassiveSkill.Instance().GetItem(Singleton<SYSMagicWeapon>.Instance().GetMagicWeapon(m_kCity.State.m_kTroops.troops[0].magicweaponguid).GetUltraAttr(0));
+        Assert.Contains(ms_strBudui + "m_kPanelWeapon/m_kPanelWeaponDetail/m_kLabSkillDesc \"[ffd700]" + ConstString.UI_Weapon_SkillDescCur + "[-] " + kSkill.strName + "  Lv. [ffd700]1[-]\n\n" + kSkill.strDesc, m_kCity.Show().Replace("\r", ""));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kPanelWeapon/m_kBtnChangeWeapon"));
         Assert.True(m_kCity.Click("UI_SelectWeapon_Prefab(Clone)/m_kGrid/Weapon0"));
         Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops[0].magicweaponguid == 0));
