@@ -16,22 +16,30 @@ public class TechTests
         kCity.Home();
     }
 
-    /// <summary>The tech screen from the main screen's tech button, the spearmen's items open, showing this tech power.</summary>
-    void OpenTech(int nTechPower)
+    /// <summary>The tech screen from the main screen's tech button, a soldier type's items open (its overview row: the spearmen's, or "#3" the cavalry's), showing this tech power.</summary>
+    public static void OpenTech(City kCity, int nTechPower, string strRow = "")
     {
-        Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnTech") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_TECH), 10));
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)/m_kEnterBtn")));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabTechPower \"" + nTechPower + "\"")));
+        Assert.True(kCity.Until(() => kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnTech") && UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_TECH), 10));
+        Assert.True(kCity.Until(() => kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)" + strRow + "/m_kEnterBtn")));
+        Assert.True(kCity.Until(() => kCity.Show().Contains(ms_strTech + "m_kLabTechPower \"" + nTechPower + "\"")));
     }
 
-    /// <summary>Clicks a spearmen's item up to its top, each level shown after the reply.</summary>
-    void UpgradeToTop(int nItem)
+    /// <summary>Clicks an item of the open soldier type up to its top, each level shown after the reply.</summary>
+    public static void UpgradeToTop(City kCity, int nItem)
     {
         for (int nLevel = 1; nLevel <= SoldierTechDef.TECH_MAX_LEVEL; nLevel++)
         {
-            Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade" + nItem));
-            Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kItemLabels" + nItem + " \"Lv." + nLevel)));
+            Assert.True(kCity.Click(ms_strTech + "m_kBtnUpgrade" + nItem));
+            Assert.True(kCity.Until(() => kCity.Show().Contains(ms_strTech + "m_kItemLabels" + nItem + " \"Lv." + nLevel)));
         }
+    }
+
+    /// <summary>Back to the overview, the soldier type's upgrade button (its items at their top), until its row shows the level.</summary>
+    public static void UpgradeSoldier(City kCity, string strRow, int nLevel)
+    {
+        Assert.True(kCity.Click(ms_strTech + "UI_Title_Prefab(Clone)/m_kRetBtnR"));
+        Assert.True(kCity.Until(() => kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)" + strRow + "/m_kSoldierUpgradeBtn")));
+        Assert.True(kCity.Until(() => kCity.Show().Contains(ms_strTech + "m_kOverview/m_kItem(Clone)" + strRow + "/m_kLevel \"lv." + nLevel + "\"")));
     }
 
     /// <summary>
@@ -49,8 +57,8 @@ public class TechTests
         }
         Assert.True(m_kCity.Until(() => TechSystem.GetSoldierLevel(EMiliType.MT_QiangBing) == 1));
         BattleTests.ClearLevels(m_kCity, 1);
-        OpenTech(1000);
-        UpgradeToTop(0);
+        OpenTech(m_kCity, 1000);
+        UpgradeToTop(m_kCity, 0);
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabTechPower \"0\"")));
         Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade1"));
         TroopTests.CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
@@ -58,14 +66,12 @@ public class TechTests
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
 
         BattleTests.ClearLevels(m_kCity, 3);
-        OpenTech(5000);
+        OpenTech(m_kCity, 5000);
         for (int nItem = 1; nItem < SoldierTechDef.TECH_COUNT; nItem++)
         {
-            UpgradeToTop(nItem);
+            UpgradeToTop(m_kCity, nItem);
         }
-        Assert.True(m_kCity.Click(ms_strTech + "UI_Title_Prefab(Clone)/m_kRetBtnR"));
-        Assert.True(m_kCity.Until(() => m_kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)/m_kSoldierUpgradeBtn")));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kOverview/m_kItem(Clone)/m_kLevel \"lv.2\"")));
+        UpgradeSoldier(m_kCity, "", 2);
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
         Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
         Assert.True(m_kCity.Click(ms_strBudui + "m_kBtnApplyTroop"));
@@ -79,5 +85,47 @@ public class TechTests
         Singleton<UIManager>.Instance().CloseBuzhenUI();
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
         BattleTests.ClearLevels(m_kCity, 4);
+    }
+}
+
+/// <summary>The cavalry's tech by play (issue 38), in a class of its own, whose player has cleared no level yet.</summary>
+[Collection("City")]
+public class CavalryTechTests
+{
+    const string ms_strTech = "UI_TECH_Prefab(Clone)/m_kRoot/";
+    readonly City m_kCity;
+
+    public CavalryTechTests(City kCity)
+    {
+        m_kCity = kCity;
+        kCity.Home();
+    }
+
+    /// <summary>
+    /// The tech power of the four first wins (7000) raises the cavalry to its second soldier level (its items to their top: 4000), whose
+    /// items show their cost and rise with the rest (three to their top), the fourth refused with the message.
+    /// </summary>
+    [Fact]
+    public void TheCavalrysSecondSoldierLevelHasItemsThatTheTechPowerLeftRaises()
+    {
+        BattleTests.ClearLevels(m_kCity, 4);
+        TechTests.OpenTech(m_kCity, 7000, "#3");
+        for (int nItem = 0; nItem < SoldierTechDef.TECH_COUNT; nItem++)
+        {
+            TechTests.UpgradeToTop(m_kCity, nItem);
+        }
+        TechTests.UpgradeSoldier(m_kCity, "#3", 2);
+        Assert.True(m_kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)#3/m_kEnterBtn"));
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabDetailName \"Cavalry Lv.2\"")));
+        Assert.Contains(ms_strTech + "m_kItemLabels3 \"Lv.0 100\"", m_kCity.Show());
+        for (int nItem = 0; nItem < 3; nItem++)
+        {
+            TechTests.UpgradeToTop(m_kCity, nItem);
+        }
+        Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade3"));
+        TroopTests.CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
+        Assert.True(m_kCity.UntilServer(p => p.m_kTech.soldires[(int)EMiliType.MT_QiBing].level == 2
+            && p.m_kTech.soldires[(int)EMiliType.MT_QiBing].itemsLevel.SequenceEqual(new[] { 4, 4, 4, 0 }) && p.m_kAssets.nTechPower == 0));
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
     }
 }
