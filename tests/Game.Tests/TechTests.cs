@@ -44,8 +44,8 @@ public class TechTests
 
     /// <summary>
     /// The tech screen, from the main screen's tech button that the first cleared level opens: the tech power of the first wins (1000 a
-    /// section) pays the spearmen's items up to their top, one unpaid is refused with the message; the items at their top raise the
-    /// soldier level, and a spear troop's tactic opens on the formation screen and leads it in the next level won.
+    /// section) pays the spearmen's items up to their top (500 an item), one unpaid is refused with the message; the items at their top
+    /// raise the soldier level, and a spear troop's tactic opens on the formation screen and leads it in the next level won.
     /// </summary>
     [Fact]
     public void TechPowerWonInLevelsUpgradesItemsToTheSoldierLevelThatOpensATacticAndOneUnpaidIsRefusedWithTheMessage()
@@ -59,15 +59,16 @@ public class TechTests
         BattleTests.ClearLevels(m_kCity, 1);
         OpenTech(m_kCity, 1000);
         UpgradeToTop(m_kCity, 0);
+        UpgradeToTop(m_kCity, 1);
         Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabTechPower \"0\"")));
-        Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade1"));
+        Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade2"));
         TroopTests.CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
-        Assert.True(m_kCity.UntilServer(p => p.m_kTech.soldires[0].itemsLevel.SequenceEqual(new[] { 4, 0, 0, 0 }) && p.m_kAssets.nTechPower == 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTech.soldires[0].itemsLevel.SequenceEqual(new[] { 4, 4, 0, 0 }) && p.m_kAssets.nTechPower == 0));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
 
         BattleTests.ClearLevels(m_kCity, 3);
         OpenTech(m_kCity, 5000);
-        for (int nItem = 1; nItem < SoldierTechDef.TECH_COUNT; nItem++)
+        for (int nItem = 2; nItem < SoldierTechDef.TECH_COUNT; nItem++)
         {
             UpgradeToTop(m_kCity, nItem);
         }
@@ -102,30 +103,37 @@ public class CavalryTechTests
     }
 
     /// <summary>
-    /// The tech power of the four first wins (7000) raises the cavalry to its second soldier level (its items to their top: 4000), whose
-    /// items show their cost and rise with the rest (three to their top), the fourth refused with the message.
+    /// The tech power of the first three levels' wins (6000) raises the cavalry's items to their top at soldier levels 1, 2 and 3
+    /// (2000 a level), and each time the soldier level, up to 4: the cavalry troop's four tactics show on the formation screen, and
+    /// the fourth, picked, leads the troop.
     /// </summary>
     [Fact]
-    public void TheCavalrysSecondSoldierLevelHasItemsThatTheTechPowerLeftRaises()
+    public void TheTechPowerOfLevelsWonRaisesTheCavalryToTheSoldierLevelThatOpensItsFourthTactic()
     {
-        BattleTests.ClearLevels(m_kCity, 4);
-        TechTests.OpenTech(m_kCity, 7000, "#3");
-        for (int nItem = 0; nItem < SoldierTechDef.TECH_COUNT; nItem++)
+        BattleTests.ClearLevels(m_kCity, 3);
+        TechTests.OpenTech(m_kCity, 6000, "#3");
+        for (int nLevel = 2; nLevel <= 4; nLevel++)
         {
-            TechTests.UpgradeToTop(m_kCity, nItem);
+            for (int nItem = 0; nItem < SoldierTechDef.TECH_COUNT; nItem++)
+            {
+                TechTests.UpgradeToTop(m_kCity, nItem);
+            }
+            TechTests.UpgradeSoldier(m_kCity, "#3", nLevel);
+            Assert.True(m_kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)#3/m_kEnterBtn"));
+            Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabDetailName \"Cavalry Lv." + nLevel + "\"")));
         }
-        TechTests.UpgradeSoldier(m_kCity, "#3", 2);
-        Assert.True(m_kCity.Click(ms_strTech + "m_kOverview/m_kItem(Clone)#3/m_kEnterBtn"));
-        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains(ms_strTech + "m_kLabDetailName \"Cavalry Lv.2\"")));
-        Assert.Contains(ms_strTech + "m_kItemLabels3 \"Lv.0 100\"", m_kCity.Show());
-        for (int nItem = 0; nItem < 3; nItem++)
-        {
-            TechTests.UpgradeToTop(m_kCity, nItem);
-        }
-        Assert.True(m_kCity.Click(ms_strTech + "m_kBtnUpgrade3"));
-        TroopTests.CloseMessage(m_kCity, ConstString.TechPowerNotEnough);
-        Assert.True(m_kCity.UntilServer(p => p.m_kTech.soldires[(int)EMiliType.MT_QiBing].level == 2
-            && p.m_kTech.soldires[(int)EMiliType.MT_QiBing].itemsLevel.SequenceEqual(new[] { 4, 4, 4, 0 }) && p.m_kAssets.nTechPower == 0));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTech.soldires[(int)EMiliType.MT_QiBing].level == 4 && p.m_kAssets.nTechPower == 0));
         Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_TECH);
+        Assert.True(m_kCity.Click("UI_MAIN_Prefab(Clone)/m_kBtnCardUpgrade"));
+        Assert.True(m_kCity.Click("UI_BUDUI_Prefab(Clone)/m_kBtnApplyTroop"));
+        UIBuzhenWarriorItem w = null;
+        Assert.True(m_kCity.Until(() => (w = m_kCity.Find("UI_BUZHEN_Prefab(Clone)")?.GetComponentsInChildren<UIBuzhenWarriorItem>().FirstOrDefault(x => x.m_kName.text == "Diamond Lord")) != null));
+        w.m_kDragBtnObj.SendMessage("OnClick");
+        Assert.True(m_kCity.Until(() => m_kCity.Show().Contains("m_kZhanfaBtns2/Label \"Left Flank\"") && m_kCity.Show().Contains("m_kZhanfaBtns3/Label \"Right Flank\"")));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kZhanfaBtns3"));
+        Assert.True(m_kCity.Click("UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/m_kBtnSave"));
+        Assert.True(m_kCity.UntilServer(p => p.m_kTroops.troops.Any(t => t.zhanfa == (int)EZhanfa.ZF_Qi_Tuji_You)));
+        Singleton<UIManager>.Instance().CloseBuzhenUI();
+        Singleton<UIManager>.Instance().CloseUI(FULLSCREENUI.UI_BUDUI);
     }
 }
