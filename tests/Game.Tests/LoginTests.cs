@@ -53,19 +53,16 @@ public class LoginTests
         }
     }
 
-    [Fact]
-    public void OnALanServerTheLoginScreenShowsDebugAndCommandAndTheCommandHelperOpens()
+    /// <summary>The program started as this user against a server whose list names it a LAN server.</summary>
+    static void OnLan(string strUser, Action<PlayerProcess> kPlay)
     {
         GameServer kServer = Server();
         Environment.SetEnvironmentVariable("GAME_SERVER_LAN", "1");
         try
         {
-            using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "lan1"))
+            using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: strUser))
             {
-                Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
-                Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
-                Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnDebug", "LVL_Start/m_kPanelDebug/input"));
-                Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnCommand", "UI_CommandHelper_Prefab(Clone)/LogLabel"));
+                kPlay(kGame);
             }
         }
         finally
@@ -74,26 +71,29 @@ public class LoginTests
         }
     }
 
+    [Fact]
+    public void OnALanServerTheLoginScreenShowsDebugAndCommandAndTheCommandHelperOpens()
+    {
+        OnLan("lan1", kGame =>
+        {
+            Assert.True(kGame.WaitFor("UILoginReceiver.cs"));
+            Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnDebug", "LVL_Start/m_kPanelDebug/input"));
+            Assert.True(kGame.ClickUntil("LVL_Start/m_kBtnCommand", "UI_CommandHelper_Prefab(Clone)/LogLabel"));
+        });
+    }
+
     /// <summary>On a LAN server the character screen's line shows the data's version and the server's, told at log-in.</summary>
     [Fact]
     public void OnALanServerTheCharacterScreenShowsTheDataAndServerVersions()
     {
-        GameServer kServer = Server();
-        Environment.SetEnvironmentVariable("GAME_SERVER_LAN", "1");
-        try
+        OnLan("lan2", kGame =>
         {
-            using (PlayerProcess kGame = new PlayerProcess(kServer, strUser: "lan2"))
-            {
-                Assert.True(kGame.CreateCharacter("LanTwo"));
-                Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnHead"));
-                Assert.True(kGame.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnHead", "UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo \"DebugInfo"));
-                Assert.Matches(" SRID-[0-9]{14} SID-[0-9]{14}\"$", kGame.Lines.Last(l => l.StartsWith("UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo")));
-            }
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_SERVER_LAN", null);
-        }
+            Assert.True(kGame.CreateCharacter("LanTwo"));
+            Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnHead"));
+            Assert.True(kGame.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnHead", "UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo \"DebugInfo"));
+            Assert.Matches(" SRID-[0-9]{14} SID-[0-9]{14}\"$", kGame.Lines.Last(l => l.StartsWith("UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo")));
+        });
     }
 
     /// <summary>
