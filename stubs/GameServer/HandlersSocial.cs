@@ -102,7 +102,8 @@ public partial class GameServer
     FriendData Friend(PlayerState p)
     {
         SCDataCards.OneCard c = LeadCard(p);
-        return new FriendData { iPlayerID = p.m_nUid, strName = p.m_kUser.playername, iCardID = c != null ? c.cardID : 0, iCharType = p.m_kUser.avatarmodel,
+        string[] r = c != null ? Row("CSVCard", c.cardID) : null;
+        return new FriendData { iPlayerID = p.m_nUid, strName = p.m_kUser.playername, iCardID = c != null ? c.cardID : 0, iSkill = r != null ? N(r, 12) : 0, iCharType = p.m_kUser.avatarmodel,
             iZhanli = Power(p), iReciveGiftCount = Social(p).m_nGifts, bOnLine = SessionOf(p.m_nUid) != null ? 1 : 0, iRankType = -1 };
     }
 
@@ -130,11 +131,6 @@ public partial class GameServer
         FriendReqList k = new FriendReqList();
         k.kFriendReqList.AddRange(kFriends.Select(Player).Concat(m_kPlayers.Keys.Where(n => n != p.m_nUid && !kFriends.Contains(n)).OrderBy(n => SessionOf(n) == null).Select(Player))
             .Where(o => o != null && LeadCard(o) != null).Take(ms_nStrangerSkillRows).Select(Friend));
-        foreach (FriendData f in k.kFriendReqList)
-        {
-            string[] r = Row("CSVCard", f.iCardID);
-            f.iSkill = r != null ? N(r, 12) : 0;
-        }
         return k;
     }
 

@@ -86,6 +86,8 @@ public class SocialTests
 
         Assert.True(m_kCity.Until(() => Rows(strReqs, "m_kLabPlayerName").Count == 0));
         Assert.True(m_kCity.Until(() => Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName").Keys.SequenceEqual(new[] { kBee.m_kUser.playername })));
+        Assert.Contains(SYSBattleSystem.Instance().GetCSVSkill(CSVCard.Instance().GetItem(1).nNormalSkill).strName,
+            Rows(ms_strFriend + "m_kGirdBase", "m_kLabPlayerName")[kBee.m_kUser.playername].transform.Find("m_kLabSkillDes").GetComponent<UILabel>().text);
         lock (m_kCity.m_kServer.m_kLock)
         {
             Assert.Equal(new[] { kBee.m_nUid }, Social(p).m_kFriends);
