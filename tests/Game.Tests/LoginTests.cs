@@ -83,7 +83,7 @@ public class LoginTests
         });
     }
 
-    /// <summary>On a LAN server the character screen's line shows the data's version and the server's, told at log-in.</summary>
+    /// <summary>On a LAN server the character screen's line shows the client's data version (its version table), the data's and the server's, told at log-in.</summary>
     [Fact]
     public void OnALanServerTheCharacterScreenShowsTheDataAndServerVersions()
     {
@@ -92,7 +92,8 @@ public class LoginTests
             Assert.True(kGame.CreateCharacter("LanTwo"));
             Assert.True(kGame.PickFirstCard("UI_MAIN_Prefab(Clone)/m_kBtnHead"));
             Assert.True(kGame.ClickUntil("UI_MAIN_Prefab(Clone)/m_kBtnHead", "UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo \"DebugInfo"));
-            Assert.Matches(" SRID-[0-9]{14} SID-[0-9]{14}\"$", kGame.Lines.Last(l => l.StartsWith("UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo")));
+            Assert.Matches("CRID-([0-9]{14}) SRID-\\1 SID-[0-9]{14}\"$", kGame.Lines.Last(l => l.StartsWith("UI_CHAR_INFO_Prefab(Clone)/m_kDebugInfo")));
+            Assert.DoesNotContain(kGame.Lines, l => l.Contains("CSVVersion file is missing"));
         });
     }
 
