@@ -102,10 +102,11 @@ public class AssetBundleResource {
 		yield return Game.Instance().StartCoroutine(hd.Download(url, false, PathName, IsCompress));
 		
 		downloadError = hd.Error;
-		// When the download fails, this branch clears only IsLoading. downloadError already holds
+		// When the download fails, this branch clears IsLoading and IsDownloading. downloadError already holds
 		// the reason.
 		if (!hd.IsDone) {
 			IsLoading = false;
+			IsDownloading = false;
 			yield break;
 		}
 
