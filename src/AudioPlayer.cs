@@ -327,17 +327,33 @@ public class AudioPlayer
 				{
 					sourceInfo._clipInfo._willRelease = true;
 				}
-				else
+				else if (!DetachIfShared(sourceInfo))
 				{
 					Release(sourceInfo._clipInfo._asset.PathName);
 				}
 			}
 		}
-		else if (sourceInfo._source.clip != null)
+		else if (sourceInfo._source.clip != null && !DetachIfShared(sourceInfo))
 		{
 			sourceInfo._source.Stop();
 			Release(sourceInfo._source.clip.name);
 		}
+	}
+
+	private bool DetachIfShared(AudioSourceInfo sourceInfo)
+	{
+		foreach (KeyValuePair<AUDIO_TYPE, AudioSourceInfo> pair in m_kAudioSourceInfoMap)
+		{
+			AudioSourceInfo other = pair.Value;
+			if (other != sourceInfo && ((sourceInfo._clipInfo != null && other._clipInfo == sourceInfo._clipInfo) || (sourceInfo._source.clip != null && other._source.clip == sourceInfo._source.clip)))
+			{
+				sourceInfo._source.Stop();
+				sourceInfo._source.clip = null;
+				sourceInfo._clipInfo = null;
+				return true;
+			}
+		}
+		return false;
 	}
 
 	private void SetAudioSourceCommonProperty(AudioSource source, bool loop, float volume = 1f)
