@@ -687,6 +687,7 @@ public class BattleStateFighting : FSMState
 		int nRedSkillCaster = this.m_nRedSkillCaster;
 		LogicDllInterface.GoNextRound(-1);
 		Singleton<SYSBattleSystem>.Instance().RecieveBattleResult();
+		this.m_nRedSkillCaster = -1;
 		this.updateBattleRound(100f);
 		this.m_nRedSkillCaster = nRedSkillCaster;
 		this.m_fFrameTimeAccumulate = fFrameTimeAccumulate;
