@@ -84,9 +84,6 @@ public class Battlefield : MonoBehaviour {
 
         m_kFxPool = this.gameObject.AddComponent<SkillFXPool>();
 		m_kBuffFxManager = this.gameObject.AddComponent<SkillBuffFxManager>();
-        // Added only after warriors exist; its Update reads the weather ID every frame and uses
-        // WeatherMgr.
-        m_kBattleWeatherManager = this.gameObject.AddComponent<BattleWeatherManager>();  // 添加<BattleWeatherManager>组件
         m_kPassiveSkillFxManager = this.gameObject.AddComponent<PassiveSkillFxPool>();
         _battleEffectCtlr = new BattleEffectController();
 
@@ -104,9 +101,12 @@ public class Battlefield : MonoBehaviour {
         m_kUIBattlefield = ((GameObject)ResourceMgr.LoadUIResources("UI/UI_BATTLEFIELD_prefab")).GetComponent<UIBattlefield>();
         m_kUIBattlefield.ShowEncourageRoot(false, 1, false);
 
-        // WeatherMgr is created after the weather component is added; a weather change before this
-        // point would hit a null manager.
+        // WeatherMgr is created before the weather component is added, so its Update always finds
+        // a manager.
         WeatherMgr = new WeatherManager();
+        // Added only after warriors exist; its Update reads the weather ID every frame and uses
+        // WeatherMgr.
+        m_kBattleWeatherManager = this.gameObject.AddComponent<BattleWeatherManager>();  // 添加<BattleWeatherManager>组件
 
         MessageHelper.Broadcast<float>(MessageName.MN_LevelLoadedPercent, 0.95f);
         yield return null;
@@ -285,7 +285,8 @@ public class Battlefield : MonoBehaviour {
 
     public void CloseBattleMainUI()
     {
-        Object.Destroy(m_kUIBattlefield);
+        if (m_kUIBattlefield != null)
+            Object.Destroy(m_kUIBattlefield.gameObject);
         m_kUIBattlefield = null;
     }
 
