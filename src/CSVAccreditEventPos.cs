@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -134,19 +135,19 @@ public class CSVAccreditEventPos
 				{
 					Debug.LogError(string.Format("Column is less than 3 in Line {0} CSVAccreditEventPos",nLine)); 
 				}	
-				// float.Parse uses the current culture, so the decimal separator follows the
-				// device locale.
-				tmpItem.fPosX = float.Parse(tmpList[2]);
+				// float.Parse uses the invariant culture, so the decimal separator does not
+				// follow the device locale.
+				tmpItem.fPosX = float.Parse(tmpList[2], CultureInfo.InvariantCulture);
 				if (3 >= tmpList.Length) 
 				{
 					Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVAccreditEventPos",nLine)); 
 				}	
-				tmpItem.fPosY = float.Parse(tmpList[3]);
+				tmpItem.fPosY = float.Parse(tmpList[3], CultureInfo.InvariantCulture);
 				if (4 >= tmpList.Length) 
 				{
 					Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVAccreditEventPos",nLine)); 
 				}	
-				tmpItem.fPosZ = float.Parse(tmpList[4]);
+				tmpItem.fPosZ = float.Parse(tmpList[4], CultureInfo.InvariantCulture);
 		
 				// A duplicate id is logged, then Add throws, so no rows after it are loaded.
 				if (m_kItems.ContainsKey(tmpItem.id)) 
