@@ -59,10 +59,11 @@ public class CSVAccreditMap
 
 	 private void InitCSV()
     {
-		// This only logs and carries on, so a null _asset throws at the IsLoaded check below.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null) 
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVAccreditMap");
+			return;
 		}
 		if (!_asset.IsLoaded) 
 		{
