@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 /// <summary>
 /// Table of card advancement costs and abilities keyed by id, built once from a scrambled CSV
@@ -213,9 +214,9 @@ public class CSVCardAdvanced
                 {
                     Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVCardAdvanced", nLine));
                 }
-                // float.Parse follows the current culture's number format. A blank cell throws and
+                // float.Parse uses the invariant number format. A blank cell throws and
                 // ends the load at this row.
-                kItem.fOAbility = float.Parse(splitStrings[4]);
+                kItem.fOAbility = float.Parse(splitStrings[4], CultureInfo.InvariantCulture);
 
 
 
@@ -233,7 +234,7 @@ public class CSVCardAdvanced
                 {
                     Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVCardAdvanced", nLine));
                 }
-                kItem.fVAbility = float.Parse(splitStrings[6]);
+                kItem.fVAbility = float.Parse(splitStrings[6], CultureInfo.InvariantCulture);
 
 
 
@@ -251,7 +252,7 @@ public class CSVCardAdvanced
                 {
                     Debug.LogError(string.Format("Column is less than 9 in Line {0} CSVCardAdvanced", nLine));
                 }
-                kItem.fBAbility = float.Parse(splitStrings[8]);
+                kItem.fBAbility = float.Parse(splitStrings[8], CultureInfo.InvariantCulture);
 
 
 
@@ -269,7 +270,7 @@ public class CSVCardAdvanced
                 {
                     Debug.LogError(string.Format("Column is less than 11 in Line {0} CSVCardAdvanced", nLine));
                 }
-                kItem.fGAbility = float.Parse(splitStrings[10]);
+                kItem.fGAbility = float.Parse(splitStrings[10], CultureInfo.InvariantCulture);
 
 
 
