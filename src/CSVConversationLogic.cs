@@ -85,6 +85,7 @@ public class CSVConversationLogic
         if(_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVConversationLogic");
+            return;
         }
     
         if (!_asset.IsLoaded)
