@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -136,64 +137,64 @@ public class CSVDamageFormula
                 {
                     Debug.LogError(string.Format("Column is less than 2 in Line {0} CSVDamageFormula", nLine));
                 }
-                // float.Parse follows the current culture. A cell written as "1.5" may not parse
-                // where the decimal mark is a comma, and the exception ends the load.
-                item.fDefForceCoef = float.Parse(strSplitArr[1]);
+                // Floats are parsed with the invariant culture, so a cell written as "1.5" parses
+                // the same whatever the device's decimal mark is.
+                item.fDefForceCoef = float.Parse(strSplitArr[1], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 3)
                 {
                     Debug.LogError(string.Format("Column is less than 3 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fHPTroopsCoef = float.Parse(strSplitArr[2]);
+                item.fHPTroopsCoef = float.Parse(strSplitArr[2], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 4)
                 {
                     Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fHand2HandRadius = float.Parse(strSplitArr[3]);
+                item.fHand2HandRadius = float.Parse(strSplitArr[3], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 5)
                 {
                     Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fArcherShootRadius = float.Parse(strSplitArr[4]);
+                item.fArcherShootRadius = float.Parse(strSplitArr[4], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 6)
                 {
                     Debug.LogError(string.Format("Column is less than 6 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fArcherShootRadiusLong = float.Parse(strSplitArr[5]);
+                item.fArcherShootRadiusLong = float.Parse(strSplitArr[5], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 7)
                 {
                     Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fSkillRadius = float.Parse(strSplitArr[6]);
+                item.fSkillRadius = float.Parse(strSplitArr[6], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 8)
                 {
                     Debug.LogError(string.Format("Column is less than 8 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fMoralIncrease = float.Parse(strSplitArr[7]);
+                item.fMoralIncrease = float.Parse(strSplitArr[7], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 9)
                 {
                     Debug.LogError(string.Format("Column is less than 9 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fQiangjianRadius = float.Parse(strSplitArr[8]);
+                item.fQiangjianRadius = float.Parse(strSplitArr[8], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 10)
                 {
                     Debug.LogError(string.Format("Column is less than 10 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fIntelBaseLevelParam1 = float.Parse(strSplitArr[9]);
+                item.fIntelBaseLevelParam1 = float.Parse(strSplitArr[9], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 11)
                 {
                     Debug.LogError(string.Format("Column is less than 11 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fIntelBaseLevelParam2 = float.Parse(strSplitArr[10]);
+                item.fIntelBaseLevelParam2 = float.Parse(strSplitArr[10], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 12)
                 {
                     Debug.LogError(string.Format("Column is less than 12 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fIntelBaseLevelParam3 = float.Parse(strSplitArr[11]);
+                item.fIntelBaseLevelParam3 = float.Parse(strSplitArr[11], CultureInfo.InvariantCulture);
                             if (strSplitArr.Length < 13)
                 {
                     Debug.LogError(string.Format("Column is less than 13 in Line {0} CSVDamageFormula", nLine));
                 }
-                item.fIntelSkillRatio = float.Parse(strSplitArr[12]);
+                item.fIntelSkillRatio = float.Parse(strSplitArr[12], CultureInfo.InvariantCulture);
 
                 // A repeated id is logged, then Add throws. The rows already parsed are kept.
                 if (m_kItems.ContainsKey(item.id))
