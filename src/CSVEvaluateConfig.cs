@@ -82,6 +82,7 @@ public class CSVEvaluateConfig
         if ( _asset == null )
         {
             Debug.LogError( "_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVEvaluateConfig");
+            return;
         }
         if ( !_asset.IsLoaded )
         {
