@@ -77,6 +77,7 @@ public class CSVEventShow
         if ( _asset == null )
         {
             Debug.LogError( "_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVEventShow");
+            return;
         }
         if ( !_asset.IsLoaded )
         {
@@ -144,9 +145,9 @@ public class CSVEventShow
             if( (4) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 5 in Line {0} CSVEventShow", nLineCount ) ); item.nEffectType = System.Convert.ToInt32( fields[(4)] );
             if( (5) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 6 in Line {0} CSVEventShow", nLineCount ) ); item.strEventIcon = fields[(5)].Trim();
             if( (6) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 7 in Line {0} CSVEventShow", nLineCount ) ); item.strSoundPath = fields[(6)].Trim();
-            // float.Parse uses the current culture, so how a decimal separator in this cell is
-            // read depends on the locale. A parse failure ends the load.
-            if( (7) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 8 in Line {0} CSVEventShow", nLineCount ) ); item.fSoundDelay = float.Parse( fields[(7)] );
+            // float.Parse uses the invariant culture, so a dot is the decimal separator in this
+            // cell on every locale. A parse failure ends the load.
+            if( (7) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 8 in Line {0} CSVEventShow", nLineCount ) ); item.fSoundDelay = float.Parse( fields[(7)], System.Globalization.CultureInfo.InvariantCulture );
             if( (8) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 9 in Line {0} CSVEventShow", nLineCount ) ); item.strDesc = fields[(8)].Trim();
             // nShowIDs is parsed as a single integer, not a list.
             if( (9) >= fields.Length ) Debug.LogError( string.Format( @"Column is less than 10 in Line {0} CSVEventShow", nLineCount ) ); item.nShowIDs = System.Convert.ToInt32( fields[(9)] );
