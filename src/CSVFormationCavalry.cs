@@ -141,15 +141,15 @@ public class CSVFormationCavalry
 						{
 							Debug.LogError(string.Format("Column is less than 2 in Line {0} CSVFormationCavalry", nLineIndex));
 						}
-						// float.Parse uses the current culture, so on a locale with comma decimals
-						// "1.5" may fail or be read differently.
-						kNewItem.fX = float.Parse(split[1]);
+						// float.Parse uses the invariant culture, so "1.5" reads the same on every
+						// locale.
+						kNewItem.fX = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 
 						if( 2 >= split.Length )
 						{
 							Debug.LogError(string.Format("Column is less than 3 in Line {0} CSVFormationCavalry", nLineIndex));
 						}
-						kNewItem.fZ = float.Parse(split[2]);
+						kNewItem.fZ = float.Parse(split[2], System.Globalization.CultureInfo.InvariantCulture);
 
 						// A duplicate id is logged, and then Add throws, so the remaining rows are
 						// dropped.
