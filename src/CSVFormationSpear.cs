@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -139,14 +140,14 @@ public class CSVFormationSpear
 						{
 							Debug.LogError(string.Format("Column is less than 2 in Line {0} CSVFormationSpear", nLineIndex));
 						}
-						// float.Parse depends on the current culture's decimal separator.
-						kNewItem.fX = float.Parse(split[1]);
+						// float.Parse uses the invariant culture's decimal separator.
+						kNewItem.fX = float.Parse(split[1], CultureInfo.InvariantCulture);
 
 						if( 2 >= split.Length )
 						{
 							Debug.LogError(string.Format("Column is less than 3 in Line {0} CSVFormationSpear", nLineIndex));
 						}
-						kNewItem.fZ = float.Parse(split[2]);
+						kNewItem.fZ = float.Parse(split[2], CultureInfo.InvariantCulture);
 
 						// A duplicate id is logged, and then Add throws and ends the load.
 						if (m_kItems.ContainsKey(kNewItem.id))
