@@ -836,13 +836,13 @@ public class CSVStrategy {
                 if ((1 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 2 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                // float.Parse uses the current culture. Under a culture with a comma as decimal
-                // separator, "1.5" does not parse as 1.5, and the exception ends the load.
-                value.fx0 = float.Parse(strArray[1]);
+                // float.Parse uses the invariant culture, so "1.5" parses as 1.5 whatever the
+                // decimal separator of the device culture is.
+                value.fx0 = float.Parse(strArray[1], System.Globalization.CultureInfo.InvariantCulture);
                 if ((2 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 3 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fz0 = float.Parse(strArray[2]);
+                value.fz0 = float.Parse(strArray[2], System.Globalization.CultureInfo.InvariantCulture);
                 if ((3 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 4 in Line {0} CSVStrategy", ((object)(line))));
                 }
@@ -852,11 +852,11 @@ public class CSVStrategy {
                 if ((4 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 5 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fx1 = float.Parse(strArray[4]);
+                value.fx1 = float.Parse(strArray[4], System.Globalization.CultureInfo.InvariantCulture);
                 if ((5 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 6 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fz1 = float.Parse(strArray[5]);
+                value.fz1 = float.Parse(strArray[5], System.Globalization.CultureInfo.InvariantCulture);
                 if ((6 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 7 in Line {0} CSVStrategy", ((object)(line))));
                 }
@@ -864,11 +864,11 @@ public class CSVStrategy {
                 if ((7 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 8 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fx2 = float.Parse(strArray[7]);
+                value.fx2 = float.Parse(strArray[7], System.Globalization.CultureInfo.InvariantCulture);
                 if ((8 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 9 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fz2 = float.Parse(strArray[8]);
+                value.fz2 = float.Parse(strArray[8], System.Globalization.CultureInfo.InvariantCulture);
                 if ((9 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 10 in Line {0} CSVStrategy", ((object)(line))));
                 }
@@ -876,11 +876,11 @@ public class CSVStrategy {
                 if ((10 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 11 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fx3 = float.Parse(strArray[10]);
+                value.fx3 = float.Parse(strArray[10], System.Globalization.CultureInfo.InvariantCulture);
                 if ((11 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 12 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fz3 = float.Parse(strArray[11]);
+                value.fz3 = float.Parse(strArray[11], System.Globalization.CultureInfo.InvariantCulture);
                 if ((12 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 13 in Line {0} CSVStrategy", ((object)(line))));
                 }
@@ -888,11 +888,11 @@ public class CSVStrategy {
                 if ((13 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 14 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fx4 = float.Parse(strArray[13]);
+                value.fx4 = float.Parse(strArray[13], System.Globalization.CultureInfo.InvariantCulture);
                 if ((14 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 15 in Line {0} CSVStrategy", ((object)(line))));
                 }
-                value.fz4 = float.Parse(strArray[14]);
+                value.fz4 = float.Parse(strArray[14], System.Globalization.CultureInfo.InvariantCulture);
                 if ((15 >= strArray.Length)) {
                     UnityEngine.Debug.LogError((object)string.Format("Column is less than 16 in Line {0} CSVStrategy", ((object)(line))));
                 }
