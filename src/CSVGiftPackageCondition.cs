@@ -102,10 +102,11 @@ public class CSVGiftPackageCondition
 	// 读入CSV文件
 	void InitCSV()
 	{
-		// Only logs here. A null handle still reaches the IsLoaded check below.
+		// A null handle is logged and the table is left empty.
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVGiftPackageCondition");
+			return;
 		}
 
 		// Make sure its asset is loaded by CsvManager.PreloadAssets(...)
