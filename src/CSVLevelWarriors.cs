@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -183,25 +184,25 @@ public class CSVLevelWarriors
 				{
 					Debug.LogError(string.Format("Column is less than 9 in Line {0} CSVLevelWarriors", num2));
 				}
-				// float.Parse uses the current culture. A data file written with '.' decimals
-				// therefore depends on the device locale using '.' too. A bad value throws and
+				// float.Parse uses the invariant culture. A data file written with '.' decimals
+				// therefore parses the same on every device locale. A bad value throws and
 				// ends the load.
-				item.fForce = float.Parse(array[8]);
+				item.fForce = float.Parse(array[8], CultureInfo.InvariantCulture);
 				if (9 >= array.Length)
 				{
 					Debug.LogError(string.Format("Column is less than 10 in Line {0} CSVLevelWarriors", num2));
 				}
-				item.fIntelligence = float.Parse(array[9]);
+				item.fIntelligence = float.Parse(array[9], CultureInfo.InvariantCulture);
 				if (10 >= array.Length)
 				{
 					Debug.LogError(string.Format("Column is less than 11 in Line {0} CSVLevelWarriors", num2));
 				}
-				item.fTroops = float.Parse(array[10]);
+				item.fTroops = float.Parse(array[10], CultureInfo.InvariantCulture);
 				if (11 >= array.Length)
 				{
 					Debug.LogError(string.Format("Column is less than 12 in Line {0} CSVLevelWarriors", num2));
 				}
-				item.fMoral = float.Parse(array[11]);
+				item.fMoral = float.Parse(array[11], CultureInfo.InvariantCulture);
 				if (12 >= array.Length)
 				{
 					Debug.LogError(string.Format("Column is less than 13 in Line {0} CSVLevelWarriors", num2));
