@@ -89,6 +89,7 @@ public class CSVMagicWeaponEnhance
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVMagicWeaponEnhance");
+			return;
 		}
 		if (!_asset.IsLoaded)
 		{
@@ -216,8 +217,8 @@ public class CSVMagicWeaponEnhance
 				if (9 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 10 in Line {0} CSVMagicWeaponEnhance", currentLineIndex));
 				}
-				// float.Parse follows the current culture's decimal separator.
-				item.fRate= float.Parse(arr[9]);
+				// float.Parse uses the invariant culture's decimal separator.
+				item.fRate= float.Parse(arr[9], System.Globalization.CultureInfo.InvariantCulture);
 				if (10 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 11 in Line {0} CSVMagicWeaponEnhance", currentLineIndex));
 				}
