@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -165,19 +166,19 @@ public class CSVMovePosition
                 {
                     Debug.LogError("Column is less than 3 in Line " + line + " CSVMovePosition");
                 }
-                // float.Parse uses the current culture, so under a culture with a comma decimal
-                // separator a cell like 12.5 is not read as twelve and a half.
-                pItem.fX = float.Parse(items[2]);
+                // float.Parse uses the invariant culture, so a cell like 12.5 is read as twelve
+                // and a half whatever the device culture.
+                pItem.fX = float.Parse(items[2], CultureInfo.InvariantCulture);
                 if (3 >= items.Length)
                 {
                     Debug.LogError("Column is less than 4 in Line " + line + " CSVMovePosition");
                 }
-                pItem.fZ = float.Parse(items[3]);
+                pItem.fZ = float.Parse(items[3], CultureInfo.InvariantCulture);
                 if (4 >= items.Length)
                 {
                     Debug.LogError("Column is less than 5 in Line " + line + " CSVMovePosition");
                 }
-                pItem.fMaxTime = float.Parse(items[4]);
+                pItem.fMaxTime = float.Parse(items[4], CultureInfo.InvariantCulture);
                 if (5 >= items.Length)
                 {
                     Debug.LogError("Column is less than 6 in Line " + line + " CSVMovePosition");
