@@ -154,17 +154,17 @@ public class CSVNPC
 				{
 		            UnityEngine.Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVNPC", nLine));
 				}
-					kItem.fX = float.Parse(strArray[3]);
+					kItem.fX = float.Parse(strArray[3], System.Globalization.CultureInfo.InvariantCulture);
 					if (4 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVNPC", nLine));
 				    }
-					kItem.fY = float.Parse(strArray[4]);
+					kItem.fY = float.Parse(strArray[4], System.Globalization.CultureInfo.InvariantCulture);
 					if (5 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 6 in Line {0} CSVNPC", nLine));
 				    }
-					kItem.fZ = float.Parse(strArray[5]);
+					kItem.fZ = float.Parse(strArray[5], System.Globalization.CultureInfo.InvariantCulture);
 					if (6 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVNPC", nLine));
@@ -253,17 +253,17 @@ public class CSVNPC
 				{
 		            UnityEngine.Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVNPC", nLine));
 				}
-					kItem.fX = float.Parse(strArray[3]);
+					kItem.fX = float.Parse(strArray[3], System.Globalization.CultureInfo.InvariantCulture);
 					if (4 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVNPC", nLine));
 				    }
-					kItem.fY = float.Parse(strArray[4]);
+					kItem.fY = float.Parse(strArray[4], System.Globalization.CultureInfo.InvariantCulture);
 					if (5 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 6 in Line {0} CSVNPC", nLine));
 				    }
-					kItem.fZ = float.Parse(strArray[5]);
+					kItem.fZ = float.Parse(strArray[5], System.Globalization.CultureInfo.InvariantCulture);
 					if (6 >= strArray.Length)
 				    {
 		                UnityEngine.Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVNPC", nLine));
