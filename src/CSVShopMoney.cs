@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -230,10 +231,9 @@ public class CSVShopMoney
                 {
                     Debug.LogError(String.Format("Column is less than 11 in Line {0} CSVShopMoney", nLine));
                 }
-                // float.Parse uses the current culture. Under a culture with a comma decimal
-                // separator, "1.5" fails or is read differently, which ends the load in the catch
-                // block.
-                itemInfo.fActualPrice = float.Parse(vecColumn[10]);
+                // float.Parse uses the invariant culture, so "1.5" is read the same way whatever
+                // decimal separator the device culture uses.
+                itemInfo.fActualPrice = float.Parse(vecColumn[10], CultureInfo.InvariantCulture);
                 
                 if (11 >= vecColumn.Length)
                 {
@@ -249,7 +249,7 @@ public class CSVShopMoney
                 }
                 // Parsed with float.Parse like fActualPrice, so the same culture rule applies to
                 // this column.
-                itemInfo.nPersent = float.Parse(vecColumn[12]);
+                itemInfo.nPersent = float.Parse(vecColumn[12], CultureInfo.InvariantCulture);
                 
                 if (13 >= vecColumn.Length)
                 {
