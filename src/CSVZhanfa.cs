@@ -156,8 +156,8 @@ public class CSVZhanfa
 				{
 					UnityEngine.Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVZhanfa", nLine));					
 				}
-				// float.Parse follows the current culture's decimal separator.
-				kData.fMoveSpeed = float.Parse(cols[6]); // load column fMoveSpeed and parse as float
+				// float.Parse uses the invariant culture, so the decimal separator is always a dot.
+				kData.fMoveSpeed = float.Parse(cols[6], System.Globalization.CultureInfo.InvariantCulture); // load column fMoveSpeed and parse as float
 				if (m_kItems.ContainsKey(kData.id))
 				{
 					UnityEngine.Debug.LogError(string.Format("The id {0} is duplicated in CSVZhanfa, line {1}", kData.id, nLine));					
