@@ -159,9 +159,9 @@ public class CSVZhanliLevel
 				{
 					UnityEngine.Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVZhanliLevel", nLine));					
 				}
-				// float.Parse uses the current culture, so the separator in the data must match
-				// it.
-				kData.fRestore = float.Parse(cols[6]); // load column fRestore and parse as float
+				// float.Parse uses the invariant culture, so the data must use '.' as the decimal
+				// separator.
+				kData.fRestore = float.Parse(cols[6], System.Globalization.CultureInfo.InvariantCulture); // load column fRestore and parse as float
 				if (7 >= cols.Length)
 				{
 					UnityEngine.Debug.LogError(string.Format("Column is less than 8 in Line {0} CSVZhanliLevel", nLine));					
