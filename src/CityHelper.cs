@@ -89,8 +89,8 @@ public class CityHelper
         }
         float c = b + random;
 
-        destination.x = pointPos.x + rld * Mathf.Sin(c);
-        destination.z = pointPos.z + rld * Mathf.Cos(c);
+        destination.x = pointPos.x + rld * Mathf.Cos(c * Mathf.Deg2Rad);
+        destination.z = pointPos.z + rld * Mathf.Sin(c * Mathf.Deg2Rad);
 
         return destination;
     }
