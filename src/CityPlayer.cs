@@ -370,6 +370,10 @@ public class CityPlayer : MonoBehaviour
                 m_nCurConvNpcId = kCurSelectedNpcId;
                 m_kPickNpcPos = kPick;
             }
+            else
+            {
+                m_nCurConvNpcId = -1;
+            }
 
             m_kDestMapID = (int)Game.Instance().GetCurScene();
             SYSAreaPathSystem.Instance().m_kGotoDestMapID = 0;
