@@ -1074,9 +1074,15 @@ public static partial class ConstString
 
 		// This waits one frame at a time while the asset loads. The other properties of the
 		// wrapper do not change during the wait.
-		while(!_asset.IsLoaded)
+		while(_asset != null && !_asset.IsLoaded)
 		{
 			yield return null;
+		}
+
+		// Another call waiting on the same request has already parsed and released it.
+		if (_asset == null)
+		{
+			yield break;
 		}
 
 		TextAsset asset = _asset.Asset as TextAsset;
