@@ -16,7 +16,7 @@ public class UITeamAbstract : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Set only when the team is found, so Refresh in UITeamFightGroup reuses the last valid id.
+	/// Set only when the team is found.
 	/// </summary>
 	public int m_nTeamid{get;private set;}
 	public int m_nRound {get;private set;}
@@ -193,6 +193,9 @@ public class UITeamFightGroup : MonoBehaviour
 
 	private int m_nVersion = -1;
 	private int m_nIndex = -1;
+	private int m_nTeamid1 = -1;
+	private int m_nTeamid2 = -1;
+	private bool m_bFilled = false;
 	
 	void Awake()
 	{
@@ -217,8 +220,12 @@ public class UITeamFightGroup : MonoBehaviour
 
 	void Refresh()
 	{
-		// Refresh relies on the team ids stored by the last successful FillTeam on each side.
-		Fill(m_kTeam1.m_nTeamid, m_kTeam2.m_nTeamid, m_nRound);
+		// Refresh reuses the team ids passed to the last Fill.
+		if(!m_bFilled)
+		{
+			return;
+		}
+		Fill(m_nTeamid1, m_nTeamid2, m_nRound);
 	}
 
 	void SetGuess(bool bEnable)
@@ -259,6 +266,9 @@ public class UITeamFightGroup : MonoBehaviour
 
 	public void Fill(int teamid1, int teamid2, int round)
 	{
+		m_nTeamid1 = teamid1;
+		m_nTeamid2 = teamid2;
+		m_bFilled = true;
 		m_kTeam1.FillTeam(round, teamid1);
 		m_kTeam2.FillTeam(round, teamid2);
 		m_nRound = round;
