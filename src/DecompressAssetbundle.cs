@@ -57,6 +57,7 @@ public class DecompressAssetbundle{
         TextAsset asset = _sourceAssetbundle.Load(DATA_LIST) as TextAsset;
         if(asset == null){
             Debug.Log("Source Assetbundle Load DataList failed!");
+            _sourceAssetbundle.Unload(true);
             state = DecompressState.Failed;
             yield break;
         }
@@ -107,6 +108,7 @@ public class DecompressAssetbundle{
                     Debug.Log("Save Assetbundle Successed! toPath:"+toPath);
                 }catch(Exception e){
                     Debug.Log("Save Assetbundle Failed! toPath:"+toPath + " | Exception:" + e.ToString());
+                    _sourceAssetbundle.Unload(true);
                     state = DecompressState.Failed;
                     yield break;
                 }
@@ -116,6 +118,7 @@ public class DecompressAssetbundle{
         }
         yield return null;
 
+        _sourceAssetbundle.Unload(true);
         localDataList.Save("");
         state = DecompressState.Successed;
         Debug.Log("End Decompressing "+_sourcePath);
