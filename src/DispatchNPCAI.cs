@@ -139,11 +139,13 @@ public class DispatchNPCAI : MonoBehaviour
 		
 		if ( nEventId != 0 )
 		{
-			m_kEventFlag.SetActive(false);
+			m_kEventFlag.SetActive(true);
+			m_eState = NPCState.NPC_GetEvent;
 		}
 		else
 		{
 			m_kEventFlag.SetActive(false);
+			m_eState = NPCState.NPC_Idle;
 		}
 
 		
@@ -164,6 +166,8 @@ public class DispatchNPCAI : MonoBehaviour
 	
 	
 	
+	private bool m_bRandomRunning = false;
+
 	IEnumerator RandomState()
 	{
 		// Range(0, 30) yields 0-29, so the dialog shows with a 2-in-30 chance every 6 seconds.
@@ -187,6 +191,7 @@ public class DispatchNPCAI : MonoBehaviour
 	IEnumerator StartRandomState()
 	{
 		// The random first delay keeps several NPCs from ticking in step.
+		m_bRandomRunning = true;
 		float waitTime = Random.Range(3.0f, 6.0f);
 		yield return new WaitForSeconds(waitTime);
 		StartCoroutine(RandomState());
@@ -194,6 +199,11 @@ public class DispatchNPCAI : MonoBehaviour
 	
 	void Start()
 	{
+	}
+
+	void OnDisable()
+	{
+		m_bRandomRunning = false;
 	}
 	
 	void Update()
@@ -236,7 +246,11 @@ public class DispatchNPCAI : MonoBehaviour
                 // Asks the parents to handle HideAllDialog before this NPC's own dialog opens.
                 SendMessageUpwards("HideAllDialog");
                 m_kDialog.GetComponent<NPCDialog>().ShowDialog();
-                StartCoroutine(RandomState());
+                if (!m_bRandomRunning)
+                {
+                    m_bRandomRunning = true;
+                    StartCoroutine(RandomState());
+                }
             }
         }
 	}

@@ -76,6 +76,7 @@ public class DispatchTests
         Assert.True(m_kCity.Until(() => Label("m_kLabCardNum") == "1/20" && Label("m_kLabEventNum") == "1"));
         Assert.Equal(new[] { new uint[] { (uint)kGuids[0], 1 } }, Out());
         Assert.NotNull(m_kCity.Find(ms_strScreen + "m_kMap/m_kNpcSeed(Clone)/m_kHead"));
+        Assert.NotNull(m_kCity.Find(ms_strScreen + "m_kMap/m_kNpcSeed(Clone)/m_kEventFlag"));
         Assert.NotNull(m_kCity.Find(ms_strScreen + "m_kMap/m_kPosSeed(Clone)/m_kIcon"));
         Assert.True(m_kCity.Click(ms_strScreen + "m_kBtnDispatch"));
         Assert.Equal(new[] { "Spear Captain" }, Names("m_kSelectCard/m_kGrid", "m_kLabName"));
