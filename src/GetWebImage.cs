@@ -48,11 +48,12 @@ public class GetWebImage : MonoBehaviour
 
     private IEnumerator _download()
     {
-        WWW www = new WWW(_url);
+        string requestedUrl = _url;
+        WWW www = new WWW(requestedUrl);
         yield return www;
-        // Stops if this component was destroyed during the download, or if the request returned an
-        // error.
-        if (this == null || (www.error != null && www.error.Length > 0))
+        // Stops if this component was destroyed during the download, if url was changed meanwhile,
+        // or if the request returned an error.
+        if (this == null || requestedUrl != _url || (www.error != null && www.error.Length > 0))
         {
             yield break;
         }
