@@ -49,7 +49,7 @@ public class HttpDownloader : IDisposable
         Name = name;
 		IsBigFile = isBigFile;
 		// This makes up to 3 attempts with RETRYTIMEOUT (5 s) between them, and stops early when
-		// the request finishes or Dispose was called.
+		// the request succeeds (no error) or Dispose was called.
 		for (int i = 0; i < TRY_TIMES; i++) {
 			if(useTimestamp){
 				// 强制重新下载
@@ -57,7 +57,7 @@ public class HttpDownloader : IDisposable
 			}
 			_www = new WWW (url);
 			yield return Game.Instance().StartCoroutine(_DoDownload());//开始下载
-			if (_www.isDone || _doDispose)
+			if (IsDone || _doDispose)
 			{
 				//下载成功 或 WWW取消
 				break;
@@ -86,7 +86,7 @@ public class HttpDownloader : IDisposable
 			
 			_www = new WWW(url + _GetWwwDownloadTimestamp() , postData);
 			yield return Game.Instance ().StartCoroutine (_DoDownload ());//开始下载
-			if (_www.isDone || _doDispose)
+			if (IsDone || _doDispose)
 			{
 				//下载成功 或 WWW取消
 				break;
@@ -186,6 +186,7 @@ public class HttpDownloader : IDisposable
 		float deltaProgress = 0;
 		float deltaTime = 0;
 		float totalTime = 0;
+		float lastProgress = 0;
 		_timeOut = 0;
 		while (! _www.isDone)
 		{
@@ -199,7 +200,7 @@ public class HttpDownloader : IDisposable
 			if (_doDispose)
 				break;
 			//没有变化
-			if (Progress == _www.progress)
+			if (lastProgress == _www.progress)
 			{
 				_timeOut += Time.deltaTime;
 			}
@@ -209,7 +210,8 @@ public class HttpDownloader : IDisposable
 			}
 			totalTime += Time.deltaTime;
 			deltaTime += Time.deltaTime;
-			deltaProgress += _www.progress - Progress;
+			deltaProgress += _www.progress - lastProgress;
+			lastProgress = _www.progress;
 
 			//更新下载速度
 			if(Game.Instance().downloadDeltaTime >= 1 && deltaTime != 0){
