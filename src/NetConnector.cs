@@ -191,7 +191,7 @@ public class NetConnector
 				m_kReadBuffer.m_nBytes = bytesRead;
 				// Appends whatever is already pending so the receiver gets one larger chunk per
 				// wake-up.
-				while (m_kSocket.GetStream().DataAvailable)
+				while (m_kReadBuffer.m_nBytes < NetworkDef.ms_nBufferSize && m_kSocket.GetStream().DataAvailable)
 				{
 					int nReadBytes = m_kSocket.GetStream().Read(m_kReadBuffer.m_bytes, m_kReadBuffer.m_nBytes, NetworkDef.ms_nBufferSize - m_kReadBuffer.m_nBytes);
 					m_kReadBuffer.m_nBytes += nReadBytes;
