@@ -233,7 +233,7 @@ public class RemoteCityPlayer : MonoBehaviour
                     bSame = true;
                 }
             }
-        } while (bSame);
+        } while (bSame && lst.Count > 1);
 
 		return kItem;
 	}
