@@ -16,6 +16,7 @@ public class RollText : MonoBehaviour
 	private Vector3 m_kLabPos = Vector3.zero;
 
 	List<string> mContents = new List<string>();
+	private bool mHasData;
 
 	void Start()
 	{
@@ -44,12 +45,15 @@ public class RollText : MonoBehaviour
 		m_kLabPos.Set(m_kLabel.transform.localPosition.x,-n_YOffset,m_kLabel.transform.localPosition.z);
 		m_kLabelDistance = n_YOffset*2;
 
-		mContents.Add("1杀");
-		mContents.Add("+100");
-		mContents.Add("2杀");
-		mContents.Add("+200");
-		mContents.Add("3杀");
-		mContents.Add("+300");
+		if(!mHasData)
+		{
+			mContents.Add("1杀");
+			mContents.Add("+100");
+			mContents.Add("2杀");
+			mContents.Add("+200");
+			mContents.Add("3杀");
+			mContents.Add("+300");
+		}
 	}
 	
 	void Update ()
@@ -78,6 +82,7 @@ public class RollText : MonoBehaviour
 	public void SetData(List<string> data)
 	{
 		mContents = data;
+		mHasData = true;
 		timer = 0;
 	}
 }
