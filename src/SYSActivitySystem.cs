@@ -832,11 +832,14 @@ public class SYSActivityYellowBattle : SYSAcivityBase
                 m_dRewardGuild.Add((int)info.ranking, RewardInfo);
             }
         }
-        // self_guild_info is read without a null check.
-        m_kMyGuildInfo.rank = (int)m_kGuildInfo.self_guild_info.ranking;
-        m_kMyGuildInfo.m_sName = m_kGuildInfo.self_guild_info.name;
-        m_kMyGuildInfo.m_nKilledWarriors = (int)m_kGuildInfo.self_guild_info.huangjin_total_killed;
-        m_kMyGuildInfo.m_nJoinCount = (int)m_kGuildInfo.self_guild_info.huangjin_member_count;
+        // self_guild_info is absent when the player belongs to no guild.
+        if (m_kGuildInfo.self_guild_info != null)
+        {
+            m_kMyGuildInfo.rank = (int)m_kGuildInfo.self_guild_info.ranking;
+            m_kMyGuildInfo.m_sName = m_kGuildInfo.self_guild_info.name;
+            m_kMyGuildInfo.m_nKilledWarriors = (int)m_kGuildInfo.self_guild_info.huangjin_total_killed;
+            m_kMyGuildInfo.m_nJoinCount = (int)m_kGuildInfo.self_guild_info.huangjin_member_count;
+        }
     }
     void RecieveActivityData(int iMsgType, MemoryStream kStream)
     {
