@@ -922,9 +922,10 @@ public class SYSBattleSystem : Singleton<SYSBattleSystem> {
 		}
 		int tmp = kFrame.redhp.Count - i;
 		if (tmp > 0) {
-			// Only hp and force are trimmed here, not intel.
+			// Hp, force and intel are all trimmed here.
 			kFrame.redhp.RemoveRange(i, tmp);
 			kFrame.redForce.RemoveRange(i, tmp);
+			kFrame.redIntel.RemoveRange(i, tmp);
 		}
 		kFrame.redSideMorale = LogicDllInterface.GetMorale(side);
 	}
@@ -953,6 +954,7 @@ public class SYSBattleSystem : Singleton<SYSBattleSystem> {
 		if (tmp > 0) {
 			kFrame.bluehp.RemoveRange(i, tmp);
 			kFrame.blueForce.RemoveRange(i, tmp);
+			kFrame.blueIntel.RemoveRange(i, tmp);
 		}
 		kFrame.blueSideMorale = LogicDllInterface.GetMorale(side);
 	}
