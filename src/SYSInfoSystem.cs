@@ -184,6 +184,17 @@ public class SYSInfoSystem
 		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_SocailInvite, m_FuncInviteInfo);
 		m_FuncInviteInfo = null;
 
+		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_AddAsset, m_FuncAssetAddInfo);
+		m_FuncAssetAddInfo = null;
+
+		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_ChangeNameEvent, m_FuncChangeName);
+		m_FuncChangeName = null;
+
+		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_VersionInfoEvent, OnVersionInfo);
+		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_FacebookInviteEvent, OnEventFacebookInvite);
+		MessageDispatcher.Instance().UnRegeditEventFunc((int)GameEvent.EID_ShowMessageEvent, OnEventShowTime);
+		MessageDispatcher.Instance().UnRegeditMsgFunc( MessageID.MSG_Special_Lottery, OnRecSpecialLottery );
+
 		MessageDispatcher.Instance().UnRegeditMsgFunc( MessageID.MSG_VESION_ERROR, OnRecieve_SCVesionError );
 		MessageDispatcher.Instance().UnRegeditMsgFunc( MessageID.MSG_SERVER_BUSY, OnRecieve_SCServerBusy );
 	}
