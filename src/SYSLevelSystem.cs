@@ -171,12 +171,12 @@ public class SYSLevelSystem : Singleton<SYSLevelSystem>
     }
 
     /// <summary>
-    /// Out-of-range IDs return -1. The list can be null after Update, and this check reads Count
-    /// without testing for null.
+    /// Out-of-range IDs return -1. The list can be null after Update, in which case -1 is also
+    /// returned.
     /// </summary>
     public int GetStatusByID(int id)
     {
-        if (id >= 0 && id < m_lnStatus.Count)
+        if (m_lnStatus != null && id >= 0 && id < m_lnStatus.Count)
         {
             return m_lnStatus[id];
         }
