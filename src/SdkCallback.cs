@@ -134,9 +134,10 @@ public class SdkCallback : MonoBehaviour
 		_ParseJsonData(json, out code, out msg, out retData);
 
 		Debug.Log(string.Format("SdkCallback - OnSdkLoginResult: code={0}, msg={1}", code, msg));
-        // retData is indexed before the code is checked, so a login reply without a data object or
-        // "uid" key throws even on failure.
-        Debug.Log(string.Format("SdkCallback - OnSdkLoginResult: uid={0}", (string)retData["uid"]));
+        // retData is indexed only after the code is checked, so a failed login reply need not
+        // carry a data object or "uid" key.
+        if (code == 0)
+            Debug.Log(string.Format("SdkCallback - OnSdkLoginResult: uid={0}", (string)retData["uid"]));
 
 		// 检查登录状态
 		switch (code)
