@@ -21,6 +21,7 @@ public class SetRenderQueue : MonoBehaviour {
 			{
 				foreach(Material mat in rd.sharedMaterials)
 				{
+					if(mat == null) continue;
 					// Offset from the shader's own queue, so reapplying it every frame never
 					// accumulates. Shared materials change for every renderer using them.
 					mat.renderQueue = mat.shader.renderQueue + mRendererQueue;
