@@ -297,6 +297,7 @@ public class UIActivityGoldCard : MonoBehaviour
             CSVActivity.Item stActivityCsv = CSVActivity.Instance().GetItem(m_nActivityID);
             m_kGotDesc.GetComponent<UILabel>().text = stActivityCsv.strParam1;
             m_kGotDesc.SetActive(true);
+            m_kNotGotDesc.SetActive(false);
         }
         else
         {
