@@ -100,6 +100,7 @@ public class UIAddFriend_PlayerDetail : MonoBehaviour {
     {
         if(id == 0)
         {
+            SetPlayerID(0);
             Enable_AddFriend(false);
             Enable_Detail(false);
             return;
