@@ -20,8 +20,10 @@ public class UIAdvStarNotice : MonoBehaviour {
 
     public void SetNotic(int nId )
     {
-        // Each call adds another click handler, so calling this again makes a single click run the
-        // handler more than once.
+        // Any click handler set by an earlier call is removed first, so a single click runs only
+        // this handler once.
+        UIEventListener.Get(m_kBtn).onClick -= OnGoChallenge;
+        UIEventListener.Get(m_kBtn).onClick -= OnGoDispatch;
         UIEventListener.Get(m_kBtn).onClick += OnGoChallenge;
 
 
@@ -55,7 +57,9 @@ public class UIAdvStarNotice : MonoBehaviour {
 
     public void SetNotic(string strcontent)
     {
-        // Handlers build up here as well on every call.
+        // Earlier handlers are removed here as well on every call.
+        UIEventListener.Get(m_kBtn).onClick -= OnGoChallenge;
+        UIEventListener.Get(m_kBtn).onClick -= OnGoDispatch;
         UIEventListener.Get(m_kBtn).onClick += OnGoDispatch;
 
 
