@@ -39,12 +39,12 @@ public class UIChatFriendSelectPanel : MonoBehaviour
 			return;
 		}
 		m_kFriendItem.SetActive(false);
-		// The pool is sized only once, from the friend count at that time. Friends added later are
-		// not shown, because RefreshUI is capped at Max_Friend_Count.
-		if (kList.Count < 1)
+		// The pool grows to the friend count each time the panel is opened. RefreshUI is capped at
+		// Max_Friend_Count.
+		if (kList.Count < kFriendAesst.kFriendAesst.Count)
 		{
 			Max_Friend_Count = kFriendAesst.kFriendAesst.Count;
-			for (int i = 0; i < Max_Friend_Count; i++)
+			for (int i = kList.Count; i < Max_Friend_Count; i++)
 			{
 				GameObject gameObject = NGUITools.AddChild(m_kGrid.gameObject, m_kFriendItem);
 				kList.Add(gameObject.GetComponent<UIChatFriendItem>());
