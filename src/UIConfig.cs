@@ -51,8 +51,8 @@ public class UIConfig : MonoBehaviour
 	{		
         // Both Google buttons start hidden and are re-shown below only when the SDK reports the
         // service.
-        this.m_kBtnGoogleLogin.SetActive(false);
-        this.m_kBtnGoogleAchievement.SetActive(false);
+        if (this.m_kBtnGoogleLogin != null) this.m_kBtnGoogleLogin.SetActive(false);
+        if (this.m_kBtnGoogleAchievement != null) this.m_kBtnGoogleAchievement.SetActive(false);
 
 		UIEventListener.Get(this.m_kLogout).onClick += OnBtnLogoutClick;
 		UIEventListener.Get( m_kExitBtn ).onClick += OnExit;
