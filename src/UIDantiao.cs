@@ -129,10 +129,9 @@ public class UIDantiao : MonoBehaviour
 			m_kClockTexture.material.SetFloat("_progress", m_fClockTick / ms_fHitTimeMax);
 		}
 		
-		// This check sits outside m_bPKing, so while auto battle or speed 1 is set,
-		// _pkFinish(true) runs on every frame the panel is active and broadcasts MN_BattlePKFinish
-		// each time.
-		if(battleSettingData.autoBattle || battleSettingData.battleSpeed == 1)
+		// This check only runs while m_bPKing is set, so with auto battle or speed 1 set,
+		// _pkFinish(true) runs once after the wait and broadcasts MN_BattlePKFinish.
+		if(m_bPKing && (battleSettingData.autoBattle || battleSettingData.battleSpeed == 1))
 		{
 			_pkFinish(true);
 		}
@@ -226,15 +225,20 @@ public class UIDantiao : MonoBehaviour
 		m_bPKing = true;
 		battleSettingData = PlayerData.Instance().GetDataObject<sanguoprotocol.SCAckBattleSetting>(DataTypeIndex.DTI_BattleSetting);
 		
-		// Only the red count is reset here; blue keeps its hits, fake points and tick from the
-		// last duel.
+		// Both sides' hits, fake points and the blue tick are reset for the new duel.
 		m_nRedHitCur = 0;
+		m_nBlueHitCur = 0;
+		m_nFakePointRed = 0;
+		m_nFakePointBlue = 0;
+		m_fHitTickBlue = 0f;
+		SetRecordMode();
 		m_kComboRoot.SetActive(false);
 
 		m_kPKResultTextRoots[0].SetActive(false);
 		m_kPKResultTextRoots[1].SetActive(false);
 
 		m_fClockTick = 0;
+		ms_fHitTime = 0;
 		m_bShowJinShen1 = false;
 		m_bShowJinShen2 = false;
 		m_kTextureJinshen1.SetActive(false);
