@@ -143,6 +143,7 @@ public class UIDefeatGuide : MonoBehaviour {
 		{
 			// Destroy takes effect at the end of the frame, so childCount still includes the old
 			// items while refreshUI adds the new ones in the same frame.
+			m_kGrid.transform.GetChild(i).gameObject.SetActive(false);
 			GameObject.Destroy(m_kGrid.transform.GetChild(i).gameObject);
 		}
 	}
@@ -188,7 +189,7 @@ public class UIDefeatGuide : MonoBehaviour {
 		for (int j = 0; j < m_kGrid.transform.childCount; ++j)
 		{
 			UIDefeatGuideItem kItem = m_kGrid.transform.GetChild(j).gameObject.GetComponent<UIDefeatGuideItem>();
-			if (kItem.GetGuideType() == eType)
+			if (kItem.gameObject.activeSelf && kItem.GetGuideType() == eType)
 			{
 				// The target x is negated so the chosen item lands at the panel centre. If no item
 				// matches, the view does not move.
