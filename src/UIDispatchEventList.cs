@@ -36,6 +36,7 @@ public class UIDispatchEventList : MonoBehaviour
         if(m_nMapFlag != nMapFlag)
         {
             m_nMapFlag = nMapFlag;
+            RefreshUI();
         }
 	}
 
