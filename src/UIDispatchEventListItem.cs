@@ -58,8 +58,7 @@ public class UIDispatchEventListItem : MonoBehaviour
             return;
         }
         
-        // The portrait is created once per row and reused; later SetData calls do not call SetId
-        // again.
+        // The portrait is created once per row and reused; every SetData call sets its card id.
         if(m_kHead == null)
         {
             m_kHead = UICardFactory.GetUIPortraitById();
@@ -75,6 +74,7 @@ public class UIDispatchEventListItem : MonoBehaviour
             
             m_kHead.gameObject.SetActive(true);
         }
+        m_kHead.SetId(m_nEventCardCSVID);
         
         CSVAccreditMap.Item kMapItem = CSVAccreditMap.Instance().GetItem(m_nEventMapId);
         // A missing map or event entry leaves the remaining labels showing the previous values.
