@@ -33,11 +33,11 @@ public class UIDispatchSelectItemCard : MonoBehaviour
 
         var kPlayerCard = gameObject.GetComponent<UIPlayerCard>();
 
-        // A missing UICard still reaches the check box line below, since disabling does not stop
-        // Start.
+        // Disabling does not stop Start, so the guard returns before the check box line below.
         if (kCard == null || kPlayerCard == null || !kPlayerCard.enabled)
         {
             enabled = false;
+            return;
         }
 
         kCard.m_kCheckBox.SetActive(true);
