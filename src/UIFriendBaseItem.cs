@@ -109,6 +109,14 @@ public class UIFriendBaseItem : MonoBehaviour {
             portraitCompent.SetTopListFx(true);
 
         }
+        else
+        {
+            UIPortrait portraitCompent = this.m_kHead.GetComponent<UIPortrait>();
+            if (portraitCompent != null)
+            {
+                portraitCompent.SetTopListFx(false);
+            }
+        }
         this.m_kHead.gameObject.SetActive(true);
         // Z is pinned to -5 so the row draws in front of the grid background.
         this.gameObject.transform.localPosition = new UnityEngine.Vector3(
