@@ -43,24 +43,8 @@ public class UIFriendSelectItem : MonoBehaviour {
             }
         }
 
-        // Runs in Start, so m_iPlayerID is whatever SetData set before the first activation; rows
-        // first filled after that never get the Kakao name line.
-        if (CSVUtility.IsKakao())
-        {
-            Friend_KK kFriend = Singleton<SYSFriendSystemKK>.Instance().GetFriendAccountByPid(this.m_iPlayerID);
-            if (kFriend != null)
-            {
-                // A copy of the rank label shows the Kakao nickname in the rank label's place, and
-                // the rank label moves down 30 units beneath it.
-                m_kKakaoName = NGUITools.AddChild(m_kLabZhanliLevel.transform.parent.gameObject, m_kLabZhanliLevel.gameObject).GetComponent<UILabel>();
-                UnityEngine.Vector3 kv = m_kLabZhanliLevel.transform.localPosition;
-                m_kKakaoName.transform.localPosition = kv;
-                m_kKakaoName.transform.localScale = m_kLabZhanliLevel.transform.localScale;
-                m_kKakaoName.text = ConstString.UI_KAKAOSELECT_KAKAO + kFriend.nickname;
-                kv.y -= 30;
-                m_kLabZhanliLevel.transform.localPosition = kv;
-            }
-        }
+        // Also refreshed from SetData, so rows filled after the first activation get the Kakao name line.
+        RefreshKakaoName();
         
 
         UIEventListener.Get(this.m_kBtnChick).onClick += OnBtnSelectClick;
@@ -71,6 +55,43 @@ public class UIFriendSelectItem : MonoBehaviour {
         }
 	
 	}
+
+    private void RefreshKakaoName()
+    {
+        if (!CSVUtility.IsKakao())
+        {
+            return;
+        }
+        Friend_KK kFriend = Singleton<SYSFriendSystemKK>.Instance().GetFriendAccountByPid(this.m_iPlayerID);
+        if (kFriend == null)
+        {
+            if (m_kKakaoName != null && m_kKakaoName.gameObject.activeSelf)
+            {
+                m_kLabZhanliLevel.transform.localPosition = m_kKakaoName.transform.localPosition;
+                m_kKakaoName.gameObject.SetActive(false);
+            }
+            return;
+        }
+        // A copy of the rank label shows the Kakao nickname in the rank label's place, and
+        // the rank label moves down 30 units beneath it.
+        if (m_kKakaoName == null)
+        {
+            m_kKakaoName = NGUITools.AddChild(m_kLabZhanliLevel.transform.parent.gameObject, m_kLabZhanliLevel.gameObject).GetComponent<UILabel>();
+            UnityEngine.Vector3 kv = m_kLabZhanliLevel.transform.localPosition;
+            m_kKakaoName.transform.localPosition = kv;
+            m_kKakaoName.transform.localScale = m_kLabZhanliLevel.transform.localScale;
+            kv.y -= 30;
+            m_kLabZhanliLevel.transform.localPosition = kv;
+        }
+        else if (!m_kKakaoName.gameObject.activeSelf)
+        {
+            m_kKakaoName.gameObject.SetActive(true);
+            UnityEngine.Vector3 kv = m_kKakaoName.transform.localPosition;
+            kv.y -= 30;
+            m_kLabZhanliLevel.transform.localPosition = kv;
+        }
+        m_kKakaoName.text = ConstString.UI_KAKAOSELECT_KAKAO + kFriend.nickname;
+    }
 
     /// <summary>
     /// bShowAddBtn comes from the panel and decides whether the add button and friendship value
@@ -154,9 +175,9 @@ public class UIFriendSelectItem : MonoBehaviour {
 
         // A missing portrait component returns before the player ID is stored, leaving the buttons
         // inert for that entry.
+        UIPortrait portraitCompent = this.m_kHead.GetComponent<UIPortrait>();
         if (rData.iRankType >= 0 && rData.iRankType == 100 && rData.iRankNum == 1)
         {
-            UIPortrait portraitCompent = this.m_kHead.GetComponent<UIPortrait>();
             if (portraitCompent == null)
             {
                 return;
@@ -164,8 +185,13 @@ public class UIFriendSelectItem : MonoBehaviour {
             portraitCompent.SetTopListFx(true);
 
         }
+        else if (portraitCompent != null)
+        {
+            portraitCompent.SetTopListFx(false);
+        }
 
         this.m_iPlayerID = rData.iPlayerID;
+        RefreshKakaoName();
         // An empty rank title clears the label instead of showing the prefix alone.
         if (SYSInfoSystem.Instance().GetZhanliTitle(rData.iZhanli) != string.Empty)
         {
