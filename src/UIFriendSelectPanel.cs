@@ -67,9 +67,11 @@ public class UIFriendSelectPanel : MonoBehaviour {
             if (this.m_kBaseItems[i] != null)
             {
                 this.m_kBaseItems[i].gameObject.SetActive(false);
+                this.m_kBaseItems[i].SetSelectData(false);
             }
         }
         this.m_iShowIndex = 0;
+        this.m_iSelectPlayerID = 0;
     }
 
     public void AddItem(sanguoprotocol.FriendData rData)
