@@ -51,16 +51,16 @@ public class UIGuildListItem : MonoBehaviour
         }
         m_LabLevel.text = "[FFCC33]" + ConstString.UI_Guild_Level + ": [-]" + kInfo.level;
         m_LabLeader.text = "[FFCC33]" + ConstString.UI_Guild_Leader + ": [-]" + kInfo.master_name;
+        // Set before the level lookup so the row always holds the id of the guild it shows.
+        nGuildId = kInfo.id;
         CSVGuildLevel.Item pkLevelData = CSVGuildLevel.Instance().GetItem((int)kInfo.level);
         if (pkLevelData == null)
         {
+            m_LabMemberNum.text = "[FFCC33]" + ConstString.UI_Guild_Member + ": [-]" + kInfo.mem_count;
             return;
         }
         // Shows members against the level cap, e.g. 18/20.
         m_LabMemberNum.text = "[FFCC33]" + ConstString.UI_Guild_Member + ": [-]" + kInfo.mem_count + "/" + pkLevelData.nMemCount;
-        // Set only when the level row exists; otherwise the row keeps the id of the guild it
-        // showed before.
-        nGuildId = kInfo.id;
     }
 
     //设置按钮状态
