@@ -76,7 +76,8 @@ public class UIGuildWarGlobal : MonoBehaviour
 	void _refreshUI()
 	{
 		//»æÖÆ×´Ì¬Ìõ
-		m_kSlideBar.fillAmount = (float)Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed / (float)(Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed + Singleton<SYSGuildBattleSystem>.Instance().m_iPointBlue);
+		int _iPointTotal = Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed + Singleton<SYSGuildBattleSystem>.Instance().m_iPointBlue;
+		m_kSlideBar.fillAmount = _iPointTotal == 0 ? 0.5f : (float)Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed / (float)_iPointTotal;
 
 		
 		//»æÖÆ»ýÀÛ»ý·Ö List<string>  E_ANIM_NAME
