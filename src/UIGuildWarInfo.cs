@@ -77,7 +77,8 @@ public class UIGuildWarInfo : MonoBehaviour
 			m_nBattleDirty = Singleton<SYSGuildBattleSystem>.Instance().m_nBattleDirty;
 
 			//绘制状态条
-			m_kSlideBar.fillAmount = (float)Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed / (float)(Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed + Singleton<SYSGuildBattleSystem>.Instance().m_iPointBlue);
+			int _iPointTotal = Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed + Singleton<SYSGuildBattleSystem>.Instance().m_iPointBlue;
+			m_kSlideBar.fillAmount = _iPointTotal == 0 ? 0.5f : (float)Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed / (float)_iPointTotal;
 			
 			//设置名字
 			m_kGuildNameR.text = Singleton<SYSGuildBattleSystem>.Instance().m_strNameRed;
