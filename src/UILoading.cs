@@ -76,7 +76,7 @@ public class UILoading : MonoBehaviour
     void Update()
     {
         // One frame after m_bFinish is set, the else branch clears the loading object, so type 0
-        // closes the frame after reaching 100%.
+        // closes the frame after reaching 100%; type 1 is cleared by LoadingFinish.
         if (!m_bFinish)
         {
             float fPercent = Mathf.Abs(Time.time - m_fStartTime) / m_fBaseTime; //读条百分比
@@ -134,7 +134,7 @@ public class UILoading : MonoBehaviour
 
             m_kType2.SetPercent(fPercent);
         }
-        else
+        else if (m_nType != 1)
         {
             m_bFinish = false;
             // Resets the flag so the clear is requested only once per finish.
