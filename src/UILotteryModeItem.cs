@@ -31,7 +31,7 @@ public class UILotteryModeItem : MonoBehaviour
     ECardLotteryType m_eType;
     int m_nMilt;
     /// <summary>
-    /// Dirty counter read once when the component is created; ShowFiveCardUI waits for it to change
+    /// Dirty counter read again just before each five-card request; ShowFiveCardUI waits for it to change
     /// as the sign that the draw result has arrived.
     /// </summary>
     int m_nDirty = Singleton<SYSLotteryCard>.Instance().GetDirty();
@@ -442,13 +442,14 @@ public class UILotteryModeItem : MonoBehaviour
     }
     /// <summary>
     /// Broadcasts the five draw count, sends the purchase, then polls each frame until the lottery
-    /// dirty counter moves off the value captured at creation before switching screens.
+    /// dirty counter moves off the value captured just before the request, then switches screens.
     /// </summary>
     IEnumerator ShowFiveCardUI()
     {
         // The count broadcast happens before the request, so it is sent even when the request
         // fails.
         MessageHelper.Broadcast<int>(MessageName.MN_LotteryTimesChange, 5);
+        m_nDirty = Singleton<SYSLotteryCard>.Instance().GetDirty();
         if (!BuyOne())
             yield break;
         while (m_nDirty == Singleton<SYSLotteryCard>.Instance().GetDirty())
