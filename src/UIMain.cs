@@ -1343,6 +1343,10 @@ public class UIMain : MonoBehaviour
             {
 				if(m_listBtnsBeMerged.Contains(curNewOpendMenu))
 				{
+					if (IsInvoking("ResetCenterBtn"))
+					{
+						return;
+					}
 					Vector3 vec = Vector3.zero;
 					vec = CenterButton.m_kButton.transform.localPosition;
 					vec.z = -10;
