@@ -67,6 +67,7 @@ public class UIRemotePlayerBaseItem : MonoBehaviour {
                 }
             }
 
+            m_kPortrait.gameObject.SetActive(true);
             if (kCard != null)
             {
                 m_kPortrait.SetCard(kCard);
