@@ -27,6 +27,8 @@ public class UITexCutoff : MonoBehaviour
         if (!isInit && null != m_kTex.material && null!=m_kTex.material.mainTexture)
         {
             m_kTex.material = Instantiate(m_kTex.material) as Material;
+            if (m_lastAlpha >= 0)
+                m_kTex.material.SetFloat("_AlphaCutoff", m_lastAlpha);
             isInit = true;               
         }
 
@@ -46,7 +48,8 @@ public class UITexCutoff : MonoBehaviour
         // value is clamped at 0 or 1.
         if (m_lastAlpha != alpha)
         {
-            m_kTex.material.SetFloat("_AlphaCutoff", alpha);
+            if (isInit)
+                m_kTex.material.SetFloat("_AlphaCutoff", alpha);
 
             m_lastAlpha = alpha;
         }
