@@ -58,7 +58,7 @@ public class UITextFlicker : MonoBehaviour {
     }
     void Update()
     {
-        if (m_bStart)
+        if (m_bStart && m_kAlpha != null)
         {
             // The text changes only after the alpha has gone above 0.9 since the last change, so
             // each fade cycle changes it once and not every low frame.
