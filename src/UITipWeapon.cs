@@ -34,6 +34,9 @@ public class UITipWeapon : MonoBehaviour
     /// </summary>
     private float[] m_kPosListY = new float[] { -95f, -120f, -150f };
     private MagicWeapon m_kWeapon;
+    private bool m_bBgScaleSaved;
+    private Vector3 m_kBgScale;
+    private Vector3 m_kBgShadowScale;
 
 
     public List<GameObject> m_kStarList = new List<GameObject>();
@@ -179,8 +182,8 @@ public class UITipWeapon : MonoBehaviour
             return;
         }
 
-        // Labels past the skill count are never hidden, so leftovers from an earlier weapon with
-        // more skills stay visible.
+        // Labels past the skill count are hidden, so leftovers from an earlier weapon with
+        // more skills do not stay visible.
         for (i = 0; i <= 3 - 1; i++)
         {
             if (i <= m_nSkillCount - 1)
@@ -205,11 +208,15 @@ public class UITipWeapon : MonoBehaviour
                 m_kSkillName[i].gameObject.SetActive(true);
                 m_kSkillLevel[i].gameObject.SetActive(true);
             }
+            else
+            {
+                m_kSkillName[i].gameObject.SetActive(false);
+                m_kSkillLevel[i].gameObject.SetActive(false);
+            }
         }
 
-        // Indexed by skill count minus one, so zero skills reads index -1 and more than three
-        // reads past the array.
-        m_kExclusiveObj.transform.localPosition = new Vector3(0, m_kPosListY[m_nSkillCount - 1], 0);
+        // Indexed by skill count minus one, kept within the bounds of the array.
+        m_kExclusiveObj.transform.localPosition = new Vector3(0, m_kPosListY[Mathf.Clamp(m_nSkillCount - 1, 0, m_kPosListY.Length - 1)], 0);
         updateExclusive();
     }
 
@@ -224,6 +231,13 @@ public class UITipWeapon : MonoBehaviour
         CSVMagicWeaponFormula.Item item = null;
         string strDesc = string.Empty;
 
+        if (!m_bBgScaleSaved)
+        {
+            m_kBgScale = m_kBg.transform.localScale;
+            m_kBgShadowScale = m_kBgShadow.transform.localScale;
+            m_bBgScaleSaved = true;
+        }
+
         if (m_kWeapon != null && m_kWeapon.FormulaID != 0)
         {
             item = CSVMagicWeaponFormula.Instance().GetItem(m_kWeapon.FormulaID);
@@ -233,14 +247,15 @@ public class UITipWeapon : MonoBehaviour
         {
             m_kExclusiveObj.gameObject.SetActive(false);
 
-            // Each call without a formula shrinks the background by another 160 on y, since the
-            // scale is reduced in place and never restored.
-            m_kBg.transform.localScale -= new Vector3(0f, 160f, 0f);
-            m_kBgShadow.transform.localScale -= new Vector3(0f, 160f, 0f);
+            // Without a formula the background is 160 shorter on y than its original scale.
+            m_kBg.transform.localScale = m_kBgScale - new Vector3(0f, 160f, 0f);
+            m_kBgShadow.transform.localScale = m_kBgShadowScale - new Vector3(0f, 160f, 0f);
         }
         else
         {
             m_kExclusiveObj.gameObject.SetActive(true);
+            m_kBg.transform.localScale = m_kBgScale;
+            m_kBgShadow.transform.localScale = m_kBgShadowScale;
 
             int[] arrTargets = item.arrTargets;
             float[] arrBaseEnhance = item.arrBaseEnhance;
