@@ -81,6 +81,9 @@ public class UITitle : MonoBehaviour
     void Awake()
     {
         m_kGetCardBtn.SetActive(SYSInfoSystem.Instance().IsOpened(8));
+        //初始化
+        RenderUtility.LoadUITexture(m_kTexIconL, "Common/ResouceIcon/Small/icon_small_cardsoul_Tex", RenderUtility.MATERIALTYPE.MT_UNLIT_TRANSPARENT_COLORED);
+        RenderUtility.LoadUITexture(m_kTexIconR, "Common/ResouceIcon/Small/icon_small_diamond_Tex", RenderUtility.MATERIALTYPE.MT_UNLIT_TRANSPARENT_COLORED);
         // Screens taller than 3:2 keep the authored layout; only wider screens stretch the
         // background and push the return buttons outward.
         if (((float)Screen.height/(float)Screen.width) > 2.0f/3.0f)
@@ -114,9 +117,6 @@ public class UITitle : MonoBehaviour
         {
             m_kRetBtnR.transform.localPosition = new Vector3(vecPos2.x + fOffset / 2, 0.8925629f, -0.1f);
         }
-        //初始化
-        RenderUtility.LoadUITexture(m_kTexIconL, "Common/ResouceIcon/Small/icon_small_cardsoul_Tex", RenderUtility.MATERIALTYPE.MT_UNLIT_TRANSPARENT_COLORED);
-        RenderUtility.LoadUITexture(m_kTexIconR, "Common/ResouceIcon/Small/icon_small_diamond_Tex", RenderUtility.MATERIALTYPE.MT_UNLIT_TRANSPARENT_COLORED);
     }
     void Start()
     {
@@ -494,8 +494,23 @@ public class UITitle : MonoBehaviour
         return strSprName;
     }
 
+    private bool m_bLevelFXPlaying = false;
+
+    void OnDisable()
+    {
+        if (m_bLevelFXPlaying)
+        {
+            m_bLevelFXPlaying = false;
+            m_kFXLevelUP.SetActive(false);
+            m_kFXLevelUPPre.SetActive(false);
+            m_kSprTitle.gameObject.SetActive(true);
+            m_kSprNum.gameObject.SetActive(true);
+        }
+    }
+
     IEnumerator PlayFX()
     {
+        m_bLevelFXPlaying = true;
         m_kFXLevelUP.SetActive(true);
         m_kFXLevelUPPre.SetActive(true);
         m_kSprTitle.gameObject.SetActive(false);
@@ -504,6 +519,7 @@ public class UITitle : MonoBehaviour
         // Badge sprites stay hidden for 3.8 seconds while the level-up effect plays, then
         // reappear.
         yield return new WaitForSeconds(3.8f);
+        m_bLevelFXPlaying = false;
         m_kFXLevelUP.SetActive(false);
         m_kFXLevelUPPre.SetActive(false);
         m_kSprTitle.gameObject.SetActive(true);
