@@ -130,7 +130,7 @@ public class UIWeaponUltarArrItem : MonoBehaviour {
 		{
 			// Experience needed is the gap between the next level's threshold and this one's. For
 			// example, 500 − 300 = 200.
-			nExpMax = kSkill.nPassive != 0 ? kNextLevel.nPassiveSkillExp - kCurLevel.nPassiveSkillExp : kNextLevel.nAttrExp - kCurLevel.nAttrExp;
+			nExpMax = getSkillExp(kNextLevel, kSkill) - getSkillExp(kCurLevel, kSkill);
 		}
 		else
 		{
