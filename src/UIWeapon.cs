@@ -93,8 +93,6 @@ public class UIWeapon : MonoBehaviour
         m_kLabName.text = kDesc[0];
         m_kLabAttr.text = string.Join("\n", kDesc.GetRange(1, kDesc.Count - 1).ToArray());
         m_kPanelUpgrade.SetWeapon(kWeapon);
-        m_kPanelUpgrade.SetFlag(false);
-        m_kPanelUpgrade.SetWeapon(kWeapon);
         m_kWeaponFuse.SetWeapon(kWeapon);
     }
 

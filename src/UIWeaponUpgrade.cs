@@ -40,7 +40,7 @@ public class UIWeaponUpgrade: MonoBehaviour {
 
 	/// <summary>
 	/// Set just before an enhance request is sent; while true, the next SetWeapon call reports
-	/// success or failure instead of redrawing the panel.
+	/// success or failure, then clears the flag and redraws the panel.
 	/// </summary>
 	private bool	m_bFlag	= false;
 	private int m_nRate;
@@ -98,9 +98,10 @@ public class UIWeaponUpgrade: MonoBehaviour {
                 AudioPlayer.Instance().Play(AUDIO_TYPE.AT_Weapon, "UIAudio/Weapon/MWEnhanceFail", false, 1f, null);  
                 
             }
-			// The flag stays true, so later SetWeapon calls keep going to the result notice and
-			// the panel is not redrawn from here.
-			m_bFlag = true;
+			// The flag is cleared and the panel redrawn, so the stored level and costs follow the
+			// new weapon state.
+			m_bFlag = false;
+			RefreshUI();
 		}
 		else
 			RefreshUI();
