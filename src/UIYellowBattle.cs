@@ -153,8 +153,8 @@ public class UIYellowBattle : MonoBehaviour
             m_kSpriteNPC[i].gameObject.SetActive(false);
         }
 
-        // Steps by two, so only even rank slots are cleared here.
-        for (int i = 0; i < Max_RankPlayers; i = i + 2)
+        // Clears every rank slot here.
+        for (int i = 0; i < Max_RankPlayers; i++)
         {
             m_arrLabRankKillNum[i].text = string.Empty;
             m_arrLabRankNames[i].text   = string.Empty;
