@@ -148,9 +148,9 @@ public class UabManager : Singleton<UabManager>
 				if (!_serverUabInfoLists[uabListIndex].IsLoaded)
 				{
 					Debug.LogError(string.Format("Failed to download UAB list {0}!", UAB_LIST_FILENAMES[uabListIndex]));
-					// Stopping here leaves later types unprocessed, and syncOperation is never
-					// marked done.
-					yield break;
+					// This type is skipped; later types are still processed and syncOperation is
+					// still marked done.
+					continue;
 				}
 
 				_localUabInfoLists[uabListIndex] = new UabInfoList();
@@ -736,9 +736,8 @@ public class UabManager : Singleton<UabManager>
 			Debug.Log("compressFile does not exist! compressPath:"+compressPath);
 		}
 
-		// If the directory is missing, this call throws after the log line above, and the
-		// operation is never marked done.
-		string[] files = Directory.GetFiles(compressPath,"*.compress");
+		// If the directory is missing, there are no files and the operation is simply marked done.
+		string[] files = Directory.Exists(compressPath) ? Directory.GetFiles(compressPath,"*.compress") : null;
 		yield return null;
 		if (files != null)
 		{
