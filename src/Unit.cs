@@ -122,7 +122,7 @@ public class Unit : FSMControl
         D = m_kTransform.TransformPoint(D);
         if (!useRotation)
         {
-            m_kTransform.rotation = localRotation;
+            m_kTransform.localRotation = localRotation;
         }
 
         m_kFakeShadow.SetPositions(A, B, C, D);
