@@ -628,10 +628,14 @@ public class Warrior
             return;
         }
         float fCurHP = m_kData.m_fHP;
-        // HP per soldier is the current HP spread over every unit, commander included. With 1000
+        // HP per soldier is the current HP spread over every living unit, commander included. With 1000
         // HP and 10 units that is 100 each. HpChangeIncrease calls this again, so after healing,
         // each remaining unit carries a larger share.
-        m_fHPPerSoldire = fCurHP / m_lsUnits.Count;
+        int nAlive = GetAliveCount();
+        if (nAlive > 0)
+        {
+            m_fHPPerSoldire = fCurHP / nAlive;
+        }
     }
 
     public int GetUnitCount()
