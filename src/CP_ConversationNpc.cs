@@ -17,6 +17,10 @@ public class CP_ConversationNpc : MonoBehaviour
         {
             CityPlayer.SetCurConvNPCID(m_nNpcId);
         }
+        else
+        {
+            CityPlayer.SetCurConvNPCID(-1);
+        }
         MessageHelper.Broadcast<CSVNPC.Item>(MessageName.MN_PlayerGoto, CSVNPC.Instance().GetItem(m_nNpcId));
     }
 }

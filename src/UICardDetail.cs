@@ -391,8 +391,9 @@ public class UICardDetail : MonoBehaviour {
 		m_kLabWarriorType.text		= string.Format(ConstString.UI_Card_Detail_Title02, kCSVStyle.strStyleName, nWuli, nZhili, nBingli);
 
 		m_kWarriorType.SetActive(true);
-		// Handlers are added with +=, so calling SetCardData again adds another OnInfo handler and
-		// one click opens help several times.
+		// The handler set by an earlier SetCardData call is removed first, so one click opens help
+		// once.
+		UIEventListener.Get(m_kWarriorTypeHelp).onClick -= OnInfo;
 		UIEventListener.Get(m_kWarriorTypeHelp).onClick += OnInfo;
 	}
 

@@ -41,15 +41,20 @@ public class UIChatFriendItem : MonoBehaviour
 			kCard.gameObject.SetActive(true);
 		}
 		kCard.SetId(rInfo.iCardID);
-		// The top-list effect is only ever switched on here, never off, so a reused item keeps it.
+		// The top-list effect is switched on for rank 1 of type 100 and off otherwise, so a reused
+		// item does not keep it.
+		UIPortrait component = kCard.GetComponent<UIPortrait>();
 		if (rInfo.iRankType >= 0 && rInfo.iRankType == 100 && rInfo.iRankNum == 1)
 		{
-			UIPortrait component = kCard.GetComponent<UIPortrait>();
 			if (component == null)
 			{
 				return;
 			}
 			component.SetTopListFx(true);
+		}
+		else if (component != null)
+		{
+			component.SetTopListFx(false);
 		}
 		CSVCard.Item item = CSVCard.Instance().GetItem(rInfo.iCardID);
 		if (item != null)
