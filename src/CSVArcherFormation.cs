@@ -122,13 +122,13 @@ public class CSVArcherFormation
                 {
                     Debug.LogError(String.Format("Column is less than 2 in Line {0} CSVArcherFormation", nLine));
                 }
-                itemInfo.fX = float.Parse(vecColumn[1]);
+                itemInfo.fX = float.Parse(vecColumn[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (2 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVArcherFormation", nLine));
                 }
-                itemInfo.fZ = float.Parse(vecColumn[2]);
+                itemInfo.fZ = float.Parse(vecColumn[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

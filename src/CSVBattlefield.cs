@@ -124,25 +124,25 @@ public class CSVBattlefield
                 {
                     Debug.LogError(String.Format("Column is less than 2 in Line {0} CSVBattlefield", nLine));
                 }
-                itemInfo.fWidth = float.Parse(vecColumn[1]);
+                itemInfo.fWidth = float.Parse(vecColumn[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (2 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVBattlefield", nLine));
                 }
-                itemInfo.fHeight = float.Parse(vecColumn[2]);
+                itemInfo.fHeight = float.Parse(vecColumn[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (3 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 4 in Line {0} CSVBattlefield", nLine));
                 }
-                itemInfo.fBuzhenLeftTopX = float.Parse(vecColumn[3]);
+                itemInfo.fBuzhenLeftTopX = float.Parse(vecColumn[3], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (4 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 5 in Line {0} CSVBattlefield", nLine));
                 }
-                itemInfo.fBuzhenLeftTopY = float.Parse(vecColumn[4]);
+                itemInfo.fBuzhenLeftTopY = float.Parse(vecColumn[4], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

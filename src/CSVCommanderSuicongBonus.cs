@@ -141,9 +141,9 @@ public class CSVCommanderSuicongBonus
                 kItem.id = System.Convert.ToInt32(parts[0]);
                 if(1 >= parts.Length)
                     Debug.LogError(string.Format("Column is less than 2 in Line {0} {1}", nLine, "CSVCommanderSuicongBonus"));
-                // float.Parse uses the current culture, so the decimal separator in the file must
-                // match it. A parse failure aborts the rest of the load.
-                kItem.fBonus = float.Parse(parts[1]);
+                // float.Parse uses the invariant culture, so the file's decimal separator is a dot
+                // on every device. A parse failure aborts the rest of the load.
+                kItem.fBonus = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
                 if (m_kItems.ContainsKey(kItem.id))
                 {
                     Debug.LogError(string.Format("The id {0} is duplicated in CSVCommanderSuicongBonus, line {1}", kItem.id, nLine));

@@ -176,28 +176,28 @@ public class CSVMagicWeaponConf
 				if (3 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 4 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				// Double.Parse follows the current culture's decimal separator.
-				item.fUpgradeCostSoul= Double.Parse(arr[3]);
+				// Double.Parse uses the invariant culture's decimal separator.
+				item.fUpgradeCostSoul= Double.Parse(arr[3], System.Globalization.CultureInfo.InvariantCulture);
 				if (4 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 5 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				item.fUpgradeCostDiamond= Double.Parse(arr[4]);
+				item.fUpgradeCostDiamond= Double.Parse(arr[4], System.Globalization.CultureInfo.InvariantCulture);
 				if (5 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 6 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				item.fVip0Diamond2Exp= Double.Parse(arr[5]);
+				item.fVip0Diamond2Exp= Double.Parse(arr[5], System.Globalization.CultureInfo.InvariantCulture);
 				if (6 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 7 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				item.fDecomposeExpRate= Double.Parse(arr[6]);
+				item.fDecomposeExpRate= Double.Parse(arr[6], System.Globalization.CultureInfo.InvariantCulture);
 				if (7 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 8 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				item.fDecompseBloodRate= Double.Parse(arr[7]);
+				item.fDecompseBloodRate= Double.Parse(arr[7], System.Globalization.CultureInfo.InvariantCulture);
 				if (8 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 9 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}
-				item.fDecomposeMaterialRate= Double.Parse(arr[8]);
+				item.fDecomposeMaterialRate= Double.Parse(arr[8], System.Globalization.CultureInfo.InvariantCulture);
 				if (9 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 10 in Line {0} CSVMagicWeaponConf", currentLineIndex));
 				}

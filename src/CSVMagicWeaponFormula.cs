@@ -194,12 +194,12 @@ public class CSVMagicWeaponFormula
 					Debug.LogError(string.Format("Column is less than 11 in Line {0} CSVMagicWeaponFormula", currentLineIndex));
 				}
 				
-				// float.Parse follows the current culture. A list of 2 values, for example, fills
+				// float.Parse uses the invariant culture. A list of 2 values, for example, fills
 				// slots 0 and 1 and leaves slots 2 to 5 at 0.0.
 				string[] strArrarrBaseEnhance = arr[10].Trim().Split(new char[] { '|' });
 				for (int i = 0; i <= Max_arrBaseEnhanceIndex && i < strArrarrBaseEnhance.Length; ++i)
 				{
-					item.arrBaseEnhance[i]= float.Parse(strArrarrBaseEnhance[i]);
+					item.arrBaseEnhance[i]= float.Parse(strArrarrBaseEnhance[i], System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (11 >= arr.Length)				{
 					Debug.LogError(string.Format("Column is less than 12 in Line {0} CSVMagicWeaponFormula", currentLineIndex));

@@ -181,7 +181,7 @@ public class CSVOperationGong
                 {
                     Debug.LogError(String.Format("Column is less than 6 in Line {0} CSVOperationGong", nLine));
                 }
-                item.fMoveSpeed = float.Parse(splites[5]);
+                item.fMoveSpeed = float.Parse(splites[5], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Add throws on a duplicate id, so the load stops here after logging. The first
                 // row with that id is the one kept.

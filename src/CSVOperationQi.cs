@@ -166,7 +166,7 @@ public class CSVOperationQi
                 {
                     Debug.LogError(String.Format("Column is less than 6 in Line {0} CSVOperationQi", nLine));
                 }
-                item.fMoveSpeed = float.Parse(splites[5]);
+                item.fMoveSpeed = float.Parse(splites[5], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Dictionary.Add throws on a repeat, so after this log the load stops and the
                 // earlier row wins.

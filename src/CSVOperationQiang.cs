@@ -167,7 +167,7 @@ public class CSVOperationQiang
                 {
                     Debug.LogError(String.Format("Column is less than 6 in Line {0} CSVOperationQiang", nLine));
                 }
-                item.fMoveSpeed = float.Parse(splites[5]);
+                item.fMoveSpeed = float.Parse(splites[5], System.Globalization.CultureInfo.InvariantCulture);
 
                 // A repeated id makes Add throw next, ending the load. The first occurrence stays.
                 if (m_kItems.ContainsKey(item.id))

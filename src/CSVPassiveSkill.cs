@@ -171,13 +171,13 @@ public class CSVPassiveSkill
                 {
                     Debug.LogError(String.Format("Column is less than 9 in Line {0} CSVPassiveSkill", nLine));
                 }
-                itemInfo.fTroopBuffs = float.Parse(vecColumn[8]);
+                itemInfo.fTroopBuffs = float.Parse(vecColumn[8], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (9 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 10 in Line {0} CSVPassiveSkill", nLine));
                 }
-                itemInfo.fResistDebuff = float.Parse(vecColumn[9]);
+                itemInfo.fResistDebuff = float.Parse(vecColumn[9], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

@@ -123,13 +123,13 @@ public class CSVResProductConfig
                 {
                     Debug.LogError(String.Format("Column is less than 2 in Line {0} CSVResProductConfig", nLine));
                 }
-                itemInfo.fPlunderParam1 = float.Parse(vecColumn[1]);
+                itemInfo.fPlunderParam1 = float.Parse(vecColumn[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (2 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVResProductConfig", nLine));
                 }
-                itemInfo.fPlunderParam2 = float.Parse(vecColumn[2]);
+                itemInfo.fPlunderParam2 = float.Parse(vecColumn[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (3 >= vecColumn.Length)
                 {

@@ -156,7 +156,7 @@ public class CSVSkill
                 {
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fNeedMoral = float.Parse(vecColumn[2]);
+                itemInfo.fNeedMoral = float.Parse(vecColumn[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (3 >= vecColumn.Length)
                 {
@@ -216,37 +216,37 @@ public class CSVSkill
                 {
                     Debug.LogError(String.Format("Column is less than 13 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainSpeed = float.Parse(vecColumn[12]);
+                itemInfo.fMainSpeed = float.Parse(vecColumn[12], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (13 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 14 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainBaseCureValue = float.Parse(vecColumn[13]);
+                itemInfo.fMainBaseCureValue = float.Parse(vecColumn[13], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (14 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 15 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainBaseDamageValue1 = float.Parse(vecColumn[14]);
+                itemInfo.fMainBaseDamageValue1 = float.Parse(vecColumn[14], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (15 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 16 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainBaseDamageValue2 = float.Parse(vecColumn[15]);
+                itemInfo.fMainBaseDamageValue2 = float.Parse(vecColumn[15], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (16 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 17 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainForceEffect = float.Parse(vecColumn[16]);
+                itemInfo.fMainForceEffect = float.Parse(vecColumn[16], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (17 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 18 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fMainIntelligenceEffect = float.Parse(vecColumn[17]);
+                itemInfo.fMainIntelligenceEffect = float.Parse(vecColumn[17], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (18 >= vecColumn.Length)
                 {
@@ -288,37 +288,37 @@ public class CSVSkill
                 {
                     Debug.LogError(String.Format("Column is less than 25 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubSpeed = float.Parse(vecColumn[24]);
+                itemInfo.fSubSpeed = float.Parse(vecColumn[24], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (25 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 26 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubBaseCureValue = float.Parse(vecColumn[25]);
+                itemInfo.fSubBaseCureValue = float.Parse(vecColumn[25], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (26 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 27 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubBaseDamageValue1 = float.Parse(vecColumn[26]);
+                itemInfo.fSubBaseDamageValue1 = float.Parse(vecColumn[26], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (27 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 28 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubBaseDamageValue2 = float.Parse(vecColumn[27]);
+                itemInfo.fSubBaseDamageValue2 = float.Parse(vecColumn[27], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (28 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 29 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubForceEffect = float.Parse(vecColumn[28]);
+                itemInfo.fSubForceEffect = float.Parse(vecColumn[28], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (29 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 30 in Line {0} CSVSkill", nLine));
                 }
-                itemInfo.fSubIntelligenceEffect = float.Parse(vecColumn[29]);
+                itemInfo.fSubIntelligenceEffect = float.Parse(vecColumn[29], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (30 >= vecColumn.Length)
                 {

@@ -131,25 +131,25 @@ public class CSVSoldier
                 {
                     Debug.LogError(String.Format("Column is less than 3 in Line {0} CSVSoldier", nLine));
                 }
-                itemInfo.fWuliBonus = float.Parse(vecColumn[2]);
+                itemInfo.fWuliBonus = float.Parse(vecColumn[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (3 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 4 in Line {0} CSVSoldier", nLine));
                 }
-                itemInfo.fZhiliBonus = float.Parse(vecColumn[3]);
+                itemInfo.fZhiliBonus = float.Parse(vecColumn[3], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (4 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 5 in Line {0} CSVSoldier", nLine));
                 }
-                itemInfo.fBingliBonus = float.Parse(vecColumn[4]);
+                itemInfo.fBingliBonus = float.Parse(vecColumn[4], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (5 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 6 in Line {0} CSVSoldier", nLine));
                 }
-                itemInfo.fSpAtkBonus = float.Parse(vecColumn[5]);
+                itemInfo.fSpAtkBonus = float.Parse(vecColumn[5], System.Globalization.CultureInfo.InvariantCulture);
 
                 // Add throws on a repeated id, which ends the load with the earlier rows kept.
                 if (m_kItems.ContainsKey(itemInfo.id))

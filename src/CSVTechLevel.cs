@@ -140,31 +140,31 @@ public class CSVTechLevel
                 {
                     Debug.LogError(String.Format("Column is less than 4 in Line {0} CSVTechLevel", nLine));
                 }
-                itemInfo.fWuliBonus = float.Parse(vecColumn[3]);
+                itemInfo.fWuliBonus = float.Parse(vecColumn[3], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (4 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 5 in Line {0} CSVTechLevel", nLine));
                 }
-                itemInfo.fZhiliBonus = float.Parse(vecColumn[4]);
+                itemInfo.fZhiliBonus = float.Parse(vecColumn[4], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (5 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 6 in Line {0} CSVTechLevel", nLine));
                 }
-                itemInfo.fBingliBonus = float.Parse(vecColumn[5]);
+                itemInfo.fBingliBonus = float.Parse(vecColumn[5], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (6 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 7 in Line {0} CSVTechLevel", nLine));
                 }
-                itemInfo.fResBonus = float.Parse(vecColumn[6]);
+                itemInfo.fResBonus = float.Parse(vecColumn[6], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (7 >= vecColumn.Length)
                 {
                     Debug.LogError(String.Format("Column is less than 8 in Line {0} CSVTechLevel", nLine));
                 }
-                itemInfo.fSpAtkBonus = float.Parse(vecColumn[7]);
+                itemInfo.fSpAtkBonus = float.Parse(vecColumn[7], System.Globalization.CultureInfo.InvariantCulture);
                 // The tech power an upgrade to this row costs; no column means free.
                 itemInfo.nCost = 8 < vecColumn.Length ? Convert.ToInt32(vecColumn[8]) : 0;
 
