@@ -63,11 +63,11 @@ public class CSVAccreditEventCountReward
 
 	 private void InitCSV()
     {
-		// This only logs and does not return, so a null _asset goes on to throw a
-		// NullReferenceException on the next line.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null) 
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVAccreditEventCountReward");
+			return;
 		}
 		if (!_asset.IsLoaded) 
 		{

@@ -60,10 +60,11 @@ public class CSVAccreditEventPos
 
 	 private void InitCSV()
     {
-		// This only logs, so the IsLoaded check that follows throws when _asset is null.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null) 
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVAccreditEventPos");
+			return;
 		}
 		if (!_asset.IsLoaded) 
 		{

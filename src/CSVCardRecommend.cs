@@ -87,11 +87,11 @@ public class CSVCardRecommend
 	private void InitCSV()
 	{
 
-		// Only logs here, so a null handle goes on to the IsLoaded check on the next line and
-		// throws.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVCardRecommend");
+			return;
 		}
 		if (!_asset.IsLoaded)
 		{

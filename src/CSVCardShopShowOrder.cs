@@ -80,10 +80,11 @@ public class CSVCardShopShowOrder
 	private void InitCSV()
 	{
 
-		// Only logs, so a null handle then throws at the IsLoaded check.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVCardShopShowOrder");
+			return;
 		}
 		if (!_asset.IsLoaded)
 		{

@@ -81,10 +81,11 @@ public class CSVCardStyleBonus
 	private void InitCSV()
 	{
 
-		// Logs only; a null handle still reaches IsLoaded below and throws.
+		// This logs and returns, leaving the table empty when _asset is null.
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVCardStyleBonus");
+			return;
 		}
 		if (!_asset.IsLoaded)
 		{

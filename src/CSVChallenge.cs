@@ -101,6 +101,7 @@ public class CSVChallenge
         if (_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVChallenge");
+            return;
         }
         if (!_asset.IsLoaded)
         {

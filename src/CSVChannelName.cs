@@ -70,6 +70,7 @@ public class CSVChannelName
         if (_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVChannelName");
+            return;
         }
         if (!_asset.IsLoaded)
         {

@@ -76,6 +76,7 @@ public class CSVCharList
         if (_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVCharList");
+            return;
         }
         if (!_asset.IsLoaded)
         {

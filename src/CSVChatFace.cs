@@ -75,6 +75,7 @@ public class CSVChatFace
         if (_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVChatFace");
+            return;
         }
         if (!_asset.IsLoaded)
         {

@@ -88,6 +88,7 @@ public class CSVCommanderShinvBonus
         if(_asset == null)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVCommanderShinvBonus");
+            return;
         }
     
         if (!_asset.IsLoaded)

@@ -78,6 +78,7 @@ public class CSVEvent
         if ( _asset == null )
         {
             Debug.LogError( "_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVEvent");
+            return;
         }
         if ( !_asset.IsLoaded )
         {

@@ -94,6 +94,7 @@ public class CSVGiftPackageRefresh
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVGiftPackageRefresh");
+			return;
 		}
 
 		// Make sure its asset is loaded by CsvManager.PreloadAssets(...)

@@ -86,6 +86,7 @@ public class CSVGiftPackageUIType
 		if (_asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVGiftPackageUIType");
+			return;
 		}
 
 		// Make sure its asset is loaded by CsvManager.PreloadAssets(...)

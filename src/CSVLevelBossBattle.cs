@@ -85,6 +85,7 @@ public class CSVLevelBossBattle
 		if (CSVLevelBossBattle._asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVLevelBossBattle");
+			return;
 		}
 		if (!CSVLevelBossBattle._asset.IsLoaded)
 		{

@@ -86,6 +86,7 @@ public class CSVLevelWarriors
 		if (CSVLevelWarriors._asset == null)
 		{
 			Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVLevelWarriors");
+			return;
 		}
 		if (!CSVLevelWarriors._asset.IsLoaded)
 		{

@@ -88,11 +88,11 @@ public class CSVLoading
     /// </summary>
     void InitCSV()
     {
-        // This only logs. Execution continues, so the IsLoaded check below throws when _asset is
-        // null.
+        // This logs and returns, leaving the table empty when _asset is null.
         if (null == _asset)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVLoading");
+            return;
         }
 
         if (!_asset.IsLoaded)

@@ -76,10 +76,11 @@ public class CSVLotteryType
     /// </summary>
     void InitCSV()
     {
-        // This only logs, and the following _asset.IsLoaded throws when _asset is null.
+        // This logs and returns, leaving the table empty when _asset is null.
         if (null == _asset)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVLotteryType");
+            return;
         }
 
         if (!_asset.IsLoaded)

@@ -79,10 +79,11 @@ public class CSVMagicWeapon
     /// </summary>
     void InitCSV()
     {
-        // This is logged only; a null _asset then throws at IsLoaded.
+        // This logs and returns, leaving the table empty when _asset is null.
         if (null == _asset)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVMagicWeapon");
+            return;
         }
 
         if (!_asset.IsLoaded)

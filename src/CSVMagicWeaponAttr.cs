@@ -76,10 +76,11 @@ public class CSVMagicWeaponAttr
     /// </summary>
     void InitCSV()
     {
-        // This only logs; the IsLoaded access below throws on null.
+        // This logs and returns, leaving the table empty when _asset is null.
         if (null == _asset)
         {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVMagicWeaponAttr");
+            return;
         }
 
         if (!_asset.IsLoaded)

@@ -92,9 +92,11 @@ public class CSVMovePosition
     private void InitCSV()
     {
         if (_asset == null)
+        {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVMovePosition");
-        // Runs even when _asset is null, so a missing preload ends in a NullReferenceException
-        // from this constructor.
+            return;
+        }
+        // Reached only when _asset is set, so a missing preload leaves the table empty.
         if (!_asset.IsLoaded)
         {
             Debug.LogError(" This should never happen. The logic must be wrong, since CsvManager should stay in PreloadAssets.");

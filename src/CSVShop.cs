@@ -84,7 +84,10 @@ public class CSVShop
     void InitCSV()
     {
         if (_asset == null)
+        {
             Debug.LogError("_asset is null in InitCSV, the reason may be that CsvManager doesn't contain CSVShop");
+            return;
+        }
         if (_asset.IsLoaded == false)
         {
             Debug.LogError(" This should never happen. The logic must be wrong, since CsvManager should stay in PreloadAssets.");
