@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The activities: the list, joins and claims (issue 11).</summary>
+/// <summary>The activities: the list, joins and claims.</summary>
 [Collection("City")]
 public class ActivityTests
 {

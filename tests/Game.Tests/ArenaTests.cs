@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 using Xunit;
 
-/// <summary>Arena, competitor matching, cup team, yellow battle, casual fight and manor against the game-server stand-in (issue 16).</summary>
+/// <summary>Arena, competitor matching, cup team, yellow battle, casual fight and manor against the game-server stand-in.</summary>
 [Collection("City")]
 public class ArenaTests
 {

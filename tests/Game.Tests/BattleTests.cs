@@ -3,7 +3,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Battles: levels, the battle scene and its states, results, repeat battle, boss challenge and the defeat guide (issue 6).</summary>
+/// <summary>Battles: levels, the battle scene and its states, results, repeat battle, boss challenge and the defeat guide.</summary>
 [Collection("City")]
 public class BattleTests
 {

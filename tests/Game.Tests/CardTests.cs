@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Cards: browse, filter, sort, view, upgrade, advance, stones, star advance, decompose (issue 8).</summary>
+/// <summary>Cards: browse, filter, sort, view, upgrade, advance, stones, star advance, decompose.</summary>
 [Collection("City")]
 public class CardTests
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>After log-in (issue 4): the first card and the heartbeat.</summary>
+/// <summary>After log-in: the first card and the heartbeat.</summary>
 [Collection("City")]
 public class CityNetTests
 {

@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Dispatch (issue 12): cards sent to map events, auto-dispatch, the record, the staged rewards and the event window.</summary>
+/// <summary>Dispatch: cards sent to map events, auto-dispatch, the record, the staged rewards and the event window.</summary>
 [Collection("City")]
 public class DispatchTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using sanguoprotocol;
 using Xunit;
 
-/// <summary>The city's lessons (guides), each run step by step to its end from where the main screen offers it (issue 27).</summary>
+/// <summary>The city's lessons (guides), each run step by step to its end from where the main screen offers it.</summary>
 [Collection("City")]
 public class GuideTests
 {

@@ -5,7 +5,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Guilds and the guild war against the game-server stand-in (issue 15).</summary>
+/// <summary>Guilds and the guild war against the game-server stand-in.</summary>
 [Collection("City")]
 public class GuildTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using Xunit;
 
-/// <summary>The log-in path against the game-server stand-in (issue 4), and what it tells a returning player (issue 37).</summary>
+/// <summary>The log-in path against the game-server stand-in, and what it tells a returning player.</summary>
 public class LoginTests
 {
     public static GameServer Server()

@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Card shop and lottery: draws of cards and weapons, five-card draws, the recharge-reward cards (issue 9).</summary>
+/// <summary>Card shop and lottery: draws of cards and weapons, five-card draws, the recharge-reward cards.</summary>
 [Collection("City")]
 public class LotteryTests
 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Net;
 using Xunit;
 
-/// <summary>NetReciever's framing (issue 4): a 10-byte header (length with header, type, uid) before each body.</summary>
+/// <summary>NetReciever's framing: a 10-byte header (length with header, type, uid) before each body.</summary>
 public class NetTests
 {
     static byte[] Frame(short nType, byte[] kBody)

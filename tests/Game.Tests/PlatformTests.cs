@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The debug console and the HTTP queue (issue 18).</summary>
+/// <summary>The debug console and the HTTP queue.</summary>
 [Collection("City")]
 public class PlatformTests
 {

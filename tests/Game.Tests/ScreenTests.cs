@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The screens (issue 5): UIManager's stack, the main city screen, dialogs, settings and guides.</summary>
+/// <summary>The screens: UIManager's stack, the main city screen, dialogs, settings and guides.</summary>
 [Collection("City")]
 public class ScreenTests
 {
@@ -102,7 +102,7 @@ public class ScreenTests
             Assert.True(kGame.ClickUntil(ms_strMain + "/m_kConfigBtn", "UI_CONFIG_Prefab(Clone)/_musicConfig \"" + ConstString.Close + "\""));
             Assert.Contains(kGame.Lines, l => l.EndsWith(" Quality: 1"));
             Assert.True(kGame.ClickUntil("UI_CONFIG_Prefab(Clone)/m_kLogout", "LVL_Start/m_kBtns/m_kBtnLogin"));
-            // A local disconnect is no lost connection: no notice (issue 4).
+            // A local disconnect is no lost connection: no notice.
             Assert.False(kGame.WaitFor("UI_MessageBoxConfirm_Prefab", "show", 2));
         }
     }

@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Friends, chat and character info (issue 14), between the city's player and other players of the stand-in.</summary>
+/// <summary>Friends, chat and character info, between the city's player and other players of the stand-in.</summary>
 [Collection("City")]
 public class SocialTests
 {

@@ -2,7 +2,7 @@ using System;
 using sanguoprotocol;
 using Xunit;
 
-/// <summary>The store, redeem codes, diamond orders and gift packages (issue 10).</summary>
+/// <summary>The store, redeem codes, diamond orders and gift packages.</summary>
 [Collection("City")]
 public class StoreTests
 {

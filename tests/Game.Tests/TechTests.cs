@@ -3,7 +3,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Troop tech: its items, paid with the tech power of levels won, and the soldier level that opens a troop's tactics (issue 32); in a class of its own, whose player has cleared no level yet.</summary>
+/// <summary>Troop tech: its items, paid with the tech power of levels won, and the soldier level that opens a troop's tactics; in a class of its own, whose player has cleared no level yet.</summary>
 [Collection("City")]
 public class TechTests
 {
@@ -89,7 +89,7 @@ public class TechTests
     }
 }
 
-/// <summary>The cavalry's tech by play (issue 38), in a class of its own, whose player has cleared no level yet.</summary>
+/// <summary>The cavalry's tech by play, in a class of its own, whose player has cleared no level yet.</summary>
 [Collection("City")]
 public class CavalryTechTests
 {

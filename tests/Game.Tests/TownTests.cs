@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Town and story (issue 17): the story's Go, NPCs and portals, adventures, the rating reward, Facebook invites.</summary>
+/// <summary>Town and story: the story's Go, NPCs and portals, adventures, the rating reward, Facebook invites.</summary>
 [Collection("City")]
 public class TownTests
 {

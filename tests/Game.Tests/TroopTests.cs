@@ -4,7 +4,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Troops, formation and skill order (issue 7).</summary>
+/// <summary>Troops, formation and skill order.</summary>
 [Collection("City")]
 public class TroopTests
 {

@@ -3,7 +3,7 @@ using sanguoprotocol;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Magic weapons: list, upgrade, smriti, equip (issue 13).</summary>
+/// <summary>Magic weapons: list, upgrade, smriti, equip.</summary>
 [Collection("City")]
 public class WeaponTests
 {
