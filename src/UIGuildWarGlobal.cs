@@ -75,12 +75,12 @@ public class UIGuildWarGlobal : MonoBehaviour
 	
 	void _refreshUI()
 	{
-		//»æÖÆ×´Ì¬Ìõ
+		//绘制状态条
 		int _iPointTotal = Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed + Singleton<SYSGuildBattleSystem>.Instance().m_iPointBlue;
 		m_kSlideBar.fillAmount = _iPointTotal == 0 ? 0.5f : (float)Singleton<SYSGuildBattleSystem>.Instance().m_iPointRed / (float)_iPointTotal;
 
 		
-		//»æÖÆ»ýÀÛ»ý·Ö List<string>  E_ANIM_NAME
+		//绘制积累积分 List<string>  E_ANIM_NAME
 		List<string> _numList = new List<string>();
 		// Digits are collected least significant first, then reversed, so 305 gives D5, D0, D3 and
 		// shows as D3 D0 D5. A score of zero yields an empty list.
@@ -99,7 +99,7 @@ public class UIGuildWarGlobal : MonoBehaviour
 		_numList.Reverse();
 		m_kGuildScoreB.Show(_numList);
 
-		//»æÖÆ¾üÍÅÈËÊý
+		//绘制军团人数
 		m_kGuildTroopR.text = ConstString.UI_GuildWar_Troops_Count + Singleton<SYSGuildBattleSystem>.Instance().GetAliveCount( EGuildType.EGT_RED ) + "/" + Singleton<SYSGuildBattleSystem>.Instance().m_iTotalMemberRed;
 		m_kGuildTroopB.text = ConstString.UI_GuildWar_Troops_Count + Singleton<SYSGuildBattleSystem>.Instance().GetAliveCount( EGuildType.EGT_BLUE ) + "/" + Singleton<SYSGuildBattleSystem>.Instance().m_iTotalMemberBlue;
 	}
@@ -121,7 +121,7 @@ public class UIGuildWarGlobal : MonoBehaviour
 	
 	void OnBtnChat( GameObject go )
 	{
-		//°ÑÐþÑô³ÇÂäºóÍøóá¡¢¾üÍÅÐÅÏ¢Ìí¼Óµ½ÁÄÌì½çÃëÃæÉÏ
+		//把玄阳城落后网筢、军团信息添加到聊天界秒面上
 		GameObject _obj = Singleton<UIManager>.Instance().ShowUI(FULLSCREENUI.UI_CHAT);
 		UIChat _chat = _obj.GetComponent<UIChat>();
 		if (_chat != null) {
@@ -145,7 +145,7 @@ public class UIGuildWarGlobal : MonoBehaviour
 	/// </summary>
 	void Quit()
 	{
-		//»ØµÇÂ¼½çÃæµÄÊ±ºòÒªÇåÀí°ñÊý¾Ý
+		//回登录界面的时候要清理榜数据
 		Singleton<UIManager>.Instance().CloseGuildWarBattle();
 		Singleton<SYSGuild>.Instance().EnterGuildScene(true);
 		Singleton<SYSGuildBattleSystem>.Instance().m_eCurrentView = EViewType.EVT_None;
@@ -153,7 +153,7 @@ public class UIGuildWarGlobal : MonoBehaviour
 
 	#endregion
 	#region UI OPENCLOSE
-	//½çÃæ¹Ø±Õ
+	//界面关闭
 	void OnClose()
 	{
 		StartCoroutine(close());
