@@ -500,11 +500,7 @@ public class UITitle : MonoBehaviour
     {
         if (m_bLevelFXPlaying)
         {
-            m_bLevelFXPlaying = false;
-            m_kFXLevelUP.SetActive(false);
-            m_kFXLevelUPPre.SetActive(false);
-            m_kSprTitle.gameObject.SetActive(true);
-            m_kSprNum.gameObject.SetActive(true);
+            EndFX();
         }
     }
 
@@ -519,6 +515,12 @@ public class UITitle : MonoBehaviour
         // Badge sprites stay hidden for 3.8 seconds while the level-up effect plays, then
         // reappear.
         yield return new WaitForSeconds(3.8f);
+        EndFX();
+    }
+
+    /// <summary>Hides the level-up effect and shows the badge sprites again.</summary>
+    void EndFX()
+    {
         m_bLevelFXPlaying = false;
         m_kFXLevelUP.SetActive(false);
         m_kFXLevelUPPre.SetActive(false);
