@@ -100,8 +100,7 @@ public class UICardShopListItem : MonoBehaviour {
 
     /// <summary>
     /// Rebuilds price and count for a draw type. Coin icons are hidden first so only the branch
-    /// taken can turn one back on. Digit sprites are only ever activated here, never hidden, so a
-    /// shorter number after a longer one leaves stale higher digits visible.
+    /// taken can turn one back on. A shorter number hides the higher digits of a longer one.
     /// </summary>
     public void SetParam(int nLotType, bool bHarmonized, string tex)
     {
@@ -342,6 +341,8 @@ public class UICardShopListItem : MonoBehaviour {
         {
             m_kPriceSpr[0].spriteName = SYSInfoSystem.Instance().GetNumSet04Atlas(nNum);
             m_kPriceSpr[0].gameObject.SetActive(true);
+            m_kPriceSpr[1].gameObject.SetActive(false);
+            m_kPriceSpr[2].gameObject.SetActive(false);
         }
         else if (nNum >= 10 && nNum < 100)
         {
@@ -349,6 +350,7 @@ public class UICardShopListItem : MonoBehaviour {
             m_kPriceSpr[1].spriteName = SYSInfoSystem.Instance().GetNumSet04Atlas(nNum / 10);
             m_kPriceSpr[0].gameObject.SetActive(true);
             m_kPriceSpr[1].gameObject.SetActive(true);
+            m_kPriceSpr[2].gameObject.SetActive(false);
         }
         else if (nNum >= 100 && nNum < 1000)
         {
@@ -371,6 +373,8 @@ public class UICardShopListItem : MonoBehaviour {
         {
             m_kCountSpr[0].spriteName = SYSInfoSystem.Instance().GetNumSet04Atlas(nNum);
             m_kCountSpr[0].gameObject.SetActive(true);
+            m_kCountSpr[1].gameObject.SetActive(false);
+            m_kCountSpr[2].gameObject.SetActive(false);
         }
         else if (nNum >= 10 && nNum < 100)
         {
@@ -378,6 +382,7 @@ public class UICardShopListItem : MonoBehaviour {
             m_kCountSpr[1].spriteName = SYSInfoSystem.Instance().GetNumSet04Atlas(nNum / 10);
             m_kCountSpr[0].gameObject.SetActive(true);
             m_kCountSpr[1].gameObject.SetActive(true);
+            m_kCountSpr[2].gameObject.SetActive(false);
         }
         else if (nNum >= 100 && nNum < 1000)
         {

@@ -107,7 +107,8 @@ public class LotteryTests
     [Fact]
     public void DrawFiveShowsTheFiveCardsOneAfterAnother()
     {
-        Arrange(m => m.nSilverCoin = 5);
+        Arrange(m => m.nSilverCoin = 10);
+        string strRow = ms_strShop + "m_kRightGrid/m_kRightBtnItem(Clone)#" + (PlayerData.Instance().GetLevelOpened(4, 0) ? 3 : 2) + "/";
         ClickDraw(ECardLotteryType.CLT_RMB);
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_Lottery_Mode_Prefab(Clone)/m_kGrid/Item5")));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));
@@ -121,7 +122,9 @@ public class LotteryTests
             m_kCity.Click(ms_strFive + "m_kBtnPanelGeneral");
         }
         Assert.True(m_kCity.Until(() => !UIManager.Instance().IsUIOpen(FULLSCREENUI.UI_FiveCards)));
-        Assert.Equal(0, SYSInfoSystem.Instance().GetSilverCoin());
+        Assert.Equal(5, SYSInfoSystem.Instance().GetSilverCoin());
+        // The count went from two digits to one: the tens digit is hidden.
+        Assert.True(m_kCity.Until(() => m_kCity.Find(strRow + "m_kCountSpr0") != null && m_kCity.Find(strRow + "m_kCountSpr1") == null, 5));
     }
 
     [Fact]
