@@ -224,6 +224,9 @@ public class UICardShop : MonoBehaviour
         List<long> showOrderList = new List<long>();
         foreach (var item in m_kLotteryTypePriority)
         {
+            // A type that only the order string named has no texture entry and no button.
+            if (!m_kLotteryTypeTex.ContainsKey(item.Key))
+                continue;
             // Packs priority into the high 32 bits and the lottery type into the low bits, so one
             // numeric sort orders by priority and then by type. Example: priority 800, type 1
             // gives 800 * 2^32 + 1. Priorities and types are assumed to be non-negative and to fit
@@ -301,15 +304,13 @@ public class UICardShop : MonoBehaviour
         for (int i = 0; i < showOrderList.Count; ++i)
         {
             // List items are created only when needed and are reused on later refreshes. Items
-            // beyond the current count are left in their existing state here.
+            // beyond the current count are hidden after this loop.
             if (i >= kShowItemList.Count)
             {
                 GameObject go = NGUITools.AddChild(m_kRightGrid, m_kRightBtnItem);
                 UICardShopListItem item = go.GetComponent<UICardShopListItem>();
                 kShowItemList.Add(item);
             }
-            // Every type in the priority map must also have a texture entry, or this indexer
-            // throws. Types added only through the order string have no texture entry.
             kShowItemList[i].SetParam((int)showOrderList[i], m_bHarmonized, m_kLotteryTypeTex[(int)showOrderList[i]]);
 
             if (extraReward != null && extraReward.GetLotTypeState((int)showOrderList[i]) == (int)SYSActivityInterface.LotType.LT_GRAY)
@@ -318,6 +319,10 @@ public class UICardShop : MonoBehaviour
             }
 
             kShowItemList[i].gameObject.SetActive(true);
+        }
+        for (int i = showOrderList.Count; i < kShowItemList.Count; ++i)
+        {
+            kShowItemList[i].gameObject.SetActive(false);
         }
         m_kRightGrid.GetComponent<UIGrid>().repositionNow = true;
     }
