@@ -73,11 +73,13 @@ public class UICharacterInfo : MonoBehaviour
       // Use this for initialization
       void Start()
       {
-            // Init fills both arrays before the loop below copies the text into the labels.
+            // Init fills both arrays before the loop below copies the text into the labels. The
+            // slots that an early return in Init left unset are skipped.
             Init();
             for (int i = 0; i < (int)info.info_Count; i++)
             {
-                  InfoLabels[i].text = BaseCharInfo[i];
+                  if (InfoLabels[i] != null)
+                        InfoLabels[i].text = BaseCharInfo[i];
             }
             UIEventListener.Get(m_kBtnClose.gameObject).onClick += OnBtnClose;
             UIEventListener.Get(m_kBtnChangeName).onClick += OnBtnChangeName;
@@ -126,7 +128,8 @@ public class UICharacterInfo : MonoBehaviour
             {
                   Init();
                   for (int i = 0; i < (int)info.info_Count; i++)
-                        InfoLabels[i].text = BaseCharInfo[i];
+                        if (InfoLabels[i] != null)
+                              InfoLabels[i].text = BaseCharInfo[i];
                   m_iDirtyFlag = iRefreshFlag;
             }
       }
