@@ -54,6 +54,14 @@ public class UIDispatchEventRecordItem : MonoBehaviour
 
         m_nIndex = nIndex;
 
+        // A row refilled by the record's refresh starts closed, as the grid puts it back in place.
+        if (m_kDescSprite.gameObject.activeSelf)
+        {
+            m_kDescSprite.gameObject.SetActive(false);
+            m_kEventDesc.gameObject.SetActive(false);
+            m_kIcon.transform.Rotate(0.0f, 0.0f, -90.0f);
+        }
+
         // Background height grows with description lines: e.g. 3 lines gives 35 + 3 * 22 = 101.
         m_nBg = 35 + m_kEventDesc.relativeSize.y * 22;
 		

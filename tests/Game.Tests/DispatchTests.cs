@@ -104,6 +104,16 @@ public class DispatchTests
 
         Assert.True(m_kCity.Until(() => Items("m_kRecord/m_kGrid").Count == 2));
         Assert.Equal(new[] { "Flooded Ford", "Lost Merchant" }, Names("m_kRecord/m_kGrid", "m_kEventName"));
+
+        // A row opened, then the record closed and opened again: its rows come back closed.
+        Assert.True(m_kCity.Click(ms_strScreen + "m_kRecord/m_kGrid/m_kItem(Clone)"));
+        Assert.NotNull(m_kCity.Find(ms_strScreen + "m_kRecord/m_kGrid/m_kItem(Clone)/m_kEventDesc"));
+        int nFlag = PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_DispatchEventRecord);
+        Assert.True(m_kCity.Click(ms_strScreen + "m_kRecord/m_kClose"));
+        Assert.True(m_kCity.Click(ms_strScreen + "m_kBtnRecord"));
+        Assert.True(m_kCity.Until(() => PlayerData.Instance().GetDataDirtyFlag(DataTypeIndex.DTI_DispatchEventRecord) != nFlag && Items("m_kRecord/m_kGrid").Count == 2));
+        m_kCity.Wait(0.2f);
+        Assert.Null(m_kCity.Find(ms_strScreen + "m_kRecord/m_kGrid/m_kItem(Clone)/m_kEventDesc"));
     }
 
     [Fact]
