@@ -103,8 +103,7 @@ public class UITextureNumber : MonoBehaviour {
 
         MakeTextureNumbers();
 
-        // The object is always left inactive, whatever state it had before; the caller must
-        // activate it.
-        gameObject.SetActive(false);
+        // The object is left in the active state it had before.
+        gameObject.SetActive(bActive);
     }
 }
