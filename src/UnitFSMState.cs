@@ -196,12 +196,6 @@ public class BOSSFSMStateMove : UnitFSMStateMove
             return StateID.UNIT_SID_DEATH;
         }
 
-        // A near-zero speed counts as stopped and returns to idle before any attack check.
-        if (kUnit.GetVel().magnitude < 0.01f)
-        {
-            return StateID.UNIT_SID_IDLE;
-        }
-
         if (IsHand2HandAttacking())
         {
             return StateID.UNIT_SID_ATTACK;
@@ -210,6 +204,13 @@ public class BOSSFSMStateMove : UnitFSMStateMove
         if (IsLongDistanceSheji())
         {
             return StateID.UNIT_SID_ATTACK_LONGDISTANCE;
+        }
+
+        // A near-zero speed counts as stopped and returns to idle, after the attack checks: the
+        // boss's idle state has no way into an attack.
+        if (kUnit.GetVel().magnitude < 0.01f)
+        {
+            return StateID.UNIT_SID_IDLE;
         }
 
         if (IsWin())
