@@ -344,6 +344,8 @@ public class UISkillConfig : MonoBehaviour
     {
         m_kPanelHeads.SetActive(false);
         m_kPanelBG.SetActive(false);
+        m_kBtnOpenConfig.SetActive(true);
+        m_kCollider.SetActive(false);
     }
 
     #endregion

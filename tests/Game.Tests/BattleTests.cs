@@ -225,6 +225,11 @@ public class BattleTests
         m_kCity.Click(ms_strTuitu + "m_kRepeatBattle/m_btnNormalBattle");
         Assert.True(m_kCity.Until(() => m_kCity.Find("UI_BUZHEN_Prefab(Clone)/m_kWarriorItem(Clone)") != null));
         m_kCity.Wait(0.2f);
+        // The skill order panel opened and closed: its open button is back.
+        const string strConfig = "UI_BUZHEN_Prefab(Clone)/m_kPanelConfig/";
+        Assert.True(m_kCity.Click(strConfig + "m_kBtnOpenConfig"));
+        Assert.True(m_kCity.Click(strConfig + "m_kBtnClose"));
+        Assert.NotNull(m_kCity.Find(strConfig + "m_kBtnOpenConfig"));
         UIBuzhenWarriorItem w = m_kCity.Find("UI_BUZHEN_Prefab(Clone)").GetComponentsInChildren<UIBuzhenWarriorItem>().First(x => x.m_kName.text == "Diamond Lord");
         w.m_kDragBtnObj.SendMessage("OnClick");
         w.m_kDragBtnObj.transform.localPosition = w.m_kMatCell2UI.MultiplyPoint(new Vector3(9.5f, 5.5f, 0));
