@@ -166,8 +166,7 @@ public class ComponentTests
             k.m_bNavRight = true;
         });
         kNum.SetNumber(305, 0.5f);
-        Assert.False(kNum.gameObject.activeSelf);
-        kNum.gameObject.SetActive(true);
+        Assert.True(kNum.gameObject.activeSelf);
         UISprite[] kDigits = kNum.GetComponentsInChildren<UISprite>();
         Assert.Equal(new[] { "num_3", "num_0", "num_5" }, kDigits.Select(s => s.spriteName));
         Assert.Equal(new[] { 0f, 30f, 60f }, kDigits.Select(s => s.transform.localPosition.x));
