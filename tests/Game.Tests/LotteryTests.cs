@@ -68,10 +68,16 @@ public class LotteryTests
         }
     }
 
-    /// <summary>Opens a draw type of the shop: its row is the n-th, in the shop's order (the weapon box once level 4 is open).</summary>
+    /// <summary>The shop's draw types in their rows' order (the weapon box once level 4 is open).</summary>
+    static int[] DrawOrder()
+    {
+        return PlayerData.Instance().GetLevelOpened(4, 0) ? new[] { 1, 1000, 2, 3, 4, 5, 6, 7 } : new[] { 1, 2, 3, 4, 5, 6, 7 };
+    }
+
+    /// <summary>Opens a draw type of the shop: its row is the n-th, in the shop's order.</summary>
     void ClickDraw(ECardLotteryType eType)
     {
-        int[] kOrder = PlayerData.Instance().GetLevelOpened(4, 0) ? new[] { 1, 1000, 2, 3, 4, 5, 6, 7 } : new[] { 1, 2, 3, 4, 5, 6, 7 };
+        int[] kOrder = DrawOrder();
         Assert.True(m_kCity.Until(() => m_kCity.Find(ms_strShop + "m_kRightGrid").transform.childCount == kOrder.Length));
         ClickRow(ms_strShop + "m_kRightGrid/m_kRightBtnItem(Clone)", Array.IndexOf(kOrder, (int)eType));
     }
@@ -108,7 +114,7 @@ public class LotteryTests
     public void DrawFiveShowsTheFiveCardsOneAfterAnother()
     {
         Arrange(m => m.nSilverCoin = 10);
-        string strRow = ms_strShop + "m_kRightGrid/m_kRightBtnItem(Clone)#" + (PlayerData.Instance().GetLevelOpened(4, 0) ? 3 : 2) + "/";
+        string strRow = ms_strShop + "m_kRightGrid/m_kRightBtnItem(Clone)#" + (Array.IndexOf(DrawOrder(), (int)ECardLotteryType.CLT_RMB) + 1) + "/";
         ClickDraw(ECardLotteryType.CLT_RMB);
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_Lottery_Mode_Prefab(Clone)/m_kGrid/Item5")));
         Assert.True(m_kCity.Until(() => m_kCity.Click("UI_MessageBoxConfirm_Prefab(Clone)/m_confirmBtn")));
